@@ -1,0 +1,52 @@
+namespace Neodynamic.SDK.EPLPrinter
+{
+    using System;
+    using System.Globalization;
+    
+    internal class KeyGenerator : LuhnCheckDigit
+    {
+        /// <summary>
+        /// Each digit pattern is followed by a separator. The check digit, if used, is written
+        /// before the closing guard.
+        /// </summary>
+        protected override void Encode()
+        {
+            this.AddPattern("011000", "0");
+            this.AddPattern("100011", "100");
+            for (var index = 0; index < this.GetValue().Length; index++)
+            {
+                this.AddPattern((string)this.digitTable[this.GetValue()[index]], "0");
+                this.AddPattern("100011", "100");
+            }
+
+            if (this.UsesCheckDigit())
+            {
+                try
+                {
+                    var checkDigit = char.Parse(this.ComputeCheckDigit().ToString(CultureInfo.InvariantCulture));
+                    this.AddPattern((string)this.digitTable[checkDigit], "0");
+                    this.AddPattern("100011", "100");
+                    this.SetCheckDigit(checkDigit);
+                }
+                catch (Exception ex)
+                {
+                    throw ex;
+                }
+            }
+
+            this.AddPattern("011000", "0");
+
+            if (this.ShowsText())
+            {
+                if (this.UsesCheckDigit() && this.ShowsCheckDigit())
+                {
+                    this.SetDisplayText(this.GetValue() + this.GetCheckDigit().ToString());
+                }
+                else
+                {
+                    this.SetDisplayText(this.GetValue());
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,84 @@
+namespace Neodynamic.SDK.EPLPrinter
+{
+    using System;
+    using System.Globalization;
+    
+    internal class PairedKeyGenerator : LuhnCheckDigit
+    {
+        /// <summary>
+        /// Digits are encoded in pairs, so the encoded string must have even length. An odd value
+        /// without a check digit, or an even value with one, is reported.
+        /// </summary>
+        protected override void Encode()
+        {
+            object encoded = default(object);
+            int bitIndex;
+            if (this.GetValue().Length % 2 == 0)
+            {
+                if (this.UsesCheckDigit())
+                {
+                    this.ReportError("InvalidChecksumExpr -> " + this.GetValue());
+                }
+            }
+            else
+            {
+                if (!this.UsesCheckDigit())
+                {
+                    this.ReportError("InvalidChecksumExpr -> " + this.GetValue());
+                }
+            }
+
+            if (this.UsesCheckDigit())
+            {
+                try
+                {
+                    var checkValue = this.ComputeCheckDigit();
+                    var checkDigit = char.Parse(checkValue.ToString(CultureInfo.InvariantCulture));
+                    var withCheckDigit = this.GetValue() + checkDigit.ToString();
+                    this.SetCheckDigit(checkDigit);
+                    encoded = withCheckDigit;
+                }
+                catch (Exception ex)
+                {
+                    throw ex;
+                }
+            }
+            else
+            {
+                encoded = this.GetValue();
+            }
+
+            this.AddPattern("000000", "000000");
+            // The first digit of each pair is drawn as bars and the second as spaces, interleaving
+            // their 5-element patterns.
+            for (var index = 0; index < ((string)encoded).Length; index += 2)
+            {
+                string barPattern = (string)this.digitTable[((string)encoded)[index]];
+                var spacePattern = (string)this.digitTable[((string)encoded)[index + 1]];
+                for (bitIndex = 0; bitIndex < 5; bitIndex++)
+                {
+                    var bit = barPattern[bitIndex];
+                    this.AddPattern(bit.ToString(CultureInfo.InvariantCulture), "0");
+
+                    bit = spacePattern[bitIndex];
+                    this.AddPattern(bit.ToString(CultureInfo.InvariantCulture), "100");
+                }
+            }
+
+            // The stop pattern follows the start pattern written before the loop.
+            this.AddPattern("100000", "000000");
+
+            if (this.ShowsText())
+            {
+                if (this.UsesCheckDigit() && this.ShowsCheckDigit())
+                {
+                    this.SetDisplayText(this.GetValue() + this.GetCheckDigit().ToString());
+                }
+                else
+                {
+                    this.SetDisplayText(this.GetValue());
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,80 @@
+namespace Neodynamic.SDK.EPLPrinter
+{
+    using System.Text;
+    
+    /// <summary>
+    /// Checks a key string, strips the characters that are not allowed, and decodes it into
+    /// characters to encode.
+    /// </summary>
+    internal class ProductKeyValidator : EncoderBase
+    {
+        private static string specialCharacters = "~!@#$?();:|\\[]{}<>=-_&./+,' \"";
+        internal override void Validate()
+        {
+            // Null or empty input is rejected with error 10000. Text outside the allowed set is
+            // rejected with error 11000.
+            if (this.GetValue() == null || this.GetValue().Length == 0)
+            {
+                throw new PrinterException(10000);
+            }
+
+            if (!IsValidText(this.GetValue(), specialCharacters))
+            {
+                throw new PrinterException(11000);
+            }
+
+            base.Validate();
+            this.BuildKey();
+        }
+
+        protected void BuildKey()
+        {
+            int index;
+            var filtered = new StringBuilder();
+            for (index = 0; index < this.GetValue().Length; index++)
+            {
+                if (ByteConverter2.IsValidCharacter(this.GetValue()[index]))
+                {
+                    filtered.Append(this.GetValue()[index]);
+                }
+            }
+
+            var key = filtered.ToString();
+            // At least 20 filtered characters are needed, or Substring throws. The first 20 are
+            // decoded against the rest.
+            string head = key.Substring(0, 20);
+            string tail = key.Substring(20);
+            string decoded = KeyCodec.Decode(head, tail);
+            if (decoded != null)
+            {
+                foreach (var character in decoded)
+                {
+                    AddCharacter(character);
+                }
+            }
+
+            if (ShowsText())
+            {
+                // The display groups the raw value 2-3-6-9, for example AB-CDE-FGHIJK-…. Lengths
+                // 25, 29 and 31 add further groups of 5, 4 and 2.
+                key = this.GetValue().Substring(0, 2) + "-" + this.GetValue().Substring(2, 3) + "-" +
+                       this.GetValue().Substring(5, 6) + "-" + this.GetValue().Substring(11, 9);
+                if (this.GetValue().Length == 25)
+                {
+                    key += "-" + this.GetValue().Substring(20, 5);
+                }
+                else if (this.GetValue().Length == 29)
+                {
+                    key += "-" + this.GetValue().Substring(20, 5) + "-" + this.GetValue().Substring(25, 4);
+                }
+                else if (this.GetValue().Length == 31)
+                {
+                    key += "-" + this.GetValue().Substring(20, 5) + "-" + this.GetValue().Substring(25, 4) + "-" +
+                           this.GetValue().Substring(29, 2);
+                }
+
+                SetDisplayText(key);
+            }
+        }
+    }
+}

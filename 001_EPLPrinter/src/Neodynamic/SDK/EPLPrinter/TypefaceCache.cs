@@ -1,0 +1,128 @@
+namespace Neodynamic.SDK.EPLPrinter
+{
+    using System;
+    using System.Collections.Concurrent;
+    using System.IO;
+    using SkiaSharp;
+    
+    /// <summary>
+    /// Thread-safe store of typefaces by name. Adding an existing name is a no-op, and Remove
+    /// disposes the typeface it removes.
+    /// </summary>
+    internal class TypefaceCache
+    {
+        private ConcurrentDictionary<string, SKTypeface> typefaces = new ConcurrentDictionary<string, SKTypeface>();
+
+        public TypefaceCache()
+        {
+        }
+
+        public void AddFromBytes(string name, byte[] data)
+        {
+            if (!this.Contains(name))
+            {
+                try
+                {
+                    // The stream is not disposed here, because Skia may read from it for as long
+                    // as the typeface is in use.
+                    if (!this.typefaces.TryAdd(name, SKTypeface.FromStream(new MemoryStream(data), 0)))
+                    {
+                        throw new ArgumentException("Specified typeface '" + name + "' could not be added.");
+                    }
+                }
+                catch (Exception ex)
+                {
+                    throw new ArgumentException("Specified typeface '" + name + "' could not be added. " + ex.Message + ". Make sure the specified TTF or OTF file is valid TrueType or OpenType ");
+                }
+            }
+        }
+        
+        public bool Contains(string name)
+        {
+            return this.typefaces.ContainsKey(name);
+        }
+
+        public SKTypeface Get(string name)
+        {
+            if (this.typefaces.TryGetValue(name, out var typeface))
+            {
+                return typeface;
+            }
+
+            throw new ArgumentException("Specified typeface '" + name + "' is not registered.");
+        }
+
+        public void Remove(string name)
+        {
+            if (this.Contains(name))
+            {
+                SKTypeface typeface;
+                if (this.typefaces.TryRemove(name, out typeface))
+                {
+                    if (typeface != null)
+                    {
+                        typeface.Dispose();
+                        typeface = null;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// The keys are copied first so that removing entries does not change the collection being
+        /// iterated. After any failure, the map is cleared without disposing the remaining
+        /// typefaces.
+        /// </summary>
+        public void Clear()
+        {
+            try
+            {
+                var keys = new string[this.typefaces.Keys.Count];
+                this.typefaces.Keys.CopyTo(keys, 0);
+                for (var i = 0; i < keys.Length; i++)
+                {
+                    this.Remove(keys[i]);
+                }
+            }
+            catch
+            {
+                this.typefaces.Clear();
+            }
+        }
+
+        internal void Add(string name, SKTypeface typeface)
+        {
+            if (!this.Contains(name))
+            {
+                try
+                {
+                    if (!this.typefaces.TryAdd(name, typeface))
+                    {
+                        throw new ArgumentException("Specified typeface '" + name + "' could not be added.");
+                    }
+                }
+                catch (Exception ex)
+                {
+                    throw new ArgumentException("Specified typeface '" + name + "' could not be added. " + ex.Message + ". Make sure the specified TTF or OTF file is valid TrueType or OpenType ");
+                }
+            }
+        }
+
+        internal SKTypeface GetFromFamily(string familyName, SKFontStyle style)
+        {
+            // The key suffix is empty for Normal, the style's first letter otherwise, and BI for
+            // BoldItalic. A leading ~DevFont prefix of 8 characters is stripped from the family
+            // name.
+            var suffix = style == SKFontStyle.Normal ? string.Empty : style.ToString().Substring(0, 1) + (style == SKFontStyle.BoldItalic ? "I" : string.Empty);
+            var key = (familyName.StartsWith("~DevFont") ? familyName.Substring(8) : familyName) + suffix;
+
+            if (this.Contains(key))
+            {
+                return this.Get(key);
+            }
+
+            this.Add(key, SKTypeface.FromFamilyName(familyName, style));
+            return this.Get(key);
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System.Runtime.CompilerServices;
+
+internal sealed class PrefixedText : Gs1Encoder
+{
+	internal static string Signature = StringTable.Get(1869646572);
+
+	private string text = string.Empty;
+
+	[SpecialName]
+	public override string GetText()
+	{
+		return base.GetText();
+	}
+
+	[SpecialName]
+	public override void SetText(string value)
+	{
+		text = value;
+		if (!EncoderBase.MatchesPattern(text, Signature))
+		{
+			throw new PrinterException(11000);
+		}
+		base.SetText(value);
+	}
+
+	protected override void BuildSymbol()
+	{
+		SetHasChecksum(true);
+		char c = 'Ó';
+		// The 'Ó' prefix goes only into the encoded text; the label uses the unprefixed text kept
+		// by SetText.
+		base.SetText(c + text);
+		base.BuildSymbol();
+		if (GetAutoLabel())
+		{
+			SetLabel(text);
+		}
+	}
+}

@@ -1,0 +1,8 @@
+static class ProgramEntry
+{
+    [STAThread]
+    static void Main(string[] args)
+    {
+        Program.Main(args);
+    }
+}
