@@ -1,3 +1,4 @@
+using System;
 /// <summary>
 /// Per-row storage for one image block: an int[] per row for Rgb, a byte[] per row for Devicen. Any
 /// other cell type throws. Row i starts at y = width + i * stride.

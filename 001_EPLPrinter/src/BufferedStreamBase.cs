@@ -1,3 +1,4 @@
+using System;
 /// <summary>
 /// Collects written bytes and hands them to ProcessBlock in blocks of blockSize. A shorter last
 /// block is handed over only on Flush.

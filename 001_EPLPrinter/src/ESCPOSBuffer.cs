@@ -1,3 +1,4 @@
+using System;
 /// <summary>
 /// Serialized as the caption bytes, one zero byte, one byte of bit width, then one record per
 /// entry. A record holds four values, one byte each when the width is 8 and two bytes otherwise,

@@ -1,3 +1,4 @@
+using System;
 /// <summary>
 /// Holds an integer that is written as a single byte.
 /// </summary>

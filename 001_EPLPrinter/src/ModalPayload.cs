@@ -1,3 +1,4 @@
+using System;
 /// <summary>
 /// The layout follows ModeFlags: single mode uses two bytes, byte mode one, and any other mode
 /// three shorts at offsets 0, 2 and 4. Single mode is checked first, so it wins if both flags are

@@ -1,3 +1,5 @@
+using System.IO;
+using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Text;

@@ -176,14 +176,14 @@ internal sealed class PrinterSender : IDisposable
             if (!string.IsNullOrEmpty(defaultPrinterName))
             {
                 printerSettings.PrinterName = defaultPrinterName;
-                commType = CommunicationType.Spool;
+                commType = CommunicationType.PrinterDriver;
             }
         }
 
         // Communication types not listed here fall through and send nothing.
         switch (commType)
         {
-            case CommunicationType.Spool:
+            case CommunicationType.PrinterDriver:
             case CommunicationType.USB:
                 // When usePrintFile is true, the job is sent without a -n copy count. Otherwise
                 // jobCopies is passed to lp.
@@ -192,13 +192,13 @@ internal sealed class PrinterSender : IDisposable
                 else
                     SendRawViaTempFileWithCopies(printerSettings.PrinterName, rawData, jobCopies);
                 break;
-            case CommunicationType.LPT:
+            case CommunicationType.Parallel:
                 SendToParallelPort(printerSettings.PrinterName, printerSettings.Communication.ParallelPortName, rawData);
                 break;
             case CommunicationType.Network:
                 SendOverTcp(printerSettings.Communication.NetworkIPAddress, printerSettings.PrinterName, printerSettings.Communication.NetworkPort, rawData, printerSettings.Communication.NetworkTimeout);
                 break;
-            case CommunicationType.COM:
+            case CommunicationType.Serial:
                 SendToSerialPort(printerSettings.Communication.SerialPortName, printerSettings.Communication.SerialPortBaudRate, printerSettings.Communication.SerialPortParity, printerSettings.Communication.SerialPortStopBits, printerSettings.Communication.SerialPortDataBits,  printerSettings.Communication.SerialPortFlowControl, rawData);
                 break;
             case CommunicationType.Stream:

@@ -1,3 +1,5 @@
+using System;
+
 static class ProgramEntry
 {
     [STAThread]

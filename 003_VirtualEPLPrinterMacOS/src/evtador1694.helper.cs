@@ -146,7 +146,7 @@ internal sealed class LabelPrinter
                             {
                                 printer_settings.PrinterName=printerSelected;
                                 // The driver communication type is set only for a named printer.
-                                printer_settings.Communication.CommunicationType=Neodynamic.SDK.EPLPrinter.Printing.CommunicationType.WindowsPrintDriver;
+                                printer_settings.Communication.CommunicationType=Neodynamic.SDK.EPLPrinter.Printing.CommunicationType.PrinterDriver;
                             }
                             
                             using (WindowsPrintJob wj = new WindowsPrintJob(printer_settings))
