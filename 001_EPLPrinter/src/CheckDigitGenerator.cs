@@ -11,7 +11,7 @@ internal sealed class CheckDigitGenerator : EncoderBase
 
     #region static strings
     private static String Start = "1234";
-    private static String ValidChars = StringTable.GetString(1869676189);
+    private static String ValidChars = StringTable.Get(1869676189);
     #endregion
 
 
@@ -145,7 +145,7 @@ internal sealed class CheckDigitGenerator : EncoderBase
     protected void AppendCheckDigits()
     {
         String checksum = String.Empty;
-        AddStringToEPLCodeBuffer(StringTable.GetString(1869666163), StringTable.GetString(1869666148));
+        AddStringToEPLCodeBuffer(StringTable.Get(1869666163), StringTable.Get(1869666148));
 
         for(int i=0;i<this.GetCode().Length; i++)
         {
@@ -199,7 +199,7 @@ internal sealed class CheckDigitGenerator : EncoderBase
             }
         }
 
-        AddStringToEPLCodeBuffer(StringTable.GetString(1869666141), StringTable.GetString(1869676369));
+        AddStringToEPLCodeBuffer(StringTable.Get(1869666141), StringTable.Get(1869676369));
 
         if(IsCodeTextVisible())
         {

@@ -783,7 +783,7 @@ internal sealed class EplPageRenderer : IDisposable {
                         int tileWidthHeight = PageBitmap.Width / 10;
                         if (tileWidthHeight <= 0)
                             tileWidthHeight = 1;
-                        using (SKBitmap tileBm = PatternFactory.CreateWatermarkTile(tileWidthHeight, tileWidthHeight, Antialias))
+                        using (SKBitmap tileBm = PatternFactory.RenderTextImage(tileWidthHeight, tileWidthHeight, Antialias))
                         using (SKShader shader = SKShader.CreateBitmap(tileBm, SKShaderTileMode.Repeat, SKShaderTileMode.Repeat, SKMatrix.MakeRotation((float)(Math.PI / 4)))) {
                             paint.Shader = shader;
 
