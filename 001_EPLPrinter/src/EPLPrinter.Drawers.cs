@@ -488,7 +488,7 @@ internal sealed class RenderContext2
                     // The plain type string selects code set 0. The other variants use the
                     // character code of their second character minus 64, so 'A' gives 1 and 'B'
                     // gives 2.
-                    drawer.SetCodeSet((ImageMode)(barcodeType == StringTable.Get(1869669730) ? 0 : (byte)barcodeType[1] - 64));
+                    drawer.SetCodeSet((Code128CharSet)(barcodeType == StringTable.Get(1869669730) ? 0 : (byte)barcodeType[1] - 64));
                     if (barcodeType != StringTable.Get(1869648303) && System.Text.RegularExpressions.Regex.IsMatch(barcodeData, StringTable.Get(1869648288)))
                     {
                         var rebuild = new System.Text.StringBuilder();

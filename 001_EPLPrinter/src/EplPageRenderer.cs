@@ -32,7 +32,7 @@ internal sealed class EplPageRenderer : IDisposable {
     internal SKColor BackgroundColor = SKColors.Transparent;
     internal SKColor TintColor = SKColors.Transparent;
     internal RenderOutputFormat OutputFormat;
-    internal RenderOutputRotation OutputRotation = RenderOutputRotation.Normal;
+    internal RenderOutputRotation OutputRotation = RenderOutputRotation.None;
     internal Encoding ContentEncoding = Encoding.GetEncoding(850);
     internal string PdfAuthor = string.Empty;
     internal string PdfCreator = string.Empty;

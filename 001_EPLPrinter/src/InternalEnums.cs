@@ -326,6 +326,12 @@ internal enum ResourceKind
     Second,
     Third,
     Fourth,
+    /// <summary>
+    /// The PDF417 drawer sets Auto when no column count is given and Manual otherwise. Auto is
+    /// First, the default 0 of an unset setting, and Manual the next value.
+    /// </summary>
+    Auto = First,
+    Manual = Second,
 }
 
 internal enum DataMatrixSize
@@ -422,4 +428,281 @@ internal enum PrinterCommandCode
     TextSpacing,
     TextTop,
     TextDirection,
+}
+
+/// <summary>
+/// Unit of the barcode renderer's sizes. Inch is 0, the default, since the drawers give
+/// every size in inches.
+/// </summary>
+internal enum MeasureUnit
+{
+    Inch,
+    Millimeter,
+}
+
+/// <summary>
+/// Bearer-bar style of a barcode. BarcodeRenderer and the drawers call the frame style Left and
+/// Center: Left widens the left margin by one bearer width and Center reserves it on both sides,
+/// which is the frame that SymbolRenderer draws for Rectangular, so both stand for it.
+/// </summary>
+internal enum LineStyle
+{
+    None,
+    Rectangular,
+    TopAndBottom,
+    Left = Rectangular,
+    Center = Rectangular,
+}
+
+/// <summary>
+/// MSI check-digit scheme. MOD11 appends two Mod10 digits and MSISOIEC a Mod11 digit
+/// followed by a Mod10 digit (CheckDigitGenerator); the drawers spell MOD10 as Mod10.
+/// </summary>
+internal enum CheckAlgorithm
+{
+    None,
+    MOD10,
+    MOD11,
+    MSISOIEC,
+    Mod10 = MOD10,
+}
+
+/// <summary>
+/// Code 128 character set. The drawers cast it from the EPL type: 0 for automatic, else
+/// the second letter of the type minus 64, so A is 1, B is 2 and C is 3.
+/// </summary>
+internal enum Code128CharSet
+{
+    Auto,
+    A,
+    B,
+    C,
+}
+
+/// <summary>
+/// EAN/UPC add-on. None is 0, which the encoders test as GetKind() != 0; the drawers and
+/// BarcodeRenderer2 spell the two add-ons TwoDigit(s) and FiveDigit(s).
+/// </summary>
+internal enum EncodingKind
+{
+    None,
+    Ean2,
+    Ean5,
+    TwoDigit = Ean2,
+    TwoDigits = Ean2,
+    FiveDigit = Ean5,
+    FiveDigits = Ean5,
+}
+
+/// <summary>
+/// Data Matrix compaction. Optimal is 0, the default, and lets the encoder pick the mode
+/// for each stretch of data; the others latch one mode for the whole symbol.
+/// </summary>
+internal enum CompactionMode
+{
+    Optimal,
+    Ascii,
+    C40,
+    Text,
+    X12,
+    Edifact,
+    Base256,
+    EccA,
+}
+
+/// <summary>
+/// PDF417 error-correction level 0 to 8. The drawers parse the name from the level number
+/// and QrCodeBuilder casts the number, so each name ends in its own value.
+/// </summary>
+internal enum ErrorCorrectionLevel
+{
+    Level0,
+    Level1,
+    Level2,
+    Level3,
+    Level4,
+    Level5,
+    Level6,
+    Level7,
+    Level8,
+}
+
+/// <summary>
+/// QR Code data mode. Auto is 0, so an unset mode lets the encoder choose per segment.
+/// </summary>
+internal enum EncodingMode
+{
+    Auto,
+    Numeric,
+    AlphaNumeric,
+    Byte,
+    Kanji,
+}
+
+/// <summary>
+/// QR Code version. Auto is 0; V1 to V40 are 1 to 40, since the encoder casts the version
+/// number to this type.
+/// </summary>
+internal enum QrVersion
+{
+    Auto,
+    V1,
+    V2,
+    V3,
+    V4,
+    V5,
+    V6,
+    V7,
+    V8,
+    V9,
+    V10,
+    V11,
+    V12,
+    V13,
+    V14,
+    V15,
+    V16,
+    V17,
+    V18,
+    V19,
+    V20,
+    V21,
+    V22,
+    V23,
+    V24,
+    V25,
+    V26,
+    V27,
+    V28,
+    V29,
+    V30,
+    V31,
+    V32,
+    V33,
+    V34,
+    V35,
+    V36,
+    V37,
+    V38,
+    V39,
+    V40,
+}
+
+/// <summary>
+/// MaxiCode mode. Each value is its mode number, which the encoder receives as an int.
+/// </summary>
+internal enum MaxiCodeMode
+{
+    Mode2 = 2,
+    Mode3 = 3,
+    Mode4 = 4,
+    Mode6 = 6,
+}
+
+/// <summary>
+/// Barcode rotation, cast from the EPL rotation 0 to 3 (clockwise). BarcodeRenderer2 calls
+/// 180 degrees UpsideDown and 270 degrees CounterClockwise.
+/// </summary>
+internal enum Orientation
+{
+    None,
+    Rotate90,
+    Rotate180,
+    Rotate270,
+    UpsideDown = Rotate180,
+    CounterClockwise = Rotate270,
+}
+
+/// <summary>
+/// Whether the watermark image is drawn below or above the barcode.
+/// </summary>
+internal enum LogoPosition
+{
+    BelowBarcode,
+    AboveBarcode,
+}
+
+internal enum ComparisonMode
+{
+    Comparison,
+}
+
+internal enum ScaleMode
+{
+    One,
+}
+
+/// <summary>
+/// UPC-E number system. ThreeOf9 (0, the default) selects the first parity table.
+/// </summary>
+internal enum UpcENumberSystem
+{
+    ThreeOf9,
+}
+
+/// <summary>
+/// ISBT 128 data-structure kind. Its value, 0 to 33, indexes the 34-entry tables of
+/// ChecksumIdentifier (also through CodeFormatter).
+/// </summary>
+internal enum IdKind
+{
+}
+
+/// <summary>
+/// ITF-14 left and right human-readable indicator.
+/// </summary>
+internal enum HriIndicator
+{
+}
+
+/// <summary>
+/// PCX header version byte, cast from the header.
+/// </summary>
+internal enum PcxVersion
+{
+}
+
+/// <summary>
+/// PCX header palette-info word, cast from the header.
+/// </summary>
+internal enum PaletteInfo
+{
+}
+
+// Barcode settings that BarcodeRenderer2 hands on to BarcodeRenderer and that no code names a value
+// of: only the type is used, and its default 0.
+internal enum SymbolOption
+{
+}
+
+internal enum SymbolStyle
+{
+}
+
+internal enum FrameStyle
+{
+}
+
+internal enum HorizontalAlign
+{
+}
+
+internal enum VerticalAlign
+{
+}
+
+internal enum TextEffect
+{
+}
+
+internal enum ExtraOption
+{
+}
+
+internal enum RenderOptions
+{
+}
+
+internal enum TextAlignment
+{
 }

@@ -16,7 +16,7 @@ internal sealed class PhoneFormat : BarcodeWriter
     private Hashtable evenPatterns;
 
     private string compressedCode;
-    private CodeSet codeSet;
+    private UpcENumberSystem codeSet;
     private static readonly string validationPattern = StringTable.bad(1869676189);
     /// <summary>
     /// Render reads this as follows: 0 draws no supplement, 1 tries PatternGenerator first, and 2
@@ -32,10 +32,10 @@ internal sealed class PhoneFormat : BarcodeWriter
 
         // ThreeOf9 makes Render pick its parity string from firstParityTable. Any other code set
         // uses secondParityTable.
-        codeSet = CodeSet.ThreeOf9;
+        codeSet = UpcENumberSystem.ThreeOf9;
     }
-    public CodeSet GetSource() => codeSet;
-    public void SetSource(CodeSet value)
+    public UpcENumberSystem GetSource() => codeSet;
+    public void SetSource(UpcENumberSystem value)
     {
         codeSet = value;
     }
@@ -175,7 +175,7 @@ internal sealed class PhoneFormat : BarcodeWriter
         // six characters.
         StringBuilder pattern = new StringBuilder();
 
-        if (codeSet == CodeSet.ThreeOf9)
+        if (codeSet == UpcENumberSystem.ThreeOf9)
             pattern.Append(firstParityTable[controlDigit]);
         else
             pattern.Append(secondParityTable[controlDigit]);

@@ -21,22 +21,22 @@ internal sealed class PrimaryHeaderNode : PairedKeyGenerator
         throw new PrinterException(11000);
     }
 
-    public HeaderNode GetPrimaryHeader()
+    public HriIndicator GetPrimaryHeader()
     {
         return this.primaryHeader;
     }
 
-    public void SetPrimaryHeader(HeaderNode a)
+    public void SetPrimaryHeader(HriIndicator a)
     {
         this.primaryHeader = a;
     }
 
-    public HeaderNode GetSecondaryHeader()
+    public HriIndicator GetSecondaryHeader()
     {
         return this.secondaryHeader;
     }
 
-    public void SetSecondaryHeader(HeaderNode a)
+    public void SetSecondaryHeader(HriIndicator a)
     {
         this.secondaryHeader = a;
     }
@@ -83,7 +83,7 @@ internal sealed class PrimaryHeaderNode : PairedKeyGenerator
         }
     }
 
-    private HeaderNode primaryHeader;
+    private HriIndicator primaryHeader;
 
-    private HeaderNode secondaryHeader;
+    private HriIndicator secondaryHeader;
 }

@@ -219,7 +219,7 @@ internal sealed class ProductKey : BarcodeWriter
 
         __GetBounds().SetScale(__GetCurrentX());
 
-        if (GetKind() != CaptionKind.None)
+        if (GetKind() != EncodingKind.None)
         {
             Encode(GetCaption());
         }

@@ -30,12 +30,12 @@ internal sealed class SegmentEncoder : Barcode
 
             v = dpc(length);
 
-            if (v == RectangularMatrixSize.V0)
+            if (v == RectangularMatrixSize.Auto)
                 throw new PrinterException(15000);
             
             // A size set by the caller is kept only if it is at least as large as the smallest
             // size that fits. A smaller one throws rather than truncating.
-            if (doz == RectangularMatrixSize.V0)
+            if (doz == RectangularMatrixSize.Auto)
                 doz = v;
             else if (doz < v)
                 throw new PrinterException(15000);

@@ -3,7 +3,7 @@ internal sealed class TextNode : ValueHolderBase
     public TextNode()
     {
         this.SetHasChecksum(true);
-        this.wb(ImageMode.Text);
+        this.wb(Code128CharSet.C);
     }
 
     public override string get_Identifier()
