@@ -14,6 +14,8 @@ internal static class AppStartup
     {
         Application.EnableVisualStyles();
         Application.SetCompatibleTextRenderingDefault(false);
+#if NETCOREAPP3_0_OR_GREATER // net48 has no SetHighDpiMode; there DPI awareness comes from the manifest or app.config
         Application.SetHighDpiMode(HighDpiMode.SystemAware);
+#endif
     }
 }
