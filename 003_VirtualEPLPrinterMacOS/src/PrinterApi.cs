@@ -81,7 +81,7 @@ internal sealed class PrinterApi
 
     private static void WritePage(PrintRequest a_request, string a_body)
     {
-        a_request.WriteText("<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>" + Html(Program.AppName) + "</title></head><body><h1>"
+        a_request.WriteLine("<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>" + Html(Program.AppName) + "</title></head><body><h1>"
             + Html(Program.AppName) + "</h1>" + a_body + "</body></html>");
     }
 
