@@ -24,8 +24,9 @@ namespace Neodynamic.SDK.EPLPrinter
                 try
                 {
                     // The stream is not disposed here, because Skia may read from it for as long
-                    // as the typeface is in use.
-                    if (!this.typefaces.TryAdd(name, SKTypeface.FromStream(new MemoryStream(data), 0)))
+                    // as the typeface is in use. Bytes Skia cannot read (FromStream gives null)
+                    // get the default typeface.
+                    if (!this.typefaces.TryAdd(name, SKTypeface.FromStream(new MemoryStream(data), 0) ?? SKTypeface.Default))
                     {
                         throw new ArgumentException("Specified typeface '" + name + "' could not be added.");
                     }
