@@ -29,7 +29,7 @@ internal sealed class BarcodeRenderer
     TextAlignment textAlignment;
 
     /// <summary>
-    /// Sizes here are in the units that ByteConverter2.ConvertUnit converts from. Render converts
+    /// Sizes here are in the units that ByteConverter2.ToInches converts from. Render converts
     /// every length through GetUnit() before handing it to an encoder.
     /// </summary>
     public BarcodeRenderer()
@@ -3163,7 +3163,7 @@ internal sealed class BarcodeRenderer
             encoder = new Code39Encoder();
 
             // Baseline value. Symbologies with left bearer bars widen it further below.
-            this.secondaryBarWidth = ByteConverter2.ConvertUnit(this.GetUnit(), this.GetQuietZoneWidth());
+            this.secondaryBarWidth = ByteConverter2.ToInches(this.GetUnit(), this.GetQuietZoneWidth());
 
             // Reset on every call. Only the EAN/UPC branches set it again.
             this.hasAltText = false;
@@ -3193,9 +3193,9 @@ internal sealed class BarcodeRenderer
                     ((CheckedCode)(encoder)).SetSecondaryGroup(this.GetSecondaryQuadrant());
 
                     encoder.SetAddChecksum(this.GetAddChecksum());
-                    encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
                     encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
                     encoder.SetCode(this.GetCode());
                     break;
 
@@ -3205,9 +3205,9 @@ internal sealed class BarcodeRenderer
                     encoder.SetAddChecksum(this.GetAddChecksum());
 
                     ((CheckDigitCalculator)(encoder)).AppendSecondCheck = this.GetAppendSecondCheck();
-                    encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
                     encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
                     encoder.SetCode(this.GetCode());
                     break;
 
@@ -3252,23 +3252,23 @@ internal sealed class BarcodeRenderer
                                 && (this.GetBearerBarWidth() > 0)))
                     {
                         this.hasBearerBars = true;
-                        encoder.SetBarHeight((ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ConvertUnit(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
+                        encoder.SetBarHeight((ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
                     }
 
                     else
                     {
-                        encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                        encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
                     }
 
                     encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
                     // Left-style bearer bars also push the symbol sideways by one bearer width on
                     // top of the quiet zone. For example, 0.10 + 0.05 gives 0.15 before
                     // conversion.
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
                     {
-                        this.secondaryBarWidth = (ByteConverter2.ConvertUnit(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBearerBarWidth()));
+                        this.secondaryBarWidth = (ByteConverter2.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
                     }
 
                     encoder.SetCode(this.GetCode());
@@ -3288,22 +3288,22 @@ internal sealed class BarcodeRenderer
                                 && (this.GetBearerBarWidth() > 0)))
                     {
                         this.hasBearerBars = true;
-                        encoder.SetBarHeight((ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ConvertUnit(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
+                        encoder.SetBarHeight((ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
                     }
 
                     else
                     {
-                        encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                        encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
                     }
 
                     encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
                     encoder.SetCode(this.GetCode());
 
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
                     {
-                        this.secondaryBarWidth = (ByteConverter2.ConvertUnit(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBearerBarWidth()));
+                        this.secondaryBarWidth = (ByteConverter2.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
                     }
 
                     break;
@@ -3316,21 +3316,21 @@ internal sealed class BarcodeRenderer
                                 && (this.GetBearerBarWidth() > 0)))
                     {
                         this.hasBearerBars = true;
-                        encoder.SetBarHeight((ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ConvertUnit(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
+                        encoder.SetBarHeight((ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
                     }
 
                     else
                     {
-                        encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                        encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
                     }
 
                     encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
                     encoder.SetCode(this.GetCode());
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
                     {
-                        this.secondaryBarWidth = (ByteConverter2.ConvertUnit(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBearerBarWidth()));
+                        this.secondaryBarWidth = (ByteConverter2.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
                     }
 
                     break;
@@ -3346,7 +3346,7 @@ internal sealed class BarcodeRenderer
 
                     ((DataMatrixEncoder)(encoder)).SetShape(this.GetDataMatrixSize());
 
-                    ((DataMatrixEncoder)(encoder)).SetModuleSize(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetDataMatrixModuleSize()));
+                    ((DataMatrixEncoder)(encoder)).SetModuleSize(ByteConverter2.ToInches(this.GetUnit(), this.GetDataMatrixModuleSize()));
 
                     ((DataMatrixEncoder)(encoder)).SetEscapeEnabled(this.GetDataMatrixEscapeEnabled());
 
@@ -3383,9 +3383,9 @@ internal sealed class BarcodeRenderer
 
                     ((Ean13Encoder)(encoder)).SetKind(this.GetEanEncodingKind());
 
-                    ((Ean13Encoder)(encoder)).SetGapWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetEanGapWidth()));
+                    ((Ean13Encoder)(encoder)).SetGapWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetEanGapWidth()));
 
-                    ((Ean13Encoder)(encoder)).SetQuietZone(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetEanQuietZone()));
+                    ((Ean13Encoder)(encoder)).SetQuietZone(ByteConverter2.ToInches(this.GetUnit(), this.GetEanQuietZone()));
 
                     ((Ean13Encoder)(encoder)).SetCaption(this.GetEanCaption());
 
@@ -3393,11 +3393,11 @@ internal sealed class BarcodeRenderer
 
                     ((Ean13Encoder)(encoder)).SetShowText(this.GetGs1Enabled());
 
-                    encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
 
                     encoder.SetBarRatio(this.GetBarRatio());
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     // These validity checks run after sizes are set but before SetCode, so an
                     // invalid code throws PrinterException(11000) and never reaches the encoder.
@@ -3470,9 +3470,9 @@ internal sealed class BarcodeRenderer
 
                     ((Ean8Encoder)(encoder)).SetKind(this.GetEanEncodingKind());
 
-                    ((Ean8Encoder)(encoder)).SetGapWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetEanGapWidth()));
+                    ((Ean8Encoder)(encoder)).SetGapWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetEanGapWidth()));
 
-                    ((Ean8Encoder)(encoder)).SetQuietZone(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetEanQuietZone()));
+                    ((Ean8Encoder)(encoder)).SetQuietZone(ByteConverter2.ToInches(this.GetUnit(), this.GetEanQuietZone()));
 
                     ((Ean8Encoder)(encoder)).SetCaption(this.GetEanCaption());
 
@@ -3480,11 +3480,11 @@ internal sealed class BarcodeRenderer
 
                     ((Ean8Encoder)(encoder)).SetShowText(this.GetGs1Enabled());
 
-                    encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
 
                     encoder.SetBarRatio(this.GetBarRatio());
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     // Jan8 is checked with the same two-prefix test as Jan13.
                     if (((this.GetSymbology() == BarcodeSymbology.Jan8)
@@ -3529,20 +3529,20 @@ internal sealed class BarcodeRenderer
                                 && (this.GetBearerBarWidth() > 0)))
                     {
                         this.hasBearerBars = true;
-                        encoder.SetBarHeight((ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ConvertUnit(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
+                        encoder.SetBarHeight((ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
                     }
 
                     else
                     {
-                        encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                        encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
                     }
 
                     encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
                     {
-                        this.secondaryBarWidth = (ByteConverter2.ConvertUnit(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBearerBarWidth()));
+                        this.secondaryBarWidth = (ByteConverter2.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
                     }
 
                     encoder.SetCode(this.GetCode());
@@ -3557,20 +3557,20 @@ internal sealed class BarcodeRenderer
                                 && (this.GetBearerBarWidth() > 0)))
                     {
                         this.hasBearerBars = true;
-                        encoder.SetBarHeight((ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ConvertUnit(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
+                        encoder.SetBarHeight((ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
                     }
 
                     else
                     {
-                        encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                        encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
                     }
 
                     encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
                     {
-                        this.secondaryBarWidth = (ByteConverter2.ConvertUnit(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBearerBarWidth()));
+                        this.secondaryBarWidth = (ByteConverter2.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
                     }
 
                     encoder.SetCode(this.GetCode());
@@ -3622,21 +3622,21 @@ internal sealed class BarcodeRenderer
                                 && (this.GetBearerBarWidth() > 0)))
                     {
                         this.hasBearerBars = true;
-                        encoder.SetBarHeight((ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ConvertUnit(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
+                        encoder.SetBarHeight((ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
                     }
 
                     else
                     {
-                        encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                        encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
                     }
 
                     encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
                     {
-                        this.secondaryBarWidth = (ByteConverter2.ConvertUnit(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBearerBarWidth()));
+                        this.secondaryBarWidth = (ByteConverter2.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
                     }
 
                     // Sack and tray codes must match their own fixed patterns, checked just before
@@ -3659,9 +3659,9 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.Msi:
                     encoder = new CheckDigitGenerator();
                     encoder.SetAddChecksum(this.GetAddChecksum());
-                    encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
                     encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
                     // The check mode is set after SetCode. The encoder is only asked to encode
                     // later, in Encode().
                     encoder.SetCode(this.GetCode());
@@ -3696,9 +3696,9 @@ internal sealed class BarcodeRenderer
 
                     ((LookupTables)(encoder)).SetAspectRatio(this.GetPdf417AspectRatio());
                     ((LookupTables)(encoder)).SetEncodingName(this.GetPdf417EncodingName());
-                    encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
                     encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
                     encoder.SetCode(this.GetCode());
                     break;
 
@@ -3710,9 +3710,9 @@ internal sealed class BarcodeRenderer
                     ((Barcode)(encoder)).SetSegmentCount(this.GetMacroPdfSegmentCount());
                     ((Barcode)(encoder)).SetFileId(this.GetMacroPdfFileId());
                     ((Barcode)(encoder)).SetEncodingName(this.GetPdf417EncodingName());
-                    encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
                     encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
                     encoder.SetCode(this.GetCode());
                     break;
 
@@ -3729,12 +3729,12 @@ internal sealed class BarcodeRenderer
 
                     encoder.SetAddChecksum(this.GetAddChecksum());
 
-                    ((PostnetEncoder)(encoder)).SetTallBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetPostalTallBarHeight()));
+                    ((PostnetEncoder)(encoder)).SetTallBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetPostalTallBarHeight()));
 
-                    ((PostnetEncoder)(encoder)).SetShortBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetPostalShortBarHeight()));
+                    ((PostnetEncoder)(encoder)).SetShortBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetPostalShortBarHeight()));
                     // Postal bars take their heights from the tall/short settings. The common bar
                     // height is not passed here.
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
                     encoder.SetBarRatio(this.GetBarRatio());
                     encoder.SetCode(this.GetCode());
                     break;
@@ -3748,9 +3748,9 @@ internal sealed class BarcodeRenderer
 
                     ((ToneSequence)(encoder)).SetKind(this.GetEanEncodingKind());
 
-                    ((ToneSequence)(encoder)).SetGapWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetEanGapWidth()));
+                    ((ToneSequence)(encoder)).SetGapWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetEanGapWidth()));
 
-                    ((ToneSequence)(encoder)).SetQuietZone(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetEanQuietZone()));
+                    ((ToneSequence)(encoder)).SetQuietZone(ByteConverter2.ToInches(this.GetUnit(), this.GetEanQuietZone()));
 
                     ((ToneSequence)(encoder)).SetCaption(this.GetEanCaption());
 
@@ -3758,11 +3758,11 @@ internal sealed class BarcodeRenderer
 
                     ((ToneSequence)(encoder)).SetShowText(this.GetGs1Enabled());
 
-                    encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
 
                     encoder.SetBarRatio(this.GetBarRatio());
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetCode(this.GetCode());
 
@@ -3792,9 +3792,9 @@ internal sealed class BarcodeRenderer
 
                     ((PhoneFormat)(encoder)).SetKind(this.GetEanEncodingKind());
 
-                    ((PhoneFormat)(encoder)).SetGapWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetEanGapWidth()));
+                    ((PhoneFormat)(encoder)).SetGapWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetEanGapWidth()));
 
-                    ((PhoneFormat)(encoder)).SetQuietZone(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetEanQuietZone()));
+                    ((PhoneFormat)(encoder)).SetQuietZone(ByteConverter2.ToInches(this.GetUnit(), this.GetEanQuietZone()));
 
                     ((PhoneFormat)(encoder)).SetCaption(this.GetEanCaption());
 
@@ -3804,11 +3804,11 @@ internal sealed class BarcodeRenderer
 
                     ((PhoneFormat)(encoder)).SetShowText(this.GetGs1Enabled());
 
-                    encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
 
                     encoder.SetBarRatio(this.GetBarRatio());
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetCode(this.GetCode());
 
@@ -3898,21 +3898,21 @@ internal sealed class BarcodeRenderer
                                 && (this.GetBearerBarWidth() > 0)))
                     {
                         this.hasBearerBars = true;
-                        encoder.SetBarHeight((ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ConvertUnit(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
+                        encoder.SetBarHeight((ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
                     }
 
                     else
                     {
-                        encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                        encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
                     }
 
                     encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
                     {
-                        this.secondaryBarWidth = (ByteConverter2.ConvertUnit(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBearerBarWidth()));
+                        this.secondaryBarWidth = (ByteConverter2.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
                     }
 
                     // SSCC-18 codes must match a fixed pattern, and then the mod-10 digit of the
@@ -3976,11 +3976,11 @@ internal sealed class BarcodeRenderer
                     // The common bar sizes are not passed.
                     encoder = new ProductKeyValidator();
 
-                    ((ProductKeyValidator)(encoder)).SetBarPitch(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetImbBarPitch()));
+                    ((ProductKeyValidator)(encoder)).SetBarPitch(ByteConverter2.ToInches(this.GetUnit(), this.GetImbBarPitch()));
 
-                    ((ProductKeyValidator)(encoder)).SetFullBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetImbFullBarHeight()));
+                    ((ProductKeyValidator)(encoder)).SetFullBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetImbFullBarHeight()));
 
-                    ((ProductKeyValidator)(encoder)).SetTrackerWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetImbTrackerWidth()));
+                    ((ProductKeyValidator)(encoder)).SetTrackerWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetImbTrackerWidth()));
 
                     encoder.SetCode(this.GetCode());
                     break;
@@ -3996,7 +3996,7 @@ internal sealed class BarcodeRenderer
 
                     ((QrCodeEncoder)(encoder)).SetErrorCorrectionLevel(this.GetQrErrorCorrection());
 
-                    ((QrCodeEncoder)(encoder)).SetModuleSize(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetQrModuleSize()));
+                    ((QrCodeEncoder)(encoder)).SetModuleSize(ByteConverter2.ToInches(this.GetUnit(), this.GetQrModuleSize()));
 
                     ((QrCodeEncoder)(encoder)).SetEncodingName(this.GetQrEncodingName());
 
@@ -4016,7 +4016,7 @@ internal sealed class BarcodeRenderer
 
                     ((QrCodeWriter)(encoder)).SetMaskPattern(this.GetAztecMaskPattern());
 
-                    ((QrCodeWriter)(encoder)).SetModuleSize(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetAztecModuleSize()));
+                    ((QrCodeWriter)(encoder)).SetModuleSize(ByteConverter2.ToInches(this.GetUnit(), this.GetAztecModuleSize()));
 
                     ((QrCodeWriter)(encoder)).SetEncodingName(this.GetAztecEncodingName());
 
@@ -4031,9 +4031,9 @@ internal sealed class BarcodeRenderer
                     // otherwise.
                     encoder = new EanUpcAddOnEncoder(this.GetSymbology() == BarcodeSymbology.EanUpcAddOn2 ? 2 : 5);
                     ((EanUpcAddOnEncoder)(encoder)).SetExtended(this.GetEanExtended());
-                    encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
                     encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetCode(this.GetCode());
                     break;
@@ -4075,9 +4075,9 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.Rss14TruncatedCCB:
                     encoder = new DataBarEncoder();
 
-                    encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetBarRatio(this.GetBarRatio());
 
@@ -4127,7 +4127,7 @@ internal sealed class BarcodeRenderer
                     // are passed.
                     encoder = new DataBarStackedEncoder();
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetBarRatio(this.GetBarRatio());
 
@@ -4169,9 +4169,9 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.Rss14StackedOmnidirectionalCCB:
                     encoder = new DataBarStackedOmniEncoder();
 
-                    encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetBarRatio(this.GetBarRatio());
 
@@ -4207,9 +4207,9 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.RssLimitedCCB:
                     encoder = new DataBarLimitedEncoder();
 
-                    encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetBarRatio(this.GetBarRatio());
 
@@ -4243,9 +4243,9 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.RssExpandedCCB:
                     encoder = new DataBarExpandedEncoder();
 
-                    encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetBarRatio(this.GetBarRatio());
 
@@ -4279,9 +4279,9 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.RssExpandedStackedCCB:
                     encoder = new DataBarExpandedStackedEncoder();
 
-                    encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetBarRatio(this.GetBarRatio());
 
@@ -4334,7 +4334,7 @@ internal sealed class BarcodeRenderer
 
                     ((MicroQrCodeEncoder)(encoder)).SetErrorCorrectionLevel(this.GetQrErrorCorrection());
 
-                    ((MicroQrCodeEncoder)(encoder)).SetModuleSize(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetQrModuleSize()));
+                    ((MicroQrCodeEncoder)(encoder)).SetModuleSize(ByteConverter2.ToInches(this.GetUnit(), this.GetQrModuleSize()));
 
                     ((MicroQrCodeEncoder)(encoder)).SetEncodingName(this.GetQrEncodingName());
 
@@ -4352,20 +4352,20 @@ internal sealed class BarcodeRenderer
                                 && (this.GetBearerBarWidth() > 0)))
                     {
                         this.hasBearerBars = true;
-                        encoder.SetBarHeight((ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ConvertUnit(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
+                        encoder.SetBarHeight((ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
                     }
 
                     else
                     {
-                        encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                        encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
                     }
 
                     encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
                     {
-                        this.secondaryBarWidth = (ByteConverter2.ConvertUnit(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBearerBarWidth()));
+                        this.secondaryBarWidth = (ByteConverter2.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
                     }
 
                     encoder.SetCode(this.GetCode());
@@ -4378,7 +4378,7 @@ internal sealed class BarcodeRenderer
 
                     ((Gs1DataMatrixEncoder)(encoder)).SetShape(this.GetDataMatrixSize());
 
-                    ((Gs1DataMatrixEncoder)(encoder)).SetModuleSize(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetDataMatrixModuleSize()));
+                    ((Gs1DataMatrixEncoder)(encoder)).SetModuleSize(ByteConverter2.ToInches(this.GetUnit(), this.GetDataMatrixModuleSize()));
 
                     ((Gs1DataMatrixEncoder)(encoder)).SetSecondaryIndex(this.GetDataMatrixSecondaryIndex());
 
@@ -4401,7 +4401,7 @@ internal sealed class BarcodeRenderer
 
                     ((Gs1QrCodeEncoder)(encoder)).SetErrorCorrectionLevel(this.GetQrErrorCorrection());
 
-                    ((Gs1QrCodeEncoder)(encoder)).SetModuleSize(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetQrModuleSize()));
+                    ((Gs1QrCodeEncoder)(encoder)).SetModuleSize(ByteConverter2.ToInches(this.GetUnit(), this.GetQrModuleSize()));
 
                     ((Gs1QrCodeEncoder)(encoder)).SetEncodingName(this.GetQrEncodingName());
 
@@ -4417,7 +4417,7 @@ internal sealed class BarcodeRenderer
 
                     ((CodeFormatter)(encoder)).SetShape(this.GetDataMatrixSize());
 
-                    ((CodeFormatter)(encoder)).SetModuleSize(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetDataMatrixModuleSize()));
+                    ((CodeFormatter)(encoder)).SetModuleSize(ByteConverter2.ToInches(this.GetUnit(), this.GetDataMatrixModuleSize()));
 
                     ((CodeFormatter)(encoder)).SetSecondaryIndex(this.GetDataMatrixSecondaryIndex());
 
@@ -4441,21 +4441,21 @@ internal sealed class BarcodeRenderer
                                 && (this.GetBearerBarWidth() > 0)))
                     {
                         this.hasBearerBars = true;
-                        encoder.SetBarHeight((ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ConvertUnit(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
+                        encoder.SetBarHeight((ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
                     }
 
                     else
                     {
-                        encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                        encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
                     }
 
                     encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
                     {
-                        this.secondaryBarWidth = (ByteConverter2.ConvertUnit(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBearerBarWidth()));
+                        this.secondaryBarWidth = (ByteConverter2.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
                     }
 
                     encoder.SetCode(this.GetCode());
@@ -4468,7 +4468,7 @@ internal sealed class BarcodeRenderer
 
                     ((Gs1AztecEncoder)(encoder)).SetEccPercent(this.GetAztecEccPercent());
 
-                    ((Gs1AztecEncoder)(encoder)).SetModuleSize(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetAztecModuleSize()));
+                    ((Gs1AztecEncoder)(encoder)).SetModuleSize(ByteConverter2.ToInches(this.GetUnit(), this.GetAztecModuleSize()));
 
                     ((Gs1AztecEncoder)(encoder)).SetEncodingName(this.GetAztecEncodingName());
 
@@ -4482,11 +4482,11 @@ internal sealed class BarcodeRenderer
 
                     encoder.SetAddChecksum(this.GetAddChecksum());
 
-                    encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
 
                     encoder.SetBarRatio(this.GetBarRatio());
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetCode(this.GetCode());
                     break;
@@ -4494,11 +4494,11 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.Code49:
                     encoder = new Pdf417Barcode();
 
-                    encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
 
                     encoder.SetBarRatio(this.GetBarRatio());
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetCode(this.GetCode());
                     break;
@@ -4506,11 +4506,11 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.CodablockF:
                     encoder = new CodablockFEncoder();
 
-                    encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
 
                     encoder.SetBarRatio(this.GetBarRatio());
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetCode(this.GetCode());
                     break;
@@ -4518,15 +4518,15 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.Tlc39:
                     encoder = new Tlc39Encoder();
 
-                    ((Tlc39Encoder)(encoder)).SetMicroPdfModuleWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetTlcNarrowWidth()));
+                    ((Tlc39Encoder)(encoder)).SetMicroPdfModuleWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetTlcNarrowWidth()));
 
-                    ((Tlc39Encoder)(encoder)).SetMicroPdfRowHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetTlcRowHeight()));
+                    ((Tlc39Encoder)(encoder)).SetMicroPdfRowHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetTlcRowHeight()));
 
-                    encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
 
                     encoder.SetBarRatio(this.GetBarRatio());
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetBarWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetCode(this.GetCode());
                     break;
@@ -4545,9 +4545,9 @@ internal sealed class BarcodeRenderer
 
             encoder.SetAutoTextPosition(this.GetAutoTextPosition());
 
-            encoder.SetTextMargin(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetTextMargin()));
+            encoder.SetTextMargin(ByteConverter2.ToInches(this.GetUnit(), this.GetTextMargin()));
 
-            encoder.SetBarWidthAdjustment(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidthAdjustment()));
+            encoder.SetBarWidthAdjustment(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidthAdjustment()));
 
             // Encoding happens only after every setting is in place. Setters called on the encoder
             // afterwards would not change this result.

@@ -530,13 +530,13 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
             {
                 barHeightMm = 21.3;
             }
-            double module = ByteConverter2.edq(MeasureUnit.Millimeter, 0.33, GetUnit());
-            double barHeight = ByteConverter2.edq(MeasureUnit.Millimeter, barHeightMm, GetUnit());
+            double module = ByteConverter2.ConvertUnits(MeasureUnit.Millimeter, 0.33, GetUnit());
+            double barHeight = ByteConverter2.ConvertUnits(MeasureUnit.Millimeter, barHeightMm, GetUnit());
             double contentHeight = barHeight + 5d * module;
             double gap = module * 11d;
             // The line width is xDimension / 10 inch. It is applied only when a line is already
             // present.
-            double lineWidth = ByteConverter2.edq(MeasureUnit.Inch, xDimension / 10f, GetUnit());
+            double lineWidth = ByteConverter2.ConvertUnits(MeasureUnit.Inch, xDimension / 10f, GetUnit());
             SetSpacing(module * xDimension);
             SetBarWidth(barHeight * xDimension);
             SetContentHeight(contentHeight * xDimension);
@@ -831,7 +831,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                 }
                 // Spacing is set to exactly one printer dot, 1/currentDpi inch, in the symbol
                 // unit. At 203 dpi that is about 0.00493 in, or 0.125 mm.
-                barcode.ety(ByteConverter2.edq(MeasureUnit.Inch, 1d / currentDpi, barcode.esz()));
+                barcode.ety(ByteConverter2.ConvertUnits(MeasureUnit.Inch, 1d / currentDpi, barcode.esz()));
 
                 // These seven lengths start from one dot. They are rescaled later by the smaller
                 // of the two fit factors.
@@ -853,7 +853,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                 barcode.Render();
 
                 // The real part of this size is compared with widths and the imaginary part with
-                // heights below. Both are compared against edp results.
+                // heights below. Both are compared against ToInches results.
                 Complex matrix = barcode.esv().dyz();
 
                 double extra = 0.0;
@@ -861,7 +861,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                 // height. With centred text, the same amount is also reserved horizontally.
                 if (barcode.eqm)
                 {
-                    matrix.SetImaginary(matrix.GetImaginary() - ByteConverter2.edp(barcode.esz(), barcode.evn() * 2d));
+                    matrix.SetImaginary(matrix.GetImaginary() - ByteConverter2.ToInches(barcode.esz(), barcode.evn() * 2d));
                     if (GetTextAlignment() == LineStyle.Center) extra = barcode.evn() * 2d;
                 }
 
@@ -869,7 +869,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                 // Width minus gap on both sides, the centred-text reserve, left and right padding,
                 // and line width on both sides. Example: width 2, gap 0.1, no padding or line,
                 // measured 0.9 gives (2 - 0.2) / 0.9 = 2.
-                double resizeFR = ByteConverter2.edp(barcode.esz(), barcode.euv() - barcode.eud() * 2d - extra - barcode.etb().GetLeft() - barcode.etb().GetRight() - barcode.eul() * 2d) / matrix.GetReal();
+                double resizeFR = ByteConverter2.ToInches(barcode.esz(), barcode.euv() - barcode.eud() * 2d - extra - barcode.etb().GetLeft() - barcode.etb().GetRight() - barcode.eul() * 2d) / matrix.GetReal();
                 // A zero or negative factor means the fixed parts alone exceed the width. This
                 // throws PrinterException 17000 before any value has been scaled.
                 if (resizeFR <= 0d) throw new PrinterException(17000, StringTable.bad(1869667195));
@@ -883,7 +883,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                 barcode.eym(barcode.eyl() * resizeFR);
 
                 // The wrap width for text measurement leaves out the gap unless IsInverse is set.
-                float availableWidth = (float)GetWidth() - (IsInverse() ? 0f : (float)ByteConverter2.edp(GetUnit(), GetGap()));
+                float availableWidth = (float)GetWidth() - (IsInverse() ? 0f : (float)ByteConverter2.ToInches(GetUnit(), GetGap()));
 
                 double headerHeight = 0d;
                 // The header is measured only when it is non-empty; otherwise it takes no height.
@@ -892,9 +892,9 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                     SkiaSharp.SKSize headerSize = painter.MeasureTextInches(barcode.etj(), GetLabelTypeface(), GetLabelSize(), IsHumanReadable(), availableWidth);
                     headerHeight = headerSize.Height;
                 }
-                // Text is measured in inches and edq converts it into the symbol unit, so every
+                // Text is measured in inches and ConvertUnits converts it into the symbol unit, so every
                 // term in the height formulas shares one unit.
-                headerHeight = ByteConverter2.edq(MeasureUnit.Inch, headerHeight, barcode.esz());
+                headerHeight = ByteConverter2.ConvertUnits(MeasureUnit.Inch, headerHeight, barcode.esz());
 
                 double textHeight = 0d;
                 if (barcode.euf())
@@ -911,12 +911,12 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                         textHeight = textSize.Height;
                     }
                 }
-                textHeight = ByteConverter2.edq(MeasureUnit.Inch, textHeight, barcode.esz());
+                textHeight = ByteConverter2.ConvertUnits(MeasureUnit.Inch, textHeight, barcode.esz());
 
                 // Vertical fit factor: usable height divided by measured height. Usable height is
                 // TotalHeight minus eur, line spacing, header, text, top and bottom padding, and
                 // line width on both sides.
-                double resizeFRH = ByteConverter2.edp(barcode.esz(), barcode.eux() - barcode.eur() - barcode.eut() - headerHeight - textHeight - barcode.etb().GetTop() - barcode.etb().GetBottom() - barcode.eul() * 2d) / matrix.GetImaginary();
+                double resizeFRH = ByteConverter2.ToInches(barcode.esz(), barcode.eux() - barcode.eur() - barcode.eut() - headerHeight - textHeight - barcode.etb().GetTop() - barcode.etb().GetBottom() - barcode.eul() * 2d) / matrix.GetImaginary();
                 // The content-height-to-bar-width difference is captured before any bar width
                 // changes, so content height can later be rebuilt with the same offset.
                 double heightDelta = barcode.evf() - barcode.etv();
@@ -1038,7 +1038,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                         barcode.evg(barcode.etv() + heightDelta);
                         // Bars thinner than one printer dot cannot be printed, so they throw even
                         // when positive.
-                        if (ByteConverter2.edp(barcode.esz(), barcode.etv()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869667153));
+                        if (ByteConverter2.ToInches(barcode.esz(), barcode.etv()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869667153));
                         if (barcode.etv() <= 0d) throw new PrinterException(17000, StringTable.bad(1869667153));
                     }
                     else if (barcode.evz() == BarcodeSymbology.Code16k)
@@ -1049,7 +1049,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                         // row.
                         double rows16k = (int)barcode.fbx()[StringTable.bad(1869667043)];
                         barcode.etw((barcode.eux() - barcode.eur() - barcode.eut() - barcode.evn() * (rows16k + 1d) - headerHeight - textHeight - barcode.etb().GetTop() - barcode.etb().GetBottom() - barcode.eul() * 2d) / rows16k);
-                        if (ByteConverter2.edp(barcode.esz(), barcode.etv()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869667153));
+                        if (ByteConverter2.ToInches(barcode.esz(), barcode.etv()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869667153));
                         if (barcode.etv() <= 0d) throw new PrinterException(17000, StringTable.bad(1869667153));
                     }
                 }
@@ -1067,22 +1067,22 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                 {
                     // MaxiCode is not rescaled; the box must be at least its measured size in both
                     // directions.
-                    if (ByteConverter2.edp(barcode.esz(), barcode.euv()) < matrix.GetReal() || ByteConverter2.edp(barcode.esz(), barcode.eux()) < matrix.GetImaginary())
+                    if (ByteConverter2.ToInches(barcode.esz(), barcode.euv()) < matrix.GetReal() || ByteConverter2.ToInches(barcode.esz(), barcode.eux()) < matrix.GetImaginary())
                     {
                         throw new PrinterException(17000, StringTable.bad(1869666986));
                     }
                 }
                 else if (barcode.evz() == BarcodeSymbology.Postnet || barcode.evz() == BarcodeSymbology.Planet)
                 {
-                    if (ByteConverter2.edp(barcode.esz(), barcode.evb()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869666986));
+                    if (ByteConverter2.ToInches(barcode.esz(), barcode.evb()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869666986));
                 }
                 else if (barcode.evz() == BarcodeSymbology.AustraliaPost || barcode.evz() == BarcodeSymbology.JapanPost || barcode.evz() == BarcodeSymbology.RoyalMail || barcode.evz() == BarcodeSymbology.RoyalTpgPostKix || barcode.evz() == BarcodeSymbology.SingaporePost || barcode.evz() == BarcodeSymbology.UspsIntelligentMail || barcode.evz() == BarcodeSymbology.UspsOneCode4CB)
                 {
-                    if (ByteConverter2.edp(barcode.esz(), barcode.exl()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869666986));
+                    if (ByteConverter2.ToInches(barcode.esz(), barcode.exl()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869666986));
                 }
 
                 // Whatever the symbology, the final spacing must be at least one printer dot.
-                if (ByteConverter2.edp(barcode.esz(), barcode.etx()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869666986));
+                if (ByteConverter2.ToInches(barcode.esz(), barcode.etx()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869666986));
             }
             // Render runs on every path inside esx, and esy(false) is reached only when Render
             // does not throw.
@@ -1100,21 +1100,21 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
         ImageHeight = 0;
 
         // The gap is counted on both sides. It is subtracted only when a label size is given.
-        float BorderWidth = (float)ByteConverter2.edp(barcode.esz(), barcode.eud()) * 2f;
+        float BorderWidth = (float)ByteConverter2.ToInches(barcode.esz(), barcode.eud()) * 2f;
 
         SkiaSharp.SKSize tplSize = SkiaSharp.SKSize.Empty;
         if (lblSize != SkiaSharp.SKSize.Empty) tplSize = new SkiaSharp.SKSize(lblSize.Width - BorderWidth, lblSize.Height);
 
         // The frame line width is rounded to an even dot count, so half of it falls on whole dots
         // on each side. Example: 3 dots at 203 dpi become 4/203 in.
-        float urok = (float)ByteConverter2.edp(GetUnit(), GetLineWidth());
+        float urok = (float)ByteConverter2.ToInches(GetUnit(), GetLineWidth());
         int unitsRoundedUp = ByteConverter2.edr(urok, dpi);
         if (unitsRoundedUp % 2 != 0) urok = (unitsRoundedUp + 1) / dpi;
 
         if (IsScaled())
         {
-            tplSize = new SkiaSharp.SKSize((float)ByteConverter2.edy(tplSize.Width, GetUnit(), dpi), (float)ByteConverter2.edy(tplSize.Height, GetUnit(), dpi));
-            urok = (float)ByteConverter2.edy(urok, GetUnit(), dpi);
+            tplSize = new SkiaSharp.SKSize((float)ByteConverter2.SnapToDots(tplSize.Width, GetUnit(), dpi), (float)ByteConverter2.SnapToDots(tplSize.Height, GetUnit(), dpi));
+            urok = (float)ByteConverter2.SnapToDots(urok, GetUnit(), dpi);
 
             ScaleToDpi(dpi);
         }
@@ -1131,13 +1131,13 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
         }
         else if (compactLayout)
         {
-            tplW = (float)ByteConverter2.edp(GetUnit(), GetWidth());
-            tplH = (float)ByteConverter2.edp(GetUnit(), GetTotalHeight());
+            tplW = (float)ByteConverter2.ToInches(GetUnit(), GetWidth());
+            tplH = (float)ByteConverter2.ToInches(GetUnit(), GetTotalHeight());
         }
         else
         {
-            tplW = (float)ByteConverter2.edp(GetUnit(), GetWidth()) + urok * 2f;
-            tplH = (float)ByteConverter2.edp(GetUnit(), GetTotalHeight()) + urok * 2f;
+            tplW = (float)ByteConverter2.ToInches(GetUnit(), GetWidth()) + urok * 2f;
+            tplH = (float)ByteConverter2.ToInches(GetUnit(), GetTotalHeight()) + urok * 2f;
         }
 
         int lblFinalW = ByteConverter2.edr(tplW, dpi);
@@ -1171,13 +1171,13 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
             {
                 if (compactLayout)
                 {
-                    p.X = ((float)ByteConverter2.edp(GetUnit(), GetWidth()) - (float)layoutSize.GetReal()) / 2f;
-                    p.Y = ((float)ByteConverter2.edp(GetUnit(), GetTotalHeight()) - (float)layoutSize.GetImaginary()) / 2f;
+                    p.X = ((float)ByteConverter2.ToInches(GetUnit(), GetWidth()) - (float)layoutSize.GetReal()) / 2f;
+                    p.Y = ((float)ByteConverter2.ToInches(GetUnit(), GetTotalHeight()) - (float)layoutSize.GetImaginary()) / 2f;
                 }
                 else
                 {
-                    p.X = ((float)ByteConverter2.edp(GetUnit(), GetWidth()) + urok * 2f - (float)layoutSize.GetReal()) / 2f;
-                    p.Y = ((float)ByteConverter2.edp(GetUnit(), GetTotalHeight()) + urok * 2f - (float)layoutSize.GetImaginary()) / 2f;
+                    p.X = ((float)ByteConverter2.ToInches(GetUnit(), GetWidth()) + urok * 2f - (float)layoutSize.GetReal()) / 2f;
+                    p.Y = ((float)ByteConverter2.ToInches(GetUnit(), GetTotalHeight()) + urok * 2f - (float)layoutSize.GetImaginary()) / 2f;
                 }
             }
             G.Save();
@@ -1225,7 +1225,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
     }
 
     /// <summary>
-    /// When scaling is on, position and area pass through edy at this DPI, the same conversion
+    /// When scaling is on, position and area pass through SnapToDots at this DPI, the same conversion
     /// ScaleToDpi applies to stored lengths, before layout and painting.
     /// </summary>
     private void DrawContent(SkiaSharp.SKCanvas canvas, SkiaSharp.SKPoint location, SkiaSharp.SKSize size, float dpi)
@@ -1236,10 +1236,10 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
         if (IsScaled())
         {
             ScaleToDpi(dpi);
-            point = new SkiaSharp.SKPoint((float)ByteConverter2.edy(point.X, GetUnit(), dpi),
-                                     (float)ByteConverter2.edy(point.Y, GetUnit(), dpi));
-            area = new SkiaSharp.SKSize((float)ByteConverter2.edy(area.Width, GetUnit(), dpi),
-                                    (float)ByteConverter2.edy(area.Height, GetUnit(), dpi));
+            point = new SkiaSharp.SKPoint((float)ByteConverter2.SnapToDots(point.X, GetUnit(), dpi),
+                                     (float)ByteConverter2.SnapToDots(point.Y, GetUnit(), dpi));
+            area = new SkiaSharp.SKSize((float)ByteConverter2.SnapToDots(area.Width, GetUnit(), dpi),
+                                    (float)ByteConverter2.SnapToDots(area.Height, GetUnit(), dpi));
         }
         ComputeLayout();
 
@@ -1262,104 +1262,104 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
     /// </summary>
     private void ConvertUnits(MeasureUnit a, MeasureUnit b)
     {
-        SetMargin(ByteConverter2.edq(a, GetMargin(), b));
+        SetMargin(ByteConverter2.ConvertUnits(a, GetMargin(), b));
 
-        GetPadding().SetBottom(ByteConverter2.edq(a, GetPadding().GetBottom(), b));
-        GetPadding().SetLeft(ByteConverter2.edq(a, GetPadding().GetLeft(), b));
-        GetPadding().SetRight(ByteConverter2.edq(a, GetPadding().GetRight(), b));
-        GetPadding().SetTop(ByteConverter2.edq(a, GetPadding().GetTop(), b));
+        GetPadding().SetBottom(ByteConverter2.ConvertUnits(a, GetPadding().GetBottom(), b));
+        GetPadding().SetLeft(ByteConverter2.ConvertUnits(a, GetPadding().GetLeft(), b));
+        GetPadding().SetRight(ByteConverter2.ConvertUnits(a, GetPadding().GetRight(), b));
+        GetPadding().SetTop(ByteConverter2.ConvertUnits(a, GetPadding().GetTop(), b));
 
-        SetBarWidth(ByteConverter2.edq(a, GetBarWidth(), b));
-        SetSpacing(ByteConverter2.edq(a, GetSpacing(), b));
-        SetTextSize(ByteConverter2.edq(a, GetTextSize(), b));
-        SetLineWidth(ByteConverter2.edq(a, GetLineWidth(), b));
-        SetLineSpacing(ByteConverter2.edq(a, GetLineSpacing(), b));
-        SetMinimumHeight(ByteConverter2.edq(a, GetMinimumHeight(), b));
-        SetXOffset(ByteConverter2.edq(a, GetXOffset(), b));
-        SetYOffset(ByteConverter2.edq(a, GetYOffset(), b));
-        SetContentHeight(ByteConverter2.edq(a, GetContentHeight(), b));
-        SetTotalHeight(ByteConverter2.edq(a, GetTotalHeight(), b));
-        SetNarrowBarWidth(ByteConverter2.edq(a, GetNarrowBarWidth(), b));
-        SetWideBarWidth(ByteConverter2.edq(a, GetWideBarWidth(), b));
-        SetSpaceWidth(ByteConverter2.edq(a, GetSpaceWidth(), b));
+        SetBarWidth(ByteConverter2.ConvertUnits(a, GetBarWidth(), b));
+        SetSpacing(ByteConverter2.ConvertUnits(a, GetSpacing(), b));
+        SetTextSize(ByteConverter2.ConvertUnits(a, GetTextSize(), b));
+        SetLineWidth(ByteConverter2.ConvertUnits(a, GetLineWidth(), b));
+        SetLineSpacing(ByteConverter2.ConvertUnits(a, GetLineSpacing(), b));
+        SetMinimumHeight(ByteConverter2.ConvertUnits(a, GetMinimumHeight(), b));
+        SetXOffset(ByteConverter2.ConvertUnits(a, GetXOffset(), b));
+        SetYOffset(ByteConverter2.ConvertUnits(a, GetYOffset(), b));
+        SetContentHeight(ByteConverter2.ConvertUnits(a, GetContentHeight(), b));
+        SetTotalHeight(ByteConverter2.ConvertUnits(a, GetTotalHeight(), b));
+        SetNarrowBarWidth(ByteConverter2.ConvertUnits(a, GetNarrowBarWidth(), b));
+        SetWideBarWidth(ByteConverter2.ConvertUnits(a, GetWideBarWidth(), b));
+        SetSpaceWidth(ByteConverter2.ConvertUnits(a, GetSpaceWidth(), b));
 
         if (GetBarcodeType() == BarcodeSymbology.Planet)
         {
-            SetPlanetBarWidth(ByteConverter2.edq(a, GetPlanetBarWidth(), b));
-            SetPlanetSpacing(ByteConverter2.edq(a, GetPlanetSpacing(), b));
+            SetPlanetBarWidth(ByteConverter2.ConvertUnits(a, GetPlanetBarWidth(), b));
+            SetPlanetSpacing(ByteConverter2.ConvertUnits(a, GetPlanetSpacing(), b));
         }
         else
         {
-            SetPostnetBarWidth(ByteConverter2.edq(a, GetPostnetBarWidth(), b));
-            SetPostnetSpacing(ByteConverter2.edq(a, GetPostnetSpacing(), b));
+            SetPostnetBarWidth(ByteConverter2.ConvertUnits(a, GetPostnetBarWidth(), b));
+            SetPostnetSpacing(ByteConverter2.ConvertUnits(a, GetPostnetSpacing(), b));
         }
 
-        SetBottomMargin(ByteConverter2.edq(a, GetBottomMargin(), b));
-        SetCheckMargin(ByteConverter2.edq(a, GetCheckMargin(), b));
-        SetTopMargin(ByteConverter2.edq(a, GetTopMargin(), b));
-        SetPaddingScale(ByteConverter2.edq(a, GetPaddingScale(), b));
-        SetGap(ByteConverter2.edq(a, GetGap(), b));
-        SetHeight(ByteConverter2.edq(a, GetHeight(), b));
-        SetWidth(ByteConverter2.edq(a, GetWidth(), b));
-        SetOffset(ByteConverter2.edq(a, GetOffset(), b));
-        SetScale(ByteConverter2.edq(a, GetScale(), b));
-        SetFrameWidth(ByteConverter2.edq(a, GetFrameWidth(), b));
-        SetQuietWidth(ByteConverter2.edq(a, GetQuietWidth(), b));
-        SetLeftMargin(ByteConverter2.edq(a, GetLeftMargin(), b));
-        SetRightMargin(ByteConverter2.edq(a, GetRightMargin(), b));
+        SetBottomMargin(ByteConverter2.ConvertUnits(a, GetBottomMargin(), b));
+        SetCheckMargin(ByteConverter2.ConvertUnits(a, GetCheckMargin(), b));
+        SetTopMargin(ByteConverter2.ConvertUnits(a, GetTopMargin(), b));
+        SetPaddingScale(ByteConverter2.ConvertUnits(a, GetPaddingScale(), b));
+        SetGap(ByteConverter2.ConvertUnits(a, GetGap(), b));
+        SetHeight(ByteConverter2.ConvertUnits(a, GetHeight(), b));
+        SetWidth(ByteConverter2.ConvertUnits(a, GetWidth(), b));
+        SetOffset(ByteConverter2.ConvertUnits(a, GetOffset(), b));
+        SetScale(ByteConverter2.ConvertUnits(a, GetScale(), b));
+        SetFrameWidth(ByteConverter2.ConvertUnits(a, GetFrameWidth(), b));
+        SetQuietWidth(ByteConverter2.ConvertUnits(a, GetQuietWidth(), b));
+        SetLeftMargin(ByteConverter2.ConvertUnits(a, GetLeftMargin(), b));
+        SetRightMargin(ByteConverter2.ConvertUnits(a, GetRightMargin(), b));
     }
 
     /// <summary>
-    /// Each stored length is rewritten in place through edy for the given DPI, so later reads
+    /// Each stored length is rewritten in place through SnapToDots for the given DPI, so later reads
     /// return the converted values.
     /// </summary>
     private void ScaleToDpi(double dpi)
     {
-        SetMargin(ByteConverter2.edy(GetMargin(), GetUnit(), dpi));
+        SetMargin(ByteConverter2.SnapToDots(GetMargin(), GetUnit(), dpi));
 
-        GetPadding().SetBottom(ByteConverter2.edy(GetPadding().GetBottom(), GetUnit(), dpi));
-        GetPadding().SetLeft(ByteConverter2.edy(GetPadding().GetLeft(), GetUnit(), dpi));
-        GetPadding().SetRight(ByteConverter2.edy(GetPadding().GetRight(), GetUnit(), dpi));
-        GetPadding().SetTop(ByteConverter2.edy(GetPadding().GetTop(), GetUnit(), dpi));
+        GetPadding().SetBottom(ByteConverter2.SnapToDots(GetPadding().GetBottom(), GetUnit(), dpi));
+        GetPadding().SetLeft(ByteConverter2.SnapToDots(GetPadding().GetLeft(), GetUnit(), dpi));
+        GetPadding().SetRight(ByteConverter2.SnapToDots(GetPadding().GetRight(), GetUnit(), dpi));
+        GetPadding().SetTop(ByteConverter2.SnapToDots(GetPadding().GetTop(), GetUnit(), dpi));
 
-        SetBarWidth(ByteConverter2.edy(GetBarWidth(), GetUnit(), dpi));
-        SetSpacing(ByteConverter2.edy(GetSpacing(), GetUnit(), dpi));
-        SetTextSize(ByteConverter2.edy(GetTextSize(), GetUnit(), dpi));
-        SetLineWidth(ByteConverter2.edy(GetLineWidth(), GetUnit(), dpi));
-        SetLineSpacing(ByteConverter2.edy(GetLineSpacing(), GetUnit(), dpi));
-        SetMinimumHeight(ByteConverter2.edy(GetMinimumHeight(), GetUnit(), dpi));
-        SetXOffset(ByteConverter2.edy(GetXOffset(), GetUnit(), dpi));
-        SetYOffset(ByteConverter2.edy(GetYOffset(), GetUnit(), dpi));
-        SetContentHeight(ByteConverter2.edy(GetContentHeight(), GetUnit(), dpi));
-        SetTotalHeight(ByteConverter2.edy(GetTotalHeight(), GetUnit(), dpi));
-        SetNarrowBarWidth(ByteConverter2.edy(GetNarrowBarWidth(), GetUnit(), dpi));
-        SetWideBarWidth(ByteConverter2.edy(GetWideBarWidth(), GetUnit(), dpi));
-        SetSpaceWidth(ByteConverter2.edy(GetSpaceWidth(), GetUnit(), dpi));
+        SetBarWidth(ByteConverter2.SnapToDots(GetBarWidth(), GetUnit(), dpi));
+        SetSpacing(ByteConverter2.SnapToDots(GetSpacing(), GetUnit(), dpi));
+        SetTextSize(ByteConverter2.SnapToDots(GetTextSize(), GetUnit(), dpi));
+        SetLineWidth(ByteConverter2.SnapToDots(GetLineWidth(), GetUnit(), dpi));
+        SetLineSpacing(ByteConverter2.SnapToDots(GetLineSpacing(), GetUnit(), dpi));
+        SetMinimumHeight(ByteConverter2.SnapToDots(GetMinimumHeight(), GetUnit(), dpi));
+        SetXOffset(ByteConverter2.SnapToDots(GetXOffset(), GetUnit(), dpi));
+        SetYOffset(ByteConverter2.SnapToDots(GetYOffset(), GetUnit(), dpi));
+        SetContentHeight(ByteConverter2.SnapToDots(GetContentHeight(), GetUnit(), dpi));
+        SetTotalHeight(ByteConverter2.SnapToDots(GetTotalHeight(), GetUnit(), dpi));
+        SetNarrowBarWidth(ByteConverter2.SnapToDots(GetNarrowBarWidth(), GetUnit(), dpi));
+        SetWideBarWidth(ByteConverter2.SnapToDots(GetWideBarWidth(), GetUnit(), dpi));
+        SetSpaceWidth(ByteConverter2.SnapToDots(GetSpaceWidth(), GetUnit(), dpi));
 
         if (GetBarcodeType() == BarcodeSymbology.Planet)
         {
-            SetPlanetBarWidth(ByteConverter2.edy(GetPlanetBarWidth(), GetUnit(), dpi));
-            SetPlanetSpacing(ByteConverter2.edy(GetPlanetSpacing(), GetUnit(), dpi));
+            SetPlanetBarWidth(ByteConverter2.SnapToDots(GetPlanetBarWidth(), GetUnit(), dpi));
+            SetPlanetSpacing(ByteConverter2.SnapToDots(GetPlanetSpacing(), GetUnit(), dpi));
         }
         else
         {
-            SetPostnetBarWidth(ByteConverter2.edy(GetPostnetBarWidth(), GetUnit(), dpi));
-            SetPostnetSpacing(ByteConverter2.edy(GetPostnetSpacing(), GetUnit(), dpi));
+            SetPostnetBarWidth(ByteConverter2.SnapToDots(GetPostnetBarWidth(), GetUnit(), dpi));
+            SetPostnetSpacing(ByteConverter2.SnapToDots(GetPostnetSpacing(), GetUnit(), dpi));
         }
 
-        SetBottomMargin(ByteConverter2.edy(GetBottomMargin(), GetUnit(), dpi));
-        SetCheckMargin(ByteConverter2.edy(GetCheckMargin(), GetUnit(), dpi));
-        SetTopMargin(ByteConverter2.edy(GetTopMargin(), GetUnit(), dpi));
-        SetPaddingScale(ByteConverter2.edy(GetPaddingScale(), GetUnit(), dpi));
-        SetGap(ByteConverter2.edy(GetGap(), GetUnit(), dpi));
-        SetHeight(ByteConverter2.edy(GetHeight(), GetUnit(), dpi));
-        SetWidth(ByteConverter2.edy(GetWidth(), GetUnit(), dpi));
-        SetOffset(ByteConverter2.edy(GetOffset(), GetUnit(), dpi));
-        SetScale(ByteConverter2.edy(GetScale(), GetUnit(), dpi));
-        SetFrameWidth(ByteConverter2.edy(GetFrameWidth(), GetUnit(), dpi));
-        SetQuietWidth(ByteConverter2.edy(GetQuietWidth(), GetUnit(), dpi));
-        SetLeftMargin(ByteConverter2.edy(GetLeftMargin(), GetUnit(), dpi));
-        SetRightMargin(ByteConverter2.edy(GetRightMargin(), GetUnit(), dpi));
+        SetBottomMargin(ByteConverter2.SnapToDots(GetBottomMargin(), GetUnit(), dpi));
+        SetCheckMargin(ByteConverter2.SnapToDots(GetCheckMargin(), GetUnit(), dpi));
+        SetTopMargin(ByteConverter2.SnapToDots(GetTopMargin(), GetUnit(), dpi));
+        SetPaddingScale(ByteConverter2.SnapToDots(GetPaddingScale(), GetUnit(), dpi));
+        SetGap(ByteConverter2.SnapToDots(GetGap(), GetUnit(), dpi));
+        SetHeight(ByteConverter2.SnapToDots(GetHeight(), GetUnit(), dpi));
+        SetWidth(ByteConverter2.SnapToDots(GetWidth(), GetUnit(), dpi));
+        SetOffset(ByteConverter2.SnapToDots(GetOffset(), GetUnit(), dpi));
+        SetScale(ByteConverter2.SnapToDots(GetScale(), GetUnit(), dpi));
+        SetFrameWidth(ByteConverter2.SnapToDots(GetFrameWidth(), GetUnit(), dpi));
+        SetQuietWidth(ByteConverter2.SnapToDots(GetQuietWidth(), GetUnit(), dpi));
+        SetLeftMargin(ByteConverter2.SnapToDots(GetLeftMargin(), GetUnit(), dpi));
+        SetRightMargin(ByteConverter2.SnapToDots(GetRightMargin(), GetUnit(), dpi));
     }
 
     /// <summary>

@@ -23,14 +23,14 @@ internal sealed class ByteWriter
     /// </summary>
     private int computeCrc()
     {
-        cg crc = ByteConverter.bhi();
-        crc.aqu();
-        crc.aqs(this.typeBytes, 0, 4);
+        Crc32 crc = ByteConverter.bhi();
+        crc.Initialize();
+        crc.Update(this.typeBytes, 0, 4);
         if (this.length > 0)
         {
-            crc.aqs(this.data, 0, this.length);
+            crc.Update(this.data, 0, this.length);
         }
-        return (int)crc.aqt();
+        return (int)crc.GetValue();
     }
 
     internal void Write(Stream os)

@@ -9,7 +9,7 @@ internal sealed class ChunkDataStream : Stream
     private readonly Stream source;
 
     // 32-bit CRC value
-    private readonly cg crc;
+    private readonly Crc32 crc;
 
     // set to true to calculate the CRC for the chunk data
     private bool verifyCrc;
@@ -47,11 +47,11 @@ internal sealed class ChunkDataStream : Stream
         this.offset = offset;
         this.verifyCrc = true;
         this.source = source;
-        this.crc = new cg();
+        this.crc = new Crc32();
         this.chunkLength = length;
         this.remaining = length;
         Array.Copy(BlobCodec.EncodedLabelThree, 0, this.chunkType, 0, 4);
-        this.crc.aqs(this.chunkType, 0, 4);
+        this.crc.Update(this.chunkType, 0, 4);
         this.chunks.Add(new ChunkInfo(this.chunkLength, offset - 8L));
 
         // An empty first chunk is passed over at once, so Read never starts on a chunk with
@@ -143,7 +143,7 @@ internal sealed class ChunkDataStream : Stream
             if (this.verifyCrc)
             {
                 // if this is set then the rest of the data should be the CRC for the chunk
-                Int32 computedCrc = (Int32)this.crc.aqt();
+                Int32 computedCrc = (Int32)this.crc.GetValue();
 
                 // check the CRC is correct
                 if (this.chunkLength > 0)
@@ -155,7 +155,7 @@ internal sealed class ChunkDataStream : Stream
                     }
                 }
 
-                this.crc.aqu();
+                this.crc.Initialize();
             }
 
             this.chunkLength = ByteConverter.bhn(this.source);
@@ -180,7 +180,7 @@ internal sealed class ChunkDataStream : Stream
 
                 if (this.verifyCrc)
                 {
-                    this.crc.aqs(this.chunkType, 0, 4);
+                    this.crc.Update(this.chunkType, 0, 4);
                 }
             }
                     // loop for subsequent IDAT chunks
@@ -199,7 +199,7 @@ internal sealed class ChunkDataStream : Stream
 
             if (this.verifyCrc)
             {
-                this.crc.aqs(skipped, 0, this.remaining);
+                this.crc.Update(skipped, 0, this.remaining);
             }
 
             this.ReadNextChunkHeader();
@@ -236,7 +236,7 @@ internal sealed class ChunkDataStream : Stream
         {
             if (this.verifyCrc)
             {
-                this.crc.aqs(buffer, offset, read);
+                this.crc.Update(buffer, offset, read);
             }
 
             this.offset += read;

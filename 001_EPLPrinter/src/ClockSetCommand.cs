@@ -94,7 +94,7 @@ internal sealed class ClockSetCommand : Dimensions
             {
                 // Math.Abs turns a negative such as -5 into 5. It throws OverflowException for
                 // int.MinValue.
-                this.SetMonth(Math.Abs(NumberParser.efn(array[0], this.GetMonth())));
+                this.SetMonth(Math.Abs(NumberParser.ParseInt(array[0], this.GetMonth())));
             }
             // An out-of-range value resets to the default, 1, not to the previous value. The same
             // reset applies to every later field.
@@ -107,7 +107,7 @@ internal sealed class ClockSetCommand : Dimensions
         {
             if (!string.IsNullOrWhiteSpace(array[1]))
             {
-                this.SetDay(Math.Abs(NumberParser.efn(array[1], this.GetDay())));
+                this.SetDay(Math.Abs(NumberParser.ParseInt(array[1], this.GetDay())));
             }
             // Day 31 is accepted for any month, so 2/31 passes.
             if (this.GetDay() < 1 || this.GetDay() > 31)
@@ -119,7 +119,7 @@ internal sealed class ClockSetCommand : Dimensions
         {
             if (!string.IsNullOrWhiteSpace(array[2]))
             {
-                this.SetYear(Math.Abs(NumberParser.efn(array[2], this.GetYear())));
+                this.SetYear(Math.Abs(NumberParser.ParseInt(array[2], this.GetYear())));
             }
             // Year is two-digit, 0 to 99. A value such as 2024 resets to 0.
             if (this.GetYear() < 0 || this.GetYear() > 99)
@@ -131,7 +131,7 @@ internal sealed class ClockSetCommand : Dimensions
         {
             if (!string.IsNullOrWhiteSpace(array[3]))
             {
-                this.SetHour(Math.Abs(NumberParser.efn(array[3], this.GetHour())));
+                this.SetHour(Math.Abs(NumberParser.ParseInt(array[3], this.GetHour())));
             }
             // Hour uses the 24-hour range, 0 to 23.
             if (this.GetHour() < 0 || this.GetHour() > 23)
@@ -143,7 +143,7 @@ internal sealed class ClockSetCommand : Dimensions
         {
             if (!string.IsNullOrWhiteSpace(array[4]))
             {
-                this.SetMinute(Math.Abs(NumberParser.efn(array[4], this.GetMinute())));
+                this.SetMinute(Math.Abs(NumberParser.ParseInt(array[4], this.GetMinute())));
             }
             if (this.GetMinute() < 0 || this.GetMinute() > 59)
             {
@@ -154,7 +154,7 @@ internal sealed class ClockSetCommand : Dimensions
         {
             if (!string.IsNullOrWhiteSpace(array[5]))
             {
-                this.SetSecond(Math.Abs(NumberParser.efn(array[5], this.GetSecond())));
+                this.SetSecond(Math.Abs(NumberParser.ParseInt(array[5], this.GetSecond())));
             }
             if (this.GetSecond() < 0 || this.GetSecond() > 59)
             {

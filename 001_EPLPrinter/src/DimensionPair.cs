@@ -32,7 +32,7 @@ internal sealed class DimensionPair : Dimensions
 
     /// <summary>
     /// Fields that are missing or blank keep their current value. A parsed number is stored as its
-    /// absolute value, so "-5" sets 5. NumberParser.efn receives the current value as its second
+    /// absolute value, so "-5" sets 5. NumberParser.ParseInt receives the current value as its second
     /// argument.
     /// </summary>
     internal override void ParseDimensions(string a, char b)
@@ -42,10 +42,10 @@ internal sealed class DimensionPair : Dimensions
         if (array != null && array.Length > 0)
         {
             if (!string.IsNullOrWhiteSpace(array[0]))
-                SetWidth(Math.Abs(NumberParser.efn(array[0], GetWidth())));
+                SetWidth(Math.Abs(NumberParser.ParseInt(array[0], GetWidth())));
         }
         if (array.Length > 1 && !string.IsNullOrWhiteSpace(array[1]))
-            SetHeight(Math.Abs(NumberParser.efn(array[1], GetHeight())));
+            SetHeight(Math.Abs(NumberParser.ParseInt(array[1], GetHeight())));
         
     }
 }

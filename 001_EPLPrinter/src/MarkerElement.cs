@@ -49,7 +49,7 @@ internal sealed class MarkerElement : Dimensions
             if (!string.IsNullOrWhiteSpace(parts[0]))
             {
                 // Stored as an absolute value, so "-3" and "3" give the same width.
-                SetWidth(Math.Abs(NumberParser.efm(parts[0], GetWidth())));
+                SetWidth(Math.Abs(NumberParser.ParseFloat(parts[0], GetWidth())));
             }
 
         }
@@ -58,7 +58,7 @@ internal sealed class MarkerElement : Dimensions
         {
             if (!string.IsNullOrWhiteSpace(parts[1]))
             {
-                SetHeight(Math.Abs(NumberParser.efm(parts[1], GetHeight())));
+                SetHeight(Math.Abs(NumberParser.ParseFloat(parts[1], GetHeight())));
             }
         }
 

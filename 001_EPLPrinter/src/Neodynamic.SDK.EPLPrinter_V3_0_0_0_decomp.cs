@@ -1194,7 +1194,7 @@ internal sealed class BitmapPrinterCodec
 				{
 					using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read))
 					{
-						result = DecodeBitmap(GraphicLoader.dhz(stream, 0));
+						result = DecodeBitmap(GraphicLoader.ReadStream(stream, 0));
 					}
 					return result;
 				}
@@ -1234,7 +1234,7 @@ internal sealed class BitmapPrinterCodec
 		{
 			httpWebResponse = (HttpWebResponse)((HttpWebRequest)WebRequest.Create(url)).GetResponse();
 			// The response is disposed in the finally block even when reading fails.
-			result = GraphicLoader.dhz(httpWebResponse.GetResponseStream(), 0);
+			result = GraphicLoader.ReadStream(httpWebResponse.GetResponseStream(), 0);
 			return result;
 		}
 		catch (Exception ex)
@@ -1288,7 +1288,7 @@ internal sealed class BitmapPrinterCodec
 		SKBitmap result = null;
 		try
 		{
-			result = DecodeBitmap(GraphicLoader.dhz(stream, 0));
+			result = DecodeBitmap(GraphicLoader.ReadStream(stream, 0));
 			return result;
 		}
 		catch (Exception ex)

@@ -198,7 +198,7 @@ throw new PrinterException(14001,PrinterException.GetErrorMessages()[14000]+Stri
 }
 else
 {
-tokens.AddRange(ByteConverter2.edw(TextEncoding.GetBytes(text.Substring(pos,1))));}
+tokens.AddRange(ByteConverter2.ToIntArray(TextEncoding.GetBytes(text.Substring(pos,1))));}
 }
 }
 }
@@ -207,11 +207,11 @@ tokens.AddRange(ByteConverter2.edw(TextEncoding.GetBytes(text.Substring(pos,1)))
 }
 else
 {
-tokens.AddRange(ByteConverter2.edw(TextEncoding.GetBytes(text.Substring(pos,1))));}
+tokens.AddRange(ByteConverter2.ToIntArray(TextEncoding.GetBytes(text.Substring(pos,1))));}
 }
 else
 {
-tokens.AddRange(ByteConverter2.edw(TextEncoding.GetBytes(text.Substring(pos,1))));}
+tokens.AddRange(ByteConverter2.ToIntArray(TextEncoding.GetBytes(text.Substring(pos,1))));}
 }
 // DataTokens is replaced only for non-empty text; null or empty input keeps the previous tokens.
 DataTokens=tokens.ToArray();

@@ -320,19 +320,19 @@ internal sealed class PaddingValues : Dimensions
 		// Negative inputs are stored as their absolute value.
 		if (array.Length != 0 && !string.IsNullOrWhiteSpace(array[0]))
 		{
-			SetLeft(System.Math.Abs(NumberParser.Str2Float(array[0], GetLeft())));
+			SetLeft(System.Math.Abs(NumberParser.ParseFloat(array[0], GetLeft())));
 		}
 		if (array.Length > 1 && !string.IsNullOrWhiteSpace(array[1]))
 		{
-			SetTop(System.Math.Abs(NumberParser.Str2Float(array[1], GetTop())));
+			SetTop(System.Math.Abs(NumberParser.ParseFloat(array[1], GetTop())));
 		}
 		if (array.Length > 2 && !string.IsNullOrWhiteSpace(array[2]))
 		{
-			SetRight(System.Math.Abs(NumberParser.Str2Float(array[2], GetRight())));
+			SetRight(System.Math.Abs(NumberParser.ParseFloat(array[2], GetRight())));
 		}
 		if (array.Length > 3 && !string.IsNullOrWhiteSpace(array[3]))
 		{
-			SetBottom(System.Math.Abs(NumberParser.Str2Float(array[3], GetBottom())));
+			SetBottom(System.Math.Abs(NumberParser.ParseFloat(array[3], GetBottom())));
 		}
 	}
 }
@@ -729,10 +729,10 @@ internal class DataBarEncoder : EncoderBase
 		StringBuilder stringBuilder = new StringBuilder("0");
 		stringBuilder.Append(group1Pattern);
 		stringBuilder.Append(leftPad);
-		stringBuilder.Append(ByteConverter2.Reverse(group2Pattern));
+		stringBuilder.Append(StringExtensions.Reverse(group2Pattern));
 		stringBuilder.Append(group4Pattern);
-		stringBuilder.Append(ByteConverter2.Reverse(rightPad));
-		stringBuilder.Append(ByteConverter2.Reverse(group3Pattern));
+		stringBuilder.Append(StringExtensions.Reverse(rightPad));
+		stringBuilder.Append(StringExtensions.Reverse(group3Pattern));
 		stringBuilder.Append("0");
 		return stringBuilder.ToString();
 	}

@@ -81,11 +81,11 @@ namespace Neodynamic.SDK.EPLPrinter
 			// non-negative, so "-5" stores 5.
 			if (array.Length != 0 && !string.IsNullOrWhiteSpace(array[0]))
 			{
-				SetFirstValue(System.Math.Abs(NumberParser.efm(array[0], GetFirstValue())));
+				SetFirstValue(System.Math.Abs(NumberParser.ParseFloat(array[0], GetFirstValue())));
 			}
 			if (array.Length > 1 && !string.IsNullOrWhiteSpace(array[1]))
 			{
-				SetSecondValue(System.Math.Abs(NumberParser.efm(array[1], GetSecondValue())));
+				SetSecondValue(System.Math.Abs(NumberParser.ParseFloat(array[1], GetSecondValue())));
 			}
 			// A blank label field keeps the previous label.
 			if (array.Length > 2 && !string.IsNullOrWhiteSpace(array[2]))
