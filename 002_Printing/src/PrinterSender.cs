@@ -172,7 +172,7 @@ internal sealed class PrinterSender : IDisposable
             string defaultPrinterName = GetDefaultPrinterName();
 
             // A non-empty default printer name overrides the configured communication type with
-            // Spool. An empty result keeps the configured type and printer name.
+            // PrinterDriver. An empty result keeps the configured type and printer name.
             if (!string.IsNullOrEmpty(defaultPrinterName))
             {
                 printerSettings.PrinterName = defaultPrinterName;

@@ -30,16 +30,15 @@ namespace Neodynamic.SDK.EPLPrinter.Printing
                 {
                     var output = new List<string>();
 
-                    // Each printer name is the text before the first ':' after " accepting
-                    // requests " is removed.
+                    // Each printer name is the text before the first space of its line
+                    // ("Name accepting requests since ..."; CUPS names hold no spaces).
                     proc.OutputDataReceived += new DataReceivedEventHandler(delegate(Object sender, DataReceivedEventArgs e)
                     {
                         // Null Data marks the end of the output stream.
                         if (e.Data == null)
                             return;
 
-                        string outLine = e.Data.Replace(" accepting requests ", string.Empty);
-                        outLine = outLine.Substring(0, outLine.IndexOf(':'));
+                        string outLine = e.Data.Substring(0, e.Data.IndexOf(' '));
                         output.Add(outLine);
                     });
 
