@@ -145,15 +145,15 @@ internal class BarcodeWriter : EncoderBase
         GetBounds().SetStart(start);
         // The height is saved here and restored at the end, because the margin is subtracted only
         // for this draw.
-        double savedHeight = GetCurrentHeight();
+        double savedHeight = GetBarHeight();
         margin = GetQuietZone() > 0d ? GetQuietZone() : 0d;
         if (HasFixedHeight())
         {
-            SetCurrentHeight(GetCurrentHeight() - margin);
+            SetBarHeight(GetBarHeight() - margin);
         }
         else
         {
-            SetCurrentHeight(GetHeight() - margin);
+            SetBarHeight(GetHeight() - margin);
         }
         pattern = string.Empty;
         if (kind == EncodingKind.Ean2)
@@ -183,7 +183,7 @@ internal class BarcodeWriter : EncoderBase
             {
                 parity = StringTable.Get(1869674524);
             }
-            DrawPattern(StringTable.Get(1869674517), StringTable.Get(1869676369), GetCurrentHeight(), margin);
+            AddPattern(StringTable.Get(1869674517), StringTable.Get(1869676369), GetBarHeight(), margin);
             if (parity[0] == 'E')
             {
                 if (IsFirstGroupChar(data[0]) && GetExtended())
@@ -209,10 +209,10 @@ internal class BarcodeWriter : EncoderBase
                 }
                 pattern = (string)evenCodes[data[0]];
             }
-            DrawPattern(pattern, StringTable.Get(1869676166), GetCurrentHeight(), margin);
+            AddPattern(pattern, StringTable.Get(1869676166), GetBarHeight(), margin);
             // Top is reset after every digit so the shifts never add up.
             SetTop(top);
-            DrawPattern(StringTable.Get(1869674765), StringTable.Get(1869674511), GetCurrentHeight(), margin);
+            AddPattern(StringTable.Get(1869674765), StringTable.Get(1869674511), GetBarHeight(), margin);
             if (parity[1] == 'E')
             {
                 if (IsFirstGroupChar(data[1]) && GetExtended())
@@ -237,7 +237,7 @@ internal class BarcodeWriter : EncoderBase
                 }
                 pattern = (string)evenCodes[data[1]];
             }
-            DrawPattern(pattern, StringTable.Get(1869676166), GetCurrentHeight(), margin);
+            AddPattern(pattern, StringTable.Get(1869676166), GetBarHeight(), margin);
             SetTop(top);
         }
         else
@@ -262,7 +262,7 @@ internal class BarcodeWriter : EncoderBase
             }
             sum = (oddSum * 3 + evenSum * 9).ToString(System.Globalization.CultureInfo.InvariantCulture);
             string parityPattern = parityPatterns[int.Parse(sum.Substring(sum.Length - 1, 1), System.Globalization.CultureInfo.InvariantCulture)];
-            DrawPattern(StringTable.Get(1869674517), StringTable.Get(1869676369), GetCurrentHeight(), margin);
+            AddPattern(StringTable.Get(1869674517), StringTable.Get(1869676369), GetBarHeight(), margin);
             // The loop reads exactly five characters. A shorter input throws and extra characters
             // are ignored.
             for (i = 0; i < 5; i++)
@@ -291,19 +291,19 @@ internal class BarcodeWriter : EncoderBase
                     }
                     pattern = (string)evenCodes[data[i]];
                 }
-                DrawPattern(pattern, StringTable.Get(1869676166), GetCurrentHeight(), margin);
+                AddPattern(pattern, StringTable.Get(1869676166), GetBarHeight(), margin);
                 SetTop(top);
                 // The separator goes only between digits, never after the last one.
                 if (i < 4)
                 {
-                    DrawPattern(StringTable.Get(1869674765), StringTable.Get(1869674511), GetCurrentHeight(), margin);
+                    AddPattern(StringTable.Get(1869674765), StringTable.Get(1869674511), GetBarHeight(), margin);
                 }
             }
         }
         // The end is taken from the current X after drawing, so DrawPattern is expected to advance
         // X.
         GetBounds().SetEnd(GetX());
-        SetCurrentHeight(savedHeight);
+        SetBarHeight(savedHeight);
     }
     private void InitializeTables()
     {

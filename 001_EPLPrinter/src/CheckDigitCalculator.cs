@@ -16,20 +16,20 @@ internal sealed class CheckDigitCalculator : EncoderBase
 
     private static string validCharacters = StringTable.bad(1869668942);
 
-    internal override void Validate()
+    internal override void Encode()
     {
         // Null or empty input fails before the character check, which would otherwise receive
         // null.
-        if (__n368ffb93d49db4ef8439c2e9() == null ||
-            __n368ffb93d49db4ef8439c2e9().Length == 0)
+        if (GetContent() == null ||
+            GetContent().Length == 0)
         {
             throw new PrinterException(10000);
         }
-        if (!EncoderBase.bsm(__n368ffb93d49db4ef8439c2e9(), validCharacters))
+        if (!EncoderBase.MatchesPattern(GetContent(), validCharacters))
         {
             throw new PrinterException(11000);
         }
-        base.Validate();
+        base.Encode();
         // Output is written only after all validation has passed.
         WriteResult();
     }
@@ -38,23 +38,23 @@ internal sealed class CheckDigitCalculator : EncoderBase
     {
         // The code is replaced temporarily so the second check can be computed over code plus
         // first check. It is restored below.
-        string originalValue = __n368ffb93d49db4ef8439c2e9();
-        bqi(string.Empty);
+        string originalValue = GetContent();
+        SetTag(string.Empty);
         if (AppendSecondCheck)
         {
-            bqi(ComputeCheckDigits());
-            base.__nd5d3943767a1f0e026c61586(base.__n368ffb93d49db4ef8439c2e9() + ComputeCheckDigits());
+            SetTag(ComputeCheckDigits());
+            base.SetContent(base.GetContent() + ComputeCheckDigits());
         }
-        bqi(bqh()?.ToString() + ComputeCheckDigits());
+        SetTag(GetTag()?.ToString() + ComputeCheckDigits());
         // Restores the caller's code so later output uses the unextended value.
-        base.__nd5d3943767a1f0e026c61586(originalValue);
-        return bqh().ToString();
+        base.SetContent(originalValue);
+        return GetTag().ToString();
     }
 
     public string ComputeCheckDigits()
     {
-        if (__n368ffb93d49db4ef8439c2e9() != null &&
-            __n368ffb93d49db4ef8439c2e9().Length > 0)
+        if (GetContent() != null &&
+            GetContent().Length > 0)
         {
             int weight;
             weight = 1;
@@ -62,12 +62,12 @@ internal sealed class CheckDigitCalculator : EncoderBase
             sum = 0;
             // Weights run 1..10 from the rightmost character and then wrap back to 1. For example,
             // "12" gives 2*1 + 1*2 = 4, so the check is "4".
-            for (int index = __n368ffb93d49db4ef8439c2e9().Length - 1; index >= 0; index--)
+            for (int index = GetContent().Length - 1; index >= 0; index--)
             {
                 int digit;
                 // A dash counts as ten and every other character is read as a single digit.
                 // Validate rejects other characters before this runs.
-                digit = (__n368ffb93d49db4ef8439c2e9()[index] == '-') ? 10 : int.Parse(__n368ffb93d49db4ef8439c2e9()[index].ToString(System.Globalization.CultureInfo.InvariantCulture), System.Globalization.CultureInfo.InvariantCulture);
+                digit = (GetContent()[index] == '-') ? 10 : int.Parse(GetContent()[index].ToString(System.Globalization.CultureInfo.InvariantCulture), System.Globalization.CultureInfo.InvariantCulture);
                 sum += digit * weight;
                 if (++weight == 11)
                 {
@@ -82,7 +82,7 @@ internal sealed class CheckDigitCalculator : EncoderBase
             firstText = ((firstCheck == 10) ? StringTable.bad(1869668927) : firstCheck.ToString(System.Globalization.CultureInfo.InvariantCulture));
             // Codes of ten characters or fewer get one check character. Longer codes get a second
             // one.
-            if (__n368ffb93d49db4ef8439c2e9().Length <= 10)
+            if (GetContent().Length <= 10)
             {
                 return firstText;
             }
@@ -92,10 +92,10 @@ internal sealed class CheckDigitCalculator : EncoderBase
             sum = firstCheck;
             weight = 2;
             
-            for (int position = __n368ffb93d49db4ef8439c2e9().Length - 1; position >= 0; position--)
+            for (int position = GetContent().Length - 1; position >= 0; position--)
             {
                 int value;
-                value = (__n368ffb93d49db4ef8439c2e9()[position] == '-') ? 10 : int.Parse(__n368ffb93d49db4ef8439c2e9()[position].ToString(System.Globalization.CultureInfo.InvariantCulture), System.Globalization.CultureInfo.InvariantCulture);
+                value = (GetContent()[position] == '-') ? 10 : int.Parse(GetContent()[position].ToString(System.Globalization.CultureInfo.InvariantCulture), System.Globalization.CultureInfo.InvariantCulture);
                 sum += value * weight;
                 if (++weight == 10)
                 {
@@ -114,17 +114,17 @@ internal sealed class CheckDigitCalculator : EncoderBase
 
     protected void WriteResult()
     {
-        brt(StringTable.bad(1869668919), outputSection);
+        AddPattern(StringTable.bad(1869668919), outputSection);
         string text;
-        text = __n368ffb93d49db4ef8439c2e9();
-        if (bqv())
+        text = GetContent();
+        if (GetHasChecksum())
         {
             try
             {
                 string checkDigits;
                 checkDigits = AppendCheckDigits();
-                bqi(checkDigits);
-                text = text + bqh().ToString();
+                SetTag(checkDigits);
+                text = text + GetTag().ToString();
             }
             catch (System.Exception e)
             {
@@ -135,19 +135,19 @@ internal sealed class CheckDigitCalculator : EncoderBase
         {
             // Each character's pattern is followed by the same separator string.
             string pattern = (string)characterPatterns[text[i]] + StringTable.bad(1869669683);
-            brt(pattern, outputSection);
+            AddPattern(pattern, outputSection);
         }
-        brt(StringTable.bad(1869668900), StringTable.bad(1869668888));
-        if (bqt())
+        AddPattern(StringTable.bad(1869668900), StringTable.bad(1869668888));
+        if (GetAutoLabel())
         {
             // The check characters are added to the readable text only when both flags are set.
-            if (bqv() && bqr())
+            if (GetHasChecksum() && GetShowGuards())
             {
-                bqg(__n368ffb93d49db4ef8439c2e9() + bqh().ToString());
+                SetLabel(GetContent() + GetTag().ToString());
             }
             else
             {
-                bqg(__n368ffb93d49db4ef8439c2e9());
+                SetLabel(GetContent());
             }
         }
     }

@@ -39,15 +39,15 @@ internal sealed class CheckDigitGenerator : EncoderBase
 
 
     #region Validate Code
-    internal override void Validate()
+    internal override void Encode()
     {
         if(this.GetCode() == null || this.GetCode().Length == 0)
             throw new PrinterException(10000);
 
-        if(!EncoderBase.ContainsOnlyChars(this.GetCode(), ValidChars))
+        if(!EncoderBase.ContainsOnly(this.GetCode(), ValidChars))
             throw new PrinterException(11000);
 
-        base.Validate();
+        base.Encode();
 
         // Code generation runs only after the empty and character checks and the base validation
         // have passed, so the table lookups below never see a character outside ValidChars.
@@ -145,18 +145,18 @@ internal sealed class CheckDigitGenerator : EncoderBase
     protected void AppendCheckDigits()
     {
         String checksum = String.Empty;
-        AddStringToEPLCodeBuffer(StringTable.Get(1869666163), StringTable.Get(1869666148));
+        AddPattern(StringTable.Get(1869666163), StringTable.Get(1869666148));
 
         for(int i=0;i<this.GetCode().Length; i++)
         {
             // Each code character maps to its five-element pattern, where 1 and 2 give the element
             // widths and every digit has exactly two 2s.
-            AddStringToEPLCodeBuffer((String)_barCodeTable[this.GetCode()[i]], Start);
+            AddPattern((String)_barCodeTable[this.GetCode()[i]], Start);
             continue;
         }
 
         // Check digits are encoded after the data digits and before the closing command.
-        if(IsChecksumEnabled())
+        if(GetHasChecksum())
         {
             try
             {
@@ -186,10 +186,10 @@ internal sealed class CheckDigitGenerator : EncoderBase
 
                 for(int i=0; i < checksum.Length;i++)
                 {
-                    AddStringToEPLCodeBuffer((String)_barCodeTable[checksum[i]], Start);
+                    AddPattern((String)_barCodeTable[checksum[i]], Start);
                 }
 
-                SetChecksum(checksum);
+                SetTag(checksum);
             }
             catch(Exception)
             {
@@ -199,19 +199,19 @@ internal sealed class CheckDigitGenerator : EncoderBase
             }
         }
 
-        AddStringToEPLCodeBuffer(StringTable.Get(1869666141), StringTable.Get(1869676369));
+        AddPattern(StringTable.Get(1869666141), StringTable.Get(1869676369));
 
-        if(IsCodeTextVisible())
+        if(GetAutoLabel())
         {
-            if(IsChecksumEnabled() && IsChecksumVisible())
+            if(GetHasChecksum() && GetShowGuards())
             {
                 // The printed text includes all appended check digits, which may be one or two
                 // characters.
-                SetHumanReadableText(this.GetCode() + GetChecksum().ToString());
+                SetLabel(this.GetCode() + GetTag().ToString());
                 return;
             }
 
-            SetHumanReadableText(this.GetCode());
+            SetLabel(this.GetCode());
         }
     }
 

@@ -42,7 +42,7 @@ internal sealed class ChecksumEncoder : EncoderBase
 	/// The code must be non-empty and match the pattern for the current mode before base
 	/// validation. Encode runs last, so the patterns are built only from checked input.
 	/// </summary>
-	internal override void Validate()
+	internal override void Encode()
 	{
 		if (this.GetCode() == null || this.GetCode().Length == 0)
 		{
@@ -52,8 +52,8 @@ internal sealed class ChecksumEncoder : EncoderBase
 		{
 			throw new PrinterException(11000);
 		}
-		base.Validate();
-		this.Encode();
+		base.Encode();
+		this.EncodeBars();
 	}
 
 	/// <summary>
@@ -177,9 +177,9 @@ internal sealed class ChecksumEncoder : EncoderBase
 	/// Appends the patterns in order: start, one or two symbols per input character, the optional
 	/// two check symbols, then the stop pattern with an extra suffix.
 	/// </summary>
-	protected void Encode()
+	protected void EncodeBars()
 	{
-		this.AppendPattern(StringTable.Get(1869672853), patternFormat);
+		this.AddPattern(StringTable.Get(1869672853), patternFormat);
 		for (int i = 0; i < this.GetCode().Length; i++)
 		{
 			// In short form, each character is mapped through charTable and may produce two
@@ -205,7 +205,7 @@ internal sealed class ChecksumEncoder : EncoderBase
 				this.AddSymbol(this.GetCode()[i].ToString(CultureInfo.InvariantCulture));
 			}
 		}
-		if (this.GetAddChecksum())
+		if (this.GetHasChecksum())
 		{
 			try
 			{
@@ -245,32 +245,32 @@ internal sealed class ChecksumEncoder : EncoderBase
 					key = text2[0].ToString();
 					key2 = text2[1].ToString();
 				}
-				this.AppendPattern((string)this.patternTable[key], patternFormat);
-				this.AppendPattern((string)this.patternTable[key2], patternFormat);
+				this.AddPattern((string)this.patternTable[key], patternFormat);
+				this.AddPattern((string)this.patternTable[key2], patternFormat);
 				// The check text shown to the user takes only the first character of each key, so
 				// it is always two characters long.
-				this.SetChecksumText(key.Substring(0, 1) + key2.Substring(0, 1));
+				this.SetLabel(key.Substring(0, 1) + key2.Substring(0, 1));
 			}
 			catch (Exception ex)
 			{
 				throw ex;
 			}
 		}
-		this.AppendPattern(StringTable.Get(1869672842), patternFormat + StringTable.Get(1869669722));
+		this.AddPattern(StringTable.Get(1869672842), patternFormat + StringTable.Get(1869669722));
 		if (this.GetShowText())
 		{
 			string text3 = this.GetCode();
 			// The check characters are added to the display text only when they were also encoded,
 			// and the start/stop characters wrap the result after that.
-			if (this.GetAddChecksum() && this.GetShowChecksumInText())
+			if (this.GetHasChecksum() && this.GetShowGuards())
 			{
-				text3 += this.GetChecksum().ToString();
+				text3 += this.GetTag().ToString();
 			}
 			if (this.GetShowStartStopChars())
 			{
 				text3 = StringTable.Get(1869671587) + text3 + StringTable.Get(1869671587);
 			}
-			this.SetDisplayText(text3);
+			this.SetLabel(text3);
 		}
 	}
 
@@ -280,7 +280,7 @@ internal sealed class ChecksumEncoder : EncoderBase
 	/// </summary>
 	private void AddSymbol(string a)
 	{
-		this.AppendPattern((string)this.patternTable[a], patternFormat);
+		this.AddPattern((string)this.patternTable[a], patternFormat);
 	}
 
 	private void InitPatternTable()

@@ -116,7 +116,7 @@ internal sealed class ChecksumIdentifier : ValueHolderBase {
             // SetKind must be called first, since the kind picks the pattern. An input that fails
             // the pattern throws PrinterException 11000 and leaves the earlier value in place.
             int index = (int)kind;
-            if (EncoderBase.bsm(value, Patterns[index]))
+            if (EncoderBase.MatchesPattern(value, Patterns[index]))
             {
                 rawValue = value;
                 base.Value = value;
@@ -146,7 +146,7 @@ internal sealed class ChecksumIdentifier : ValueHolderBase {
         base.Value = Prefixes[index] + rawValue;
         base.ApplyCheckDigit();
 
-        if (bqt())
+        if (GetAutoLabel())
         {
             string format = StringTable.bad(1869665408);
 
@@ -156,20 +156,20 @@ internal sealed class ChecksumIdentifier : ValueHolderBase {
                 string full = rawValue + checkCharacter;
                 // Kind 0 text needs rawValue plus the check character to be at least 16 characters
                 // long, or Substring throws.
-                bqg(string.Format(format, new object[] { full.Substring(0, 5), full.Substring(5, 2), full.Substring(7, 6), full.Substring(13, 2), full.Substring(15, 1) }));
+                SetLabel(string.Format(format, new object[] { full.Substring(0, 5), full.Substring(5, 2), full.Substring(7, 6), full.Substring(13, 2), full.Substring(15, 1) }));
                 return;
             }
 
             if (CheckDigitFlags[index])
             {
                 format = StringTable.bad(1869665373);
-                bqg(string.Format(format, new object[] { rawValue, checkCharacter }));
+                SetLabel(string.Format(format, new object[] { rawValue, checkCharacter }));
                 return;
             }
 
             // This is reached only by kinds without a check flag, where checkCharacter is normally
             // empty.
-            bqg(string.Format(format, (object)(rawValue + checkCharacter)));
+            SetLabel(string.Format(format, (object)(rawValue + checkCharacter)));
         }
     }
 }

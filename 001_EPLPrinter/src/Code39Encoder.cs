@@ -34,28 +34,28 @@ internal sealed class Code39Encoder : EncoderBase
         extendedMode = a;
     }
 
-    internal override void ValidateAndEncode()
+    internal override void Encode()
     {
-        if (__n368ffb93d49db4ef8439c2e9() == null || __n368ffb93d49db4ef8439c2e9().Length == 0)
+        if (GetContent() == null || GetContent().Length == 0)
             throw new PrinterException(10000);
         
-        if (!IsValidInput(__n368ffb93d49db4ef8439c2e9()))
+        if (!IsValidInput(GetContent()))
             throw new PrinterException(11000);
         
 
-        base.ValidateAndEncode();
-        Encode();
+        base.Encode();
+        EncodeBars();
 
     }
 
-    protected void Encode()
+    protected void EncodeBars()
     {
         // The '*' pattern is drawn at the start and the end. There is no brs call after the final
         // '*', unlike after every other character.
-        brt((string)charPatterns['*'], barPattern);
-        brs(false, bql());
+        AddPattern((string)charPatterns['*'], barPattern);
+        AddElement(false, GetUnitWidth());
 
-        for (int i = 0; i < __n368ffb93d49db4ef8439c2e9().Length; i++)
+        for (int i = 0; i < GetContent().Length; i++)
         {
 
             if (extendedMode)
@@ -63,26 +63,26 @@ internal sealed class Code39Encoder : EncoderBase
                 // The index is the numeric value returned by bry, so it must fall within
                 // extendedTable's length. Input is expected to be limited to that range by the
                 // extended pattern checked in IsValidInput.
-                string val = extendedTable[(int)bry(__n368ffb93d49db4ef8439c2e9()[i])];
+                string val = extendedTable[(int)EncodeCharacter(GetContent()[i])];
 
                 for (int j = 0; j < val.Length; j++)
                     AddChar(val[j]);
             }
             else
-                AddChar(__n368ffb93d49db4ef8439c2e9()[i]);
+                AddChar(GetContent()[i]);
             
         }
 
-        if (bqv())
+        if (GetHasChecksum())
         {
             try
             {
                 // The check character is drawn between the data and the stop '*', and it is
                 // recorded through bqi.
                 char c = ComputeCheckChar();
-                brt((string)charPatterns[c], barPattern);
-                brs(false, bql());
-                bqi(c);
+                AddPattern((string)charPatterns[c], barPattern);
+                AddElement(false, GetUnitWidth());
+                SetTag(c);
             }
             catch (Exception e)
             {
@@ -90,29 +90,29 @@ internal sealed class Code39Encoder : EncoderBase
             }
         }
 
-        brt((string)charPatterns['*'], barPattern);
+        AddPattern((string)charPatterns['*'], barPattern);
 
-        if (bqt())
+        if (GetAutoLabel())
         {
-            string result = __n368ffb93d49db4ef8439c2e9();
+            string result = GetContent();
 
             // The check character is shown in the text only when both bqv and bqr are true. When
             // bqp is true, the same string is added before and after the text.
-            if (bqv() && bqr())
-                result += bqh().ToString();
+            if (GetHasChecksum() && GetShowGuards())
+                result += GetTag().ToString();
 
-            if (bqp())
+            if (GetShowLabel())
                 result = StringTable.bad(1869671587) + result + StringTable.bad(1869671587);
 
 
-            bqg(result);
+            SetLabel(result);
         }
     }
 
     private void AddChar(char a)
     {
-            brt((string)charPatterns[a], barPattern);
-            brs(false, bql());
+            AddPattern((string)charPatterns[a], barPattern);
+            AddElement(false, GetUnitWidth());
     }
 
     /// <summary>
@@ -134,16 +134,16 @@ internal sealed class Code39Encoder : EncoderBase
     /// </summary>
     protected internal char ComputeCheckChar()
     {
-        if (__n368ffb93d49db4ef8439c2e9() != null && __n368ffb93d49db4ef8439c2e9().Length > 0)
+        if (GetContent() != null && GetContent().Length > 0)
         {
             int oddSum = 0;
             int j;
             string val;
-            for (int i = 0; i < __n368ffb93d49db4ef8439c2e9().Length; i++)
+            for (int i = 0; i < GetContent().Length; i++)
             {
                 if (extendedMode)
                 {
-                    val = extendedTable[(int)bry(__n368ffb93d49db4ef8439c2e9()[i])];
+                    val = extendedTable[(int)EncodeCharacter(GetContent()[i])];
                     for (j = 0; j < val.Length; j++)
                     {
                         if (val[j] != '*')
@@ -153,8 +153,8 @@ internal sealed class Code39Encoder : EncoderBase
                 }
                 else
                 {
-                    if (__n368ffb93d49db4ef8439c2e9()[i] != '*')
-                        oddSum += StringTable.bad(1869671579).IndexOf(__n368ffb93d49db4ef8439c2e9()[i]);
+                    if (GetContent()[i] != '*')
+                        oddSum += StringTable.bad(1869671579).IndexOf(GetContent()[i]);
                 }
             }
 

@@ -14,26 +14,24 @@ internal sealed class CodeFormatter : DataMatrixEncoder
         mode = a;
     }
 
-    public override string Data
+    public override string GetContent()
     {
-        get
+        return base.GetContent();
+    }
+
+    public override void SetContent(string value)
+    {
+        // The mode's ordinal indexes the ChecksumIdentifier tables, so each table must hold an
+        // entry for every IdKind value.
+        int index = (int)mode;
+        // Rejected data leaves both rawData and the base content unchanged.
+        if (EncoderBase.MatchesPattern(value, ChecksumIdentifier.Patterns[index]))
         {
-            return base.Data;
+            rawData = value;
+            base.SetContent(value);
+            return;
         }
-        set
-        {
-            // The mode's ordinal indexes the ChecksumIdentifier tables, so each table must hold an
-            // entry for every IdKind value.
-            int index = (int)mode;
-            // Rejected data leaves both rawData and base.Data unchanged.
-            if (EncoderBase.bsm(value, ChecksumIdentifier.Patterns[index]))
-            {
-                rawData = value;
-                base.Data = value;
-                return;
-            }
-            throw new PrinterException(11000);
-        }
+        throw new PrinterException(11000);
     }
 
     protected override void DrawModules()
@@ -52,10 +50,10 @@ internal sealed class CodeFormatter : DataMatrixEncoder
 
         // The prefix is added only here, so rawData keeps the unprefixed text for the check
         // character and the human-readable line.
-        base.Data = ChecksumIdentifier.Prefixes[i] + rawData;
+        base.SetContent(ChecksumIdentifier.Prefixes[i] + rawData);
         base.DrawModules();
 
-        if (bqt())
+        if (GetAutoLabel())
         {
             string sha = StringTable.bad(1869665408);
             // In mode 0 the data plus check digit is split into groups at 0-5, 5-7, 7-13, 13-15
@@ -64,7 +62,7 @@ internal sealed class CodeFormatter : DataMatrixEncoder
             {
                 sha = StringTable.bad(1869665402);
                 string str = rawData + checkDigit;
-                bqg(string.Format(sha,
+                SetLabel(string.Format(sha,
                     str.Substring(0, 5),
                     str.Substring(5, 2),
                     str.Substring(7, 6),
@@ -74,10 +72,10 @@ internal sealed class CodeFormatter : DataMatrixEncoder
             else if (ChecksumIdentifier.CheckDigitFlags[i])
             {
                 sha = StringTable.bad(1869665373);
-                bqg(string.Format(sha, rawData, checkDigit));
+                SetLabel(string.Format(sha, rawData, checkDigit));
             }
             else
-                bqg(string.Format(sha, (rawData + checkDigit)));
+                SetLabel(string.Format(sha, (rawData + checkDigit)));
         }
     }
 

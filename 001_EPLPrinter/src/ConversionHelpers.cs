@@ -7,7 +7,7 @@ internal sealed class ConversionHelpers
       // instead of reaching the parser.
       if (System.Text.RegularExpressions.Regex.IsMatch(value, numberPattern))
       {
-         return EncoderBase.bse(value);
+         return EncoderBase.CalculateEanChecksum(value);
       }
       throw new System.ArgumentException(StringTable.bad(1869649267));
    }
@@ -18,7 +18,7 @@ internal sealed class ConversionHelpers
       // Characters outside the standard set switch the encoder to extended mode before the value
       // is loaded.
       encoder.SetExtendedMode(ContainsNonStandardChars(value));
-      encoder.__nd5d3943767a1f0e026c61586(value);
+      encoder.SetContent(value);
       encoder.ValidateAndEncode();
       return encoder.ComputeCheckChar().ToString();
    }
@@ -29,7 +29,7 @@ internal sealed class ConversionHelpers
       // Short form is chosen from the same character check used for the extended mode of
       // DecodeToText.
       encoder.SetUseShortForm(ContainsNonStandardChars(value));
-      encoder.__nd5d3943767a1f0e026c61586(value);
+      encoder.SetContent(value);
       encoder.Validate();
       string text = encoder.ComputeCheckSymbols();
       if (text.StartsWith(StringTable.bad(1869673295)))
@@ -60,7 +60,7 @@ internal sealed class ConversionHelpers
       {
          // An 8-character match gets a constant prefix before conversion, and the result is
          // left-padded to at least two digits, so 5 becomes "05".
-         return EncoderBase.bsj((value.Length == 8) ? (StringTable.bad(1869674765) + value) : value).ToString().PadLeft(2, '0');
+         return EncoderBase.CalculateModulo97Checksum((value.Length == 8) ? (StringTable.bad(1869674765) + value) : value).ToString().PadLeft(2, '0');
       }
       throw new System.ArgumentException(StringTable.bad(1869649179));
    }
@@ -69,14 +69,14 @@ internal sealed class ConversionHelpers
    {
       if (System.Text.RegularExpressions.Regex.IsMatch(value, StringTable.bad(1869649059)))
       {
-         return EncoderBase.bsk(value);
+         return EncoderBase.CalculateModulo7Checksum(value);
       }
       throw new System.ArgumentException(StringTable.bad(1869649179));
    }
 
    public static int ParseRaw(string value)
    {
-      return EncoderBase.bsl(value);
+      return EncoderBase.CalculateModulo11Checksum(value);
    }
 
    private static bool ContainsNonStandardChars(string value)
@@ -101,7 +101,7 @@ internal sealed class ConversionHelpers
    {
       CheckDigitCalculator calculator = new CheckDigitCalculator();
       calculator.AppendSecondCheck = appendSecondCheck;
-      calculator.__nd5d3943767a1f0e026c61586(value);
+      calculator.SetContent(value);
       calculator.Validate();
       return calculator.AppendCheckDigits().ToString();
    }

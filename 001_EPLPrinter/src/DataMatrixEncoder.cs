@@ -206,8 +206,8 @@ internal class DataMatrixEncoder : EncoderBase
         BuildMatrix();
         double x = 0.0;
         double y = this.currentY;
-        // When brn() is zero, every dark module is drawn as its own square through brv.
-        if (this.brn() == 0f)
+        // When GetQuietZone() is zero, every dark module is drawn as its own square through brv.
+        if (this.GetQuietZone() == 0f)
         {
             for (int i = 0; i < this.Rows; i++)
             {
@@ -215,7 +215,7 @@ internal class DataMatrixEncoder : EncoderBase
                 {
                     if (this.matrix[i, j] != 0)
                     {
-                        this.brv(x + (double)this.moduleSize * j, y + (double)this.moduleSize * i, (double)this.moduleSize);
+                        this.AddBar(x + (double)this.moduleSize * j, y + (double)this.moduleSize * i, (double)this.moduleSize);
                         this.lastX = x + (double)this.moduleSize * j;
                     }
                 }
@@ -223,10 +223,10 @@ internal class DataMatrixEncoder : EncoderBase
             }
             return;
         }
-        // From here on, dark modules are widened by brn() toward their dark neighbours above and
+        // From here on, dark modules are widened by GetQuietZone() toward their dark neighbours above and
         // to the right, so adjacent rectangles overlap. This is why the neighbour values are read
         // before each rectangle is added.
-        y += (double)this.brn();
+        y += (double)this.GetQuietZone();
         int above = 0;
         int right = 0;
         int aboveRight = 0;
@@ -260,24 +260,24 @@ internal class DataMatrixEncoder : EncoderBase
                     {
                         aboveRight = 0;
                     }
-                    // A module with no dark neighbour above or to its right grows by brn() in both
+                    // A module with no dark neighbour above or to its right grows by GetQuietZone() in both
                     // directions.
                     if (above == 0 && right == 0)
                     {
-                        RenderContext.dyy().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k - (double)this.brn(), (double)this.moduleSize + (double)this.brn(), (double)this.moduleSize + (double)this.brn()));
+                        RenderContext.dyy().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k - (double)this.GetQuietZone(), (double)this.moduleSize + (double)this.GetQuietZone(), (double)this.moduleSize + (double)this.GetQuietZone()));
                     }
                     else if (above == 0 && right != 0)
                     {
-                        RenderContext.dyy().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k - (double)this.brn(), (double)this.moduleSize, (double)this.moduleSize + (double)this.brn()));
+                        RenderContext.dyy().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k - (double)this.GetQuietZone(), (double)this.moduleSize, (double)this.moduleSize + (double)this.GetQuietZone()));
                     }
                     else if (above != 0 && right == 0)
                     {
-                        RenderContext.dyy().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k, (double)this.moduleSize + (double)this.brn(), (double)this.moduleSize));
+                        RenderContext.dyy().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k, (double)this.moduleSize + (double)this.GetQuietZone(), (double)this.moduleSize));
                     }
                     else if (aboveRight == 0)
                     {
-                        RenderContext.dyy().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k, (double)this.moduleSize + (double)this.brn(), (double)this.moduleSize));
-                        RenderContext.dyy().Add(new ModuleRect(x + (double)this.moduleSize * l + (double)this.moduleSize + (double)this.brn(), y + (double)this.moduleSize * k - (double)this.brn(), (double)Math.Abs((double)this.brn()), (double)this.moduleSize + (double)this.brn()));
+                        RenderContext.dyy().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k, (double)this.moduleSize + (double)this.GetQuietZone(), (double)this.moduleSize));
+                        RenderContext.dyy().Add(new ModuleRect(x + (double)this.moduleSize * l + (double)this.moduleSize + (double)this.GetQuietZone(), y + (double)this.moduleSize * k - (double)this.GetQuietZone(), (double)Math.Abs((double)this.GetQuietZone()), (double)this.moduleSize + (double)this.GetQuietZone()));
                     }
                     else
                     {
@@ -445,7 +445,7 @@ internal class DataMatrixEncoder : EncoderBase
         {
             this.AllowRectangular = true;
         }
-        this.ParseInput(this.__n368ffb93d49db4ef8439c2e9());
+        this.ParseInput(this.GetContent());
         if (this.data == null)
         {
             throw new PrinterException(10000);
@@ -473,7 +473,7 @@ internal class DataMatrixEncoder : EncoderBase
         // The reader programming and macro code words are only emitted when the raw text really
         // begins with the matching escape, not when the first parsed byte just happens to have
         // that value.
-        if ((this.data[0] == 236 && this.__n368ffb93d49db4ef8439c2e9().StartsWith(StringTable.bad(1869676344))) || (this.data[0] == 237 && this.__n368ffb93d49db4ef8439c2e9().StartsWith(StringTable.bad(1869676337))) || (this.data[0] == 234 && this.__n368ffb93d49db4ef8439c2e9().StartsWith(StringTable.bad(1869676330))))
+        if ((this.data[0] == 236 && this.GetContent().StartsWith(StringTable.bad(1869676344))) || (this.data[0] == 237 && this.GetContent().StartsWith(StringTable.bad(1869676337))) || (this.data[0] == 234 && this.GetContent().StartsWith(StringTable.bad(1869676330))))
         {
             if (this.data[0] == 236)
             {
@@ -516,7 +516,7 @@ internal class DataMatrixEncoder : EncoderBase
         {
             throw new PrinterException(15000);
         }
-        this.brr().Add(StringTable.bad(1869676323), (DataMatrixSize)(this.symbolIndex + 2));
+        this.GetProperties().Add(StringTable.bad(1869676323), (DataMatrixSize)(this.symbolIndex + 2));
         int dataCapacity = DataMatrixEncoder.SymbolSizes[this.symbolIndex, 7];
         // Padding starts with one plain 129, and every later pad is randomized by its 1-based
         // position. For example, a pad at position 5 becomes 129 + 240 - 254 = 115.
@@ -2265,10 +2265,7 @@ internal class DataMatrixEncoder : EncoderBase
 
     #region Properties
 
-    public override bool __ndfdea803adfa873cb405ead1()
-    {
-        return true;
-    }
+    public override bool IsWidthProportionalToModuleWidth => true;
 
     #endregion
 
@@ -2276,12 +2273,12 @@ internal class DataMatrixEncoder : EncoderBase
     internal override void Encode()
     {
         //validate minimum Barcode requirements...
-        if (this.__n368ffb93d49db4ef8439c2e9() == null || this.__n368ffb93d49db4ef8439c2e9().Length == 0)
+        if (this.GetContent() == null || this.GetContent().Length == 0)
             throw new PrinterException(10000);
 
         // Input is checked before base.Encode runs, so unsupported characters fail early with
         // error 11000.
-        if (!EncoderBase.bsm(this.__n368ffb93d49db4ef8439c2e9(), validCharacters))
+        if (!EncoderBase.MatchesPattern(this.GetContent(), validCharacters))
             throw new PrinterException(11000);
 
         // DrawModules must run after base.Encode, which prepares the drawing state it relies on.

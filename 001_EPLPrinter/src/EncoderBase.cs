@@ -15,6 +15,7 @@ internal abstract class EncoderBase
 
     private string content;
 
+    // Holds the bar height (AddElement draws bars this tall); the module width is unitWidth.
     private double barWidth;
     private double unitWidth;
     private double wideRatio;
@@ -36,6 +37,8 @@ internal abstract class EncoderBase
     private bool autoLabel = true;
     private string label = String.Empty;
     private Hashtable properties = new Hashtable();
+    private bool autoTextPosition;
+    private double textMargin;
 
     protected EncoderBase()
     {
@@ -74,9 +77,9 @@ internal abstract class EncoderBase
     public virtual void SetContent(string v)
     { content = v; }
 
-    public double GetBarWidth()
+    public double GetBarHeight()
     { return this.barWidth; }
-    public void SetBarWidth(double v)
+    public void SetBarHeight(double v)
     { barWidth = v; }
 
     public double GetUnitWidth()
@@ -167,6 +170,16 @@ internal abstract class EncoderBase
     public void SetQuietZone(double v)
     { quietZone = v; }
 
+    public bool GetAutoTextPosition()
+    { return this.autoTextPosition; }
+    public void SetAutoTextPosition(bool v)
+    { autoTextPosition = v; }
+
+    public double GetTextMargin()
+    { return this.textMargin; }
+    public void SetTextMargin(double v)
+    { textMargin = v; }
+
     internal void SetRenderContext(BoundsCollector v)
     { this.renderContext = v; }
     internal BoundsCollector GetRenderContext()
@@ -179,6 +192,15 @@ internal abstract class EncoderBase
 
     public Hashtable GetProperties()
     { return this.properties; }
+
+    /// <summary>
+    /// The encode step: a subclass checks its content, calls this base step, then draws its
+    /// modules into the fresh render context.
+    /// </summary>
+    internal virtual void Encode()
+    {
+        InitializeRenderContext();
+    }
 
     /// <summary>
     /// Discards any rectangles collected so far.
@@ -698,6 +720,21 @@ internal abstract class EncoderBase
         return Regex.IsMatch(text, pattern);
     }
 
-    public virtual bool __ndfdea803adfa873cb405ead1()
+    /// <summary>
+    /// True when every character of text is one of chars.
+    /// </summary>
+    public static bool ContainsOnly(string text, string chars)
+    {
+        foreach (char c in text)
+        {
+            if (chars.IndexOf(c) < 0)
+                return false;
+        }
+        return true;
+    }
+
+    public virtual bool GetGS1CompliantFormat()
     { return false; }
+
+    public virtual bool IsWidthProportionalToModuleWidth => false;
 }

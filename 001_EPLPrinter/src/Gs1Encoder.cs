@@ -182,18 +182,18 @@ internal class Gs1Encoder : EncoderBase
     /// at least one char. The primary part is stored back before validation, so validation and
     /// BuildSymbol see only the text before '|'. Text after a second '|' is dropped.
     /// </summary>
-    internal override void Parse()
+    internal override void Encode()
     {
-        if (__n368ffb93d49db4ef8439c2e9() == null || __n368ffb93d49db4ef8439c2e9().Length == 0)
+        if (GetContent() == null || GetContent().Length == 0)
             throw new PrinterException(10000);
 
-        string[] parts = __n368ffb93d49db4ef8439c2e9().Split(new char[] { '|' });
-        base.__nd5d3943767a1f0e026c61586(parts[0]);
+        string[] parts = GetContent().Split(new char[] { '|' });
+        base.SetContent(parts[0]);
         secondaryData = parts.Length > 1 ? parts[1] : string.Empty;
 
         // Validation runs on the stored primary part, not on the raw input. A failure here stops
         // the process before any bars are added.
-        if (!IsValidEncoding(__n368ffb93d49db4ef8439c2e9()))
+        if (!IsValidEncoding(GetContent()))
             throw new PrinterException(11000);
 
         // If the secondary data fails the same check, the component is dropped without an error
@@ -211,7 +211,7 @@ internal class Gs1Encoder : EncoderBase
 
         // The base parse has to run before BuildSymbol, because BuildSymbol reads the module width
         // and the text flag through the base class.
-        base.Parse();
+        base.Encode();
         BuildSymbol();
     }
 
@@ -237,7 +237,7 @@ internal class Gs1Encoder : EncoderBase
     /// </summary>
     protected virtual void BuildSymbol()
     {
-        string value = __n368ffb93d49db4ef8439c2e9();
+        string value = GetContent();
         string codes;
         // A leading forced-code-set char (210 to 212) means the caller chose the code sets, so the
         // automatic optimiser is bypassed.
@@ -287,20 +287,20 @@ internal class Gs1Encoder : EncoderBase
         codes += ((char)checksum).ToString();
 
         for (int i = 0; i < codes.Length; i++)
-            brt(patterns[codes[i]], patternTag);
+            AddPattern(patterns[codes[i]], patternTag);
         // A fixed closing pattern drawn after the check value, with its own tag.
-        brt(StringTable.bad(1869668998), StringTable.bad(1869669675));
+        AddPattern(StringTable.bad(1869668998), StringTable.bad(1869669675));
 
         // A leading '(' or a marker char selects the formatter that turns markers into brackets.
         // Separator chars are removed first, because that formatter copies every other char
         // through unchanged.
-        if (bqt())
+        if (GetAutoLabel())
         {
             if (Regex.IsMatch(value, StringTable.bad(1869660564)))
                 EncodedData = FormatParenthesized(value.Replace('È'.ToString(), string.Empty));
             else
                 EncodedData = FormatAiString(value);
-            bqg(EncodedData);
+            SetLabel(EncodedData);
         }
 
         // The component is built only when a composite mode is still set and the symbol has at
@@ -320,14 +320,14 @@ internal class Gs1Encoder : EncoderBase
                     component = generator;
                     // The chosen component is drawn with 4 columns.
                     generator.channels = 4;
-                    component.__nd5d3943767a1f0e026c61586(secondaryData);
-                    component.bqm(bql());
-                    component.bqo(bqn());
+                    component.SetContent(secondaryData);
+                    component.SetUnitWidth(GetUnitWidth());
+                    component.SetWideRatio(GetWideRatio());
                     component.Parse();
-                    if (component.brr().Count > 0)
+                    if (component.GetProperties().Count > 0)
                     {
-                        foreach (object key in component.brr().Keys)
-                            brr().Add(key, component.brr()[key]);
+                        foreach (object key in component.GetProperties().Keys)
+                            GetProperties().Add(key, component.GetProperties()[key]);
                     }
                 }
                 catch
@@ -346,14 +346,14 @@ internal class Gs1Encoder : EncoderBase
                     component = secondary;
                     // The chosen component is drawn with 4 columns.
                     secondary.apm = 4;
-                    component.__nd5d3943767a1f0e026c61586(secondaryData);
-                    component.bqm(bql());
-                    component.bqo(bqn());
+                    component.SetContent(secondaryData);
+                    component.SetUnitWidth(GetUnitWidth());
+                    component.SetWideRatio(GetWideRatio());
                     component.Parse();
-                    if (component.brr().Count > 0)
+                    if (component.GetProperties().Count > 0)
                     {
-                        foreach (object key in component.brr().Keys)
-                            brr().Add(key, component.brr()[key]);
+                        foreach (object key in component.GetProperties().Keys)
+                            GetProperties().Add(key, component.GetProperties()[key]);
                     }
                 }
                 catch
@@ -369,37 +369,37 @@ internal class Gs1Encoder : EncoderBase
                 component = builder;
                 // Sized from the linear symbol's length, in symbol values.
                 builder.Version = SymbolLength;
-                component.__nd5d3943767a1f0e026c61586(secondaryData);
-                component.bqm(bql());
-                component.bqo(bqn());
+                component.SetContent(secondaryData);
+                component.SetUnitWidth(GetUnitWidth());
+                component.SetWideRatio(GetWideRatio());
                 component.Parse();
-                if (component.brr().Count > 0)
+                if (component.GetProperties().Count > 0)
                 {
-                    foreach (object key in component.brr().Keys)
-                        brr().Add(key, component.brr()[key]);
+                    foreach (object key in component.GetProperties().Keys)
+                        GetProperties().Add(key, component.GetProperties()[key]);
                 }
             }
 
             // The linear bars are moved into a separate collection so that the final order is
             // component, separator row, then linear bars. The separator is built from the gaps
             // between linear bars.
-            if (component.brq().GetItems().Count > 0)
+            if (component.GetRenderContext().GetItems().Count > 0)
             {
                 BoundsCollector linear = new BoundsCollector();
-                linear.GetItems().AddRange(brq().GetItems());
-                brq().GetItems().Clear();
+                linear.GetItems().AddRange(GetRenderContext().GetItems());
+                GetRenderContext().GetItems().Clear();
 
-                Complex componentBounds = component.brq().GetCombinedBounds();
+                Complex componentBounds = component.GetRenderContext().GetCombinedBounds();
                 // The default offset of 7 modules is the one used by the QR layout. The other
                 // layouts compute their offset from the right edge of the linear symbol.
-                double offsetX = 7d * bql();
+                double offsetX = 7d * GetUnitWidth();
                 if (EncodingMode < 3)
                 {
                     // Example: SymbolLength 15 gives (15 - 9) / 2 = 3 columns of 11 modules each.
                     // The component is shifted so that its right edge sits 3 * 11 + 3 modules left
                     // of the linear symbol's right edge.
                     int columns = (SymbolLength - 9) / 2;
-                    offsetX = linear.GetCombinedBounds().GetReal() - columns * bql() * 11d - 3d * bql() - componentBounds.GetReal();
+                    offsetX = linear.GetCombinedBounds().GetReal() - columns * GetUnitWidth() * 11d - 3d * GetUnitWidth() - componentBounds.GetReal();
                 }
                 // The separator row starts at the component's vertical extent. This assumes the
                 // component begins at y = 0.
@@ -409,14 +409,14 @@ internal class Gs1Encoder : EncoderBase
                 // is left where it is.
                 if (EncodingMode != 3)
                 {
-                    for (int i = 0; i < component.brq().GetItems().Count; i++)
+                    for (int i = 0; i < component.GetRenderContext().GetItems().Count; i++)
                     {
-                        ModuleRect rect = component.brq().GetItems()[i];
+                        ModuleRect rect = component.GetRenderContext().GetItems()[i];
                         rect.dfx(rect.dfw() + offsetX);
-                        component.brq().GetItems()[i] = rect;
+                        component.GetRenderContext().GetItems()[i] = rect;
                     }
                 }
-                brq().GetItems().AddRange(component.brq().GetItems());
+                GetRenderContext().GetItems().AddRange(component.GetRenderContext().GetItems());
 
                 // Every gap between two neighbouring bars becomes one module-high dark rect, so
                 // the separator row is the inverse of the bars. With n bars there are n - 1 rects.
@@ -426,11 +426,11 @@ internal class Gs1Encoder : EncoderBase
                 {
                     ModuleRect current = linear.GetItems()[i];
                     ModuleRect next = linear.GetItems()[i + 1];
-                    brq().GetItems().Add(new ModuleRect(separatorX + current.dfw() + current.dga(), offsetY, next.dfw() - (current.dfw() + current.dga()), bql(), true));
+                    GetRenderContext().GetItems().Add(new ModuleRect(separatorX + current.dfw() + current.dga(), offsetY, next.dfw() - (current.dfw() + current.dga()), GetUnitWidth(), true));
                 }
 
                 // The linear bars drop one module below the separator row.
-                offsetY += bql();
+                offsetY += GetUnitWidth();
                 for (int i = 0; i < linear.GetItems().Count; i++)
                 {
                     ModuleRect rect = linear.GetItems()[i];
@@ -439,7 +439,7 @@ internal class Gs1Encoder : EncoderBase
                     rect.dfz(rect.dfy() + offsetY);
                     linear.GetItems()[i] = rect;
                 }
-                brq().GetItems().AddRange(linear.GetItems());
+                GetRenderContext().GetItems().AddRange(linear.GetItems());
             }
         }
     }
@@ -998,7 +998,7 @@ internal class Gs1Encoder : EncoderBase
     /// <summary>
     /// Reports whether a linked component is in use.
     /// </summary>
-    public override bool __ndfdea803adfa873cb405ead1()
+    public override bool GetGS1CompliantFormat()
     {
         return EncodingMode > 0;
     }
@@ -1009,17 +1009,17 @@ internal class Gs1Encoder : EncoderBase
     /// </summary>
     internal static void ValidateSerial18(string value)
     {
-        if (!EncoderBase.bsm(value, StringTable.bad(1869662911)))
+        if (!EncoderBase.MatchesPattern(value, StringTable.bad(1869662911)))
             throw new PrinterException(30000, StringTable.bad(1869657302) + value);
-        if (EncoderBase.bse(value.Substring(0, 17)).ToString() != value.Substring(value.Length - 1, 1))
+        if (EncoderBase.CalculateEanChecksum(value.Substring(0, 17)).ToString() != value.Substring(value.Length - 1, 1))
             throw new PrinterException(30000, StringTable.bad(1869657243) + value);
     }
 
     internal static void ValidateSerial14(string value)
     {
-        if (!EncoderBase.bsm(value, StringTable.bad(1869657171)))
+        if (!EncoderBase.MatchesPattern(value, StringTable.bad(1869657171)))
             throw new PrinterException(30000, StringTable.bad(1869657154) + value);
-        if (EncoderBase.bse(value.Substring(0, 13)).ToString() != value.Substring(value.Length - 1, 1))
+        if (EncoderBase.CalculateEanChecksum(value.Substring(0, 13)).ToString() != value.Substring(value.Length - 1, 1))
             throw new PrinterException(30000, StringTable.bad(1869657100) + value);
     }
 
@@ -1054,13 +1054,13 @@ internal class Gs1Encoder : EncoderBase
     /// </summary>
     internal static void ValidateFixedFormat(int length, string value, string description)
     {
-        if (!EncoderBase.bsm(value, StringTable.bad(1869657893) + length.ToString() + StringTable.bad(1869657880)))
+        if (!EncoderBase.MatchesPattern(value, StringTable.bad(1869657893) + length.ToString() + StringTable.bad(1869657880)))
             throw new PrinterException(30000, StringTable.bad(1869658056) + description + StringTable.bad(1869657907) + value);
     }
 
     internal static void ValidateRangeFormat(int minLength, int maxLength, string value, string description)
     {
-        if (!EncoderBase.bsm(value, StringTable.bad(1869657893) + minLength.ToString() + StringTable.bad(1869657873) + maxLength.ToString() + StringTable.bad(1869657880)))
+        if (!EncoderBase.MatchesPattern(value, StringTable.bad(1869657893) + minLength.ToString() + StringTable.bad(1869657873) + maxLength.ToString() + StringTable.bad(1869657880)))
             throw new PrinterException(30000, StringTable.bad(1869658056) + description + StringTable.bad(1869657907) + value);
     }
 
@@ -1072,18 +1072,18 @@ internal class Gs1Encoder : EncoderBase
     {
         if (value.Length != 6)
             throw new PrinterException(30000, StringTable.bad(1869657865) + value);
-        if (!EncoderBase.bsm(value.Substring(0, 2), StringTable.bad(1869657839)))
+        if (!EncoderBase.MatchesPattern(value.Substring(0, 2), StringTable.bad(1869657839)))
             throw new PrinterException(30000, StringTable.bad(1869657821) + value);
 
         string month = value.Substring(2, 2);
-        if (!EncoderBase.bsm(month, StringTable.bad(1869657787)))
+        if (!EncoderBase.MatchesPattern(month, StringTable.bad(1869657787)))
             throw new PrinterException(30000, StringTable.bad(1869657763) + value);
 
         string dayPattern = StringTable.bad(1869657722);
         if (allowZeroDay)
             dayPattern += StringTable.bad(1869657686);
         dayPattern += StringTable.bad(1869657672);
-        if (!EncoderBase.bsm(value.Substring(4, 2), dayPattern))
+        if (!EncoderBase.MatchesPattern(value.Substring(4, 2), dayPattern))
             throw new PrinterException(30000, StringTable.bad(1869657665) + value);
 
         if (value.Substring(4, 2) == StringTable.bad(1869664994))
@@ -1101,9 +1101,9 @@ internal class Gs1Encoder : EncoderBase
     {
         if (value.Length < 13)
             throw new PrinterException(30000, StringTable.bad(1869656570) + value);
-        if (!EncoderBase.bsm(value.Substring(0, 13), StringTable.bad(1869665356)))
+        if (!EncoderBase.MatchesPattern(value.Substring(0, 13), StringTable.bad(1869665356)))
             throw new PrinterException(30000, StringTable.bad(1869656506) + value);
-        if (EncoderBase.bse(value.Substring(0, 12)).ToString() != value.Substring(12, 1))
+        if (EncoderBase.CalculateEanChecksum(value.Substring(0, 12)).ToString() != value.Substring(12, 1))
             throw new PrinterException(30000, StringTable.bad(1869656451) + value);
         if (value.Length > 13)
             ValidateCharset(17, value.Substring(13), StringTable.bad(1869656374));
@@ -1117,9 +1117,9 @@ internal class Gs1Encoder : EncoderBase
     {
         if (value.Length < 13)
             throw new PrinterException(30000, StringTable.bad(1869656307) + value);
-        if (!EncoderBase.bsm(value.Substring(0, 13), StringTable.bad(1869665356)))
+        if (!EncoderBase.MatchesPattern(value.Substring(0, 13), StringTable.bad(1869665356)))
             throw new PrinterException(30000, StringTable.bad(1869656255) + value);
-        if (EncoderBase.bse(value.Substring(0, 12)).ToString() != value.Substring(12, 1))
+        if (EncoderBase.CalculateEanChecksum(value.Substring(0, 12)).ToString() != value.Substring(12, 1))
             throw new PrinterException(30000, StringTable.bad(1869656204) + value);
         if (value.Length > 13)
             ValidateRangeFormat(1, 12, value.Substring(13), StringTable.bad(1869656147));
@@ -1133,7 +1133,7 @@ internal class Gs1Encoder : EncoderBase
     {
         if (value.Length < 4)
             throw new PrinterException(30000, StringTable.bad(1869656084) + value);
-        if (!EncoderBase.bsm(value, StringTable.bad(1869657050)))
+        if (!EncoderBase.MatchesPattern(value, StringTable.bad(1869657050)))
             throw new PrinterException(30000, StringTable.bad(1869657035) + value);
 
         string code = value.Substring(0, 3);
@@ -1153,7 +1153,7 @@ internal class Gs1Encoder : EncoderBase
     {
         if (value.Length < 4)
             throw new PrinterException(30000, StringTable.bad(1869656919) + value);
-        if (!EncoderBase.bsm(value, StringTable.bad(1869657050)))
+        if (!EncoderBase.MatchesPattern(value, StringTable.bad(1869657050)))
             throw new PrinterException(30000, StringTable.bad(1869656823) + value);
 
         string code = value.Substring(0, 3);
@@ -1169,9 +1169,9 @@ internal class Gs1Encoder : EncoderBase
     {
         if (value.Length != 17)
             throw new PrinterException(30000, StringTable.bad(1869656728) + value);
-        if (!EncoderBase.bsm(value, StringTable.bad(1869656662)))
+        if (!EncoderBase.MatchesPattern(value, StringTable.bad(1869656662)))
             throw new PrinterException(30000, StringTable.bad(1869656645) + value);
-        if (EncoderBase.bse(value.Substring(0, 16)).ToString() != value.Substring(value.Length - 1, 1))
+        if (EncoderBase.CalculateEanChecksum(value.Substring(0, 16)).ToString() != value.Substring(value.Length - 1, 1))
             throw new PrinterException(30000, StringTable.bad(1869656580) + value);
     }
 
@@ -1199,9 +1199,9 @@ internal class Gs1Encoder : EncoderBase
     {
         if (value.Length != 13)
             throw new PrinterException(30000, StringTable.bad(1869658056) + description + StringTable.bad(1869658040) + value);
-        if (!EncoderBase.bsm(value, StringTable.bad(1869665356)))
+        if (!EncoderBase.MatchesPattern(value, StringTable.bad(1869665356)))
             throw new PrinterException(30000, StringTable.bad(1869658056) + description + StringTable.bad(1869657907) + value);
-        if (EncoderBase.bse(value.Substring(0, 12)).ToString() != value.Substring(value.Length - 1, 1))
+        if (EncoderBase.CalculateEanChecksum(value.Substring(0, 12)).ToString() != value.Substring(value.Length - 1, 1))
             throw new PrinterException(30000, StringTable.bad(1869659292) + description + StringTable.bad(1869657907) + value);
     }
 
@@ -1280,11 +1280,11 @@ internal class Gs1Encoder : EncoderBase
     {
         if (value.Length != 4 && value.Length != 6)
             throw new PrinterException(30000, StringTable.bad(1869659955) + value);
-        if (!EncoderBase.bsm(value.Substring(0, 2), StringTable.bad(1869659921)))
+        if (!EncoderBase.MatchesPattern(value.Substring(0, 2), StringTable.bad(1869659921)))
             throw new PrinterException(30000, StringTable.bad(1869659888) + value);
-        if (!EncoderBase.bsm(value.Substring(2, 2), StringTable.bad(1869659863)))
+        if (!EncoderBase.MatchesPattern(value.Substring(2, 2), StringTable.bad(1869659863)))
             throw new PrinterException(30000, StringTable.bad(1869659811) + value);
-        if (value.Length == 6 && !EncoderBase.bsm(value.Substring(4, 2), StringTable.bad(1869659863)))
+        if (value.Length == 6 && !EncoderBase.MatchesPattern(value.Substring(4, 2), StringTable.bad(1869659863)))
             throw new PrinterException(30000, StringTable.bad(1869659772) + value);
     }
 
@@ -1312,7 +1312,7 @@ internal class Gs1Encoder : EncoderBase
 
     internal static void ValidateLiteral(string value)
     {
-        if (!EncoderBase.bsm(value, StringTable.bad(1869659706)))
+        if (!EncoderBase.MatchesPattern(value, StringTable.bad(1869659706)))
             throw new PrinterException(30000, StringTable.bad(1869659691) + value);
     }
 
@@ -1345,9 +1345,9 @@ internal class Gs1Encoder : EncoderBase
     {
         if (value.Length < 14)
             throw new PrinterException(30000, StringTable.bad(1869658481) + value);
-        if (!EncoderBase.bsm(value.Substring(0, 14), StringTable.bad(1869658412)))
+        if (!EncoderBase.MatchesPattern(value.Substring(0, 14), StringTable.bad(1869658412)))
             throw new PrinterException(30000, StringTable.bad(1869658396) + value);
-        if (EncoderBase.bse(value.Substring(0, 13)).ToString() != value.Substring(13, 1))
+        if (EncoderBase.CalculateEanChecksum(value.Substring(0, 13)).ToString() != value.Substring(13, 1))
             throw new PrinterException(30000, StringTable.bad(1869658336) + value);
         if (value.Length > 14)
             ValidateLengthAndCharset(1, 16, value.Substring(14), StringTable.bad(1869658262));
@@ -1377,9 +1377,9 @@ internal class Gs1Encoder : EncoderBase
     {
         if (value.Length != 18)
             throw new PrinterException(30000, StringTable.bad(1869658976) + value);
-        if (!EncoderBase.bsm(value, StringTable.bad(1869662911)))
+        if (!EncoderBase.MatchesPattern(value, StringTable.bad(1869662911)))
             throw new PrinterException(30000, StringTable.bad(1869658906) + value);
-        if (EncoderBase.bse(value.Substring(0, 13)).ToString() != value.Substring(13, 1))
+        if (EncoderBase.CalculateEanChecksum(value.Substring(0, 13)).ToString() != value.Substring(13, 1))
             throw new PrinterException(30000, StringTable.bad(1869658837) + value);
     }
 
@@ -1414,9 +1414,9 @@ internal class Gs1Encoder : EncoderBase
     {
         if (value.Length != 18)
             throw new PrinterException(30000, StringTable.bad(1869645218) + value);
-        if (!EncoderBase.bsm(value, StringTable.bad(1869662911)))
+        if (!EncoderBase.MatchesPattern(value, StringTable.bad(1869662911)))
             throw new PrinterException(30000, StringTable.bad(1869645153) + value);
-        if (EncoderBase.bse(value.Substring(0, 17)).ToString() != value.Substring(17, 1))
+        if (EncoderBase.CalculateEanChecksum(value.Substring(0, 17)).ToString() != value.Substring(17, 1))
             throw new PrinterException(30000, StringTable.bad(1869645097) + value);
     }
 

@@ -33,7 +33,7 @@ internal sealed class IdFormatter : Gs1Encoder {
             Value.StartsWith(StringTable.bad(1869649395)) || 
             Value.StartsWith(StringTable.bad(1869649380))) && (checkDigit == 21 || checkDigit == 25)){
 
-            base.Value = Value + EncoderBase.bse(Value).ToString();
+            base.Value = Value + EncoderBase.CalculateEanChecksum(Value).ToString();
 
         }
         else if (Value.StartsWith(StringTable.bad(1869644531))){
@@ -43,7 +43,7 @@ internal sealed class IdFormatter : Gs1Encoder {
                 var s1 = Value.Substring(0, 8);
                 var s2 = StringTable.bad(1869649373);
                 var s3 = Value.Substring(8);
-                var check = EncoderBase.bse(Value.Substring(8)).ToString();
+                var check = EncoderBase.CalculateEanChecksum(Value.Substring(8)).ToString();
                 base.Value = s1 + s2 + s3 + check;
             }
             else if (checkDigit == 33){
@@ -56,7 +56,7 @@ internal sealed class IdFormatter : Gs1Encoder {
                     var s1 = Value.Substring(0, 12);
                     var s2 = StringTable.bad(1869649373);
                     var s3 = Value.Substring(12);
-                    var check = EncoderBase.bse(Value.Substring(12)).ToString();
+                    var check = EncoderBase.CalculateEanChecksum(Value.Substring(12)).ToString();
                     base.Value = s1 + s2 + s3 + check;
 
                     // Records that the leading block was 12 characters, so the readable text below
@@ -67,7 +67,7 @@ internal sealed class IdFormatter : Gs1Encoder {
                     var s1 = Value.Substring(0, 12);
                     var s2 = StringTable.bad(1869649373);
                     var s3 = Value.Substring(12);
-                    var check = EncoderBase.bse(Value.Substring(12)).ToString();
+                    var check = EncoderBase.CalculateEanChecksum(Value.Substring(12)).ToString();
                     base.Value = s1 + s2 + s3 + check;
 
                     is8003HasGroupSeparatorIfDigitsInvalid = true;
@@ -76,7 +76,7 @@ internal sealed class IdFormatter : Gs1Encoder {
                     var s1 = Value.Substring(0, 8);
                     var s2 = StringTable.bad(1869649373);
                     var s3 = Value.Substring(8);
-                    var check = EncoderBase.bse(Value.Substring(8)).ToString();
+                    var check = EncoderBase.CalculateEanChecksum(Value.Substring(8)).ToString();
                     base.Value = s1 + s2 + s3 + check;
                 }
             }else{
@@ -94,7 +94,7 @@ internal sealed class IdFormatter : Gs1Encoder {
         // encoded in the symbol.
         base.BuildSymbol();
 
-        if (bqt())
+        if (GetAutoLabel())
         {
             // Removes every 'È' from the encoded value before slicing, so the offsets below count
             // only the remaining characters.
@@ -151,7 +151,7 @@ internal sealed class IdFormatter : Gs1Encoder {
                         new object[] { a.Substring(0, 4), a.Substring(4, 4), a.Substring(8, 4), a.Substring(12, 4), a.Substring(16, 4), a.Substring(20, 4), a.Substring(24) });
                 }
             }
-            bqg(EncodedData);
+            SetLabel(EncodedData);
         }
     }
    

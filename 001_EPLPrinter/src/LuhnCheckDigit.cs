@@ -10,17 +10,17 @@ internal class LuhnCheckDigit : EncoderBase
 {
     protected Hashtable digitTable;
     public static string validChars = StringTable.bad(1869676189);
-    internal override void Validate()
+    internal override void Encode()
     {
-        if (__n368ffb93d49db4ef8439c2e9() == null || __n368ffb93d49db4ef8439c2e9().Length == 0)
+        if (GetContent() == null || GetContent().Length == 0)
             throw new PrinterException(10000);
         
-        if (!EncoderBase.bsm(__n368ffb93d49db4ef8439c2e9(), validChars))
+        if (!EncoderBase.MatchesPattern(GetContent(), validChars))
             throw new PrinterException(11000);
 
-        base.Validate();
+        base.Encode();
         // Encode runs only after both checks pass and the base validation has run.
-        Encode();
+        EncodeBars();
 
     }
 
@@ -37,18 +37,18 @@ internal class LuhnCheckDigit : EncoderBase
 
         try
         {
-            if (__n368ffb93d49db4ef8439c2e9() != null && __n368ffb93d49db4ef8439c2e9().Length > 0)
+            if (GetContent() != null && GetContent().Length > 0)
             {
                 oddSum = 0;
                 evenSum = 0;
                 bool isEven = true;
 
-                for (int i = __n368ffb93d49db4ef8439c2e9().Length - 1; i >= 0; i--)
+                for (int i = GetContent().Length - 1; i >= 0; i--)
                 {
                     if (isEven)
-                        evenSum += int.Parse(__n368ffb93d49db4ef8439c2e9()[i].ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+                        evenSum += int.Parse(GetContent()[i].ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
                     else
-                        oddSum += int.Parse(__n368ffb93d49db4ef8439c2e9()[i].ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+                        oddSum += int.Parse(GetContent()[i].ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
 
                     isEven = !isEven;
                 }
@@ -69,25 +69,25 @@ internal class LuhnCheckDigit : EncoderBase
         }
     }
 
-    protected virtual void Encode()
+    protected virtual void EncodeBars()
     {
-            brt(StringTable.bad(1869662352), StringTable.bad(1869669758));
+            AddPattern(StringTable.bad(1869662352), StringTable.bad(1869669758));
 
-            for (int i = 0; i < __n368ffb93d49db4ef8439c2e9().Length; i++)
+            for (int i = 0; i < GetContent().Length; i++)
             {
 
                 // Uses digitTable, which InitDigitTable fills. If it has not run, the table is
                 // null and this line throws.
-                string ascii7 = (string)digitTable[__n368ffb93d49db4ef8439c2e9()[i]];
+                string ascii7 = (string)digitTable[GetContent()[i]];
 
                 for (int j = 0; j < ascii7.Length; j++)
                 {
-                    brt(ascii7[j].ToString(CultureInfo.InvariantCulture), StringTable.bad(1869669722));
-                    brt(StringTable.bad(1869669683), StringTable.bad(1869676391));
+                    AddPattern(ascii7[j].ToString(CultureInfo.InvariantCulture), StringTable.bad(1869669722));
+                    AddPattern(StringTable.bad(1869669683), StringTable.bad(1869676391));
                 }
             }
 
-            if (bqv())
+            if (GetHasChecksum())
             {
                 try
                 {
@@ -98,10 +98,10 @@ internal class LuhnCheckDigit : EncoderBase
 
                     for (int k = 0; k < ascii8.Length; k++)
                     {
-                        brt(ascii8[k].ToString(CultureInfo.InvariantCulture), StringTable.bad(1869669722));
-                        brt(StringTable.bad(1869669683), StringTable.bad(1869676391));
+                        AddPattern(ascii8[k].ToString(CultureInfo.InvariantCulture), StringTable.bad(1869669722));
+                        AddPattern(StringTable.bad(1869669683), StringTable.bad(1869676391));
                     }
-                    bqi(c);
+                    SetTag(c);
                 }
                 catch (Exception e)
                 {
@@ -109,16 +109,16 @@ internal class LuhnCheckDigit : EncoderBase
                 }
             }
 
-            brt(StringTable.bad(1869668864), StringTable.bad(1869668888));
+            AddPattern(StringTable.bad(1869668864), StringTable.bad(1869668888));
 
-            if (bqt())
+            if (GetAutoLabel())
             {
                 // The check digit is appended to the human-readable text only when both bqv and
                 // bqr are true.
-                if (bqv() && bqr())
-                    bqg(__n368ffb93d49db4ef8439c2e9() + bqh().ToString());
+                if (GetHasChecksum() && GetShowGuards())
+                    SetLabel(GetContent() + GetTag().ToString());
                 else
-                    bqg(__n368ffb93d49db4ef8439c2e9());
+                    SetLabel(GetContent());
             }
 
 

@@ -428,10 +428,10 @@ internal sealed class PatternGenerator : Barcode
 
 	protected override bool LoadHeader()
 	{
-		if (this.__n368ffb93d49db4ef8439c2e9() != null && this.__n368ffb93d49db4ef8439c2e9().Length > 0)
+		if (this.GetContent() != null && this.GetContent().Length > 0)
 		{
 			this.efx = new ArrayList();
-			string b = QrTables.bfi(Gs1Encoder.ExpandAiSyntax(this.__n368ffb93d49db4ef8439c2e9()), 1, this.channels).bgb;
+			string b = QrTables.bfi(Gs1Encoder.ExpandAiSyntax(this.GetContent()), 1, this.channels).bgb;
 			this.efx.AddRange(PatternGenerator.EncodeBinaryString(b));
 			int a = this.efx.Count;
 			int num = -1;
@@ -452,8 +452,8 @@ internal sealed class PatternGenerator : Barcode
 			}
 			this.efr = this.symbolSizes[num][0];
 			this.efq = this.symbolSizes[num][1];
-			this.brr().Add(StringTable.bad(1869669793), this.efr);
-			this.brr().Add(StringTable.bad(1869669773), this.efq);
+			this.GetProperties().Add(StringTable.bad(1869669793), this.efr);
+			this.GetProperties().Add(StringTable.bad(1869669773), this.efq);
 			int a2 = this.symbolSizes[num][3];
 			int[] array = (int[])this.efx.ToArray(typeof(int));
 			// Error-correction codewords are appended after the data, so the data must be complete
@@ -468,7 +468,7 @@ internal sealed class PatternGenerator : Barcode
 	protected override void RenderSequence()
 	{
 		this.efu = 0.0;
-		this.bqk(this.bql() * this.bqn());
+		this.SetBarHeight(this.GetUnitWidth() * this.GetWideRatio());
 		if (!this.LoadHeader())
 		{
 			return;
@@ -485,27 +485,27 @@ internal sealed class PatternGenerator : Barcode
 		int i2;
 		for (int i1 = 1; i1 <= this.efq; i1++)
 		{
-			this.brg(0.0);
+			this.SetCursorX(0.0);
 			num11 = Barcode.dow[i];
 			// With three columns the left row-address pattern is omitted and a centre pattern
 			// follows the first column instead.
 			if (this.efr != 3)
 			{
-				this.brt(num11.ToString(), StringTable.bad(1869669758), this.bqj(), this.efu);
+				this.AddPattern(num11.ToString(), StringTable.bad(1869669758), this.GetBarHeight(), this.efu);
 			}
 			for (i2 = 0; i2 < this.efr; i2++)
 			{
-				this.brt(LookupTables.efp[num2][(int)this.efx[num3]].ToString(), StringTable.bad(1869669747), this.bqj(), this.efu);
+				this.AddPattern(LookupTables.efp[num2][(int)this.efx[num3]].ToString(), StringTable.bad(1869669747), this.GetBarHeight(), this.efu);
 				num3++;
 				if ((this.efr == 3 && i2 == 0) || (this.efr == 4 && i2 == 1))
 				{
-					this.brt(Barcode.dox[j].ToString(), StringTable.bad(1869669758), this.bqj(), this.efu);
+					this.AddPattern(Barcode.dox[j].ToString(), StringTable.bad(1869669758), this.GetBarHeight(), this.efu);
 				}
 			}
 			num11 = Barcode.dow[k];
-			this.brt(num11.ToString(), StringTable.bad(1869669758), this.bqj(), this.efu);
-			this.brt(StringTable.bad(1869669730), StringTable.bad(1869669722), this.bqj(), this.efu);
-			this.efu += this.bqj();
+			this.AddPattern(num11.ToString(), StringTable.bad(1869669758), this.GetBarHeight(), this.efu);
+			this.AddPattern(StringTable.bad(1869669730), StringTable.bad(1869669722), this.GetBarHeight(), this.efu);
+			this.efu += this.GetBarHeight();
 			i++;
 			j++;
 			k++;

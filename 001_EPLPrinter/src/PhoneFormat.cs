@@ -466,7 +466,7 @@ internal sealed class PhoneFormat : BarcodeWriter
         {
             if
               (System.Text.RegularExpressions.Regex.
-              IsMatch(code, validationPattern))
+              MatchesPattern(code, validationPattern))
             {
                 if (code.Length == 6)
                     digits
@@ -753,7 +753,7 @@ internal sealed class PhoneFormat : BarcodeWriter
     /// </summary>
     [System.Runtime.CompilerServices.
       SpecialName]
-    public override bool __ndfdea803adfa873cb405ead1()
+    public override bool GetGS1CompliantFormat()
     {
         return
         checkMode

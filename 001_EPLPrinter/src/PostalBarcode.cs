@@ -12,7 +12,7 @@ internal sealed class PostalBarcode : BarcodeWriter
         InitializeTables();
     }
     
-    internal override void ParseAndValidate()
+    internal override void Encode()
     {
         if (GetContent() == null || GetContent().Length == 0)
         {
@@ -403,7 +403,7 @@ internal sealed class PostalBarcode : BarcodeWriter
     /// <summary>
     /// True whenever encodingMode is positive, that is, whenever an add-on symbol is to be drawn.
     /// </summary>
-    public override bool __ndfdea803adfa873cb405ead1()
+    public override bool GetGS1CompliantFormat()
     {
         return encodingMode > 0;
     }

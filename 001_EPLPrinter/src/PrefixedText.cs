@@ -7,20 +7,20 @@ internal sealed class PrefixedText : Gs1Encoder
 	private string text = string.Empty;
 
 	[SpecialName]
-	public override string GetText()
+	public override string GetContent()
 	{
-		return base.GetText();
+		return base.GetContent();
 	}
 
 	[SpecialName]
-	public override void SetText(string value)
+	public override void SetContent(string value)
 	{
 		text = value;
 		if (!EncoderBase.MatchesPattern(text, Signature))
 		{
 			throw new PrinterException(11000);
 		}
-		base.SetText(value);
+		base.SetContent(value);
 	}
 
 	protected override void BuildSymbol()
@@ -29,7 +29,7 @@ internal sealed class PrefixedText : Gs1Encoder
 		char c = 'Ó';
 		// The 'Ó' prefix goes only into the encoded text; the label uses the unprefixed text kept
 		// by SetText.
-		base.SetText(c + text);
+		base.SetContent(c + text);
 		base.BuildSymbol();
 		if (GetAutoLabel())
 		{

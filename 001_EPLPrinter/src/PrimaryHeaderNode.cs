@@ -4,18 +4,18 @@ using System.Text.RegularExpressions;
 
 internal sealed class PrimaryHeaderNode : PairedKeyGenerator
 {
-    public override string get_Identifier()
+    public override string GetContent()
     {
-        return base.get_Identifier();
+        return base.GetContent();
     }
 
-    public override void set_Identifier(string a)
+    public override void SetContent(string a)
     {
         // The identifier is stored only when it matches the pattern. Anything else throws
         // PrinterException 11000 and leaves the old value in place.
         if (Regex.IsMatch(a, StringTable.bad(1869665356)))
         {
-            base.set_Identifier(a);
+            base.SetContent(a);
             return;
         }
         throw new PrinterException(11000);
@@ -45,14 +45,14 @@ internal sealed class PrimaryHeaderNode : PairedKeyGenerator
     /// Appends one character from dwv() to the identifier. char.Parse needs a one-character string,
     /// so dwv() must return 0 to 9.
     /// </summary>
-    protected override void Encode()
+    protected override void EncodeBars()
     {
         string key;
         try
         {
             int num = this.dwv();
             char c = char.Parse(num.ToString(CultureInfo.InvariantCulture));
-            key = base.get_Identifier() + c.ToString();
+            key = base.GetContent() + c.ToString();
         }
         catch (Exception ex)
         {

@@ -28,7 +28,7 @@ internal sealed class ProductKey : BarcodeWriter
     /// before the first '|' is kept as the job name, and anything after a second '|' is dropped.
     /// Rendering runs at the end, so a successful Validate leaves the bounds filled.
     /// </summary>
-    internal override void Validate()
+    internal override void Encode()
     {
         if (__GetJobName() == null || __GetJobName().Length == 0)
         {
@@ -41,7 +41,7 @@ internal sealed class ProductKey : BarcodeWriter
         _keyCodeStr = jobNameParts.Length > 1 ? jobNameParts[1] : String.Empty;
 
 
-        if (EncoderBase.IsMatch(__GetJobName(), LICENSE_RW421_DIFFERENT_PAGES))
+        if (EncoderBase.MatchesPattern(__GetJobName(), LICENSE_RW421_DIFFERENT_PAGES))
         {
             // Seven digits get their check digit appended during rendering; eight must already
             // carry a matching one. Any other length is rejected.
@@ -51,7 +51,7 @@ internal sealed class ProductKey : BarcodeWriter
             }
             else if (__GetJobName().Length == 7)
             {
-                __SetAllowDifferentJobs(true);
+                SetHasChecksum(true);
             }
             else
             {
@@ -87,7 +87,7 @@ internal sealed class ProductKey : BarcodeWriter
             Mode = 0;
         }
 
-        base.Validate();
+        base.Encode();
 
         RenderCode();
     }
@@ -115,8 +115,8 @@ internal sealed class ProductKey : BarcodeWriter
     {
         // Height offset for the digits that differ in extended mode; a resolution of 26 gives 26 /
         // 13 = 2.
-        double previewResolutionFactor = __GetPreviewResolution() / 13.00;
-		double curY = __GetLabelHeight();
+        double previewResolutionFactor = GetUnitWidth() / 13.00;
+		double curY = GetBarHeight();
 
         // Appending here guarantees eight characters for the loop below.
         if (__GetJobName().Length == 7)
@@ -124,22 +124,22 @@ internal sealed class ProductKey : BarcodeWriter
             __SetJobName(__GetJobName() + ComputeCheckDigit(__GetJobName()).ToString(CultureInfo.InvariantCulture));
         }
 
-        if (__AutoRotatePage())
+        if (GetEnableGuardBars())
         {
-            __NormalizeParameters(true);
+            SetUseFullHeight(true);
 
-			__DrawPattern(StringTable.Get(1869676172), StringTable.Get(1869676369));
-            __NormalizeParameters(false);
+			AddPattern(StringTable.Get(1869676172), StringTable.Get(1869676369));
+            SetUseFullHeight(false);
         }
         else
 		{
-			__DrawPattern(StringTable.Get(1869676172), StringTable.Get(1869676369));
+			AddPattern(StringTable.Get(1869676172), StringTable.Get(1869676369));
         }
 
         // The bound markers record the X position after each part: Right after the start guard,
         // Bottom after the left half, OffsetX after the center guard, OffsetY after the right half
         // and Scale after the end guard. The supplement layout below reads Scale.
-        __GetBounds().SetRight(__GetCurrentX());
+        GetRenderContext().SetRight(GetCursorX());
 
         String key = String.Empty;
 
@@ -152,87 +152,87 @@ internal sealed class ProductKey : BarcodeWriter
             {
                 if (IsFirstGroupChar(__GetJobName()[i]) && GetExtended())
                 {
-                    __SetLabelHeight(curY - previewResolutionFactor);
+                    SetBarHeight(curY - previewResolutionFactor);
                 }
                 else if (IsSecondGroupChar(__GetJobName()[i]) && GetExtended())
                 {
-                    __SetLabelHeight(curY + previewResolutionFactor);
+                    SetBarHeight(curY + previewResolutionFactor);
                 }
 
                 key = (String)_asciiIDs[__GetJobName()[i]];
-                __DrawPattern(key, StringTable.Get(1869676166));
+                AddPattern(key, StringTable.Get(1869676166));
             }
             else
             {
                 if (IsFirstGroupChar(__GetJobName()[i]) && GetExtended())
                 {
-                    __SetLabelHeight(curY + previewResolutionFactor);
+                    SetBarHeight(curY + previewResolutionFactor);
                 }
                 else if (IsSecondGroupChar(__GetJobName()[i]) && GetExtended())
                 {
-                    __SetLabelHeight(curY - previewResolutionFactor);
+                    SetBarHeight(curY - previewResolutionFactor);
                 }
 
                 key = (String)_asciiIDs2[__GetJobName()[i]];
-                __DrawPattern(key, StringTable.Get(1869676396));
+                AddPattern(key, StringTable.Get(1869676396));
             }
 
             // Restore the saved height so one digit's adjustment never carries into the next.
-            __SetLabelHeight(curY);
+            SetBarHeight(curY);
 
             if (i == 3)
             {
-                __GetBounds().SetBottom(__GetCurrentX());
+                GetRenderContext().SetBottom(GetCursorX());
 
-                if (__AutoRotatePage())
+                if (GetEnableGuardBars())
                 {
-                    __NormalizeParameters(true);
+                    SetUseFullHeight(true);
 					
-					__DrawPattern(StringTable.Get(1869676153), StringTable.Get(1869676141));
+					AddPattern(StringTable.Get(1869676153), StringTable.Get(1869676141));
 
-					__NormalizeParameters(false);
+					SetUseFullHeight(false);
                 }
 				else
 				{
-					__DrawPattern(StringTable.Get(1869676153), StringTable.Get(1869676141));
+					AddPattern(StringTable.Get(1869676153), StringTable.Get(1869676141));
 				}
 
 
-                __GetBounds().SetOffsetX(__GetCurrentX());
+                GetRenderContext().SetOffsetX(GetCursorX());
             }
         }
 
-        __GetBounds().SetOffsetY(__GetCurrentX());
+        GetRenderContext().SetOffsetY(GetCursorX());
 
-        if (__AutoRotatePage())
+        if (GetEnableGuardBars())
         {
-            __NormalizeParameters(true);
+            SetUseFullHeight(true);
 			
-			__DrawPattern(StringTable.Get(1869676172), StringTable.Get(1869676369));
+			AddPattern(StringTable.Get(1869676172), StringTable.Get(1869676369));
 
-			__NormalizeParameters(false);
+			SetUseFullHeight(false);
         }
 		else
 		{
-			__DrawPattern(StringTable.Get(1869676172), StringTable.Get(1869676369));
+			AddPattern(StringTable.Get(1869676172), StringTable.Get(1869676369));
 		}
 
-        __GetBounds().SetScale(__GetCurrentX());
+        GetRenderContext().SetScale(GetCursorX());
 
         if (GetKind() != CaptionKind.None)
         {
             Encode(GetCaption());
         }
 
-        if (__ShowText())
+        if (GetAutoLabel())
         {
-            if (__HasTextSuffix() && __IsTextSuffixVisible())
+            if (GetHasChecksum() && GetShowGuards())
             {
-                __SetDisplayText(__GetTextSuffix() != null ? __GetJobName() + __GetTextSuffix().ToString() : __GetJobName());
+                SetLabel(GetTag() != null ? __GetJobName() + GetTag().ToString() : __GetJobName());
             }
             else
             {
-                __SetDisplayText(__GetJobName());
+                SetLabel(__GetJobName());
             }
         }
 
@@ -248,15 +248,15 @@ internal sealed class ProductKey : BarcodeWriter
                 {
                     supplement = new PatternGenerator { channels = 3 };
                     supplement.__SetJobName(_keyCodeStr);
-                    supplement.__SetPreviewResolution(__GetPreviewResolution());
-                    supplement.__SetLabelWidth(__GetLabelWidth());
+                    supplement.SetUnitWidth(GetUnitWidth());
+                    supplement.SetWideRatio(GetWideRatio());
                     supplement.Validate();
 
-                    if (supplement.__GetProperties().Count > 0)
+                    if (supplement.GetProperties().Count > 0)
                     {
-                        foreach (object property in supplement.__GetProperties().Keys)
+                        foreach (object property in supplement.GetProperties().Keys)
                         {
-                            __GetProperties().Add(property, supplement.__GetProperties()[property]);
+                            GetProperties().Add(property, supplement.GetProperties()[property]);
                         }
                     }
                 }
@@ -270,15 +270,15 @@ internal sealed class ProductKey : BarcodeWriter
             {
                 supplement = new SecondaryEncoder { channels = 3 };
                 supplement.__SetJobName(_keyCodeStr);
-                supplement.__SetPreviewResolution(__GetPreviewResolution());
-                supplement.__SetLabelWidth(__GetLabelWidth());
+                supplement.SetUnitWidth(GetUnitWidth());
+                supplement.SetWideRatio(GetWideRatio());
                 supplement.Validate();
 
-                if (supplement.__GetProperties().Count > 0)
+                if (supplement.GetProperties().Count > 0)
                 {
-                    foreach (object property in supplement.__GetProperties().Keys)
+                    foreach (object property in supplement.GetProperties().Keys)
                     {
-                        __GetProperties().Add(property, supplement.__GetProperties()[property]);
+                        GetProperties().Add(property, supplement.GetProperties()[property]);
                     }
                 }
             }
@@ -288,29 +288,29 @@ internal sealed class ProductKey : BarcodeWriter
             // supplement's top plus six module heights. For a combined-bounds real part of 100,
             // Scale 60 and resolution 2, left is 100 - 60 - 2 = 38 and the extra downward shift is
             // 12.
-            if (supplement.__GetBounds().GetItems().Count > 0)
+            if (supplement.GetRenderContext().GetItems().Count > 0)
             {
                 BoundsCollector mainBounds = new BoundsCollector();
-                mainBounds.GetItems().AddRange(__GetBounds().GetItems());
-                __GetBounds().GetItems().Clear();
+                mainBounds.GetItems().AddRange(GetRenderContext().GetItems());
+                GetRenderContext().GetItems().Clear();
 
-                Complex extent = supplement.__GetBounds().GetCombinedBounds();
-                double left = extent.GetReal() - __GetBounds().GetScale() - __GetPreviewResolution();
+                Complex extent = supplement.GetRenderContext().GetCombinedBounds();
+                double left = extent.GetReal() - GetRenderContext().GetScale() - GetUnitWidth();
                 double top = extent.GetImaginary();
 
-                __GetBounds().GetItems().AddRange(supplement.__GetBounds().GetItems());
+                GetRenderContext().GetItems().AddRange(supplement.GetRenderContext().GetItems());
 
-                __GetBounds().GetItems().Add(new ModuleRect(left, top, __GetPreviewResolution(), 2d * __GetPreviewResolution(), true));
-                __GetBounds().GetItems().Add(new ModuleRect(extent.GetReal() - __GetPreviewResolution() * 2d, top, __GetPreviewResolution(), 2d * __GetPreviewResolution(), true));
-                top += __GetPreviewResolution() * 2d;
+                GetRenderContext().GetItems().Add(new ModuleRect(left, top, GetUnitWidth(), 2d * GetUnitWidth(), true));
+                GetRenderContext().GetItems().Add(new ModuleRect(extent.GetReal() - GetUnitWidth() * 2d, top, GetUnitWidth(), 2d * GetUnitWidth(), true));
+                top += GetUnitWidth() * 2d;
 
-                __GetBounds().GetItems().Add(new ModuleRect(left - __GetPreviewResolution(), top, __GetPreviewResolution(), 2d * __GetPreviewResolution(), true));
-                __GetBounds().GetItems().Add(new ModuleRect(extent.GetReal() - __GetPreviewResolution(), top, __GetPreviewResolution(), 2d * __GetPreviewResolution(), true));
-                top += __GetPreviewResolution() * 2d;
+                GetRenderContext().GetItems().Add(new ModuleRect(left - GetUnitWidth(), top, GetUnitWidth(), 2d * GetUnitWidth(), true));
+                GetRenderContext().GetItems().Add(new ModuleRect(extent.GetReal() - GetUnitWidth(), top, GetUnitWidth(), 2d * GetUnitWidth(), true));
+                top += GetUnitWidth() * 2d;
 
-                __GetBounds().GetItems().Add(new ModuleRect(left, top, __GetPreviewResolution(), 2d * __GetPreviewResolution(), true));
-                __GetBounds().GetItems().Add(new ModuleRect(extent.GetReal() - __GetPreviewResolution() * 2d, top, __GetPreviewResolution(), 2d * __GetPreviewResolution(), true));
-                top += __GetPreviewResolution() * 2d;
+                GetRenderContext().GetItems().Add(new ModuleRect(left, top, GetUnitWidth(), 2d * GetUnitWidth(), true));
+                GetRenderContext().GetItems().Add(new ModuleRect(extent.GetReal() - GetUnitWidth() * 2d, top, GetUnitWidth(), 2d * GetUnitWidth(), true));
+                top += GetUnitWidth() * 2d;
 
                 for (int n = 0; n < mainBounds.GetItems().Count; n++)
                 {
@@ -320,17 +320,17 @@ internal sealed class ProductKey : BarcodeWriter
                     mainBounds.GetItems()[n] = rect;
                 }
 
-                __GetBounds().GetItems().AddRange(mainBounds.GetItems());
+                GetRenderContext().GetItems().AddRange(mainBounds.GetItems());
 
                 // Each stored marker is moved by left, the same horizontal offset applied to the
                 // items.
-                __GetBounds().SetOffsetX(__GetBounds().GetOffsetX() + left);
-                __GetBounds().SetBottom(__GetBounds().GetBottom() + left);
-                __GetBounds().SetRight(__GetBounds().GetRight() + left);
-                __GetBounds().SetScale(__GetBounds().GetScale() + left);
-                __GetBounds().SetOffsetY(__GetBounds().GetOffsetY() + left);
-                __GetBounds().SetTop(__GetBounds().GetTop() + left);
-                __GetBounds().SetLeft(__GetBounds().GetLeft() + left);
+                GetRenderContext().SetOffsetX(GetRenderContext().GetOffsetX() + left);
+                GetRenderContext().SetBottom(GetRenderContext().GetBottom() + left);
+                GetRenderContext().SetRight(GetRenderContext().GetRight() + left);
+                GetRenderContext().SetScale(GetRenderContext().GetScale() + left);
+                GetRenderContext().SetOffsetY(GetRenderContext().GetOffsetY() + left);
+                GetRenderContext().SetTop(GetRenderContext().GetTop() + left);
+                GetRenderContext().SetLeft(GetRenderContext().GetLeft() + left);
             }
         }
 
@@ -363,12 +363,9 @@ internal sealed class ProductKey : BarcodeWriter
         _asciiIDs2.Add('9', "L");
     }
 
-    public override bool HasSupplement
+    public override bool GetGS1CompliantFormat()
     {
-        get
-        {
-            return Mode > 0;
-        }
+        return Mode > 0;
     }
 
     #endregion  END METHODS

@@ -39,8 +39,8 @@ internal sealed class QrCodeBuilder : LookupTables
         SetErrorCorrectionLevel((ErrorCorrectionLevel)ECCLevel);
         rows = R;
         columns = pdf417.Columns;
-        GetSettings().Add(StringTable.Get(1869669793), rows);
-        GetSettings().Add(StringTable.Get(1869669773), columns);
+        GetProperties().Add(StringTable.Get(1869669793), rows);
+        GetProperties().Add(StringTable.Get(1869669773), columns);
         // 928 is checked only after rows and columns are recorded in the settings.
         if (columns * rows > 928)
         {

@@ -1399,13 +1399,13 @@ internal class QrCodeWriter : EncoderBase
         return 6;
     }
 
-    internal override void PrepareAndRender()
+    internal override void Encode()
     {
         // Empty text is accepted only when a valid pattern value supplies the symbol.
         if (Data_string == null || (Data_string.Length == 0 && (_maskPattern <= -1 || _maskPattern >= 256)))
             throw new PrinterException(10000);
 
-        base.PrepareAndRender();
+        base.Encode();
         RenderModules();
     }
 
@@ -1440,7 +1440,7 @@ internal class QrCodeWriter : EncoderBase
 
                         if (sizeX == 1 || sizeX == 3)
                         {
-                            OnDrawModule(pos_x + _moduleWidth*nRow, pos_y + _moduleWidth*mm, _moduleWidth);
+                            AddBar(pos_x + _moduleWidth*nRow, pos_y + _moduleWidth*mm, _moduleWidth);
                         }
 
                         _drawnWidth = pos_x + _moduleWidth*nRow;

@@ -70,8 +70,7 @@ return EscapesEnabled;
 public void SetEscapesEnabled(bool value){
 EscapesEnabled=value;
 }
-public override bool __ndfdea803adfa873cb405ead1(){
-return true;}
+public override bool IsWidthProportionalToModuleWidth => true;
 /// <summary>
 /// Reads escape sequences only when EscapesEnabled is set; every other character becomes the bytes
 /// TextEncoding gives for that one character. A lone trailing '~' falls through to the same path.

@@ -1139,14 +1139,14 @@ internal sealed class QrSymbolBuilder : QrEncoderBase
 		this.selectedVersion = version;
 	}
 
-	internal override void BuildMatrix()
+	internal override void Encode()
 	{
 		// Empty input is rejected here, before any matrix work starts.
-		if (this.__n368ffb93d49db4ef8439c2e9() == null || this.__n368ffb93d49db4ef8439c2e9().Length == 0)
+		if (this.GetContent() == null || this.GetContent().Length == 0)
 		{
 			throw new PrinterException(10000);
 		}
-		base.BuildMatrix();
+		base.Encode();
 		this.DrawModules();
 	}
 
@@ -1157,7 +1157,7 @@ internal sealed class QrSymbolBuilder : QrEncoderBase
 		double x = 0.0;
 		double y = this.renderedHeight;
 		int module = 0;
-		if (this.brn() == 0.0)
+		if (this.GetQuietZone() == 0.0)
 		{
 			for (int row = 0; row < this.ModuleCount; row++)
 			{
@@ -1168,14 +1168,14 @@ internal sealed class QrSymbolBuilder : QrEncoderBase
 					module = this.EncodedBits[row * this.Version + col];
 					if (this.IsControlCode(module))
 					{
-						this.brv(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row, (double)this.ErrorRate);
+						this.AddBar(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row, (double)this.ErrorRate);
 					}
 				}
 				this.renderedHeight += (double)this.ErrorRate;
 			}
 			return;
 		}
-		y += this.brn();
+		y += this.GetQuietZone();
 		int above = 0;
 		int right = 0;
 		int aboveRight = 0;
@@ -1216,20 +1216,20 @@ internal sealed class QrSymbolBuilder : QrEncoderBase
 					// is not.
 					if (!this.IsControlCode(above) && !this.IsControlCode(right))
 					{
-						RenderContext.dyy().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row - this.brn(), (double)this.ErrorRate + this.brn(), (double)this.ErrorRate + this.brn()));
+						RenderContext.dyy().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row - this.GetQuietZone(), (double)this.ErrorRate + this.GetQuietZone(), (double)this.ErrorRate + this.GetQuietZone()));
 					}
 					else if (!this.IsControlCode(above) && this.IsControlCode(right))
 					{
-						RenderContext.dyy().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row - this.brn(), (double)this.ErrorRate, (double)this.ErrorRate + this.brn()));
+						RenderContext.dyy().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row - this.GetQuietZone(), (double)this.ErrorRate, (double)this.ErrorRate + this.GetQuietZone()));
 					}
 					else if (this.IsControlCode(above) && !this.IsControlCode(right))
 					{
-						RenderContext.dyy().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row, (double)this.ErrorRate + this.brn(), (double)this.ErrorRate));
+						RenderContext.dyy().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row, (double)this.ErrorRate + this.GetQuietZone(), (double)this.ErrorRate));
 					}
 					else if (!this.IsControlCode(aboveRight))
 					{
-						RenderContext.dyy().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row, (double)this.ErrorRate + this.brn(), (double)this.ErrorRate));
-						RenderContext.dyy().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col + (double)this.ErrorRate + this.brn(), y + (double)this.ErrorRate * (double)row - this.brn(), Math.Abs(this.brn()), (double)this.ErrorRate + this.brn()));
+						RenderContext.dyy().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row, (double)this.ErrorRate + this.GetQuietZone(), (double)this.ErrorRate));
+						RenderContext.dyy().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col + (double)this.ErrorRate + this.GetQuietZone(), y + (double)this.ErrorRate * (double)row - this.GetQuietZone(), Math.Abs(this.GetQuietZone()), (double)this.ErrorRate + this.GetQuietZone()));
 					}
 					else
 					{
@@ -1930,7 +1930,7 @@ internal sealed class QrSymbolBuilder : QrEncoderBase
 		// When PendingEci carries a requested version, a value of 0 means the size is chosen
 		// automatically.
 		this.PendingEci = (int)this.selectedVersion;
-		this.ParseTokens(this.__n368ffb93d49db4ef8439c2e9());
+		this.ParseTokens(this.GetContent());
 		if (this.DataTokens == null)
 		{
 			throw new PrinterException(10000);
@@ -1985,7 +1985,7 @@ internal sealed class QrSymbolBuilder : QrEncoderBase
 			}
 		}
 		capacity = dataBitCapacity[level, (int)this.selectedVersion];
-		this.brr().Add(StringTable.bad(1869653753), this.selectedVersion);
+		this.GetProperties().Add(StringTable.bad(1869653753), this.selectedVersion);
 		int version = (int)this.selectedVersion;
 		for (int i = 0; i < lengths.Count; i++)
 		{

@@ -12,11 +12,11 @@ internal sealed class SegmentEncoder : Barcode
     /// </summary>
     protected override bool BuildSegments()
     {
-        if (__n368ffb93d49db4ef8439c2e9() != null && __n368ffb93d49db4ef8439c2e9().Length > 0)
+        if (GetContent() != null && GetContent().Length > 0)
         {
             efx = new ArrayList();
             efx.Add(918);
-            efx.AddRange(eie(__n368ffb93d49db4ef8439c2e9(), 2));
+            efx.AddRange(eie(GetContent(), 2));
             // The cap of 126 is checked before padding and eii add their codewords, so the limit
             // applies to the leading 918 plus the data.
             if (efx.Count > 126)
@@ -40,7 +40,7 @@ internal sealed class SegmentEncoder : Barcode
             else if (doz < v)
                 throw new PrinterException(15000);
             
-            brr().Add(StringTable.bad(1869665284), doz);
+            GetProperties().Add(StringTable.bad(1869665284), doz);
 
             index = (int)doz - 1;
 
@@ -55,8 +55,8 @@ internal sealed class SegmentEncoder : Barcode
 
             efq = dov[index][1];
 
-            brr().Add(StringTable.bad(1869669793), efr);
-            brr().Add(StringTable.bad(1869669773), efq);
+            GetProperties().Add(StringTable.bad(1869669793), efr);
+            GetProperties().Add(StringTable.bad(1869669773), efq);
 
             // Example: a capacity of 20 and 14 codewords gives k3 = 6 padding values of 900. When
             // k3 is zero or negative, nothing is added.

@@ -6,12 +6,12 @@ internal sealed class TextNode : ValueHolderBase
         this.wb(ImageMode.Text);
     }
 
-    public override string get_Identifier()
+    public override string GetContent()
     {
-        return base.get_Identifier();
+        return base.GetContent();
     }
 
-    public override void set_Identifier(string a)
+    public override void SetContent(string a)
     {
         if (EncoderBase.MatchesPattern(a, StringTable.bad(1869646522)))
         {
@@ -25,7 +25,7 @@ internal sealed class TextNode : ValueHolderBase
             {
                 this.fullValue = a;
             }
-            base.set_Identifier(this.fullValue);
+            base.SetContent(this.fullValue);
             return;
         }
         throw new PrinterException(11000);

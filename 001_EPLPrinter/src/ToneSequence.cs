@@ -12,7 +12,7 @@ internal sealed class ToneSequence : BarcodeWriter
         this.InitializePatterns();
     }
 
-    internal override void Parse()
+    internal override void Encode()
     {
         if (this.GetCode() == null || this.GetCode().Length == 0)
         {
@@ -37,7 +37,7 @@ internal sealed class ToneSequence : BarcodeWriter
             // 12-digit code is checked here.
             if (this.GetCode().Length == 11)
             {
-                this.SetCheckDigitComputed(true);
+                this.SetHasChecksum(true);
             }
             else if (this.GetCode().Length != 6 && !this.ValidateCheckDigit(this.GetCode()))
             {
@@ -65,11 +65,11 @@ internal sealed class ToneSequence : BarcodeWriter
             // BuildSequence stops before the add-on step.
             this.Mode = 0;
         }
-        base.Parse();
+        base.Encode();
         this.BuildSequence();
     }
 
-    public override bool HasAddOn()
+    public override bool GetGS1CompliantFormat()
     {
         return this.Mode > 0;
     }
@@ -91,7 +91,7 @@ internal sealed class ToneSequence : BarcodeWriter
     {
         // In extended mode some digits are shifted up or down by one thirteenth of the module
         // width; for a module width of 0.26 that is 0.02.
-        double shift = this.GetModuleWidth() / 13.0;
+        double shift = this.GetUnitWidth() / 13.0;
         double baseline = this.GetBarOffset();
         // After this step the code is 12 characters long, which the twelve-step loop below relies
         // on.
@@ -106,11 +106,11 @@ internal sealed class ToneSequence : BarcodeWriter
         if (this.GetLongGuards())
         {
             this.SetDrawingGuard(true);
-            this.AppendPattern(StringTable.Get(1869676172), StringTable.Get(1869676369));
+            this.AddPattern(StringTable.Get(1869676172), StringTable.Get(1869676369));
         }
         else
         {
-            this.AppendPattern(StringTable.Get(1869676172), StringTable.Get(1869676369));
+            this.AddPattern(StringTable.Get(1869676172), StringTable.Get(1869676369));
         }
         string pattern = string.Empty;
         for (int i = 0; i < 12; i++)
@@ -128,13 +128,13 @@ internal sealed class ToneSequence : BarcodeWriter
                     this.SetBarOffset(baseline + shift);
                 }
                 pattern = (string)this.leftPatterns[this.GetCode()[i]];
-                this.AppendPattern(pattern, StringTable.Get(1869676166));
+                this.AddPattern(pattern, StringTable.Get(1869676166));
                 // With long guards, guard drawing stays on through the first digit and its end
                 // position is recorded as the right bound.
                 if (i == 0 && this.GetLongGuards())
                 {
                     this.SetDrawingGuard(false);
-                    this.GetBounds().SetRight(this.GetCurrentPosition());
+                    this.GetBounds().SetRight(this.GetCursorX());
                 }
             }
             else
@@ -150,10 +150,10 @@ internal sealed class ToneSequence : BarcodeWriter
                 pattern = (string)this.rightPatterns[this.GetCode()[i]];
                 if (i == 11 && this.GetLongGuards())
                 {
-                    this.GetBounds().SetOffsetY(this.GetCurrentPosition());
+                    this.GetBounds().SetOffsetY(this.GetCursorX());
                     this.SetDrawingGuard(true);
                 }
-                this.AppendPattern(pattern, StringTable.Get(1869676396));
+                this.AddPattern(pattern, StringTable.Get(1869676396));
             }
             // The offset is restored after every digit so a shift never carries over to the next
             // one.
@@ -164,43 +164,43 @@ internal sealed class ToneSequence : BarcodeWriter
             {
                 if (this.GetLongGuards())
                 {
-                    this.GetBounds().SetBottom(this.GetCurrentPosition());
+                    this.GetBounds().SetBottom(this.GetCursorX());
                     this.SetDrawingGuard(true);
-                    this.AppendPattern(StringTable.Get(1869676153), StringTable.Get(1869676141));
+                    this.AddPattern(StringTable.Get(1869676153), StringTable.Get(1869676141));
                     this.SetDrawingGuard(false);
-                    this.GetBounds().SetOffsetX(this.GetCurrentPosition());
+                    this.GetBounds().SetOffsetX(this.GetCursorX());
                 }
                 else
                 {
-                    this.AppendPattern(StringTable.Get(1869676153), StringTable.Get(1869676141));
+                    this.AddPattern(StringTable.Get(1869676153), StringTable.Get(1869676141));
                 }
             }
         }
         if (this.GetLongGuards())
         {
-            this.AppendPattern(StringTable.Get(1869676172), StringTable.Get(1869676369));
+            this.AddPattern(StringTable.Get(1869676172), StringTable.Get(1869676369));
             this.SetDrawingGuard(false);
         }
         else
         {
-            this.AppendPattern(StringTable.Get(1869676172), StringTable.Get(1869676369));
+            this.AddPattern(StringTable.Get(1869676172), StringTable.Get(1869676369));
         }
         // The scale bound stores the end position of the main symbol, used below to place it after
         // the add-on.
-        this.GetBounds().SetScale(this.GetCurrentPosition());
+        this.GetBounds().SetScale(this.GetCursorX());
         if (this.GetKind() != 0)
         {
             this.Encode(this.GetCaption());
         }
-        if (this.IsTextVisible())
+        if (this.GetAutoLabel())
         {
             if (this.IsAddOnTextVisible() && this.HasAddOnText())
             {
-                this.SetDisplayText(this.GetAddOnText() != null ? this.GetCode() + this.GetAddOnText().ToString() : this.GetCode());
+                this.SetLabel(this.GetAddOnText() != null ? this.GetCode() + this.GetAddOnText().ToString() : this.GetCode());
             }
             else
             {
-                this.SetDisplayText(this.GetCode());
+                this.SetLabel(this.GetCode());
             }
         }
         if (this.Mode <= 0)
@@ -217,7 +217,7 @@ internal sealed class ToneSequence : BarcodeWriter
                 addOn = new PatternGenerator();
                 ((PatternGenerator)addOn).channels = 4;
                 addOn.SetCode(this.addOnData);
-                addOn.SetModuleWidth(this.GetModuleWidth());
+                addOn.SetModuleWidth(this.GetUnitWidth());
                 addOn.SetBarHeight(this.GetBarHeight());
                 addOn.Parse();
                 if (addOn.GetTextItems().Count > 0)
@@ -225,7 +225,7 @@ internal sealed class ToneSequence : BarcodeWriter
                     foreach (object key in addOn.GetTextItems().Keys)
                     {
                         // Adding a key already present in the text items throws.
-                        this.GetTextItems().Add(key, addOn.GetTextItems()[key]);
+                        this.GetProperties().Add(key, addOn.GetTextItems()[key]);
                     }
                 }
             }
@@ -239,14 +239,14 @@ internal sealed class ToneSequence : BarcodeWriter
             addOn = new SecondaryEncoder();
             ((SecondaryEncoder)addOn).channels = 4;
             addOn.SetCode(this.addOnData);
-            addOn.SetModuleWidth(this.GetModuleWidth());
+            addOn.SetModuleWidth(this.GetUnitWidth());
             addOn.SetBarHeight(this.GetBarHeight());
             addOn.Parse();
             if (addOn.GetTextItems().Count > 0)
             {
                 foreach (object key2 in addOn.GetTextItems().Keys)
                 {
-                    this.GetTextItems().Add(key2, addOn.GetTextItems()[key2]);
+                    this.GetProperties().Add(key2, addOn.GetTextItems()[key2]);
                 }
             }
         }
@@ -261,20 +261,20 @@ internal sealed class ToneSequence : BarcodeWriter
         Complex origin = addOn.GetBounds().GetCombinedBounds();
         // Left is the add-on's combined real extent minus the main symbol's width and one module
         // width; the main items and all recorded bounds are then shifted by it.
-        double left = origin.GetReal() - this.GetBounds().GetScale() - this.GetModuleWidth();
+        double left = origin.GetReal() - this.GetBounds().GetScale() - this.GetUnitWidth();
         double top = origin.GetImaginary();
         this.GetBounds().GetItems().AddRange(addOn.GetBounds().GetItems());
         // Six module rectangles, each one module wide and two high, are stacked in three rows
         // between the add-on and the main symbol; top grows by two module widths per row.
-        this.GetBounds().GetItems().Add(new ModuleRect(left, top, this.GetModuleWidth(), 2.0 * this.GetModuleWidth(), true));
-        this.GetBounds().GetItems().Add(new ModuleRect(origin.GetReal() - this.GetModuleWidth() * 2.0, top, this.GetModuleWidth(), 2.0 * this.GetModuleWidth(), true));
-        top += this.GetModuleWidth() * 2.0;
-        this.GetBounds().GetItems().Add(new ModuleRect(left - this.GetModuleWidth(), top, this.GetModuleWidth(), 2.0 * this.GetModuleWidth(), true));
-        this.GetBounds().GetItems().Add(new ModuleRect(origin.GetReal() - this.GetModuleWidth(), top, this.GetModuleWidth(), 2.0 * this.GetModuleWidth(), true));
-        top += this.GetModuleWidth() * 2.0;
-        this.GetBounds().GetItems().Add(new ModuleRect(left, top, this.GetModuleWidth(), 2.0 * this.GetModuleWidth(), true));
-        this.GetBounds().GetItems().Add(new ModuleRect(origin.GetReal() - this.GetModuleWidth() * 2.0, top, this.GetModuleWidth(), 2.0 * this.GetModuleWidth(), true));
-        top += this.GetModuleWidth() * 2.0;
+        this.GetBounds().GetItems().Add(new ModuleRect(left, top, this.GetUnitWidth(), 2.0 * this.GetUnitWidth(), true));
+        this.GetBounds().GetItems().Add(new ModuleRect(origin.GetReal() - this.GetUnitWidth() * 2.0, top, this.GetUnitWidth(), 2.0 * this.GetUnitWidth(), true));
+        top += this.GetUnitWidth() * 2.0;
+        this.GetBounds().GetItems().Add(new ModuleRect(left - this.GetUnitWidth(), top, this.GetUnitWidth(), 2.0 * this.GetUnitWidth(), true));
+        this.GetBounds().GetItems().Add(new ModuleRect(origin.GetReal() - this.GetUnitWidth(), top, this.GetUnitWidth(), 2.0 * this.GetUnitWidth(), true));
+        top += this.GetUnitWidth() * 2.0;
+        this.GetBounds().GetItems().Add(new ModuleRect(left, top, this.GetUnitWidth(), 2.0 * this.GetUnitWidth(), true));
+        this.GetBounds().GetItems().Add(new ModuleRect(origin.GetReal() - this.GetUnitWidth() * 2.0, top, this.GetUnitWidth(), 2.0 * this.GetUnitWidth(), true));
+        top += this.GetUnitWidth() * 2.0;
         for (int j = 0; j < mainItems.GetItems().Count; j++)
         {
             ModuleRect rect = mainItems.GetItems()[j];

@@ -68,13 +68,13 @@ internal sealed class CheckedCode : EncoderBase
 	internal override void Encode()
 	{
 		// Empty or null text is rejected before any pattern is written.
-		if (__n368ffb93d49db4ef8439c2e9() == null || __n368ffb93d49db4ef8439c2e9().Length == 0)
+		if (GetContent() == null || GetContent().Length == 0)
 		{
 			throw new PrinterException(10000);
 		}
 		// Validation runs on the framed text, so the start and stop letters must also be valid
 		// characters.
-		if (!bsm(GetCodeLetter(_startCode) + __n368ffb93d49db4ef8439c2e9() + GetCodeLetter(_stopCode), ValidCharacters))
+		if (!MatchesPattern(GetCodeLetter(_startCode) + GetContent() + GetCodeLetter(_stopCode), ValidCharacters))
 		{
 			throw new PrinterException(11000);
 		}
@@ -98,21 +98,21 @@ internal sealed class CheckedCode : EncoderBase
 		}
 		// Every character except the stop gets a trailing separator appended to its pattern.
 		string text = (string)_patterns[c] + StringTable.bad(1869669683);
-		brt(text, CharacterFormat);
-		for (int i = 0; i < __n368ffb93d49db4ef8439c2e9().Length; i++)
+		AddPattern(text, CharacterFormat);
+		for (int i = 0; i < GetContent().Length; i++)
 		{
-			string text2 = (string)_patterns[__n368ffb93d49db4ef8439c2e9()[i]] + StringTable.bad(1869669683);
-			brt(text2, CharacterFormat);
+			string text2 = (string)_patterns[GetContent()[i]] + StringTable.bad(1869669683);
+			AddPattern(text2, CharacterFormat);
 		}
 		// The check character goes after the data and before the stop character.
-		if (bqv())
+		if (GetHasChecksum())
 		{
 			try
 			{
 				char c2 = ComputeCheckChar();
 				string text3 = (string)_patterns[c2] + StringTable.bad(1869669683);
-				brt(text3, CharacterFormat);
-				bqi(c2);
+				AddPattern(text3, CharacterFormat);
+				SetTag(c2);
 			}
 			catch (global::System.Exception ex)
 			{
@@ -137,20 +137,20 @@ internal sealed class CheckedCode : EncoderBase
 			break;
 		}
 		// The stop pattern is written with a different format and no trailing separator.
-		brt((string)_patterns[c], StringTable.bad(1869669675));
-		if (bqt())
+		AddPattern((string)_patterns[c], StringTable.bad(1869669675));
+		if (GetAutoLabel())
 		{
-			string text4 = __n368ffb93d49db4ef8439c2e9();
+			string text4 = GetContent();
 			// The check character is shown only when it is both computed and enabled for display.
-			if (bqv() && bqr())
+			if (GetHasChecksum() && GetShowGuards())
 			{
-				text4 += bqh();
+				text4 += GetTag();
 			}
-			if (bqp())
+			if (GetShowLabel())
 			{
 				text4 = GetCodeLetter(GetPrimaryGroup()) + text4 + GetCodeLetter(GetSecondaryGroup());
 			}
-			bqg(text4);
+			SetLabel(text4);
 		}
 	}
 
@@ -161,7 +161,7 @@ internal sealed class CheckedCode : EncoderBase
 	public char ComputeCheckChar()
 	{
 		char result;
-		if (__n368ffb93d49db4ef8439c2e9() != null && __n368ffb93d49db4ef8439c2e9().Length > 0)
+		if (GetContent() != null && GetContent().Length > 0)
 		{
 			int num = 0;
 			char c = 'A';
@@ -197,10 +197,10 @@ internal sealed class CheckedCode : EncoderBase
 				break;
 			}
 			num += StringTable.bad(1869669657).IndexOf(c);
-			for (int i = 0; i < __n368ffb93d49db4ef8439c2e9().Length; i++)
+			for (int i = 0; i < GetContent().Length; i++)
 			{
 				// A character missing from the table adds -1 to the sum.
-				num += StringTable.bad(1869669657).IndexOf(__n368ffb93d49db4ef8439c2e9()[i]);
+				num += StringTable.bad(1869669657).IndexOf(GetContent()[i]);
 			}
 			int num2 = num % 16;
 			if (num2 != 0)

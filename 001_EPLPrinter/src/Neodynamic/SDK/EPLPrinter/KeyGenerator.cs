@@ -9,7 +9,7 @@ namespace Neodynamic.SDK.EPLPrinter
         /// Each digit pattern is followed by a separator. The check digit, if used, is written
         /// before the closing guard.
         /// </summary>
-        protected override void Encode()
+        protected override void EncodeBars()
         {
             this.AddPattern("011000", "0");
             this.AddPattern("100011", "100");
@@ -19,14 +19,14 @@ namespace Neodynamic.SDK.EPLPrinter
                 this.AddPattern("100011", "100");
             }
 
-            if (this.UsesCheckDigit())
+            if (this.GetHasChecksum())
             {
                 try
                 {
                     var checkDigit = char.Parse(this.ComputeCheckDigit().ToString(CultureInfo.InvariantCulture));
                     this.AddPattern((string)this.digitTable[checkDigit], "0");
                     this.AddPattern("100011", "100");
-                    this.SetCheckDigit(checkDigit);
+                    this.SetTag(checkDigit);
                 }
                 catch (Exception ex)
                 {
@@ -36,15 +36,15 @@ namespace Neodynamic.SDK.EPLPrinter
 
             this.AddPattern("011000", "0");
 
-            if (this.ShowsText())
+            if (this.GetAutoLabel())
             {
-                if (this.UsesCheckDigit() && this.ShowsCheckDigit())
+                if (this.GetHasChecksum() && this.GetShowGuards())
                 {
-                    this.SetDisplayText(this.GetValue() + this.GetCheckDigit().ToString());
+                    this.SetLabel(this.GetValue() + this.GetTag().ToString());
                 }
                 else
                 {
-                    this.SetDisplayText(this.GetValue());
+                    this.SetLabel(this.GetValue());
                 }
             }
         }

@@ -9,33 +9,33 @@ namespace Neodynamic.SDK.EPLPrinter
         /// Digits are encoded in pairs, so the encoded string must have even length. An odd value
         /// without a check digit, or an even value with one, is reported.
         /// </summary>
-        protected override void Encode()
+        protected override void EncodeBars()
         {
             object encoded = default(object);
             int bitIndex;
             if (this.GetValue().Length % 2 == 0)
             {
-                if (this.UsesCheckDigit())
+                if (this.GetHasChecksum())
                 {
                     this.ReportError("InvalidChecksumExpr -> " + this.GetValue());
                 }
             }
             else
             {
-                if (!this.UsesCheckDigit())
+                if (!this.GetHasChecksum())
                 {
                     this.ReportError("InvalidChecksumExpr -> " + this.GetValue());
                 }
             }
 
-            if (this.UsesCheckDigit())
+            if (this.GetHasChecksum())
             {
                 try
                 {
                     var checkValue = this.ComputeCheckDigit();
                     var checkDigit = char.Parse(checkValue.ToString(CultureInfo.InvariantCulture));
                     var withCheckDigit = this.GetValue() + checkDigit.ToString();
-                    this.SetCheckDigit(checkDigit);
+                    this.SetTag(checkDigit);
                     encoded = withCheckDigit;
                 }
                 catch (Exception ex)
@@ -68,15 +68,15 @@ namespace Neodynamic.SDK.EPLPrinter
             // The stop pattern follows the start pattern written before the loop.
             this.AddPattern("100000", "000000");
 
-            if (this.ShowsText())
+            if (this.GetAutoLabel())
             {
-                if (this.UsesCheckDigit() && this.ShowsCheckDigit())
+                if (this.GetHasChecksum() && this.GetShowGuards())
                 {
-                    this.SetDisplayText(this.GetValue() + this.GetCheckDigit().ToString());
+                    this.SetLabel(this.GetValue() + this.GetTag().ToString());
                 }
                 else
                 {
-                    this.SetDisplayText(this.GetValue());
+                    this.SetLabel(this.GetValue());
                 }
             }
         }

@@ -9,7 +9,7 @@ namespace Neodynamic.SDK.EPLPrinter
     internal class ProductKeyValidator : EncoderBase
     {
         private static string specialCharacters = "~!@#$?();:|\\[]{}<>=-_&./+,' \"";
-        internal override void Validate()
+        internal override void Encode()
         {
             // Null or empty input is rejected with error 10000. Text outside the allowed set is
             // rejected with error 11000.
@@ -18,12 +18,12 @@ namespace Neodynamic.SDK.EPLPrinter
                 throw new PrinterException(10000);
             }
 
-            if (!IsValidText(this.GetValue(), specialCharacters))
+            if (!ContainsOnly(this.GetValue(), specialCharacters))
             {
                 throw new PrinterException(11000);
             }
 
-            base.Validate();
+            base.Encode();
             this.BuildKey();
         }
 
@@ -49,11 +49,11 @@ namespace Neodynamic.SDK.EPLPrinter
             {
                 foreach (var character in decoded)
                 {
-                    AddCharacter(character);
+                    SetTag(character);
                 }
             }
 
-            if (ShowsText())
+            if (GetAutoLabel())
             {
                 // The display groups the raw value 2-3-6-9, for example AB-CDE-FGHIJK-…. Lengths
                 // 25, 29 and 31 add further groups of 5, 4 and 2.
@@ -73,7 +73,7 @@ namespace Neodynamic.SDK.EPLPrinter
                            this.GetValue().Substring(29, 2);
                 }
 
-                SetDisplayText(key);
+                SetLabel(key);
             }
         }
     }
