@@ -3192,23 +3192,23 @@ internal sealed class BarcodeRenderer
                     ((CheckedCode)(encoder)).SetPrimaryGroup(this.GetPrimaryQuadrant());
                     ((CheckedCode)(encoder)).SetSecondaryGroup(this.GetSecondaryQuadrant());
 
-                    encoder.SetAddChecksum(this.GetAddChecksum());
+                    encoder.SetHasChecksum(this.GetAddChecksum());
                     encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
-                    encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetWideRatio(this.GetBarRatio());
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.Code11:
                     encoder = new CheckDigitCalculator();
 
-                    encoder.SetAddChecksum(this.GetAddChecksum());
+                    encoder.SetHasChecksum(this.GetAddChecksum());
 
                     ((CheckDigitCalculator)(encoder)).AppendSecondCheck = this.GetAppendSecondCheck();
                     encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
-                    encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetWideRatio(this.GetBarRatio());
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.Code128:
@@ -3225,7 +3225,7 @@ internal sealed class BarcodeRenderer
                     encoder = new ValueHolderBase();
                     if ((this.GetSymbology() == BarcodeSymbology.UspsPicCode128))
                     {
-                        encoder = new UspsPicCode128Encoder();
+                        encoder = new TextNode();
                     }
 
                     else if ((this.GetSymbology() == BarcodeSymbology.Isbt128))
@@ -3234,14 +3234,14 @@ internal sealed class BarcodeRenderer
                         ((ChecksumIdentifier)(encoder)).SetKind(this.GetIsbtIdKind());
                         // Isbt128 gets its own encoder type. Kind and char set are set on that
                         // type, while the checksum goes through the base setter.
-                        encoder.SetAddChecksum(this.GetAddChecksum());
+                        encoder.SetHasChecksum(this.GetAddChecksum());
 
                         ((ChecksumIdentifier)(encoder)).SetCharSet(this.GetCode128CharSet());
                     }
 
                     else
                     {
-                        encoder.SetAddChecksum(this.GetAddChecksum());
+                        encoder.SetHasChecksum(this.GetAddChecksum());
                         ((ValueHolderBase)(encoder)).SetCharSet(this.GetCode128CharSet());
                     }
                     // Bearer bars add their width above and below, so the encoder bar height grows
@@ -3260,8 +3260,8 @@ internal sealed class BarcodeRenderer
                         encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
                     }
 
-                    encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetWideRatio(this.GetBarRatio());
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
                     // Left-style bearer bars also push the symbol sideways by one bearer width on
                     // top of the quiet zone. For example, 0.10 + 0.05 gives 0.15 before
                     // conversion.
@@ -3271,7 +3271,7 @@ internal sealed class BarcodeRenderer
                         this.secondaryBarWidth = (ByteConverter2.ConvertUnit(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBearerBarWidth()));
                     }
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.Code39:
@@ -3281,7 +3281,7 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.DanishPostal39:
                 case BarcodeSymbology.FrenchPostal39AR:
                     encoder = new Code39Encoder();
-                    encoder.SetAddChecksum(this.GetAddChecksum());
+                    encoder.SetHasChecksum(this.GetAddChecksum());
                     ((Code39Encoder)(encoder)).SetExtendedMode(this.GetExtendedMode());
 
                     if (((this.GetBearerBarStyle() != LineStyle.None)
@@ -3296,9 +3296,9 @@ internal sealed class BarcodeRenderer
                         encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
                     }
 
-                    encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetWideRatio(this.GetBarRatio());
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetContent(this.GetCode());
 
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
@@ -3310,7 +3310,7 @@ internal sealed class BarcodeRenderer
 
                 case BarcodeSymbology.Code93:
                     encoder = new ChecksumEncoder();
-                    encoder.SetAddChecksum(this.GetAddChecksum());
+                    encoder.SetHasChecksum(this.GetAddChecksum());
                     ((ChecksumEncoder)(encoder)).SetUseShortForm(this.GetExtendedMode());
                     if (((this.GetBearerBarStyle() != LineStyle.None)
                                 && (this.GetBearerBarWidth() > 0)))
@@ -3324,9 +3324,9 @@ internal sealed class BarcodeRenderer
                         encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
                     }
 
-                    encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetWideRatio(this.GetBarRatio());
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetContent(this.GetCode());
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
                     {
@@ -3359,7 +3359,7 @@ internal sealed class BarcodeRenderer
                     ((DataMatrixEncoder)(encoder)).SetEncodingName(this.GetDataMatrixEncodingName());
 
                     ((DataMatrixEncoder)(encoder)).AllowRectangular = this.GetAllowRectangular();
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.Ean13:
@@ -3377,27 +3377,27 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.Ean13CCA:
 
                 case BarcodeSymbology.Ean13CCB:
-                    encoder = new Ean13Encoder();
+                    encoder = new PostalBarcode();
 
-                    encoder.SetAddChecksum(this.GetAddChecksum());
+                    encoder.SetHasChecksum(this.GetAddChecksum());
 
-                    ((Ean13Encoder)(encoder)).SetKind(this.GetEanEncodingKind());
+                    ((PostalBarcode)(encoder)).SetKind(this.GetEanEncodingKind());
 
-                    ((Ean13Encoder)(encoder)).SetGapWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetEanGapWidth()));
+                    ((PostalBarcode)(encoder)).SetGapWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetEanGapWidth()));
 
-                    ((Ean13Encoder)(encoder)).SetQuietZone(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetEanQuietZone()));
+                    ((PostalBarcode)(encoder)).SetQuietZone(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetEanQuietZone()));
 
-                    ((Ean13Encoder)(encoder)).SetCaption(this.GetEanCaption());
+                    ((PostalBarcode)(encoder)).SetCaption(this.GetEanCaption());
 
-                    ((Ean13Encoder)(encoder)).SetExtended(this.GetEanExtended());
+                    ((PostalBarcode)(encoder)).SetExtended(this.GetEanExtended());
 
-                    ((Ean13Encoder)(encoder)).SetShowText(this.GetGs1Enabled());
+                    ((PostalBarcode)(encoder)).SetShowText(this.GetGs1Enabled());
 
                     encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
 
-                    encoder.SetBarRatio(this.GetBarRatio());
+                    encoder.SetWideRatio(this.GetBarRatio());
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
 
                     // These validity checks run after sizes are set but before SetCode, so an
                     // invalid code throws PrinterException(11000) and never reaches the encoder.
@@ -3417,36 +3417,36 @@ internal sealed class BarcodeRenderer
                     // variants pass the code through unchanged.
                     if ((this.GetSymbology() == BarcodeSymbology.Isbn))
                     {
-                        encoder.SetCode(FormatIsbn(this.GetCode()));
+                        encoder.SetContent(FormatIsbn(this.GetCode()));
                     }
 
                     else if ((this.GetSymbology() == BarcodeSymbology.Issn))
                     {
-                        encoder.SetCode(FormatIssn(this.GetCode()));
+                        encoder.SetContent(FormatIssn(this.GetCode()));
                     }
 
                     else if ((this.GetSymbology() == BarcodeSymbology.Ismn))
                     {
-                        encoder.SetCode(FormatIsmn(this.GetCode()));
+                        encoder.SetContent(FormatIsmn(this.GetCode()));
                     }
 
                     else
                     {
-                        encoder.SetCode(this.GetCode());
+                        encoder.SetContent(this.GetCode());
                     }
 
-                    ((Ean13Encoder)(encoder)).SetInverted(this.GetEanInverted());
+                    ((PostalBarcode)(encoder)).SetInverted(this.GetEanInverted());
 
                     // Composite mode 1 for the CCA variants and 2 for CCB. Plain variants leave
                     // the encoder's default.
                     if ((this.GetSymbology() == BarcodeSymbology.Ean13CCA))
                     {
-                        ((Ean13Encoder)(encoder)).CompositeMode = 1;
+                        ((PostalBarcode)(encoder)).encodingMode = 1;
                     }
 
                     else if ((this.GetSymbology() == BarcodeSymbology.Ean13CCB))
                     {
-                        ((Ean13Encoder)(encoder)).CompositeMode = 2;
+                        ((PostalBarcode)(encoder)).encodingMode = 2;
                     }
 
                     // Set only by the EAN/UPC branches. Render resets it to false at the start of
@@ -3464,27 +3464,27 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.Ean8CCA:
 
                 case BarcodeSymbology.Ean8CCB:
-                    encoder = new Ean8Encoder();
+                    encoder = new ProductKey();
 
-                    encoder.SetAddChecksum(this.GetAddChecksum());
+                    encoder.SetHasChecksum(this.GetAddChecksum());
 
-                    ((Ean8Encoder)(encoder)).SetKind(this.GetEanEncodingKind());
+                    ((ProductKey)(encoder)).SetKind(this.GetEanEncodingKind());
 
-                    ((Ean8Encoder)(encoder)).SetGapWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetEanGapWidth()));
+                    ((ProductKey)(encoder)).SetGapWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetEanGapWidth()));
 
-                    ((Ean8Encoder)(encoder)).SetQuietZone(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetEanQuietZone()));
+                    ((ProductKey)(encoder)).SetQuietZone(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetEanQuietZone()));
 
-                    ((Ean8Encoder)(encoder)).SetCaption(this.GetEanCaption());
+                    ((ProductKey)(encoder)).SetCaption(this.GetEanCaption());
 
-                    ((Ean8Encoder)(encoder)).SetExtended(this.GetEanExtended());
+                    ((ProductKey)(encoder)).SetExtended(this.GetEanExtended());
 
-                    ((Ean8Encoder)(encoder)).SetShowText(this.GetGs1Enabled());
+                    ((ProductKey)(encoder)).SetShowText(this.GetGs1Enabled());
 
                     encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
 
-                    encoder.SetBarRatio(this.GetBarRatio());
+                    encoder.SetWideRatio(this.GetBarRatio());
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
 
                     // Jan8 is checked with the same two-prefix test as Jan13.
                     if (((this.GetSymbology() == BarcodeSymbology.Jan8)
@@ -3496,24 +3496,24 @@ internal sealed class BarcodeRenderer
                     // EanVelocity codes are padded or cut to the EAN-8 input length first.
                     if ((this.GetSymbology() == BarcodeSymbology.EanVelocity))
                     {
-                        encoder.SetCode(PadEanVelocity(this.GetCode()));
+                        encoder.SetContent(PadEanVelocity(this.GetCode()));
                     }
 
                     else
                     {
-                        encoder.SetCode(this.GetCode());
+                        encoder.SetContent(this.GetCode());
                     }
 
-                    ((Ean8Encoder)(encoder)).SetInverted(this.GetEanInverted());
+                    ((ProductKey)(encoder)).SetInverted(this.GetEanInverted());
 
                     if ((this.GetSymbology() == BarcodeSymbology.Ean8CCA))
                     {
-                        ((Ean8Encoder)(encoder)).CompositeMode = 1;
+                        ((ProductKey)(encoder)).Mode = 1;
                     }
 
                     else if ((this.GetSymbology() == BarcodeSymbology.Ean8CCB))
                     {
-                        ((Ean8Encoder)(encoder)).CompositeMode = 2;
+                        ((ProductKey)(encoder)).Mode = 2;
                     }
 
                     hasAltText = true;
@@ -3523,7 +3523,7 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.Industrial2of5:
                     encoder = new LuhnCheckDigit();
 
-                    encoder.SetAddChecksum(this.GetAddChecksum());
+                    encoder.SetHasChecksum(this.GetAddChecksum());
 
                     if (((this.GetBearerBarStyle() != LineStyle.None)
                                 && (this.GetBearerBarWidth() > 0)))
@@ -3537,21 +3537,21 @@ internal sealed class BarcodeRenderer
                         encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
                     }
 
-                    encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetWideRatio(this.GetBarRatio());
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
                     {
                         this.secondaryBarWidth = (ByteConverter2.ConvertUnit(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBearerBarWidth()));
                     }
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.Matrix2of5:
                     encoder = new KeyGenerator();
 
-                    encoder.SetAddChecksum(this.GetAddChecksum());
+                    encoder.SetHasChecksum(this.GetAddChecksum());
 
                     if (((this.GetBearerBarStyle() != LineStyle.None)
                                 && (this.GetBearerBarWidth() > 0)))
@@ -3565,15 +3565,15 @@ internal sealed class BarcodeRenderer
                         encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
                     }
 
-                    encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetWideRatio(this.GetBarRatio());
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
                     {
                         this.secondaryBarWidth = (ByteConverter2.ConvertUnit(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBearerBarWidth()));
                     }
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.Interleaved2of5:
@@ -3592,9 +3592,9 @@ internal sealed class BarcodeRenderer
                     if (((this.GetSymbology() == BarcodeSymbology.Itf14)
                                 || (this.GetSymbology() == BarcodeSymbology.Dun14Itf)))
                     {
-                        encoder = new Itf14Encoder();
-                        ((Itf14Encoder)(encoder)).SetLeftIndicator(this.GetItf14LeftIndicator());
-                        ((Itf14Encoder)(encoder)).SetRightIndicator(this.GetItf14RightIndicator());
+                        encoder = new PrimaryHeaderNode();
+                        ((PrimaryHeaderNode)(encoder)).SetPrimaryHeader(this.GetItf14LeftIndicator());
+                        ((PrimaryHeaderNode)(encoder)).SetSecondaryHeader(this.GetItf14RightIndicator());
                     }
 
                     // Checksum policy per symbology. USPS sack and tray labels never get one,
@@ -3603,19 +3603,19 @@ internal sealed class BarcodeRenderer
                     if (((this.GetSymbology() == BarcodeSymbology.UspsSackLabel)
                                 || (this.GetSymbology() == BarcodeSymbology.UspsTrayLabel)))
                     {
-                        encoder.SetAddChecksum(false);
+                        encoder.SetHasChecksum(false);
                     }
 
                     else if ((((this.GetSymbology() == BarcodeSymbology.DeutschePostIdentcode)
                                 || (this.GetSymbology() == BarcodeSymbology.DeutschePostLeitcode))
                                 || (this.GetSymbology() == BarcodeSymbology.Itf14)))
                     {
-                        encoder.SetAddChecksum(true);
+                        encoder.SetHasChecksum(true);
                     }
 
                     else
                     {
-                        encoder.SetAddChecksum(this.GetAddChecksum());
+                        encoder.SetHasChecksum(this.GetAddChecksum());
                     }
 
                     if (((this.GetBearerBarStyle() != LineStyle.None)
@@ -3630,8 +3630,8 @@ internal sealed class BarcodeRenderer
                         encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
                     }
 
-                    encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetWideRatio(this.GetBarRatio());
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
 
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
@@ -3653,18 +3653,18 @@ internal sealed class BarcodeRenderer
                         throw new PrinterException(11000);
                     }
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.Msi:
                     encoder = new CheckDigitGenerator();
-                    encoder.SetAddChecksum(this.GetAddChecksum());
+                    encoder.SetHasChecksum(this.GetAddChecksum());
                     encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
-                    encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetWideRatio(this.GetBarRatio());
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
                     // The check mode is set after SetCode. The encoder is only asked to encode
                     // later, in Encode().
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
                     ((CheckDigitGenerator)(encoder)).SetCheckMode(this.GetMsiCheckAlgorithm());
                     break;
 
@@ -3697,9 +3697,9 @@ internal sealed class BarcodeRenderer
                     ((LookupTables)(encoder)).SetAspectRatio(this.GetPdf417AspectRatio());
                     ((LookupTables)(encoder)).SetEncodingName(this.GetPdf417EncodingName());
                     encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
-                    encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetWideRatio(this.GetBarRatio());
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.MicroPdf417:
@@ -3711,9 +3711,9 @@ internal sealed class BarcodeRenderer
                     ((Barcode)(encoder)).SetFileId(this.GetMacroPdfFileId());
                     ((Barcode)(encoder)).SetEncodingName(this.GetPdf417EncodingName());
                     encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
-                    encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetWideRatio(this.GetBarRatio());
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.Planet:
@@ -3727,16 +3727,16 @@ internal sealed class BarcodeRenderer
                         encoder = new PlanetEncoder();
                     }
 
-                    encoder.SetAddChecksum(this.GetAddChecksum());
+                    encoder.SetHasChecksum(this.GetAddChecksum());
 
                     ((PostnetEncoder)(encoder)).SetTallBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetPostalTallBarHeight()));
 
                     ((PostnetEncoder)(encoder)).SetShortBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetPostalShortBarHeight()));
                     // Postal bars take their heights from the tall/short settings. The common bar
                     // height is not passed here.
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
-                    encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetWideRatio(this.GetBarRatio());
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.UpcA:
@@ -3744,7 +3744,7 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.UpcACCB:
 
                     encoder = new ToneSequence();
-                    encoder.SetAddChecksum(this.GetAddChecksum());
+                    encoder.SetHasChecksum(this.GetAddChecksum());
 
                     ((ToneSequence)(encoder)).SetKind(this.GetEanEncodingKind());
 
@@ -3760,11 +3760,11 @@ internal sealed class BarcodeRenderer
 
                     encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
 
-                    encoder.SetBarRatio(this.GetBarRatio());
+                    encoder.SetWideRatio(this.GetBarRatio());
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
 
                     ((ToneSequence)(encoder)).SetInverted(this.GetEanInverted());
 
@@ -3788,7 +3788,7 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.UpcECCB:
                     encoder = new PhoneFormat();
 
-                    encoder.SetAddChecksum(this.GetAddChecksum());
+                    encoder.SetHasChecksum(this.GetAddChecksum());
 
                     ((PhoneFormat)(encoder)).SetKind(this.GetEanEncodingKind());
 
@@ -3806,11 +3806,11 @@ internal sealed class BarcodeRenderer
 
                     encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
 
-                    encoder.SetBarRatio(this.GetBarRatio());
+                    encoder.SetWideRatio(this.GetBarRatio());
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
 
                     ((PhoneFormat)(encoder)).SetInverted(this.GetEanInverted());
 
@@ -3876,10 +3876,10 @@ internal sealed class BarcodeRenderer
 
                     else if ((this.GetSymbology() == BarcodeSymbology.UspsIntelligentMailContainerBarcode))
                     {
-                        encoder = new UspsContainerEncoder();
+                        encoder = new PrefixedText();
                     }
 
-                    encoder.SetAddChecksum(this.GetAddChecksum());
+                    encoder.SetHasChecksum(this.GetAddChecksum());
 
                     // Composite GS1-128 variants zero the bearer width through the public setter.
                     // The zero persists in the settings and marks dirty, so later non-composite
@@ -3906,8 +3906,8 @@ internal sealed class BarcodeRenderer
                         encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
                     }
 
-                    encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetWideRatio(this.GetBarRatio());
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
 
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
@@ -3925,7 +3925,7 @@ internal sealed class BarcodeRenderer
                             throw new PrinterException(11000);
                         }
 
-                        encoder.SetCode((this.GetCode() + ComputeMod10Checksum(this.GetCode()).ToString()));
+                        encoder.SetContent((this.GetCode() + ComputeMod10Checksum(this.GetCode()).ToString()));
                     }
 
                     else if (((this.GetSymbology() == BarcodeSymbology.Scc14)
@@ -3939,12 +3939,12 @@ internal sealed class BarcodeRenderer
 
                         // For SCC-14, EAN-14 and DUN-14 the check digit is computed over the code
                         // without its first two characters and then appended to the full code.
-                        encoder.SetCode((this.GetCode() + ComputeMod10Checksum(this.GetCode().Substring(2)).ToString()));
+                        encoder.SetContent((this.GetCode() + ComputeMod10Checksum(this.GetCode().Substring(2)).ToString()));
                     }
 
                     else
                     {
-                        encoder.SetCode(this.GetCode());
+                        encoder.SetContent(this.GetCode());
                     }
 
                     if (((this.GetSymbology() == BarcodeSymbology.UccEan128CCA)
@@ -3982,29 +3982,29 @@ internal sealed class BarcodeRenderer
 
                     ((ProductKeyValidator)(encoder)).SetTrackerWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetImbTrackerWidth()));
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.QRCode:
 
                 case BarcodeSymbology.SwissQRCode:
-                    encoder = new QrCodeEncoder();
+                    encoder = new QrSymbolBuilder();
 
-                    ((QrCodeEncoder)(encoder)).SetEncodingMode(this.GetQrEncodingMode());
+                    ((QrSymbolBuilder)(encoder)).SetErrorLog(this.GetQrEncodingMode());
 
-                    ((QrCodeEncoder)(encoder)).SetVersion(this.GetQrVersion());
+                    ((QrSymbolBuilder)(encoder)).SetSelectedVersion(this.GetQrVersion());
 
-                    ((QrCodeEncoder)(encoder)).SetErrorCorrectionLevel(this.GetQrErrorCorrection());
+                    ((QrSymbolBuilder)(encoder)).SetErrorCorrection(this.GetQrErrorCorrection());
 
-                    ((QrCodeEncoder)(encoder)).SetModuleSize(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetQrModuleSize()));
+                    ((QrSymbolBuilder)(encoder)).SetModuleSize(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetQrModuleSize()));
 
-                    ((QrCodeEncoder)(encoder)).SetEncodingName(this.GetQrEncodingName());
+                    ((QrSymbolBuilder)(encoder)).SetEncodingName(this.GetQrEncodingName());
 
-                    ((QrCodeEncoder)(encoder)).SetEscapeEnabled(this.GetQrEscapeEnabled());
+                    ((QrSymbolBuilder)(encoder)).SetEscapesEnabled(this.GetQrEscapeEnabled());
 
-                    ((QrCodeEncoder)(encoder)).SetRenderOptions(this.GetRenderOptions());
+                    ((QrSymbolBuilder)(encoder)).SetRenderOptions(this.GetRenderOptions());
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.AztecCode:
@@ -4022,7 +4022,7 @@ internal sealed class BarcodeRenderer
 
                     ((QrCodeWriter)(encoder)).SetEscapeEnabled(this.GetAztecEscapeEnabled());
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.EanUpcAddOn2:
@@ -4032,10 +4032,10 @@ internal sealed class BarcodeRenderer
                     encoder = new EanUpcAddOnEncoder(this.GetSymbology() == BarcodeSymbology.EanUpcAddOn2 ? 2 : 5);
                     ((EanUpcAddOnEncoder)(encoder)).SetExtended(this.GetEanExtended());
                     encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
-                    encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetWideRatio(this.GetBarRatio());
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.GS1DataBarOmnidirectional:
@@ -4077,11 +4077,11 @@ internal sealed class BarcodeRenderer
 
                     encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
 
-                    encoder.SetBarRatio(this.GetBarRatio());
+                    encoder.SetWideRatio(this.GetBarRatio());
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
 
                     if ((this.GetSymbology() == BarcodeSymbology.GS1DataBar14CCA)
                                 || (this.GetSymbology() == BarcodeSymbology.GS1DataBarOmnidirectionalCCA)
@@ -4127,11 +4127,11 @@ internal sealed class BarcodeRenderer
                     // are passed.
                     encoder = new DataBarStackedEncoder();
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
 
-                    encoder.SetBarRatio(this.GetBarRatio());
+                    encoder.SetWideRatio(this.GetBarRatio());
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
 
                     if ((((this.GetSymbology() == BarcodeSymbology.GS1DataBarStackedCCA)
                                 || (this.GetSymbology() == BarcodeSymbology.GS1DataBar14StackedCCA))
@@ -4171,11 +4171,11 @@ internal sealed class BarcodeRenderer
 
                     encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
 
-                    encoder.SetBarRatio(this.GetBarRatio());
+                    encoder.SetWideRatio(this.GetBarRatio());
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
 
                     if ((((this.GetSymbology() == BarcodeSymbology.GS1DataBarStackedOmnidirectionalCCA)
                                 || (this.GetSymbology() == BarcodeSymbology.GS1DataBar14StackedOmnidirectionalCCA))
@@ -4209,11 +4209,11 @@ internal sealed class BarcodeRenderer
 
                     encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
 
-                    encoder.SetBarRatio(this.GetBarRatio());
+                    encoder.SetWideRatio(this.GetBarRatio());
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
 
                     if (((this.GetSymbology() == BarcodeSymbology.GS1DataBarLimitedCCA)
                                 || (this.GetSymbology() == BarcodeSymbology.RssLimitedCCA)))
@@ -4245,11 +4245,11 @@ internal sealed class BarcodeRenderer
 
                     encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
 
-                    encoder.SetBarRatio(this.GetBarRatio());
+                    encoder.SetWideRatio(this.GetBarRatio());
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
 
                     if (((this.GetSymbology() == BarcodeSymbology.GS1DataBarExpandedCCA)
                                 || (this.GetSymbology() == BarcodeSymbology.RssExpandedCCA)))
@@ -4281,11 +4281,11 @@ internal sealed class BarcodeRenderer
 
                     encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
 
-                    encoder.SetBarRatio(this.GetBarRatio());
+                    encoder.SetWideRatio(this.GetBarRatio());
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
 
                     ((DataBarExpandedStackedEncoder)(encoder)).SetSegmentsPerRow(this.GetDataBarSegmentsPerRow());
                     if (((this.GetSymbology() == BarcodeSymbology.GS1DataBarExpandedStackedCCA)
@@ -4308,7 +4308,7 @@ internal sealed class BarcodeRenderer
                     // The mode enum is passed as its integer value.
                     encoder = new MaxiCodeEncoder((int)this.maxiCodeMode);
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
 
                     ((MaxiCodeEncoder)(encoder)).SetProcessTilde(this.GetMaxiCodeProcessTilde());
 
@@ -4340,13 +4340,13 @@ internal sealed class BarcodeRenderer
 
                     ((MicroQrCodeEncoder)(encoder)).SetEscapeEnabled(this.GetQrEscapeEnabled());
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.IATA2of5:
                     encoder = new QrMatrixRenderer();
 
-                    encoder.SetAddChecksum(this.GetAddChecksum());
+                    encoder.SetHasChecksum(this.GetAddChecksum());
 
                     if (((this.GetBearerBarStyle() != LineStyle.None)
                                 && (this.GetBearerBarWidth() > 0)))
@@ -4360,37 +4360,37 @@ internal sealed class BarcodeRenderer
                         encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
                     }
 
-                    encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetWideRatio(this.GetBarRatio());
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
                     {
                         this.secondaryBarWidth = (ByteConverter2.ConvertUnit(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBearerBarWidth()));
                     }
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.GS1DataMatrix:
-                    encoder = new Gs1DataMatrixEncoder();
+                    encoder = new ConditionalCodeWriter();
 
-                    ((Gs1DataMatrixEncoder)(encoder)).SetCompaction(this.GetDataMatrixCompaction());
+                    ((ConditionalCodeWriter)(encoder)).SetCompaction(this.GetDataMatrixCompaction());
 
-                    ((Gs1DataMatrixEncoder)(encoder)).SetShape(this.GetDataMatrixSize());
+                    ((ConditionalCodeWriter)(encoder)).SetShape(this.GetDataMatrixSize());
 
-                    ((Gs1DataMatrixEncoder)(encoder)).SetModuleSize(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetDataMatrixModuleSize()));
+                    ((ConditionalCodeWriter)(encoder)).SetModuleSize(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetDataMatrixModuleSize()));
 
-                    ((Gs1DataMatrixEncoder)(encoder)).SetSecondaryIndex(this.GetDataMatrixSecondaryIndex());
+                    ((ConditionalCodeWriter)(encoder)).SetSecondaryIndex(this.GetDataMatrixSecondaryIndex());
 
-                    ((Gs1DataMatrixEncoder)(encoder)).SetPrimaryIndex(this.GetDataMatrixPrimaryIndex());
+                    ((ConditionalCodeWriter)(encoder)).SetPrimaryIndex(this.GetDataMatrixPrimaryIndex());
 
-                    ((Gs1DataMatrixEncoder)(encoder)).SetStructuredAppendInfo(this.GetDataMatrixStructuredAppendInfo());
+                    ((ConditionalCodeWriter)(encoder)).SetStructuredAppendInfo(this.GetDataMatrixStructuredAppendInfo());
 
-                    ((Gs1DataMatrixEncoder)(encoder)).SetEncodingName(this.GetDataMatrixEncodingName());
+                    ((ConditionalCodeWriter)(encoder)).SetEncodingName(this.GetDataMatrixEncodingName());
 
-                    ((Gs1DataMatrixEncoder)(encoder)).SetGs1Enabled(this.GetGs1Enabled());
-                    ((Gs1DataMatrixEncoder)(encoder)).AllowRectangular = this.GetAllowRectangular();
-                    encoder.SetCode(this.GetCode());
+                    ((ConditionalCodeWriter)(encoder)).SetGs1Enabled(this.GetGs1Enabled());
+                    ((ConditionalCodeWriter)(encoder)).AllowRectangular = this.GetAllowRectangular();
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.GS1QRCode:
@@ -4407,7 +4407,7 @@ internal sealed class BarcodeRenderer
 
                     ((Gs1QrCodeEncoder)(encoder)).SetGs1Enabled(this.GetGs1Enabled());
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.Isbt128DataMatrix:
@@ -4431,7 +4431,7 @@ internal sealed class BarcodeRenderer
 
                     ((CodeFormatter)(encoder)).SetMode(this.GetIsbtIdKind());
                     ((CodeFormatter)(encoder)).AllowRectangular = this.GetAllowRectangular();
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.DataLogic2of5:
@@ -4449,8 +4449,8 @@ internal sealed class BarcodeRenderer
                         encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
                     }
 
-                    encoder.SetBarRatio(this.GetBarRatio());
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetWideRatio(this.GetBarRatio());
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
 
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
@@ -4458,37 +4458,37 @@ internal sealed class BarcodeRenderer
                         this.secondaryBarWidth = (ByteConverter2.ConvertUnit(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBearerBarWidth()));
                     }
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.GS1AztecCode:
-                    encoder = new Gs1AztecEncoder();
+                    encoder = new LabelRenderer();
 
-                    ((Gs1AztecEncoder)(encoder)).SetVersion(this.GetAztecSymbolSize());
+                    ((LabelRenderer)(encoder)).SetVersion(this.GetAztecSymbolSize());
 
-                    ((Gs1AztecEncoder)(encoder)).SetEccPercent(this.GetAztecEccPercent());
+                    ((LabelRenderer)(encoder)).SetEccPercent(this.GetAztecEccPercent());
 
-                    ((Gs1AztecEncoder)(encoder)).SetModuleSize(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetAztecModuleSize()));
+                    ((LabelRenderer)(encoder)).SetModuleSize(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetAztecModuleSize()));
 
-                    ((Gs1AztecEncoder)(encoder)).SetEncodingName(this.GetAztecEncodingName());
+                    ((LabelRenderer)(encoder)).SetEncodingName(this.GetAztecEncodingName());
 
-                    ((Gs1AztecEncoder)(encoder)).SetGs1Enabled(this.GetGs1Enabled());
+                    ((LabelRenderer)(encoder)).SetGs1Enabled(this.GetGs1Enabled());
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.Plessey:
                     encoder = new PlesseyEncoder();
 
-                    encoder.SetAddChecksum(this.GetAddChecksum());
+                    encoder.SetHasChecksum(this.GetAddChecksum());
 
                     encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
 
-                    encoder.SetBarRatio(this.GetBarRatio());
+                    encoder.SetWideRatio(this.GetBarRatio());
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.Code49:
@@ -4496,11 +4496,11 @@ internal sealed class BarcodeRenderer
 
                     encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
 
-                    encoder.SetBarRatio(this.GetBarRatio());
+                    encoder.SetWideRatio(this.GetBarRatio());
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.CodablockF:
@@ -4508,11 +4508,11 @@ internal sealed class BarcodeRenderer
 
                     encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
 
-                    encoder.SetBarRatio(this.GetBarRatio());
+                    encoder.SetWideRatio(this.GetBarRatio());
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 case BarcodeSymbology.Tlc39:
@@ -4524,11 +4524,11 @@ internal sealed class BarcodeRenderer
 
                     encoder.SetBarHeight(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarHeight()));
 
-                    encoder.SetBarRatio(this.GetBarRatio());
+                    encoder.SetWideRatio(this.GetBarRatio());
 
-                    encoder.SetBarWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidth()));
 
-                    encoder.SetCode(this.GetCode());
+                    encoder.SetContent(this.GetCode());
                     break;
 
                 default:
@@ -4537,17 +4537,17 @@ internal sealed class BarcodeRenderer
 
             // These shared settings are applied to every encoder, including the bare fallback, and
             // always after the symbology-specific setup.
-            encoder.SetDisplayCode(this.GetDisplayCode());
+            encoder.SetAutoLabel(this.GetDisplayCode());
 
-            encoder.SetDisplayStartStop(this.GetDisplayStartStop());
+            encoder.SetShowLabel(this.GetDisplayStartStop());
 
-            encoder.SetDisplayChecksum(this.GetDisplayChecksum());
+            encoder.SetShowGuards(this.GetDisplayChecksum());
 
             encoder.SetAutoTextPosition(this.GetAutoTextPosition());
 
             encoder.SetTextMargin(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetTextMargin()));
 
-            encoder.SetBarWidthAdjustment(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidthAdjustment()));
+            encoder.SetQuietZone(ByteConverter2.ConvertUnit(this.GetUnit(), this.GetBarWidthAdjustment()));
 
             // Encoding happens only after every setting is in place. Setters called on the encoder
             // afterwards would not change this result.
@@ -4555,11 +4555,11 @@ internal sealed class BarcodeRenderer
 
             // Results are published only after Encode returns, so a failed encode leaves the
             // earlier bounds and text in place.
-            this.SetBounds(encoder.GetBounds());
+            this.SetBounds(encoder.GetRenderContext());
 
-            this.renderedText = encoder.GetRenderedText();
+            this.renderedText = encoder.GetLabel();
 
-            this.SetParameters(encoder.GetParameters());
+            this.SetParameters(encoder.GetProperties());
         }
 
         catch (System.Exception ex)

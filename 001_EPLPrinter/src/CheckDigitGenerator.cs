@@ -41,10 +41,10 @@ internal sealed class CheckDigitGenerator : EncoderBase
     #region Validate Code
     internal override void Encode()
     {
-        if(this.GetCode() == null || this.GetCode().Length == 0)
+        if(this.GetContent() == null || this.GetContent().Length == 0)
             throw new PrinterException(10000);
 
-        if(!EncoderBase.ContainsOnly(this.GetCode(), ValidChars))
+        if(!EncoderBase.ContainsOnly(this.GetContent(), ValidChars))
             throw new PrinterException(11000);
 
         base.Encode();
@@ -147,11 +147,11 @@ internal sealed class CheckDigitGenerator : EncoderBase
         String checksum = String.Empty;
         AddPattern(StringTable.Get(1869666163), StringTable.Get(1869666148));
 
-        for(int i=0;i<this.GetCode().Length; i++)
+        for(int i=0;i<this.GetContent().Length; i++)
         {
             // Each code character maps to its five-element pattern, where 1 and 2 give the element
             // widths and every digit has exactly two 2s.
-            AddPattern((String)_barCodeTable[this.GetCode()[i]], Start);
+            AddPattern((String)_barCodeTable[this.GetContent()[i]], Start);
             continue;
         }
 
@@ -163,24 +163,24 @@ internal sealed class CheckDigitGenerator : EncoderBase
                 int ichksum = -1;
                 if(_checksumAlgorithm == CheckAlgorithm.MOD10)
                 {
-                    ichksum = ComputeLuhnCheckDigit(this.GetCode());
+                    ichksum = ComputeLuhnCheckDigit(this.GetContent());
                     checksum = ichksum.ToString();
                 }
                 else if(_checksumAlgorithm == CheckAlgorithm.MOD11)
                 {
-                    checksum = ComputeLuhnCheckDigit(this.GetCode()).ToString();
-                    ichksum = ComputeLuhnCheckDigit(this.GetCode() + checksum);
+                    checksum = ComputeLuhnCheckDigit(this.GetContent()).ToString();
+                    ichksum = ComputeLuhnCheckDigit(this.GetContent() + checksum);
                     checksum += ichksum.ToString();
                 }
                 else if(_checksumAlgorithm == CheckAlgorithm.MSISOIEC)
                 {
-                    int cksum = ComputeModulus11CheckDigit(this.GetCode());
+                    int cksum = ComputeModulus11CheckDigit(this.GetContent());
                     // When the Mod11 result is -1, only the Mod10 digit computed below is
                     // appended.
                     if(cksum > -1)
                         checksum = cksum.ToString();
 
-                    ichksum = ComputeLuhnCheckDigit(this.GetCode() + checksum);
+                    ichksum = ComputeLuhnCheckDigit(this.GetContent() + checksum);
                     checksum += ichksum.ToString();
                 }
 
@@ -207,11 +207,11 @@ internal sealed class CheckDigitGenerator : EncoderBase
             {
                 // The printed text includes all appended check digits, which may be one or two
                 // characters.
-                SetLabel(this.GetCode() + GetTag().ToString());
+                SetLabel(this.GetContent() + GetTag().ToString());
                 return;
             }
 
-            SetLabel(this.GetCode());
+            SetLabel(this.GetContent());
         }
     }
 

@@ -44,11 +44,11 @@ internal sealed class ChecksumEncoder : EncoderBase
 	/// </summary>
 	internal override void Encode()
 	{
-		if (this.GetCode() == null || this.GetCode().Length == 0)
+		if (this.GetContent() == null || this.GetContent().Length == 0)
 		{
 			throw new PrinterException(10000);
 		}
-		if (!this.IsValidInput(this.GetCode()))
+		if (!this.IsValidInput(this.GetContent()))
 		{
 			throw new PrinterException(11000);
 		}
@@ -76,14 +76,14 @@ internal sealed class ChecksumEncoder : EncoderBase
 	public string ComputeCheckSymbols()
 	{
 		char start = '\0';
-		if (this.GetCode() != null && this.GetCode().Length > 0)
+		if (this.GetContent() != null && this.GetContent().Length > 0)
 		{
 			ArrayList arrayList = new ArrayList();
 			// The code is read from the last character to the first, so array[0] holds the
 			// rightmost value. Both weight sequences start at that end.
-			for (int i = this.GetCode().Length - 1; i >= 0; i--)
+			for (int i = this.GetContent().Length - 1; i >= 0; i--)
 			{
-				string text = this.charTable[this.CharToCode(this.GetCode()[i])];
+				string text = this.charTable[this.EncodeCharacter(this.GetContent()[i])];
 				// A three-character entry stands for two symbols. The trailing single symbol is
 				// added first because the walk runs backwards, which keeps the values mirrored
 				// against Encode's left-to-right output.
@@ -180,13 +180,13 @@ internal sealed class ChecksumEncoder : EncoderBase
 	protected void EncodeBars()
 	{
 		this.AddPattern(StringTable.Get(1869672853), patternFormat);
-		for (int i = 0; i < this.GetCode().Length; i++)
+		for (int i = 0; i < this.GetContent().Length; i++)
 		{
 			// In short form, each character is mapped through charTable and may produce two
 			// symbols. Otherwise the character itself is used as the pattern key.
 			if (this.useShortForm)
 			{
-				string text = this.charTable[this.CharToCode(this.GetCode()[i])];
+				string text = this.charTable[this.EncodeCharacter(this.GetContent()[i])];
 				string value;
 				if (text.Length == 3)
 				{
@@ -202,7 +202,7 @@ internal sealed class ChecksumEncoder : EncoderBase
 			}
 			else
 			{
-				this.AddSymbol(this.GetCode()[i].ToString(CultureInfo.InvariantCulture));
+				this.AddSymbol(this.GetContent()[i].ToString(CultureInfo.InvariantCulture));
 			}
 		}
 		if (this.GetHasChecksum())
@@ -257,16 +257,16 @@ internal sealed class ChecksumEncoder : EncoderBase
 			}
 		}
 		this.AddPattern(StringTable.Get(1869672842), patternFormat + StringTable.Get(1869669722));
-		if (this.GetShowText())
+		if (this.GetAutoLabel())
 		{
-			string text3 = this.GetCode();
+			string text3 = this.GetContent();
 			// The check characters are added to the display text only when they were also encoded,
 			// and the start/stop characters wrap the result after that.
 			if (this.GetHasChecksum() && this.GetShowGuards())
 			{
 				text3 += this.GetTag().ToString();
 			}
-			if (this.GetShowStartStopChars())
+			if (this.GetShowLabel())
 			{
 				text3 = StringTable.Get(1869671587) + text3 + StringTable.Get(1869671587);
 			}
@@ -393,7 +393,7 @@ internal sealed class ChecksumEncoder : EncoderBase
 	}
 
 	/// <summary>
-	/// Indexed by CharToCode. Each entry is one or three characters long: a single symbol key, or a
+	/// Indexed by EncodeCharacter. Each entry is one or three characters long: a single symbol key, or a
 	/// two-character key followed by a one-character key. All of them must exist in both tables.
 	/// </summary>
 	private void InitCharTable()

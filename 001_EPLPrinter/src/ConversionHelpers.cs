@@ -19,7 +19,7 @@ internal sealed class ConversionHelpers
       // is loaded.
       encoder.SetExtendedMode(ContainsNonStandardChars(value));
       encoder.SetContent(value);
-      encoder.ValidateAndEncode();
+      encoder.Encode();
       return encoder.ComputeCheckChar().ToString();
    }
 
@@ -30,7 +30,7 @@ internal sealed class ConversionHelpers
       // DecodeToText.
       encoder.SetUseShortForm(ContainsNonStandardChars(value));
       encoder.SetContent(value);
-      encoder.Validate();
+      encoder.Encode();
       string text = encoder.ComputeCheckSymbols();
       if (text.StartsWith(StringTable.bad(1869673295)))
       {
@@ -102,7 +102,7 @@ internal sealed class ConversionHelpers
       CheckDigitCalculator calculator = new CheckDigitCalculator();
       calculator.AppendSecondCheck = appendSecondCheck;
       calculator.SetContent(value);
-      calculator.Validate();
+      calculator.Encode();
       return calculator.AppendCheckDigits().ToString();
    }
 

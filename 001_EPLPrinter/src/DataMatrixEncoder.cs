@@ -264,24 +264,24 @@ internal class DataMatrixEncoder : EncoderBase
                     // directions.
                     if (above == 0 && right == 0)
                     {
-                        RenderContext.dyy().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k - (double)this.GetQuietZone(), (double)this.moduleSize + (double)this.GetQuietZone(), (double)this.moduleSize + (double)this.GetQuietZone()));
+                        GetRenderContext().GetItems().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k - (double)this.GetQuietZone(), (double)this.moduleSize + (double)this.GetQuietZone(), (double)this.moduleSize + (double)this.GetQuietZone()));
                     }
                     else if (above == 0 && right != 0)
                     {
-                        RenderContext.dyy().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k - (double)this.GetQuietZone(), (double)this.moduleSize, (double)this.moduleSize + (double)this.GetQuietZone()));
+                        GetRenderContext().GetItems().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k - (double)this.GetQuietZone(), (double)this.moduleSize, (double)this.moduleSize + (double)this.GetQuietZone()));
                     }
                     else if (above != 0 && right == 0)
                     {
-                        RenderContext.dyy().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k, (double)this.moduleSize + (double)this.GetQuietZone(), (double)this.moduleSize));
+                        GetRenderContext().GetItems().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k, (double)this.moduleSize + (double)this.GetQuietZone(), (double)this.moduleSize));
                     }
                     else if (aboveRight == 0)
                     {
-                        RenderContext.dyy().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k, (double)this.moduleSize + (double)this.GetQuietZone(), (double)this.moduleSize));
-                        RenderContext.dyy().Add(new ModuleRect(x + (double)this.moduleSize * l + (double)this.moduleSize + (double)this.GetQuietZone(), y + (double)this.moduleSize * k - (double)this.GetQuietZone(), (double)Math.Abs((double)this.GetQuietZone()), (double)this.moduleSize + (double)this.GetQuietZone()));
+                        GetRenderContext().GetItems().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k, (double)this.moduleSize + (double)this.GetQuietZone(), (double)this.moduleSize));
+                        GetRenderContext().GetItems().Add(new ModuleRect(x + (double)this.moduleSize * l + (double)this.moduleSize + (double)this.GetQuietZone(), y + (double)this.moduleSize * k - (double)this.GetQuietZone(), (double)Math.Abs((double)this.GetQuietZone()), (double)this.moduleSize + (double)this.GetQuietZone()));
                     }
                     else
                     {
-                        RenderContext.dyy().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k, (double)this.moduleSize, (double)this.moduleSize));
+                        GetRenderContext().GetItems().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k, (double)this.moduleSize, (double)this.moduleSize));
                     }
                     this.lastX = x + (double)this.moduleSize * l;
                 }
@@ -540,7 +540,7 @@ internal class DataMatrixEncoder : EncoderBase
         if (errorCount > 0)
         {
             ReedSolomonEncoder encoder = new ReedSolomonEncoder();
-            encoder.alt(primitivePolynomial);
+            encoder.InitTables(primitivePolynomial);
             int blockCount = DataMatrixEncoder.SymbolSizes[this.symbolIndex, 11];
             int blockDataSize = DataMatrixEncoder.SymbolSizes[this.symbolIndex, 9];
             int blockErrorSize = DataMatrixEncoder.SymbolSizes[this.symbolIndex, 10];
@@ -556,8 +556,8 @@ internal class DataMatrixEncoder : EncoderBase
                 int[] block = new int[blockDataSize + blockErrorSize + 1];
                 int[] blockData = this.GetBlockData(j, blockCount);
                 Array.Copy(blockData, block, (int)blockDataSize);
-                encoder.alu(blockErrorSize, 1);
-                encoder.alv(ref block, (int)blockDataSize);
+                encoder.BuildGenerator(blockErrorSize, 1);
+                encoder.Encode(ref block, (int)blockDataSize);
                 // The error words for a block start right after its data words in block, so
                 // reading begins at source = blockData.Length.
                 int source = blockData.Length;

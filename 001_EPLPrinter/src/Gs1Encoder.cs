@@ -412,7 +412,7 @@ internal class Gs1Encoder : EncoderBase
                     for (int i = 0; i < component.GetRenderContext().GetItems().Count; i++)
                     {
                         ModuleRect rect = component.GetRenderContext().GetItems()[i];
-                        rect.dfx(rect.dfw() + offsetX);
+                        rect.SetX(rect.GetX() + offsetX);
                         component.GetRenderContext().GetItems()[i] = rect;
                     }
                 }
@@ -426,7 +426,7 @@ internal class Gs1Encoder : EncoderBase
                 {
                     ModuleRect current = linear.GetItems()[i];
                     ModuleRect next = linear.GetItems()[i + 1];
-                    GetRenderContext().GetItems().Add(new ModuleRect(separatorX + current.dfw() + current.dga(), offsetY, next.dfw() - (current.dfw() + current.dga()), GetUnitWidth(), true));
+                    GetRenderContext().GetItems().Add(new ModuleRect(separatorX + current.GetX() + current.GetWidth(), offsetY, next.GetX() - (current.GetX() + current.GetWidth()), GetUnitWidth(), true));
                 }
 
                 // The linear bars drop one module below the separator row.
@@ -435,8 +435,8 @@ internal class Gs1Encoder : EncoderBase
                 {
                     ModuleRect rect = linear.GetItems()[i];
                     if (EncodingMode == 3)
-                        rect.dfx(rect.dfw() + offsetX);
-                    rect.dfz(rect.dfy() + offsetY);
+                        rect.SetX(rect.GetX() + offsetX);
+                    rect.SetY(rect.GetY() + offsetY);
                     linear.GetItems()[i] = rect;
                 }
                 GetRenderContext().GetItems().AddRange(linear.GetItems());

@@ -383,8 +383,8 @@ internal sealed class PhoneFormat : BarcodeWriter
                 for (int i = 0; i < qr.GetItems().Count; i++)
                 {
                     newMark = qr.GetItems()[i];
-                    newMark.SetLeft(newMark.GetLeft() + newWidth);
-                    newMark.SetTop(newMark.GetTop() + newHeight);
+                    newMark.SetX(newMark.GetX() + newWidth);
+                    newMark.SetY(newMark.GetY() + newHeight);
                     qr.GetItems()[i] = newMark;
                 }
 

@@ -329,8 +329,8 @@ internal sealed class PostalBarcode : BarcodeWriter
                 for (index = 0; index < mainBars.GetItems().Count; index++)
                 {
                     rect = mainBars.GetItems()[index];
-                    rect.SetLeft(rect.GetLeft() + shiftX);
-                    rect.SetTop(rect.GetTop() + top);
+                    rect.SetX(rect.GetX() + shiftX);
+                    rect.SetY(rect.GetY() + top);
                     mainBars.GetItems()[index] = rect;
                 }
                 

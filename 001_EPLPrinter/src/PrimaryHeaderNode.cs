@@ -42,15 +42,15 @@ internal sealed class PrimaryHeaderNode : PairedKeyGenerator
     }
 
     /// <summary>
-    /// Appends one character from dwv() to the identifier. char.Parse needs a one-character string,
-    /// so dwv() must return 0 to 9.
+    /// Appends one character from ComputeCheckDigit() to the identifier. char.Parse needs a one-character string,
+    /// so ComputeCheckDigit() must return 0 to 9.
     /// </summary>
     protected override void EncodeBars()
     {
         string key;
         try
         {
-            int num = this.dwv();
+            int num = this.ComputeCheckDigit();
             char c = char.Parse(num.ToString(CultureInfo.InvariantCulture));
             key = base.GetContent() + c.ToString();
         }
@@ -63,8 +63,8 @@ internal sealed class PrimaryHeaderNode : PairedKeyGenerator
         // first character alternate with the five of the second.
         for (int num3 = 0; num3 < key.Length; num3 += 2)
         {
-            string text2 = (string)this.dwt[key[num3]];
-            string text3 = (string)this.dwt[key[num3 + 1]];
+            string text2 = (string)this.digitTable[key[num3]];
+            string text3 = (string)this.digitTable[key[num3 + 1]];
             for (int num4 = 0; num4 < 5; num4++)
             {
                 char c2 = text2[num4];

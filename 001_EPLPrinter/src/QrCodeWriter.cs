@@ -335,9 +335,9 @@ internal class QrCodeWriter : EncoderBase
     /// </summary>
     private void Pdf417_Generate()
     {
-        if (Data_string != null && Data_string.Length > 0)
+        if (GetContent() != null && GetContent().Length > 0)
         {
-            ParseInput(Data_string); //preprocess data
+            ParseInput(GetContent()); //preprocess data
 
             string bits = PdfTGetCodewords(_values);
             // Data bits are scaled up so the error correction percentage is reserved on top. For
@@ -406,9 +406,9 @@ internal class QrCodeWriter : EncoderBase
             if (nLoop > 0)
             {
                 ReedSolomonEncoder bm = new ReedSolomonEncoder();
-                bm.SetRawBits(macroSizes);
-                bm.SetBits(nLoop, 1);
-                bm.SetBits(ref ccw, nDcw);
+                bm.InitTables(macroSizes);
+                bm.BuildGenerator(nLoop, 1);
+                bm.Encode(ref ccw, nDcw);
             }
 
             int k = PDF_ECC_SCALE[_indexCodeWordArea, 1];
@@ -421,7 +421,7 @@ internal class QrCodeWriter : EncoderBase
 
             // The chosen row is reported 1-based so it matches the SquareSymbolSize values, where
             // 0 means automatic.
-            _info.Add("codewordArea", (SquareSymbolSize)(_indexCodeWordArea + 1));
+            GetProperties().Add("codewordArea", (SquareSymbolSize)(_indexCodeWordArea + 1));
             return;
         }
 
@@ -431,7 +431,7 @@ internal class QrCodeWriter : EncoderBase
         {
             ReedSolomonEncoder bm = new ReedSolomonEncoder();
 
-            bm.SetRawBits(19);
+            bm.InitTables(19);
             // The 8-bit value is split into two 4-bit words. For example, 200 = 11001000 gives 12
             // and 8. The remaining slots of the 8-element array receive the check words.
             string option = PdfByteToBin(_maskPattern, 8, true);
@@ -440,8 +440,8 @@ internal class QrCodeWriter : EncoderBase
             values[0] = Convert.ToInt32(option.Substring(0, 4), 2);
             values[1] = Convert.ToInt32(option.Substring(4, 4), 2);
 
-            bm.SetBits(5, 1);
-            bm.SetBits(ref values, 2);
+            bm.BuildGenerator(5, 1);
+            bm.Encode(ref values, 2);
 
             StringBuilder sb = new StringBuilder();
             // Seven 4-bit words (2 data + 5 check) give 28 format bits, each XORed with 10 before
@@ -1315,7 +1315,7 @@ internal class QrCodeWriter : EncoderBase
         StringBuilder sb = new StringBuilder();
         int[] values = null;
         ReedSolomonEncoder bm = new ReedSolomonEncoder();
-        bm.SetRawBits(19);
+        bm.InitTables(19);
 
         // Small symbols carry 2 bits of layers and 6 bits of data words (8 bits, 2 words plus 5
         // check words = 28 bits). A valid pattern value replaces them, with each word XORed with
@@ -1328,8 +1328,8 @@ internal class QrCodeWriter : EncoderBase
                 values = new int[8];
                 values[0] = Convert.ToInt32(option.Substring(0, 4), 2);
                 values[1] = Convert.ToInt32(option.Substring(4, 4), 2);
-                bm.SetBits(5, 1);
-                bm.SetBits(ref values, 2);
+                bm.BuildGenerator(5, 1);
+                bm.Encode(ref values, 2);
                 for (int i = 0; i < 7; i++)
                 {
                     sb.Append(PdfByteToBin(values[i] ^ 10, 4, true));
@@ -1341,8 +1341,8 @@ internal class QrCodeWriter : EncoderBase
                 values = new int[8];
                 values[0] = Convert.ToInt32(option.Substring(0, 4), 2);
                 values[1] = Convert.ToInt32(option.Substring(4, 4), 2);
-                bm.SetBits(5, 1);
-                bm.SetBits(ref values, 2);
+                bm.BuildGenerator(5, 1);
+                bm.Encode(ref values, 2);
                 for (int i = 0; i < 7; i++)
                 {
                     sb.Append(PdfByteToBin(values[i], 4, true));
@@ -1360,8 +1360,8 @@ internal class QrCodeWriter : EncoderBase
             values[1] = Convert.ToInt32(option.Substring(4, 4), 2);
             values[2] = Convert.ToInt32(option.Substring(8, 4), 2);
             values[3] = Convert.ToInt32(option.Substring(12, 4), 2);
-            bm.SetBits(6, 1);
-            bm.SetBits(ref values, 4);
+            bm.BuildGenerator(6, 1);
+            bm.Encode(ref values, 4);
             for (int i = 0; i < 10; i++)
             {
                 sb.Append(PdfByteToBin(values[i], 4, true));
@@ -1402,7 +1402,7 @@ internal class QrCodeWriter : EncoderBase
     internal override void Encode()
     {
         // Empty text is accepted only when a valid pattern value supplies the symbol.
-        if (Data_string == null || (Data_string.Length == 0 && (_maskPattern <= -1 || _maskPattern >= 256)))
+        if (GetContent() == null || (GetContent().Length == 0 && (_maskPattern <= -1 || _maskPattern >= 256)))
             throw new PrinterException(10000);
 
         base.Encode();
@@ -1428,7 +1428,7 @@ internal class QrCodeWriter : EncoderBase
             int rowAccess = _moduleMatrix.GetLength(0);
             nCol = _moduleMatrix.GetLength(1);
 
-            if (Pdf_Rotation == 0)
+            if (GetQuietZone() == 0)
             {
                 for (mm = 0; mm < rowAccess; mm++)
                 {
@@ -1451,10 +1451,10 @@ internal class QrCodeWriter : EncoderBase
             }
             else
             {
-                // With a non-zero Pdf_Rotation, each dark module becomes a rectangle grown by that
+                // With a non-zero GetQuietZone(), each dark module becomes a rectangle grown by that
                 // amount. The growth depends on whether the modules above and to the right are
                 // empty.
-                pos_y += Pdf_Rotation;
+                pos_y += GetQuietZone();
 
                 for (nr = 0; nr < rowAccess; nr++)
                 {
@@ -1471,32 +1471,32 @@ internal class QrCodeWriter : EncoderBase
                             // ways.
                             if (s1_p == 0 && s2_p == 0)
                             {
-                                RenderContext.GetModuleRects().Add(new ModuleRect(pos_x + _moduleWidth*nc, pos_y + _moduleWidth*nr - Pdf_Rotation,
-                                                                                  _moduleWidth + Pdf_Rotation, _moduleWidth + Pdf_Rotation));
+                                GetRenderContext().GetItems().Add(new ModuleRect(pos_x + _moduleWidth*nc, pos_y + _moduleWidth*nr - GetQuietZone(),
+                                                                                  _moduleWidth + GetQuietZone(), _moduleWidth + GetQuietZone()));
                             }
                             else if (s1_p == 0 && s2_p != 0)
                             {
-                                RenderContext.GetModuleRects().Add(new ModuleRect(pos_x + _moduleWidth*nc, pos_y + _moduleWidth*nr - Pdf_Rotation,
-                                                                                  _moduleWidth, _moduleWidth + Pdf_Rotation));
+                                GetRenderContext().GetItems().Add(new ModuleRect(pos_x + _moduleWidth*nc, pos_y + _moduleWidth*nr - GetQuietZone(),
+                                                                                  _moduleWidth, _moduleWidth + GetQuietZone()));
                             }
                             else if (s1_p != 0 && s2_p == 0)
                             {
-                                RenderContext.GetModuleRects().Add(new ModuleRect(pos_x + _moduleWidth*nc, pos_y + _moduleWidth*nr,
-                                                                                  _moduleWidth + Pdf_Rotation, _moduleWidth));
+                                GetRenderContext().GetItems().Add(new ModuleRect(pos_x + _moduleWidth*nc, pos_y + _moduleWidth*nr,
+                                                                                  _moduleWidth + GetQuietZone(), _moduleWidth));
                             }
                             else if (s3_p == 0)
                             {
-                                RenderContext.GetModuleRects().Add(new ModuleRect(pos_x + _moduleWidth*nc, pos_y + _moduleWidth*nr,
-                                                                                  _moduleWidth + Pdf_Rotation, _moduleWidth));
+                                GetRenderContext().GetItems().Add(new ModuleRect(pos_x + _moduleWidth*nc, pos_y + _moduleWidth*nr,
+                                                                                  _moduleWidth + GetQuietZone(), _moduleWidth));
 
-                                RenderContext.GetModuleRects().Add(new ModuleRect(pos_x + _moduleWidth*nc + _moduleWidth + Pdf_Rotation,
-                                                                                  pos_y + _moduleWidth*nr - Pdf_Rotation, Math.Abs(Pdf_Rotation),
-                                                                                  _moduleWidth + Pdf_Rotation));
+                                GetRenderContext().GetItems().Add(new ModuleRect(pos_x + _moduleWidth*nc + _moduleWidth + GetQuietZone(),
+                                                                                  pos_y + _moduleWidth*nr - GetQuietZone(), Math.Abs(GetQuietZone()),
+                                                                                  _moduleWidth + GetQuietZone()));
                             }
                             else
                             {
                                 // Fully surrounded modules keep their plain size.
-                                RenderContext.GetModuleRects().Add(new ModuleRect(pos_x + _moduleWidth*nc, pos_y + _moduleWidth*nr,
+                                GetRenderContext().GetItems().Add(new ModuleRect(pos_x + _moduleWidth*nc, pos_y + _moduleWidth*nr,
                                                                                   _moduleWidth, _moduleWidth));
                             }
                         }

@@ -1216,24 +1216,24 @@ internal sealed class QrSymbolBuilder : QrEncoderBase
 					// is not.
 					if (!this.IsControlCode(above) && !this.IsControlCode(right))
 					{
-						RenderContext.dyy().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row - this.GetQuietZone(), (double)this.ErrorRate + this.GetQuietZone(), (double)this.ErrorRate + this.GetQuietZone()));
+						GetRenderContext().GetItems().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row - this.GetQuietZone(), (double)this.ErrorRate + this.GetQuietZone(), (double)this.ErrorRate + this.GetQuietZone()));
 					}
 					else if (!this.IsControlCode(above) && this.IsControlCode(right))
 					{
-						RenderContext.dyy().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row - this.GetQuietZone(), (double)this.ErrorRate, (double)this.ErrorRate + this.GetQuietZone()));
+						GetRenderContext().GetItems().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row - this.GetQuietZone(), (double)this.ErrorRate, (double)this.ErrorRate + this.GetQuietZone()));
 					}
 					else if (this.IsControlCode(above) && !this.IsControlCode(right))
 					{
-						RenderContext.dyy().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row, (double)this.ErrorRate + this.GetQuietZone(), (double)this.ErrorRate));
+						GetRenderContext().GetItems().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row, (double)this.ErrorRate + this.GetQuietZone(), (double)this.ErrorRate));
 					}
 					else if (!this.IsControlCode(aboveRight))
 					{
-						RenderContext.dyy().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row, (double)this.ErrorRate + this.GetQuietZone(), (double)this.ErrorRate));
-						RenderContext.dyy().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col + (double)this.ErrorRate + this.GetQuietZone(), y + (double)this.ErrorRate * (double)row - this.GetQuietZone(), Math.Abs(this.GetQuietZone()), (double)this.ErrorRate + this.GetQuietZone()));
+						GetRenderContext().GetItems().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row, (double)this.ErrorRate + this.GetQuietZone(), (double)this.ErrorRate));
+						GetRenderContext().GetItems().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col + (double)this.ErrorRate + this.GetQuietZone(), y + (double)this.ErrorRate * (double)row - this.GetQuietZone(), Math.Abs(this.GetQuietZone()), (double)this.ErrorRate + this.GetQuietZone()));
 					}
 					else
 					{
-						RenderContext.dyy().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row, (double)this.ErrorRate, (double)this.ErrorRate));
+						GetRenderContext().GetItems().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row, (double)this.ErrorRate, (double)this.ErrorRate));
 					}
 				}
 			}

@@ -594,7 +594,7 @@ internal class DataBarEncoder : EncoderBase
 			for (num4 = 0; num4 < encoder.GetBounds().GetItems().Count; num4++)
 			{
 				ModuleRect value3 = encoder.GetBounds().GetItems()[num4];
-				value3.Setx(value3.Getx() + num2);
+				value3.SetX(value3.GetX() + num2);
 				encoder.GetBounds().GetItems()[num4] = value3;
 			}
 		}
@@ -602,9 +602,9 @@ internal class DataBarEncoder : EncoderBase
 		for (num4 = 0; num4 < boundsCollector.GetItems().Count; num4++)
 		{
 			ModuleRect value2 = boundsCollector.GetItems()[num4];
-			value2.Setx(value2.Getx() + num);
+			value2.SetX(value2.GetX() + num);
 			// Moves the linear row below the 2D part, leaving one module for the separator row.
-			value2.Sety(value2.Gety() + (num3 + GetCode2DModuleWidth()));
+			value2.SetY(value2.GetY() + (num3 + GetCode2DModuleWidth()));
 			boundsCollector.GetItems()[num4] = value2;
 		}
 		GetBounds().GetItems().AddRange(boundsCollector.GetItems());

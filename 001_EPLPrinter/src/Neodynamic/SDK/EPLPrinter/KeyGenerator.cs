@@ -13,9 +13,9 @@ namespace Neodynamic.SDK.EPLPrinter
         {
             this.AddPattern("011000", "0");
             this.AddPattern("100011", "100");
-            for (var index = 0; index < this.GetValue().Length; index++)
+            for (var index = 0; index < this.GetContent().Length; index++)
             {
-                this.AddPattern((string)this.digitTable[this.GetValue()[index]], "0");
+                this.AddPattern((string)this.digitTable[this.GetContent()[index]], "0");
                 this.AddPattern("100011", "100");
             }
 
@@ -40,11 +40,11 @@ namespace Neodynamic.SDK.EPLPrinter
             {
                 if (this.GetHasChecksum() && this.GetShowGuards())
                 {
-                    this.SetLabel(this.GetValue() + this.GetTag().ToString());
+                    this.SetLabel(this.GetContent() + this.GetTag().ToString());
                 }
                 else
                 {
-                    this.SetLabel(this.GetValue());
+                    this.SetLabel(this.GetContent());
                 }
             }
         }

@@ -13,18 +13,18 @@ namespace Neodynamic.SDK.EPLPrinter
         {
             object encoded = default(object);
             int bitIndex;
-            if (this.GetValue().Length % 2 == 0)
+            if (this.GetContent().Length % 2 == 0)
             {
                 if (this.GetHasChecksum())
                 {
-                    this.ReportError("InvalidChecksumExpr -> " + this.GetValue());
+                    this.ReportError("InvalidChecksumExpr -> " + this.GetContent());
                 }
             }
             else
             {
                 if (!this.GetHasChecksum())
                 {
-                    this.ReportError("InvalidChecksumExpr -> " + this.GetValue());
+                    this.ReportError("InvalidChecksumExpr -> " + this.GetContent());
                 }
             }
 
@@ -34,7 +34,7 @@ namespace Neodynamic.SDK.EPLPrinter
                 {
                     var checkValue = this.ComputeCheckDigit();
                     var checkDigit = char.Parse(checkValue.ToString(CultureInfo.InvariantCulture));
-                    var withCheckDigit = this.GetValue() + checkDigit.ToString();
+                    var withCheckDigit = this.GetContent() + checkDigit.ToString();
                     this.SetTag(checkDigit);
                     encoded = withCheckDigit;
                 }
@@ -45,7 +45,7 @@ namespace Neodynamic.SDK.EPLPrinter
             }
             else
             {
-                encoded = this.GetValue();
+                encoded = this.GetContent();
             }
 
             this.AddPattern("000000", "000000");
@@ -72,13 +72,21 @@ namespace Neodynamic.SDK.EPLPrinter
             {
                 if (this.GetHasChecksum() && this.GetShowGuards())
                 {
-                    this.SetLabel(this.GetValue() + this.GetTag().ToString());
+                    this.SetLabel(this.GetContent() + this.GetTag().ToString());
                 }
                 else
                 {
-                    this.SetLabel(this.GetValue());
+                    this.SetLabel(this.GetContent());
                 }
             }
+        }
+
+        /// <summary>
+        /// Rejects the value as invalid input, with the given detail as the message.
+        /// </summary>
+        private void ReportError(string message)
+        {
+            throw new PrinterException(11000, message);
         }
     }
 }

@@ -13,12 +13,12 @@ namespace Neodynamic.SDK.EPLPrinter
         {
             // Null or empty input is rejected with error 10000. Text outside the allowed set is
             // rejected with error 11000.
-            if (this.GetValue() == null || this.GetValue().Length == 0)
+            if (this.GetContent() == null || this.GetContent().Length == 0)
             {
                 throw new PrinterException(10000);
             }
 
-            if (!ContainsOnly(this.GetValue(), specialCharacters))
+            if (!ContainsOnly(this.GetContent(), specialCharacters))
             {
                 throw new PrinterException(11000);
             }
@@ -31,11 +31,11 @@ namespace Neodynamic.SDK.EPLPrinter
         {
             int index;
             var filtered = new StringBuilder();
-            for (index = 0; index < this.GetValue().Length; index++)
+            for (index = 0; index < this.GetContent().Length; index++)
             {
-                if (ByteConverter2.IsValidCharacter(this.GetValue()[index]))
+                if (ByteConverter2.IsValidCharacter(this.GetContent()[index]))
                 {
-                    filtered.Append(this.GetValue()[index]);
+                    filtered.Append(this.GetContent()[index]);
                 }
             }
 
@@ -49,7 +49,7 @@ namespace Neodynamic.SDK.EPLPrinter
             {
                 foreach (var character in decoded)
                 {
-                    SetTag(character);
+                    AddSymbol(character);
                 }
             }
 
@@ -57,20 +57,20 @@ namespace Neodynamic.SDK.EPLPrinter
             {
                 // The display groups the raw value 2-3-6-9, for example AB-CDE-FGHIJK-…. Lengths
                 // 25, 29 and 31 add further groups of 5, 4 and 2.
-                key = this.GetValue().Substring(0, 2) + "-" + this.GetValue().Substring(2, 3) + "-" +
-                       this.GetValue().Substring(5, 6) + "-" + this.GetValue().Substring(11, 9);
-                if (this.GetValue().Length == 25)
+                key = this.GetContent().Substring(0, 2) + "-" + this.GetContent().Substring(2, 3) + "-" +
+                       this.GetContent().Substring(5, 6) + "-" + this.GetContent().Substring(11, 9);
+                if (this.GetContent().Length == 25)
                 {
-                    key += "-" + this.GetValue().Substring(20, 5);
+                    key += "-" + this.GetContent().Substring(20, 5);
                 }
-                else if (this.GetValue().Length == 29)
+                else if (this.GetContent().Length == 29)
                 {
-                    key += "-" + this.GetValue().Substring(20, 5) + "-" + this.GetValue().Substring(25, 4);
+                    key += "-" + this.GetContent().Substring(20, 5) + "-" + this.GetContent().Substring(25, 4);
                 }
-                else if (this.GetValue().Length == 31)
+                else if (this.GetContent().Length == 31)
                 {
-                    key += "-" + this.GetValue().Substring(20, 5) + "-" + this.GetValue().Substring(25, 4) + "-" +
-                           this.GetValue().Substring(29, 2);
+                    key += "-" + this.GetContent().Substring(20, 5) + "-" + this.GetContent().Substring(25, 4) + "-" +
+                           this.GetContent().Substring(29, 2);
                 }
 
                 SetLabel(key);
