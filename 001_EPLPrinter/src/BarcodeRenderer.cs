@@ -4388,7 +4388,7 @@ internal sealed class BarcodeRenderer
 
                     ((ConditionalCodeWriter)(encoder)).SetEncodingName(this.GetDataMatrixEncodingName());
 
-                    ((ConditionalCodeWriter)(encoder)).SetGs1Enabled(this.GetGs1Enabled());
+                    ((ConditionalCodeWriter)(encoder)).SetEnabled(this.GetGs1Enabled());
                     ((ConditionalCodeWriter)(encoder)).AllowRectangular = this.GetAllowRectangular();
                     encoder.SetContent(this.GetCode());
                     break;
@@ -4472,7 +4472,7 @@ internal sealed class BarcodeRenderer
 
                     ((LabelRenderer)(encoder)).SetEncodingName(this.GetAztecEncodingName());
 
-                    ((LabelRenderer)(encoder)).SetGs1Enabled(this.GetGs1Enabled());
+                    ((LabelRenderer)(encoder)).SetPrintEnabled(this.GetGs1Enabled());
 
                     encoder.SetContent(this.GetCode());
                     break;

@@ -131,9 +131,9 @@ internal class BarcodeWriter : EncoderBase
         double top;
         // The extended shift is one thirteenth of the bar height.
         double shift = GetBarHeight() / 13d;
-        top = GetTop();
+        top = GetRenderContext().GetTop();
         // The gap is added before the start is recorded, so the bounds leave out the gap.
-        SetX(GetX() + gapWidth);
+        SetCursorX(GetCursorX() + gapWidth);
         int i;
         double margin;
         string pattern, parity;
@@ -141,19 +141,19 @@ internal class BarcodeWriter : EncoderBase
         bool odd;
         int oddSum, evenSum;
         string sum;
-        double start = GetX();
-        GetBounds().SetStart(start);
+        double start = GetCursorX();
+        GetRenderContext().SetLeft(start);
         // The height is saved here and restored at the end, because the margin is subtracted only
         // for this draw.
         double savedHeight = GetBarHeight();
         margin = GetQuietZone() > 0d ? GetQuietZone() : 0d;
-        if (HasFixedHeight())
+        if (!GetUseFullHeight())
         {
             SetBarHeight(GetBarHeight() - margin);
         }
         else
         {
-            SetBarHeight(GetHeight() - margin);
+            SetBarHeight(GetFullHeight() - margin);
         }
         pattern = string.Empty;
         if (kind == EncodingKind.Ean2)
@@ -188,11 +188,11 @@ internal class BarcodeWriter : EncoderBase
             {
                 if (IsFirstGroupChar(data[0]) && GetExtended())
                 {
-                    SetTop(top + shift);
+                    GetRenderContext().SetTop(top + shift);
                 }
                 else if (IsSecondGroupChar(data[0]) && GetExtended())
                 {
-                    SetTop(top - shift);
+                    GetRenderContext().SetTop(top - shift);
                 }
                 // A character outside 0 to 9 gets a null pattern from the table.
                 pattern = (string)oddCodes[data[0]];
@@ -201,27 +201,27 @@ internal class BarcodeWriter : EncoderBase
             {
                 if (IsFirstGroupChar(data[0]) && GetExtended())
                 {
-                    SetTop(top - shift);
+                    GetRenderContext().SetTop(top - shift);
                 }
                 else if (IsSecondGroupChar(data[0]) && GetExtended())
                 {
-                    SetTop(top + shift);
+                    GetRenderContext().SetTop(top + shift);
                 }
                 pattern = (string)evenCodes[data[0]];
             }
             AddPattern(pattern, StringTable.Get(1869676166), GetBarHeight(), margin);
             // Top is reset after every digit so the shifts never add up.
-            SetTop(top);
+            GetRenderContext().SetTop(top);
             AddPattern(StringTable.Get(1869674765), StringTable.Get(1869674511), GetBarHeight(), margin);
             if (parity[1] == 'E')
             {
                 if (IsFirstGroupChar(data[1]) && GetExtended())
                 {
-                    SetTop(top + shift);
+                    GetRenderContext().SetTop(top + shift);
                 }
                 else if (IsSecondGroupChar(data[1]) && GetExtended())
                 {
-                    SetTop(top - shift);
+                    GetRenderContext().SetTop(top - shift);
                 }
                 pattern = (string)oddCodes[data[1]];
             }
@@ -229,16 +229,16 @@ internal class BarcodeWriter : EncoderBase
             {
                 if (IsFirstGroupChar(data[1]) && GetExtended())
                 {
-                    SetTop(top - shift);
+                    GetRenderContext().SetTop(top - shift);
                 }
                 else if (IsSecondGroupChar(data[1]) && GetExtended())
                 {
-                    SetTop(top + shift);
+                    GetRenderContext().SetTop(top + shift);
                 }
                 pattern = (string)evenCodes[data[1]];
             }
             AddPattern(pattern, StringTable.Get(1869676166), GetBarHeight(), margin);
-            SetTop(top);
+            GetRenderContext().SetTop(top);
         }
         else
         {
@@ -271,11 +271,11 @@ internal class BarcodeWriter : EncoderBase
                 {
                     if (IsFirstGroupChar(data[i]) && GetExtended())
                     {
-                        SetTop(top + shift);
+                        GetRenderContext().SetTop(top + shift);
                     }
                     else if (IsSecondGroupChar(data[i]) && GetExtended())
                     {
-                        SetTop(top - shift);
+                        GetRenderContext().SetTop(top - shift);
                     }
                     pattern = (string)oddCodes[data[i]];
                 }
@@ -283,16 +283,16 @@ internal class BarcodeWriter : EncoderBase
                 {
                     if (IsFirstGroupChar(data[i]) && GetExtended())
                     {
-                        SetTop(top - shift);
+                        GetRenderContext().SetTop(top - shift);
                     }
                     else if (IsSecondGroupChar(data[i]) && GetExtended())
                     {
-                        SetTop(top + shift);
+                        GetRenderContext().SetTop(top + shift);
                     }
                     pattern = (string)evenCodes[data[i]];
                 }
                 AddPattern(pattern, StringTable.Get(1869676166), GetBarHeight(), margin);
-                SetTop(top);
+                GetRenderContext().SetTop(top);
                 // The separator goes only between digits, never after the last one.
                 if (i < 4)
                 {
@@ -302,7 +302,7 @@ internal class BarcodeWriter : EncoderBase
         }
         // The end is taken from the current X after drawing, so DrawPattern is expected to advance
         // X.
-        GetBounds().SetEnd(GetX());
+        GetRenderContext().SetRight(GetCursorX());
         SetBarHeight(savedHeight);
     }
     private void InitializeTables()

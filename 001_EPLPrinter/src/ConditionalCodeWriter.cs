@@ -1,6 +1,6 @@
 using System;
 
-internal sealed class ConditionalCodeWriter : WriterBase
+internal sealed class ConditionalCodeWriter : DataMatrixEncoder
 {
     public bool IsEnabled()
     {
@@ -12,7 +12,7 @@ internal sealed class ConditionalCodeWriter : WriterBase
         this.enabled = a;
     }
 
-    protected override void BuildOutput()
+    protected override void DrawModules()
     {
         if (this.IsEnabled())
         {
@@ -25,11 +25,11 @@ internal sealed class ConditionalCodeWriter : WriterBase
         {
             this.SetLabel(Gs1Encoder.FormatAiString(this.GetContent()));
         }
-        this.dlc(true);
+        this.SetEscapeEnabled(true);
         string text = Gs1Encoder.ExpandAiSyntax(this.GetContent());
         // Each 'È' becomes the group separator character 0x1D.
         this.SetContent(StringTable.bad(1869662052) + text.Replace('È', '\u001D'));
-        base.BuildOutput();
+        base.DrawModules();
     }
 
     private bool enabled;

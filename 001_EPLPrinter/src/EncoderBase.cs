@@ -379,6 +379,11 @@ internal abstract class EncoderBase
         return -1;
     }
 
+    internal bool GetUseFullHeight()
+    {
+        return useFullHeight;
+    }
+
     internal void SetUseFullHeight(bool value)
     {
         useFullHeight = value;

@@ -323,7 +323,7 @@ internal class Gs1Encoder : EncoderBase
                     component.SetContent(secondaryData);
                     component.SetUnitWidth(GetUnitWidth());
                     component.SetWideRatio(GetWideRatio());
-                    component.Parse();
+                    component.Encode();
                     if (component.GetProperties().Count > 0)
                     {
                         foreach (object key in component.GetProperties().Keys)
@@ -349,7 +349,7 @@ internal class Gs1Encoder : EncoderBase
                     component.SetContent(secondaryData);
                     component.SetUnitWidth(GetUnitWidth());
                     component.SetWideRatio(GetWideRatio());
-                    component.Parse();
+                    component.Encode();
                     if (component.GetProperties().Count > 0)
                     {
                         foreach (object key in component.GetProperties().Keys)
@@ -372,7 +372,7 @@ internal class Gs1Encoder : EncoderBase
                 component.SetContent(secondaryData);
                 component.SetUnitWidth(GetUnitWidth());
                 component.SetWideRatio(GetWideRatio());
-                component.Parse();
+                component.Encode();
                 if (component.GetProperties().Count > 0)
                 {
                     foreach (object key in component.GetProperties().Keys)

@@ -22,71 +22,71 @@ internal sealed class IdFormatter : Gs1Encoder {
 
         // Despite its name, this holds the input length, and the branches below select a layout by
         // it.
-        int checkDigit = Value.Length;
+        int checkDigit = GetContent().Length;
         bool is8003HasGroupSeparatorIfDigitsInvalid = false;
 
         // Only inputs of length 21 or 25 that start with one of these prefixes get a check
         // character appended. Other lengths are passed through unchanged.
-        if(((Value.StartsWith(StringTable.bad(1869646344))) || 
-            Value.StartsWith(StringTable.bad(1869646337)) || 
-            Value.StartsWith(StringTable.bad(1869649402)) || 
-            Value.StartsWith(StringTable.bad(1869649395)) || 
-            Value.StartsWith(StringTable.bad(1869649380))) && (checkDigit == 21 || checkDigit == 25)){
+        if(((GetContent().StartsWith(StringTable.bad(1869646344))) || 
+            GetContent().StartsWith(StringTable.bad(1869646337)) || 
+            GetContent().StartsWith(StringTable.bad(1869649402)) || 
+            GetContent().StartsWith(StringTable.bad(1869649395)) || 
+            GetContent().StartsWith(StringTable.bad(1869649380))) && (checkDigit == 21 || checkDigit == 25)){
 
-            base.Value = Value + EncoderBase.CalculateEanChecksum(Value).ToString();
+            base.SetContent(GetContent() + EncoderBase.CalculateEanChecksum(GetContent()).ToString());
 
         }
-        else if (Value.StartsWith(StringTable.bad(1869644531))){
+        else if (GetContent().StartsWith(StringTable.bad(1869644531))){
             // At length 29 the check character covers only the part after the first 8 characters,
             // so the inserted string and the leading block are left out of it.
             if(checkDigit == 29){
-                var s1 = Value.Substring(0, 8);
+                var s1 = GetContent().Substring(0, 8);
                 var s2 = StringTable.bad(1869649373);
-                var s3 = Value.Substring(8);
-                var check = EncoderBase.CalculateEanChecksum(Value.Substring(8)).ToString();
-                base.Value = s1 + s2 + s3 + check;
+                var s3 = GetContent().Substring(8);
+                var check = EncoderBase.CalculateEanChecksum(GetContent().Substring(8)).ToString();
+                base.SetContent(s1 + s2 + s3 + check);
             }
             else if (checkDigit == 33){
                 // Compares the two characters at offset 8 and those at offset 12 to decide whether
                 // the leading block is 12 or 8 characters long.
-                var prefix = Value.Substring(8, 2);
-                var fnc1Char = Value.Substring(12, 2);
+                var prefix = GetContent().Substring(8, 2);
+                var fnc1Char = GetContent().Substring(12, 2);
 
                 if (prefix != StringTable.bad(1869646337) && prefix != StringTable.bad(1869649402)){
-                    var s1 = Value.Substring(0, 12);
+                    var s1 = GetContent().Substring(0, 12);
                     var s2 = StringTable.bad(1869649373);
-                    var s3 = Value.Substring(12);
-                    var check = EncoderBase.CalculateEanChecksum(Value.Substring(12)).ToString();
-                    base.Value = s1 + s2 + s3 + check;
+                    var s3 = GetContent().Substring(12);
+                    var check = EncoderBase.CalculateEanChecksum(GetContent().Substring(12)).ToString();
+                    base.SetContent(s1 + s2 + s3 + check);
 
                     // Records that the leading block was 12 characters, so the readable text below
                     // skips 12 characters instead of 8.
                     is8003HasGroupSeparatorIfDigitsInvalid = true;
                 }
                 else if (fnc1Char == StringTable.bad(1869646337) || fnc1Char == StringTable.bad(1869649402) || fnc1Char == StringTable.bad(1869649395) || fnc1Char == StringTable.bad(1869649380)){
-                    var s1 = Value.Substring(0, 12);
+                    var s1 = GetContent().Substring(0, 12);
                     var s2 = StringTable.bad(1869649373);
-                    var s3 = Value.Substring(12);
-                    var check = EncoderBase.CalculateEanChecksum(Value.Substring(12)).ToString();
-                    base.Value = s1 + s2 + s3 + check;
+                    var s3 = GetContent().Substring(12);
+                    var check = EncoderBase.CalculateEanChecksum(GetContent().Substring(12)).ToString();
+                    base.SetContent(s1 + s2 + s3 + check);
 
                     is8003HasGroupSeparatorIfDigitsInvalid = true;
                 }
                 else {
-                    var s1 = Value.Substring(0, 8);
+                    var s1 = GetContent().Substring(0, 8);
                     var s2 = StringTable.bad(1869649373);
-                    var s3 = Value.Substring(8);
-                    var check = EncoderBase.CalculateEanChecksum(Value.Substring(8)).ToString();
-                    base.Value = s1 + s2 + s3 + check;
+                    var s3 = GetContent().Substring(8);
+                    var check = EncoderBase.CalculateEanChecksum(GetContent().Substring(8)).ToString();
+                    base.SetContent(s1 + s2 + s3 + check);
                 }
             }else{
                 // For other lengths the string is inserted after the first 8 characters, but no
                 // check character is added.
-                base.Value = Value.Substring(0, 8) + StringTable.bad(1869649373) + Value.Substring(8);
+                base.SetContent(GetContent().Substring(0, 8) + StringTable.bad(1869649373) + GetContent().Substring(8));
             }
 
         }else{
-            base.Value = Value;
+            base.SetContent(GetContent());
         }
 
 
@@ -98,7 +98,7 @@ internal sealed class IdFormatter : Gs1Encoder {
         {
             // Removes every 'È' from the encoded value before slicing, so the offsets below count
             // only the remaining characters.
-            string a = base.Value.Replace('È'.ToString(), string.Empty);
+            string a = base.GetContent().Replace('È'.ToString(), string.Empty);
 
             if (a.StartsWith(StringTable.bad(1869646344)) || a.StartsWith(StringTable.bad(1869646337))
             || a.StartsWith(StringTable.bad(1869649402)) || a.StartsWith(StringTable.bad(1869649395))

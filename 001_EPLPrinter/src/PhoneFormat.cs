@@ -466,7 +466,7 @@ internal sealed class PhoneFormat : BarcodeWriter
         {
             if
               (System.Text.RegularExpressions.Regex.
-              MatchesPattern(code, validationPattern))
+              IsMatch(code, validationPattern))
             {
                 if (code.Length == 6)
                     digits

@@ -30,32 +30,32 @@ internal sealed class ProductKey : BarcodeWriter
     /// </summary>
     internal override void Encode()
     {
-        if (__GetJobName() == null || __GetJobName().Length == 0)
+        if (GetContent() == null || GetContent().Length == 0)
         {
             throw new PrinterException(10000);
         }
 
-        String[] jobNameParts = __GetJobName().Split('|');
-        base.__SetJobName(jobNameParts[0]);
+        String[] jobNameParts = GetContent().Split('|');
+        base.SetContent(jobNameParts[0]);
 
         _keyCodeStr = jobNameParts.Length > 1 ? jobNameParts[1] : String.Empty;
 
 
-        if (EncoderBase.MatchesPattern(__GetJobName(), LICENSE_RW421_DIFFERENT_PAGES))
+        if (EncoderBase.MatchesPattern(GetContent(), LICENSE_RW421_DIFFERENT_PAGES))
         {
             // Seven digits get their check digit appended during rendering; eight must already
             // carry a matching one. Any other length is rejected.
-            if (__GetJobName().Length < 7 || __GetJobName().Length > 8)
+            if (GetContent().Length < 7 || GetContent().Length > 8)
             {
                 throw new PrinterException(11000);
             }
-            else if (__GetJobName().Length == 7)
+            else if (GetContent().Length == 7)
             {
                 SetHasChecksum(true);
             }
             else
             {
-                if (!IsCheckDigitValid(__GetJobName()))
+                if (!IsCheckDigitValid(GetContent()))
                 {
                     throw new PrinterException(11000);
                 }
@@ -119,9 +119,9 @@ internal sealed class ProductKey : BarcodeWriter
 		double curY = GetBarHeight();
 
         // Appending here guarantees eight characters for the loop below.
-        if (__GetJobName().Length == 7)
+        if (GetContent().Length == 7)
         {
-            __SetJobName(__GetJobName() + ComputeCheckDigit(__GetJobName()).ToString(CultureInfo.InvariantCulture));
+            SetContent(GetContent() + ComputeCheckDigit(GetContent()).ToString(CultureInfo.InvariantCulture));
         }
 
         if (GetEnableGuardBars())
@@ -150,30 +150,30 @@ internal sealed class ProductKey : BarcodeWriter
             // digit group. Each digit must be a key in its table, or the lookup yields null.
             if (i < 4)
             {
-                if (IsFirstGroupChar(__GetJobName()[i]) && GetExtended())
+                if (IsFirstGroupChar(GetContent()[i]) && GetExtended())
                 {
                     SetBarHeight(curY - previewResolutionFactor);
                 }
-                else if (IsSecondGroupChar(__GetJobName()[i]) && GetExtended())
+                else if (IsSecondGroupChar(GetContent()[i]) && GetExtended())
                 {
                     SetBarHeight(curY + previewResolutionFactor);
                 }
 
-                key = (String)_asciiIDs[__GetJobName()[i]];
+                key = (String)_asciiIDs[GetContent()[i]];
                 AddPattern(key, StringTable.Get(1869676166));
             }
             else
             {
-                if (IsFirstGroupChar(__GetJobName()[i]) && GetExtended())
+                if (IsFirstGroupChar(GetContent()[i]) && GetExtended())
                 {
                     SetBarHeight(curY + previewResolutionFactor);
                 }
-                else if (IsSecondGroupChar(__GetJobName()[i]) && GetExtended())
+                else if (IsSecondGroupChar(GetContent()[i]) && GetExtended())
                 {
                     SetBarHeight(curY - previewResolutionFactor);
                 }
 
-                key = (String)_asciiIDs2[__GetJobName()[i]];
+                key = (String)_asciiIDs2[GetContent()[i]];
                 AddPattern(key, StringTable.Get(1869676396));
             }
 
@@ -228,11 +228,11 @@ internal sealed class ProductKey : BarcodeWriter
         {
             if (GetHasChecksum() && GetShowGuards())
             {
-                SetLabel(GetTag() != null ? __GetJobName() + GetTag().ToString() : __GetJobName());
+                SetLabel(GetTag() != null ? GetContent() + GetTag().ToString() : GetContent());
             }
             else
             {
-                SetLabel(__GetJobName());
+                SetLabel(GetContent());
             }
         }
 
@@ -247,10 +247,10 @@ internal sealed class ProductKey : BarcodeWriter
                 try
                 {
                     supplement = new PatternGenerator { channels = 3 };
-                    supplement.__SetJobName(_keyCodeStr);
+                    supplement.SetContent(_keyCodeStr);
                     supplement.SetUnitWidth(GetUnitWidth());
                     supplement.SetWideRatio(GetWideRatio());
-                    supplement.Validate();
+                    supplement.Encode();
 
                     if (supplement.GetProperties().Count > 0)
                     {
@@ -269,10 +269,10 @@ internal sealed class ProductKey : BarcodeWriter
             if (Mode == 2)
             {
                 supplement = new SecondaryEncoder { channels = 3 };
-                supplement.__SetJobName(_keyCodeStr);
+                supplement.SetContent(_keyCodeStr);
                 supplement.SetUnitWidth(GetUnitWidth());
                 supplement.SetWideRatio(GetWideRatio());
-                supplement.Validate();
+                supplement.Encode();
 
                 if (supplement.GetProperties().Count > 0)
                 {

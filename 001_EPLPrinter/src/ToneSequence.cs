@@ -14,32 +14,32 @@ internal sealed class ToneSequence : BarcodeWriter
 
     internal override void Encode()
     {
-        if (this.GetCode() == null || this.GetCode().Length == 0)
+        if (this.GetContent() == null || this.GetContent().Length == 0)
         {
             throw new PrinterException(10000);
         }
         // Text after the first '|' is add-on data; any further '|' segments are dropped.
-        string[] parts = this.GetCode().Split(new char[] { '|' });
-        base.SetCode(parts[0]);
+        string[] parts = this.GetContent().Split(new char[] { '|' });
+        base.SetContent(parts[0]);
         this.addOnData = parts.Length > 1 ? parts[1] : string.Empty;
-        if (EncoderBase.ContainsOnly(this.GetCode(), allowedCharacters))
+        if (EncoderBase.ContainsOnly(this.GetContent(), allowedCharacters))
         {
             // Only lengths 6, 11 and 12 pass; anything else, or any disallowed character, throws
             // 11000.
-            if (this.GetCode().Length != 6)
+            if (this.GetContent().Length != 6)
             {
-                if (this.GetCode().Length < 11 || this.GetCode().Length > 12)
+                if (this.GetContent().Length < 11 || this.GetContent().Length > 12)
                 {
                     throw new PrinterException(11000);
                 }
             }
             // An 11-digit code has its check digit appended later in BuildSequence, so only a
             // 12-digit code is checked here.
-            if (this.GetCode().Length == 11)
+            if (this.GetContent().Length == 11)
             {
                 this.SetHasChecksum(true);
             }
-            else if (this.GetCode().Length != 6 && !this.ValidateCheckDigit(this.GetCode()))
+            else if (this.GetContent().Length != 6 && !this.ValidateCheckDigit(this.GetContent()))
             {
                 throw new PrinterException(11000);
             }
@@ -95,17 +95,17 @@ internal sealed class ToneSequence : BarcodeWriter
         double baseline = this.GetBarOffset();
         // After this step the code is 12 characters long, which the twelve-step loop below relies
         // on.
-        if (this.GetCode().Length == 11)
+        if (this.GetContent().Length == 11)
         {
-            this.SetCode(this.GetCode() + BarcodeWriter.ComputeCheckDigit(this.GetCode()).ToString(CultureInfo.InvariantCulture));
+            this.SetContent(this.GetContent() + BarcodeWriter.ComputeCheckDigit(this.GetContent()).ToString(CultureInfo.InvariantCulture));
         }
-        else if (this.GetCode().Length == 6)
+        else if (this.GetContent().Length == 6)
         {
-            this.SetCode(PhoneFormat.Expand(this.GetCode()));
+            this.SetContent(PhoneFormat.Expand(this.GetContent()));
         }
-        if (this.GetLongGuards())
+        if (this.GetEnableGuardBars())
         {
-            this.SetDrawingGuard(true);
+            this.SetUseFullHeight(true);
             this.AddPattern(StringTable.Get(1869676172), StringTable.Get(1869676369));
         }
         else
@@ -119,39 +119,39 @@ internal sealed class ToneSequence : BarcodeWriter
             // direction is mirrored between the halves.
             if (i <= 5)
             {
-                if (BarcodeWriter.IsFirstGroupChar(this.GetCode()[i]) && this.GetExtended())
+                if (BarcodeWriter.IsFirstGroupChar(this.GetContent()[i]) && this.GetExtended())
                 {
                     this.SetBarOffset(baseline - shift);
                 }
-                else if (BarcodeWriter.IsSecondGroupChar(this.GetCode()[i]) && this.GetExtended())
+                else if (BarcodeWriter.IsSecondGroupChar(this.GetContent()[i]) && this.GetExtended())
                 {
                     this.SetBarOffset(baseline + shift);
                 }
-                pattern = (string)this.leftPatterns[this.GetCode()[i]];
+                pattern = (string)this.leftPatterns[this.GetContent()[i]];
                 this.AddPattern(pattern, StringTable.Get(1869676166));
                 // With long guards, guard drawing stays on through the first digit and its end
                 // position is recorded as the right bound.
-                if (i == 0 && this.GetLongGuards())
+                if (i == 0 && this.GetEnableGuardBars())
                 {
-                    this.SetDrawingGuard(false);
-                    this.GetBounds().SetRight(this.GetCursorX());
+                    this.SetUseFullHeight(false);
+                    this.GetRenderContext().SetRight(this.GetCursorX());
                 }
             }
             else
             {
-                if (BarcodeWriter.IsFirstGroupChar(this.GetCode()[i]) && this.GetExtended())
+                if (BarcodeWriter.IsFirstGroupChar(this.GetContent()[i]) && this.GetExtended())
                 {
                     this.SetBarOffset(baseline + shift);
                 }
-                else if (BarcodeWriter.IsSecondGroupChar(this.GetCode()[i]) && this.GetExtended())
+                else if (BarcodeWriter.IsSecondGroupChar(this.GetContent()[i]) && this.GetExtended())
                 {
                     this.SetBarOffset(baseline - shift);
                 }
-                pattern = (string)this.rightPatterns[this.GetCode()[i]];
-                if (i == 11 && this.GetLongGuards())
+                pattern = (string)this.rightPatterns[this.GetContent()[i]];
+                if (i == 11 && this.GetEnableGuardBars())
                 {
-                    this.GetBounds().SetOffsetY(this.GetCursorX());
-                    this.SetDrawingGuard(true);
+                    this.GetRenderContext().SetOffsetY(this.GetCursorX());
+                    this.SetUseFullHeight(true);
                 }
                 this.AddPattern(pattern, StringTable.Get(1869676396));
             }
@@ -162,13 +162,13 @@ internal sealed class ToneSequence : BarcodeWriter
             // positions are recorded as bounds.
             if (i == 5)
             {
-                if (this.GetLongGuards())
+                if (this.GetEnableGuardBars())
                 {
-                    this.GetBounds().SetBottom(this.GetCursorX());
-                    this.SetDrawingGuard(true);
+                    this.GetRenderContext().SetBottom(this.GetCursorX());
+                    this.SetUseFullHeight(true);
                     this.AddPattern(StringTable.Get(1869676153), StringTable.Get(1869676141));
-                    this.SetDrawingGuard(false);
-                    this.GetBounds().SetOffsetX(this.GetCursorX());
+                    this.SetUseFullHeight(false);
+                    this.GetRenderContext().SetOffsetX(this.GetCursorX());
                 }
                 else
                 {
@@ -176,10 +176,10 @@ internal sealed class ToneSequence : BarcodeWriter
                 }
             }
         }
-        if (this.GetLongGuards())
+        if (this.GetEnableGuardBars())
         {
             this.AddPattern(StringTable.Get(1869676172), StringTable.Get(1869676369));
-            this.SetDrawingGuard(false);
+            this.SetUseFullHeight(false);
         }
         else
         {
@@ -187,20 +187,20 @@ internal sealed class ToneSequence : BarcodeWriter
         }
         // The scale bound stores the end position of the main symbol, used below to place it after
         // the add-on.
-        this.GetBounds().SetScale(this.GetCursorX());
+        this.GetRenderContext().SetScale(this.GetCursorX());
         if (this.GetKind() != 0)
         {
             this.Encode(this.GetCaption());
         }
         if (this.GetAutoLabel())
         {
-            if (this.IsAddOnTextVisible() && this.HasAddOnText())
+            if (this.GetShowGuards() && this.GetHasChecksum())
             {
-                this.SetLabel(this.GetAddOnText() != null ? this.GetCode() + this.GetAddOnText().ToString() : this.GetCode());
+                this.SetLabel(this.GetTag() != null ? this.GetContent() + this.GetTag().ToString() : this.GetContent());
             }
             else
             {
-                this.SetLabel(this.GetCode());
+                this.SetLabel(this.GetContent());
             }
         }
         if (this.Mode <= 0)
@@ -216,16 +216,16 @@ internal sealed class ToneSequence : BarcodeWriter
             {
                 addOn = new PatternGenerator();
                 ((PatternGenerator)addOn).channels = 4;
-                addOn.SetCode(this.addOnData);
-                addOn.SetModuleWidth(this.GetUnitWidth());
+                addOn.SetContent(this.addOnData);
+                addOn.SetUnitWidth(this.GetUnitWidth());
                 addOn.SetBarHeight(this.GetBarHeight());
-                addOn.Parse();
-                if (addOn.GetTextItems().Count > 0)
+                addOn.Encode();
+                if (addOn.GetProperties().Count > 0)
                 {
-                    foreach (object key in addOn.GetTextItems().Keys)
+                    foreach (object key in addOn.GetProperties().Keys)
                     {
                         // Adding a key already present in the text items throws.
-                        this.GetProperties().Add(key, addOn.GetTextItems()[key]);
+                        this.GetProperties().Add(key, addOn.GetProperties()[key]);
                     }
                 }
             }
@@ -238,42 +238,42 @@ internal sealed class ToneSequence : BarcodeWriter
         {
             addOn = new SecondaryEncoder();
             ((SecondaryEncoder)addOn).channels = 4;
-            addOn.SetCode(this.addOnData);
-            addOn.SetModuleWidth(this.GetUnitWidth());
+            addOn.SetContent(this.addOnData);
+            addOn.SetUnitWidth(this.GetUnitWidth());
             addOn.SetBarHeight(this.GetBarHeight());
-            addOn.Parse();
-            if (addOn.GetTextItems().Count > 0)
+            addOn.Encode();
+            if (addOn.GetProperties().Count > 0)
             {
-                foreach (object key2 in addOn.GetTextItems().Keys)
+                foreach (object key2 in addOn.GetProperties().Keys)
                 {
-                    this.GetProperties().Add(key2, addOn.GetTextItems()[key2]);
+                    this.GetProperties().Add(key2, addOn.GetProperties()[key2]);
                 }
             }
         }
         // When the add-on produced no items, the main symbol keeps its original positions.
-        if (addOn.GetBounds().GetItems().Count <= 0)
+        if (addOn.GetRenderContext().GetItems().Count <= 0)
         {
             return;
         }
         BoundsCollector mainItems = new BoundsCollector();
-        mainItems.GetItems().AddRange(this.GetBounds().GetItems());
-        this.GetBounds().GetItems().Clear();
-        Complex origin = addOn.GetBounds().GetCombinedBounds();
+        mainItems.GetItems().AddRange(this.GetRenderContext().GetItems());
+        this.GetRenderContext().GetItems().Clear();
+        Complex origin = addOn.GetRenderContext().GetCombinedBounds();
         // Left is the add-on's combined real extent minus the main symbol's width and one module
         // width; the main items and all recorded bounds are then shifted by it.
-        double left = origin.GetReal() - this.GetBounds().GetScale() - this.GetUnitWidth();
+        double left = origin.GetReal() - this.GetRenderContext().GetScale() - this.GetUnitWidth();
         double top = origin.GetImaginary();
-        this.GetBounds().GetItems().AddRange(addOn.GetBounds().GetItems());
+        this.GetRenderContext().GetItems().AddRange(addOn.GetRenderContext().GetItems());
         // Six module rectangles, each one module wide and two high, are stacked in three rows
         // between the add-on and the main symbol; top grows by two module widths per row.
-        this.GetBounds().GetItems().Add(new ModuleRect(left, top, this.GetUnitWidth(), 2.0 * this.GetUnitWidth(), true));
-        this.GetBounds().GetItems().Add(new ModuleRect(origin.GetReal() - this.GetUnitWidth() * 2.0, top, this.GetUnitWidth(), 2.0 * this.GetUnitWidth(), true));
+        this.GetRenderContext().GetItems().Add(new ModuleRect(left, top, this.GetUnitWidth(), 2.0 * this.GetUnitWidth(), true));
+        this.GetRenderContext().GetItems().Add(new ModuleRect(origin.GetReal() - this.GetUnitWidth() * 2.0, top, this.GetUnitWidth(), 2.0 * this.GetUnitWidth(), true));
         top += this.GetUnitWidth() * 2.0;
-        this.GetBounds().GetItems().Add(new ModuleRect(left - this.GetUnitWidth(), top, this.GetUnitWidth(), 2.0 * this.GetUnitWidth(), true));
-        this.GetBounds().GetItems().Add(new ModuleRect(origin.GetReal() - this.GetUnitWidth(), top, this.GetUnitWidth(), 2.0 * this.GetUnitWidth(), true));
+        this.GetRenderContext().GetItems().Add(new ModuleRect(left - this.GetUnitWidth(), top, this.GetUnitWidth(), 2.0 * this.GetUnitWidth(), true));
+        this.GetRenderContext().GetItems().Add(new ModuleRect(origin.GetReal() - this.GetUnitWidth(), top, this.GetUnitWidth(), 2.0 * this.GetUnitWidth(), true));
         top += this.GetUnitWidth() * 2.0;
-        this.GetBounds().GetItems().Add(new ModuleRect(left, top, this.GetUnitWidth(), 2.0 * this.GetUnitWidth(), true));
-        this.GetBounds().GetItems().Add(new ModuleRect(origin.GetReal() - this.GetUnitWidth() * 2.0, top, this.GetUnitWidth(), 2.0 * this.GetUnitWidth(), true));
+        this.GetRenderContext().GetItems().Add(new ModuleRect(left, top, this.GetUnitWidth(), 2.0 * this.GetUnitWidth(), true));
+        this.GetRenderContext().GetItems().Add(new ModuleRect(origin.GetReal() - this.GetUnitWidth() * 2.0, top, this.GetUnitWidth(), 2.0 * this.GetUnitWidth(), true));
         top += this.GetUnitWidth() * 2.0;
         for (int j = 0; j < mainItems.GetItems().Count; j++)
         {
@@ -283,22 +283,22 @@ internal sealed class ToneSequence : BarcodeWriter
             rect.SetY(rect.GetY() + top);
             mainItems.GetItems()[j] = rect;
         }
-        this.GetBounds().GetItems().AddRange(mainItems.GetItems());
-        BoundsCollector bounds = this.GetBounds();
+        this.GetRenderContext().GetItems().AddRange(mainItems.GetItems());
+        BoundsCollector bounds = this.GetRenderContext();
         bounds.SetOffsetX(bounds.GetOffsetX() + left);
-        bounds = this.GetBounds();
+        bounds = this.GetRenderContext();
         // Every recorded position is shifted by the same left offset, so the bounds stay
         // consistent with the moved items.
         bounds.SetBottom(bounds.GetBottom() + left);
-        bounds = this.GetBounds();
+        bounds = this.GetRenderContext();
         bounds.SetRight(bounds.GetRight() + left);
-        bounds = this.GetBounds();
+        bounds = this.GetRenderContext();
         bounds.SetScale(bounds.GetScale() + left);
-        bounds = this.GetBounds();
+        bounds = this.GetRenderContext();
         bounds.SetOffsetY(bounds.GetOffsetY() + left);
-        bounds = this.GetBounds();
+        bounds = this.GetRenderContext();
         bounds.SetTop(bounds.GetTop() + left);
-        bounds = this.GetBounds();
+        bounds = this.GetRenderContext();
         bounds.SetLeft(bounds.GetLeft() + left);
     }
 
