@@ -131,9 +131,9 @@ internal class BarcodeWriter : EncoderBase
         double top;
         // The extended shift is one thirteenth of the bar height.
         double shift = GetBarHeight() / 13d;
-        top = GetTop();
+        top = GetRenderContext().GetTop();
         // The gap is added before the start is recorded, so the bounds leave out the gap.
-        SetX(GetX() + gapWidth);
+        SetCursorX(GetCursorX() + gapWidth);
         int i;
         double margin;
         string pattern, parity;
@@ -141,19 +141,19 @@ internal class BarcodeWriter : EncoderBase
         bool odd;
         int oddSum, evenSum;
         string sum;
-        double start = GetX();
-        GetBounds().SetStart(start);
+        double start = GetCursorX();
+        GetRenderContext().SetLeft(start);
         // The height is saved here and restored at the end, because the margin is subtracted only
         // for this draw.
-        double savedHeight = GetCurrentHeight();
+        double savedHeight = GetBarHeight();
         margin = GetQuietZone() > 0d ? GetQuietZone() : 0d;
-        if (HasFixedHeight())
+        if (!GetUseFullHeight())
         {
-            SetCurrentHeight(GetCurrentHeight() - margin);
+            SetBarHeight(GetBarHeight() - margin);
         }
         else
         {
-            SetCurrentHeight(GetHeight() - margin);
+            SetBarHeight(GetFullHeight() - margin);
         }
         pattern = string.Empty;
         if (kind == EncodingKind.Ean2)
@@ -183,16 +183,16 @@ internal class BarcodeWriter : EncoderBase
             {
                 parity = StringTable.Get(1869674524);
             }
-            DrawPattern(StringTable.Get(1869674517), StringTable.Get(1869676369), GetCurrentHeight(), margin);
+            AddPattern(StringTable.Get(1869674517), StringTable.Get(1869676369), GetBarHeight(), margin);
             if (parity[0] == 'E')
             {
                 if (IsFirstGroupChar(data[0]) && GetExtended())
                 {
-                    SetTop(top + shift);
+                    GetRenderContext().SetTop(top + shift);
                 }
                 else if (IsSecondGroupChar(data[0]) && GetExtended())
                 {
-                    SetTop(top - shift);
+                    GetRenderContext().SetTop(top - shift);
                 }
                 // A character outside 0 to 9 gets a null pattern from the table.
                 pattern = (string)oddCodes[data[0]];
@@ -201,27 +201,27 @@ internal class BarcodeWriter : EncoderBase
             {
                 if (IsFirstGroupChar(data[0]) && GetExtended())
                 {
-                    SetTop(top - shift);
+                    GetRenderContext().SetTop(top - shift);
                 }
                 else if (IsSecondGroupChar(data[0]) && GetExtended())
                 {
-                    SetTop(top + shift);
+                    GetRenderContext().SetTop(top + shift);
                 }
                 pattern = (string)evenCodes[data[0]];
             }
-            DrawPattern(pattern, StringTable.Get(1869676166), GetCurrentHeight(), margin);
+            AddPattern(pattern, StringTable.Get(1869676166), GetBarHeight(), margin);
             // Top is reset after every digit so the shifts never add up.
-            SetTop(top);
-            DrawPattern(StringTable.Get(1869674765), StringTable.Get(1869674511), GetCurrentHeight(), margin);
+            GetRenderContext().SetTop(top);
+            AddPattern(StringTable.Get(1869674765), StringTable.Get(1869674511), GetBarHeight(), margin);
             if (parity[1] == 'E')
             {
                 if (IsFirstGroupChar(data[1]) && GetExtended())
                 {
-                    SetTop(top + shift);
+                    GetRenderContext().SetTop(top + shift);
                 }
                 else if (IsSecondGroupChar(data[1]) && GetExtended())
                 {
-                    SetTop(top - shift);
+                    GetRenderContext().SetTop(top - shift);
                 }
                 pattern = (string)oddCodes[data[1]];
             }
@@ -229,16 +229,16 @@ internal class BarcodeWriter : EncoderBase
             {
                 if (IsFirstGroupChar(data[1]) && GetExtended())
                 {
-                    SetTop(top - shift);
+                    GetRenderContext().SetTop(top - shift);
                 }
                 else if (IsSecondGroupChar(data[1]) && GetExtended())
                 {
-                    SetTop(top + shift);
+                    GetRenderContext().SetTop(top + shift);
                 }
                 pattern = (string)evenCodes[data[1]];
             }
-            DrawPattern(pattern, StringTable.Get(1869676166), GetCurrentHeight(), margin);
-            SetTop(top);
+            AddPattern(pattern, StringTable.Get(1869676166), GetBarHeight(), margin);
+            GetRenderContext().SetTop(top);
         }
         else
         {
@@ -262,7 +262,7 @@ internal class BarcodeWriter : EncoderBase
             }
             sum = (oddSum * 3 + evenSum * 9).ToString(System.Globalization.CultureInfo.InvariantCulture);
             string parityPattern = parityPatterns[int.Parse(sum.Substring(sum.Length - 1, 1), System.Globalization.CultureInfo.InvariantCulture)];
-            DrawPattern(StringTable.Get(1869674517), StringTable.Get(1869676369), GetCurrentHeight(), margin);
+            AddPattern(StringTable.Get(1869674517), StringTable.Get(1869676369), GetBarHeight(), margin);
             // The loop reads exactly five characters. A shorter input throws and extra characters
             // are ignored.
             for (i = 0; i < 5; i++)
@@ -271,11 +271,11 @@ internal class BarcodeWriter : EncoderBase
                 {
                     if (IsFirstGroupChar(data[i]) && GetExtended())
                     {
-                        SetTop(top + shift);
+                        GetRenderContext().SetTop(top + shift);
                     }
                     else if (IsSecondGroupChar(data[i]) && GetExtended())
                     {
-                        SetTop(top - shift);
+                        GetRenderContext().SetTop(top - shift);
                     }
                     pattern = (string)oddCodes[data[i]];
                 }
@@ -283,27 +283,27 @@ internal class BarcodeWriter : EncoderBase
                 {
                     if (IsFirstGroupChar(data[i]) && GetExtended())
                     {
-                        SetTop(top - shift);
+                        GetRenderContext().SetTop(top - shift);
                     }
                     else if (IsSecondGroupChar(data[i]) && GetExtended())
                     {
-                        SetTop(top + shift);
+                        GetRenderContext().SetTop(top + shift);
                     }
                     pattern = (string)evenCodes[data[i]];
                 }
-                DrawPattern(pattern, StringTable.Get(1869676166), GetCurrentHeight(), margin);
-                SetTop(top);
+                AddPattern(pattern, StringTable.Get(1869676166), GetBarHeight(), margin);
+                GetRenderContext().SetTop(top);
                 // The separator goes only between digits, never after the last one.
                 if (i < 4)
                 {
-                    DrawPattern(StringTable.Get(1869674765), StringTable.Get(1869674511), GetCurrentHeight(), margin);
+                    AddPattern(StringTable.Get(1869674765), StringTable.Get(1869674511), GetBarHeight(), margin);
                 }
             }
         }
         // The end is taken from the current X after drawing, so DrawPattern is expected to advance
         // X.
-        GetBounds().SetEnd(GetX());
-        SetCurrentHeight(savedHeight);
+        GetRenderContext().SetRight(GetCursorX());
+        SetBarHeight(savedHeight);
     }
     private void InitializeTables()
     {

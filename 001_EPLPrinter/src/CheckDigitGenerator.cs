@@ -39,15 +39,15 @@ internal sealed class CheckDigitGenerator : EncoderBase
 
 
     #region Validate Code
-    internal override void Validate()
+    internal override void Encode()
     {
-        if(this.GetCode() == null || this.GetCode().Length == 0)
+        if(this.GetContent() == null || this.GetContent().Length == 0)
             throw new PrinterException(10000);
 
-        if(!EncoderBase.ContainsOnlyChars(this.GetCode(), ValidChars))
+        if(!EncoderBase.ContainsOnly(this.GetContent(), ValidChars))
             throw new PrinterException(11000);
 
-        base.Validate();
+        base.Encode();
 
         // Code generation runs only after the empty and character checks and the base validation
         // have passed, so the table lookups below never see a character outside ValidChars.
@@ -145,51 +145,51 @@ internal sealed class CheckDigitGenerator : EncoderBase
     protected void AppendCheckDigits()
     {
         String checksum = String.Empty;
-        AddStringToEPLCodeBuffer(StringTable.Get(1869666163), StringTable.Get(1869666148));
+        AddPattern(StringTable.Get(1869666163), StringTable.Get(1869666148));
 
-        for(int i=0;i<this.GetCode().Length; i++)
+        for(int i=0;i<this.GetContent().Length; i++)
         {
             // Each code character maps to its five-element pattern, where 1 and 2 give the element
             // widths and every digit has exactly two 2s.
-            AddStringToEPLCodeBuffer((String)_barCodeTable[this.GetCode()[i]], Start);
+            AddPattern((String)_barCodeTable[this.GetContent()[i]], Start);
             continue;
         }
 
         // Check digits are encoded after the data digits and before the closing command.
-        if(IsChecksumEnabled())
+        if(GetHasChecksum())
         {
             try
             {
                 int ichksum = -1;
                 if(_checksumAlgorithm == CheckAlgorithm.MOD10)
                 {
-                    ichksum = ComputeLuhnCheckDigit(this.GetCode());
+                    ichksum = ComputeLuhnCheckDigit(this.GetContent());
                     checksum = ichksum.ToString();
                 }
                 else if(_checksumAlgorithm == CheckAlgorithm.MOD11)
                 {
-                    checksum = ComputeLuhnCheckDigit(this.GetCode()).ToString();
-                    ichksum = ComputeLuhnCheckDigit(this.GetCode() + checksum);
+                    checksum = ComputeLuhnCheckDigit(this.GetContent()).ToString();
+                    ichksum = ComputeLuhnCheckDigit(this.GetContent() + checksum);
                     checksum += ichksum.ToString();
                 }
                 else if(_checksumAlgorithm == CheckAlgorithm.MSISOIEC)
                 {
-                    int cksum = ComputeModulus11CheckDigit(this.GetCode());
+                    int cksum = ComputeModulus11CheckDigit(this.GetContent());
                     // When the Mod11 result is -1, only the Mod10 digit computed below is
                     // appended.
                     if(cksum > -1)
                         checksum = cksum.ToString();
 
-                    ichksum = ComputeLuhnCheckDigit(this.GetCode() + checksum);
+                    ichksum = ComputeLuhnCheckDigit(this.GetContent() + checksum);
                     checksum += ichksum.ToString();
                 }
 
                 for(int i=0; i < checksum.Length;i++)
                 {
-                    AddStringToEPLCodeBuffer((String)_barCodeTable[checksum[i]], Start);
+                    AddPattern((String)_barCodeTable[checksum[i]], Start);
                 }
 
-                SetChecksum(checksum);
+                SetTag(checksum);
             }
             catch(Exception)
             {
@@ -199,19 +199,19 @@ internal sealed class CheckDigitGenerator : EncoderBase
             }
         }
 
-        AddStringToEPLCodeBuffer(StringTable.Get(1869666141), StringTable.Get(1869676369));
+        AddPattern(StringTable.Get(1869666141), StringTable.Get(1869676369));
 
-        if(IsCodeTextVisible())
+        if(GetAutoLabel())
         {
-            if(IsChecksumEnabled() && IsChecksumVisible())
+            if(GetHasChecksum() && GetShowGuards())
             {
                 // The printed text includes all appended check digits, which may be one or two
                 // characters.
-                SetHumanReadableText(this.GetCode() + GetChecksum().ToString());
+                SetLabel(this.GetContent() + GetTag().ToString());
                 return;
             }
 
-            SetHumanReadableText(this.GetCode());
+            SetLabel(this.GetContent());
         }
     }
 

@@ -42,18 +42,18 @@ internal sealed class ChecksumEncoder : EncoderBase
 	/// The code must be non-empty and match the pattern for the current mode before base
 	/// validation. Encode runs last, so the patterns are built only from checked input.
 	/// </summary>
-	internal override void Validate()
+	internal override void Encode()
 	{
-		if (this.GetCode() == null || this.GetCode().Length == 0)
+		if (this.GetContent() == null || this.GetContent().Length == 0)
 		{
 			throw new PrinterException(10000);
 		}
-		if (!this.IsValidInput(this.GetCode()))
+		if (!this.IsValidInput(this.GetContent()))
 		{
 			throw new PrinterException(11000);
 		}
-		base.Validate();
-		this.Encode();
+		base.Encode();
+		this.EncodeBars();
 	}
 
 	/// <summary>
@@ -76,14 +76,14 @@ internal sealed class ChecksumEncoder : EncoderBase
 	public string ComputeCheckSymbols()
 	{
 		char start = '\0';
-		if (this.GetCode() != null && this.GetCode().Length > 0)
+		if (this.GetContent() != null && this.GetContent().Length > 0)
 		{
 			ArrayList arrayList = new ArrayList();
 			// The code is read from the last character to the first, so array[0] holds the
 			// rightmost value. Both weight sequences start at that end.
-			for (int i = this.GetCode().Length - 1; i >= 0; i--)
+			for (int i = this.GetContent().Length - 1; i >= 0; i--)
 			{
-				string text = this.charTable[this.CharToCode(this.GetCode()[i])];
+				string text = this.charTable[this.EncodeCharacter(this.GetContent()[i])];
 				// A three-character entry stands for two symbols. The trailing single symbol is
 				// added first because the walk runs backwards, which keeps the values mirrored
 				// against Encode's left-to-right output.
@@ -177,16 +177,16 @@ internal sealed class ChecksumEncoder : EncoderBase
 	/// Appends the patterns in order: start, one or two symbols per input character, the optional
 	/// two check symbols, then the stop pattern with an extra suffix.
 	/// </summary>
-	protected void Encode()
+	protected void EncodeBars()
 	{
-		this.AppendPattern(StringTable.Get(1869672853), patternFormat);
-		for (int i = 0; i < this.GetCode().Length; i++)
+		this.AddPattern(StringTable.Get(1869672853), patternFormat);
+		for (int i = 0; i < this.GetContent().Length; i++)
 		{
 			// In short form, each character is mapped through charTable and may produce two
 			// symbols. Otherwise the character itself is used as the pattern key.
 			if (this.useShortForm)
 			{
-				string text = this.charTable[this.CharToCode(this.GetCode()[i])];
+				string text = this.charTable[this.EncodeCharacter(this.GetContent()[i])];
 				string value;
 				if (text.Length == 3)
 				{
@@ -202,10 +202,10 @@ internal sealed class ChecksumEncoder : EncoderBase
 			}
 			else
 			{
-				this.AddSymbol(this.GetCode()[i].ToString(CultureInfo.InvariantCulture));
+				this.AddSymbol(this.GetContent()[i].ToString(CultureInfo.InvariantCulture));
 			}
 		}
-		if (this.GetAddChecksum())
+		if (this.GetHasChecksum())
 		{
 			try
 			{
@@ -245,32 +245,32 @@ internal sealed class ChecksumEncoder : EncoderBase
 					key = text2[0].ToString();
 					key2 = text2[1].ToString();
 				}
-				this.AppendPattern((string)this.patternTable[key], patternFormat);
-				this.AppendPattern((string)this.patternTable[key2], patternFormat);
+				this.AddPattern((string)this.patternTable[key], patternFormat);
+				this.AddPattern((string)this.patternTable[key2], patternFormat);
 				// The check text shown to the user takes only the first character of each key, so
 				// it is always two characters long.
-				this.SetChecksumText(key.Substring(0, 1) + key2.Substring(0, 1));
+				this.SetLabel(key.Substring(0, 1) + key2.Substring(0, 1));
 			}
 			catch (Exception ex)
 			{
 				throw ex;
 			}
 		}
-		this.AppendPattern(StringTable.Get(1869672842), patternFormat + StringTable.Get(1869669722));
-		if (this.GetShowText())
+		this.AddPattern(StringTable.Get(1869672842), patternFormat + StringTable.Get(1869669722));
+		if (this.GetAutoLabel())
 		{
-			string text3 = this.GetCode();
+			string text3 = this.GetContent();
 			// The check characters are added to the display text only when they were also encoded,
 			// and the start/stop characters wrap the result after that.
-			if (this.GetAddChecksum() && this.GetShowChecksumInText())
+			if (this.GetHasChecksum() && this.GetShowGuards())
 			{
-				text3 += this.GetChecksum().ToString();
+				text3 += this.GetTag().ToString();
 			}
-			if (this.GetShowStartStopChars())
+			if (this.GetShowLabel())
 			{
 				text3 = StringTable.Get(1869671587) + text3 + StringTable.Get(1869671587);
 			}
-			this.SetDisplayText(text3);
+			this.SetLabel(text3);
 		}
 	}
 
@@ -280,7 +280,7 @@ internal sealed class ChecksumEncoder : EncoderBase
 	/// </summary>
 	private void AddSymbol(string a)
 	{
-		this.AppendPattern((string)this.patternTable[a], patternFormat);
+		this.AddPattern((string)this.patternTable[a], patternFormat);
 	}
 
 	private void InitPatternTable()
@@ -393,7 +393,7 @@ internal sealed class ChecksumEncoder : EncoderBase
 	}
 
 	/// <summary>
-	/// Indexed by CharToCode. Each entry is one or three characters long: a single symbol key, or a
+	/// Indexed by EncodeCharacter. Each entry is one or three characters long: a single symbol key, or a
 	/// two-character key followed by a one-character key. All of them must exist in both tables.
 	/// </summary>
 	private void InitCharTable()

@@ -12,7 +12,7 @@ internal sealed class PostalBarcode : BarcodeWriter
         InitializeTables();
     }
     
-    internal override void ParseAndValidate()
+    internal override void Encode()
     {
         if (GetContent() == null || GetContent().Length == 0)
         {
@@ -329,8 +329,8 @@ internal sealed class PostalBarcode : BarcodeWriter
                 for (index = 0; index < mainBars.GetItems().Count; index++)
                 {
                     rect = mainBars.GetItems()[index];
-                    rect.SetLeft(rect.GetLeft() + shiftX);
-                    rect.SetTop(rect.GetTop() + top);
+                    rect.SetX(rect.GetX() + shiftX);
+                    rect.SetY(rect.GetY() + top);
                     mainBars.GetItems()[index] = rect;
                 }
                 
@@ -403,7 +403,7 @@ internal sealed class PostalBarcode : BarcodeWriter
     /// <summary>
     /// True whenever encodingMode is positive, that is, whenever an add-on symbol is to be drawn.
     /// </summary>
-    public override bool __ndfdea803adfa873cb405ead1()
+    public override bool GetGS1CompliantFormat()
     {
         return encodingMode > 0;
     }

@@ -9,33 +9,33 @@ namespace Neodynamic.SDK.EPLPrinter
         /// Digits are encoded in pairs, so the encoded string must have even length. An odd value
         /// without a check digit, or an even value with one, is reported.
         /// </summary>
-        protected override void Encode()
+        protected override void EncodeBars()
         {
             object encoded = default(object);
             int bitIndex;
-            if (this.GetValue().Length % 2 == 0)
+            if (this.GetContent().Length % 2 == 0)
             {
-                if (this.UsesCheckDigit())
+                if (this.GetHasChecksum())
                 {
-                    this.ReportError("InvalidChecksumExpr -> " + this.GetValue());
+                    this.ReportError("InvalidChecksumExpr -> " + this.GetContent());
                 }
             }
             else
             {
-                if (!this.UsesCheckDigit())
+                if (!this.GetHasChecksum())
                 {
-                    this.ReportError("InvalidChecksumExpr -> " + this.GetValue());
+                    this.ReportError("InvalidChecksumExpr -> " + this.GetContent());
                 }
             }
 
-            if (this.UsesCheckDigit())
+            if (this.GetHasChecksum())
             {
                 try
                 {
                     var checkValue = this.ComputeCheckDigit();
                     var checkDigit = char.Parse(checkValue.ToString(CultureInfo.InvariantCulture));
-                    var withCheckDigit = this.GetValue() + checkDigit.ToString();
-                    this.SetCheckDigit(checkDigit);
+                    var withCheckDigit = this.GetContent() + checkDigit.ToString();
+                    this.SetTag(checkDigit);
                     encoded = withCheckDigit;
                 }
                 catch (Exception ex)
@@ -45,7 +45,7 @@ namespace Neodynamic.SDK.EPLPrinter
             }
             else
             {
-                encoded = this.GetValue();
+                encoded = this.GetContent();
             }
 
             this.AddPattern("000000", "000000");
@@ -68,17 +68,25 @@ namespace Neodynamic.SDK.EPLPrinter
             // The stop pattern follows the start pattern written before the loop.
             this.AddPattern("100000", "000000");
 
-            if (this.ShowsText())
+            if (this.GetAutoLabel())
             {
-                if (this.UsesCheckDigit() && this.ShowsCheckDigit())
+                if (this.GetHasChecksum() && this.GetShowGuards())
                 {
-                    this.SetDisplayText(this.GetValue() + this.GetCheckDigit().ToString());
+                    this.SetLabel(this.GetContent() + this.GetTag().ToString());
                 }
                 else
                 {
-                    this.SetDisplayText(this.GetValue());
+                    this.SetLabel(this.GetContent());
                 }
             }
+        }
+
+        /// <summary>
+        /// Rejects the value as invalid input, with the given detail as the message.
+        /// </summary>
+        private void ReportError(string message)
+        {
+            throw new PrinterException(11000, message);
         }
     }
 }
