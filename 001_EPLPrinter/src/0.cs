@@ -457,12 +457,12 @@ sealed class EncodedBlock : TextItem
 		{
 			// Passes true here and false in Deserialize. The two directions must stay paired or
 			// flagged content will not round-trip.
-			array = BlobCodec.TransformBytes(array, true);
+			array = BlobCodec.Transform(array, true);
 		}
 		BlobCodec.WriteBytes(memoryStream, array);
 		byte[] array2 = memoryStream.ToArray();
-		ByteWriter writer = this.CreateWriter(array2.Length, false);
-		writer.Data = array2;
+		ByteWriter writer = this.CreateChunk(array2.Length, false);
+		writer.data = array2;
 		return writer;
 	}
 
@@ -470,9 +470,9 @@ sealed class EncodedBlock : TextItem
 	{
 		int num = 0;
 		int[] array = new int[3];
-		for (int num2 = 0; num2 < block.Data.Length; num2 = num2 + 1)
+		for (int num2 = 0; num2 < block.data.Length; num2 = num2 + 1)
 		{
-			if (block.Data[num2] == 0)
+			if (block.data[num2] == 0)
 			{
 				// Records the first three zero bytes. Title, header and trailer must therefore
 				// hold no zero byte, while the content may, since it is read to the end of the
@@ -497,25 +497,25 @@ sealed class EncodedBlock : TextItem
 		{
 			throw new FormatException(StringTable.Get(1869636829));
 		}
-		this.Title = BlobCodec.DecodeUtf8Range(block.Data, 0, array[0]);
+		this.Title = BlobCodec.DecodeUtf8Range(block.data, 0, array[0]);
 		int num3 = array[0] + 1;
 		// Any nonzero byte counts as set.
-		this.flag = (block.Data[num3] != 0);
+		this.flag = (block.data[num3] != 0);
 		num3++;
-		if (this.flag && block.Data[num3] != 0)
+		if (this.flag && block.data[num3] != 0)
 		{
 			throw new FormatException(StringTable.Get(1869636793));
 		}
-		this.header = BlobCodec.DecodeUtf8Range(block.Data, num3, array[1] - num3);
-		this.trailer = BlobCodec.DecodeAsciiRange(block.Data, array[1] + 1, array[2] - array[1] - 1);
+		this.header = BlobCodec.DecodeUtf8Range(block.data, num3, array[1] - num3);
+		this.trailer = BlobCodec.DecodeAsciiRange(block.data, array[1] + 1, array[2] - array[1] - 1);
 		num3 = array[2] + 1;
 		if (this.flag)
 		{
-			byte[] array2 = BlobCodec.TransformBytesRange(block.Data, num3, block.Data.Length - num3, false);
+			byte[] array2 = BlobCodec.Transform(block.data, num3, block.data.Length - num3, false);
 			this.Content = BlobCodec.DecodeAscii(array2);
 			return;
 		}
-		this.Content = BlobCodec.DecodeAsciiRange(block.Data, num3, block.Data.Length - num3);
+		this.Content = BlobCodec.DecodeAsciiRange(block.data, num3, block.data.Length - num3);
 	}
 
 	public override void CopyFrom(Record source)

@@ -116,6 +116,18 @@ internal static partial class AssemblyResolver
             assDllData = dllData;
         }
 
+        /// <summary>
+        /// Loads the assembly once and keeps it for later requests.
+        /// </summary>
+        internal System.Reflection.Assembly Retrieve()
+        {
+            if (assembly == null)
+            {
+                assembly = Retrieve(assDllData);
+            }
+            return assembly;
+        }
+
         private static System.Reflection.Assembly Retrieve(string dataStr)
         {
             // Falls back to Assembly.Load with the same string when the loader returns null.

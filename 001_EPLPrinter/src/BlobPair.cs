@@ -6,6 +6,10 @@ using System.IO;
 /// </summary>
 internal sealed class BlobPair : TextItem
 {
+    public BlobPair(PaletteOptions options) : base(StringTable.Get(1869650708), options)
+    {
+    }
+
     public override ByteWriter Serialize()
     {
         // An empty title is rejected because reading back splits at the first zero byte.
@@ -21,17 +25,17 @@ internal sealed class BlobPair : TextItem
         byte[] contentBytes = BlobCodec.Transform(BlobCodec.GetBytes(this.Content), true);
         BlobCodec.WriteBytes(memoryStream, contentBytes);
         byte[] array = memoryStream.ToArray();
-        ByteWriter buffer = base.CreateBuffer(array.Length, false);
-        buffer.Data = array;
+        ByteWriter buffer = base.CreateChunk(array.Length, false);
+        buffer.data = array;
         return buffer;
     }
 
     public override void Deserialize(ByteWriter data)
     {
         int separator = -1;
-        for (int i = 0; i < data.Data.Length; i++)
+        for (int i = 0; i < data.data.Length; i++)
         {
-            if (data.Data[i] == 0)
+            if (data.data[i] == 0)
             {
                 separator = i;
                 break;
@@ -39,17 +43,17 @@ internal sealed class BlobPair : TextItem
         }
         // The first zero byte ends the title, and at least one more byte, the second zero, must
         // follow it.
-        if (separator < 0 || separator > data.Data.Length - 2)
+        if (separator < 0 || separator > data.data.Length - 2)
         {
             throw new FormatException(StringTable.Get(1869637503));
         }
-        this.Title = BlobCodec.GetString(data.Data, 0, separator);
-        if (data.Data[separator + 1] != 0)
+        this.Title = BlobCodec.GetString(data.data, 0, separator);
+        if (data.data[separator + 1] != 0)
         {
             throw new FormatException(StringTable.Get(1869637456));
         }
         // Everything after the two zero bytes goes through the reverse transform; it may be empty.
-        byte[] bytes = BlobCodec.Transform(data.Data, separator + 2, data.Data.Length - separator - 2, false);
+        byte[] bytes = BlobCodec.Transform(data.data, separator + 2, data.data.Length - separator - 2, false);
         this.Content = BlobCodec.GetString(bytes);
     }
 

@@ -189,7 +189,7 @@ internal sealed class BufferedStreamReader
         }
         catch (Exception x)
         {
-            ByteConverter.bie(StringTable.bad(1869648976), x);
+            ByteConverter.Log(StringTable.bad(1869648976), x);
         }
 
         stream = null;

@@ -13,13 +13,13 @@ internal sealed class BufferedStreamWriter : BufferedStreamBase
 		this.stream = a;
 	}
 
-	protected override void WriteBuffer(byte[] a, int b)
+	protected override void ProcessBlock(byte[] a, int b)
 	{
 		// Only the first b bytes of the buffer are valid data, so the length is passed along with
 		// the array.
 		ByteWriter writer = new ByteWriter(b, BlobCodec.Default, false);
-		writer.Data = a;
-		writer.WriteTo(this.stream);
+		writer.data = a;
+		writer.Write(this.stream);
 	}
 
 	/// <summary>

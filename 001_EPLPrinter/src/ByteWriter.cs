@@ -23,7 +23,7 @@ internal sealed class ByteWriter
     /// </summary>
     private int computeCrc()
     {
-        cg crc = ByteConverter.bhi();
+        cg crc = new cg();
         crc.aqu();
         crc.aqs(this.typeBytes, 0, 4);
         if (this.length > 0)
@@ -43,13 +43,13 @@ internal sealed class ByteWriter
         }
         // Recomputed on every write, so changes to data made after construction are included.
         this.crcval = this.computeCrc();
-        ByteConverter.bht(os, this.length);
-        ByteConverter.bhw(os, this.typeBytes);
+        ByteConverter.WriteInt32(os, this.length);
+        ByteConverter.WriteBytes(os, this.typeBytes);
         if (this.length > 0)
         {
-            ByteConverter.bhw(os, this.data, 0, this.length);
+            ByteConverter.WriteBytes(os, this.data, 0, this.length);
         }
-        ByteConverter.bht(os, this.crcval);
+        ByteConverter.WriteInt32(os, this.crcval);
     }
 
     /// <summary>
@@ -58,8 +58,8 @@ internal sealed class ByteWriter
     /// </summary>
     internal int Read(Stream stream, bool checkCrc)
     {
-        ByteConverter.bhu(stream, this.data, 0, this.length);
-        this.crcval = ByteConverter.bhn(stream);
+        ByteConverter.ReadBytes(stream, this.data, 0, this.length);
+        this.crcval = ByteConverter.ReadInt32(stream);
         if (checkCrc)
         {
             int computed = this.computeCrc();

@@ -20,7 +20,7 @@ internal sealed class ChannelWriter
         }
         this.Mode = mode;
         this.writer = new ByteWriter(id, type, mode == ImageProcessingMode.BUFFER);
-        this.writer.aof(size);
+        this.writer.SetOffset(size);
         // SKIP mode leaves the channel disabled; BUFFER is the only mode that sets the writer's
         // flag.
         this.enabled = !(mode == ImageProcessingMode.SKIP);

@@ -137,7 +137,7 @@ internal sealed class ChunkDataStream : Stream
         {
             // Each header read begins with the previous chunk's stored CRC, so this runs only once
             // that chunk's data is fully consumed.
-            Int32 storedCrc = ByteConverter.bhn(this.source);
+            Int32 storedCrc = ByteConverter.ReadInt32(this.source);
             this.offset += 4;
 
             if (this.verifyCrc)
@@ -158,7 +158,7 @@ internal sealed class ChunkDataStream : Stream
                 this.crc.aqu();
             }
 
-            this.chunkLength = ByteConverter.bhn(this.source);
+            this.chunkLength = ByteConverter.ReadInt32(this.source);
 
             if (this.chunkLength < 0)
             {
@@ -167,7 +167,7 @@ internal sealed class ChunkDataStream : Stream
 
             this.remaining = this.chunkLength;
 
-            ByteConverter.bhu(this.source, this.chunkType, 0, 4);
+            ByteConverter.ReadBytes(this.source, this.chunkType, 0, 4);
             this.offset += 8;
             // A different type ends the sequence. Its length and type stay readable through
             // GetChunkLength and GetChunkType, and its data is left unread.
@@ -195,7 +195,7 @@ internal sealed class ChunkDataStream : Stream
             // Skipped data still goes through the CRC so the stored value can match.
             byte[] skipped = new byte[this.remaining];
 
-            ByteConverter.bhu(this.source, skipped, 0, this.remaining);
+            ByteConverter.ReadBytes(this.source, skipped, 0, this.remaining);
 
             if (this.verifyCrc)
             {

@@ -7,6 +7,10 @@ using SkiaSharp;
 /// </summary>
 internal sealed class CoefficientBlock : WrappedValue
 {
+    public CoefficientBlock(string id, PaletteOptions options) : base(id, options)
+    {
+    }
+
 
     private double coefficient1;
     private double coefficient2;
@@ -20,37 +24,37 @@ internal sealed class CoefficientBlock : WrappedValue
     public override Record.RecordKind GetKind()
     { return Record.RecordKind.Binary; }
 
-    public override ByteWriter ToBuffer()
+    public override ByteWriter Serialize()
     {
-        ByteWriter buffer = this.aaf(32, true);
+        ByteWriter buffer = this.CreateChunk(32, true);
 
-        ByteConverter.bhs(ByteConverter.bhj(coefficient1), buffer.any, 0);
-        ByteConverter.bhs(ByteConverter.bhj(coefficient2), buffer.any, 4);
-        ByteConverter.bhs(ByteConverter.bhj(coefficient3), buffer.any, 8);
-        ByteConverter.bhs(ByteConverter.bhj(coefficient4), buffer.any, 12);
-        ByteConverter.bhs(ByteConverter.bhj(coefficient5), buffer.any, 16);
-        ByteConverter.bhs(ByteConverter.bhj(coefficient6), buffer.any, 20);
-        ByteConverter.bhs(ByteConverter.bhj(coefficient7), buffer.any, 24);
-        ByteConverter.bhs(ByteConverter.bhj(coefficient8), buffer.any, 28);
+        ByteConverter.WriteInt32(ByteConverter.DoubleToInt100000(coefficient1), buffer.data, 0);
+        ByteConverter.WriteInt32(ByteConverter.DoubleToInt100000(coefficient2), buffer.data, 4);
+        ByteConverter.WriteInt32(ByteConverter.DoubleToInt100000(coefficient3), buffer.data, 8);
+        ByteConverter.WriteInt32(ByteConverter.DoubleToInt100000(coefficient4), buffer.data, 12);
+        ByteConverter.WriteInt32(ByteConverter.DoubleToInt100000(coefficient5), buffer.data, 16);
+        ByteConverter.WriteInt32(ByteConverter.DoubleToInt100000(coefficient6), buffer.data, 20);
+        ByteConverter.WriteInt32(ByteConverter.DoubleToInt100000(coefficient7), buffer.data, 24);
+        ByteConverter.WriteInt32(ByteConverter.DoubleToInt100000(coefficient8), buffer.data, 28);
 
         return buffer;
     }
 
-    public override void __nb461c3f4fadb51a12f66a2a4(ByteWriter buffer)
+    public override void Deserialize(ByteWriter buffer)
     {
         // Any length other than 32 is rejected before reading, which keeps the reads at offsets up
         // to 28 in bounds.
         if (buffer.length != 32)
             throw new FormatException(StringTable.bad(1869636995) + buffer);
 
-        coefficient1 = ByteConverter.bhk(ByteConverter.bhq(buffer.any, 0));
-        coefficient2 = ByteConverter.bhk(ByteConverter.bhq(buffer.any, 4));
-        coefficient3 = ByteConverter.bhk(ByteConverter.bhq(buffer.any, 8));
-        coefficient4 = ByteConverter.bhk(ByteConverter.bhq(buffer.any, 12));
-        coefficient5 = ByteConverter.bhk(ByteConverter.bhq(buffer.any, 16));
-        coefficient6 = ByteConverter.bhk(ByteConverter.bhq(buffer.any, 20));
-        coefficient7 = ByteConverter.bhk(ByteConverter.bhq(buffer.any, 24));
-        coefficient8 = ByteConverter.bhk(ByteConverter.bhq(buffer.any, 28));
+        coefficient1 = ByteConverter.IntToDouble100000(ByteConverter.ReadInt32(buffer.data, 0));
+        coefficient2 = ByteConverter.IntToDouble100000(ByteConverter.ReadInt32(buffer.data, 4));
+        coefficient3 = ByteConverter.IntToDouble100000(ByteConverter.ReadInt32(buffer.data, 8));
+        coefficient4 = ByteConverter.IntToDouble100000(ByteConverter.ReadInt32(buffer.data, 12));
+        coefficient5 = ByteConverter.IntToDouble100000(ByteConverter.ReadInt32(buffer.data, 16));
+        coefficient6 = ByteConverter.IntToDouble100000(ByteConverter.ReadInt32(buffer.data, 20));
+        coefficient7 = ByteConverter.IntToDouble100000(ByteConverter.ReadInt32(buffer.data, 24));
+        coefficient8 = ByteConverter.IntToDouble100000(ByteConverter.ReadInt32(buffer.data, 28));
     }
 
     public override void CopyFrom(Record record)

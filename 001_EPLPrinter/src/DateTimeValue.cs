@@ -2,6 +2,10 @@ using System;
 
 internal sealed class DateTimeValue : WrappedValue
 {
+    public DateTimeValue(PaletteOptions options) : base(Commands.COMMAND_MANAGER_GET_FORMAT_END_R, options)
+    {
+    }
+
     private int year;
     private int month;
     private int day;
@@ -19,31 +23,31 @@ internal sealed class DateTimeValue : WrappedValue
     /// Values above 255 in the single-byte fields wrap, and the decoder below must read the same
     /// layout.
     /// </summary>
-    public override ByteWriter ToBlock()
+    public override ByteWriter Serialize()
     {
-        ByteWriter block = this.aaf(7, true);
-        ByteConverter.bhr(this.year, block.any, 0);
-        block.any[2] = unchecked((byte)this.month);
-        block.any[3] = unchecked((byte)this.day);
-        block.any[4] = unchecked((byte)this.hour);
-        block.any[5] = unchecked((byte)this.minute);
-        block.any[6] = unchecked((byte)this.second);
+        ByteWriter block = this.CreateChunk(7, true);
+        ByteConverter.WriteInt16(this.year, block.data, 0);
+        block.data[2] = unchecked((byte)this.month);
+        block.data[3] = unchecked((byte)this.day);
+        block.data[4] = unchecked((byte)this.hour);
+        block.data[5] = unchecked((byte)this.minute);
+        block.data[6] = unchecked((byte)this.second);
         return block;
     }
 
-    public override void __nb461c3f4fadb51a12f66a2a4(ByteWriter block)
+    public override void Deserialize(ByteWriter block)
     {
         // Only a block of exactly seven bytes is accepted; any other length throws.
         if (block.length != 7)
         {
             throw new FormatException("Time decoder called on the wrong object type. " + block);
         }
-        this.year = ByteConverter.bhp(block.any, 0);
-        this.month = ByteConverter.bho(block.any, 2);
-        this.day = ByteConverter.bho(block.any, 3);
-        this.hour = ByteConverter.bho(block.any, 4);
-        this.minute = ByteConverter.bho(block.any, 5);
-        this.second = ByteConverter.bho(block.any, 6);
+        this.year = ByteConverter.ReadInt16(block.data, 0);
+        this.month = ByteConverter.ReadByte(block.data, 2);
+        this.day = ByteConverter.ReadByte(block.data, 3);
+        this.hour = ByteConverter.ReadByte(block.data, 4);
+        this.minute = ByteConverter.ReadByte(block.data, 5);
+        this.second = ByteConverter.ReadByte(block.data, 6);
     }
 
     public override void CopyFrom(Record source)

@@ -84,16 +84,16 @@ internal sealed class CodeTable : SerializableNode
 
 		byte[] data = stream.ToArray();
 		ByteWriter writer = CreateChunk(data.Length, false);
-		writer.Data = data;
+		writer.data = data;
 		return writer;
 	}
 
 	public override void Deserialize(ByteWriter source)
 	{
 		int separator = -1;
-		for (int i = 0; i < source.Data.Length; i++)
+		for (int i = 0; i < source.data.Length; i++)
 		{
-			if (source.Data[i] == 0)
+			if (source.data[i] == 0)
 			{
 				separator = i;
 				break;
@@ -102,17 +102,17 @@ internal sealed class CodeTable : SerializableNode
 
 		// Requires a non-empty caption and at least one byte after the zero for the width. The
 		// caption must not contain a zero byte, because the first zero ends it.
-		if (separator <= 0 || separator > source.Data.Length - 2)
+		if (separator <= 0 || separator > source.data.Length - 2)
 		{
 			throw new FormatException(StringTable.Get(1869636674));
 		}
 
-		SetCaption(BlobCodec.GetString(source.Data, 0, separator));
-		SetBitWidth(ByteConverter.ReadByte(source.Data, separator + 1));
+		SetCaption(BlobCodec.GetString(source.data, 0, separator));
+		SetBitWidth(ByteConverter.ReadByte(source.data, separator + 1));
 
 		int offset = separator + 2;
 		// Trailing bytes that do not fill a whole record are ignored.
-		int count = (source.Data.Length - offset) / (GetBitWidth() == 8 ? 6 : 10);
+		int count = (source.data.Length - offset) / (GetBitWidth() == 8 ? 6 : 10);
 		SetEntries(new int[count * 5]);
 
 		int index = 0;
@@ -121,24 +121,24 @@ internal sealed class CodeTable : SerializableNode
 			int first, second, third, fourth;
 			if (GetBitWidth() == 8)
 			{
-				first = ByteConverter.ReadByte(source.Data, offset++);
-				second = ByteConverter.ReadByte(source.Data, offset++);
-				third = ByteConverter.ReadByte(source.Data, offset++);
-				fourth = ByteConverter.ReadByte(source.Data, offset++);
+				first = ByteConverter.ReadByte(source.data, offset++);
+				second = ByteConverter.ReadByte(source.data, offset++);
+				third = ByteConverter.ReadByte(source.data, offset++);
+				fourth = ByteConverter.ReadByte(source.data, offset++);
 			}
 			else
 			{
-				first = ByteConverter.ReadInt16(source.Data, offset);
+				first = ByteConverter.ReadInt16(source.data, offset);
 				offset += 2;
-				second = ByteConverter.ReadInt16(source.Data, offset);
+				second = ByteConverter.ReadInt16(source.data, offset);
 				offset += 2;
-				third = ByteConverter.ReadInt16(source.Data, offset);
+				third = ByteConverter.ReadInt16(source.data, offset);
 				offset += 2;
-				fourth = ByteConverter.ReadInt16(source.Data, offset);
+				fourth = ByteConverter.ReadInt16(source.data, offset);
 				offset += 2;
 			}
 
-			int last = ByteConverter.ReadInt16(source.Data, offset);
+			int last = ByteConverter.ReadInt16(source.data, offset);
 			offset += 2;
 
 			GetEntries()[index++] = first;
@@ -174,7 +174,7 @@ internal sealed class RawBlock : SerializableNode
 {
 	private byte[] _dataBytes;
 
-    private RawBlock(RawBlock source, PaletteOptions options) : base(source.TypeName, options)
+    private RawBlock(RawBlock source, PaletteOptions options) : base(source.Name, options)
 	{
 		_dataBytes = new byte[source._dataBytes.Length];
 		System.Array.Copy(source._dataBytes,0,_dataBytes,0,source._dataBytes.Length);
@@ -188,13 +188,13 @@ internal sealed class RawBlock : SerializableNode
 	public override ByteWriter Serialize()
 	{
 		ByteWriter writer = CreateChunk(_dataBytes.Length, false);
-		writer.Data = _dataBytes;
+		writer.data = _dataBytes;
 		return writer;
 	}
 
 	public override void Deserialize(ByteWriter source)
 	{
-		_dataBytes = source.Data;
+		_dataBytes = source.data;
 	}
 
 	public byte[] GetData()
@@ -220,6 +220,10 @@ internal sealed class RawBlock : SerializableNode
 /// </summary>
 internal sealed class RangeRecord : WrappedValue
 {
+	public RangeRecord(PaletteOptions options) : base(BlobCodec.HeaderTag, options)
+	{
+	}
+
 	private int _start;
 	private int _stop;
 	private int _step;
@@ -307,26 +311,26 @@ internal sealed class RangeRecord : WrappedValue
 	{
 		ByteWriter writer = new ByteWriter(13, BlobCodec.HeaderTag, true);
 		int offset = 0;
-		ByteConverter.WriteInt32(GetStart(), writer.Data, offset);
+		ByteConverter.WriteInt32(GetStart(), writer.data, offset);
 		offset += 4;
-		ByteConverter.WriteInt32(GetStop(), writer.Data, offset);
+		ByteConverter.WriteInt32(GetStop(), writer.data, offset);
 		offset += 4;
-		writer.Data[offset++] = (byte)GetStep();
-		writer.Data[offset++] = (byte)GetIncrement();
-		writer.Data[offset++] = (byte)GetLimit();
-		writer.Data[offset++] = (byte)GetPadding();
-		writer.Data[offset++] = (byte)GetChecksum();
+		writer.data[offset++] = (byte)GetStep();
+		writer.data[offset++] = (byte)GetIncrement();
+		writer.data[offset++] = (byte)GetLimit();
+		writer.data[offset++] = (byte)GetPadding();
+		writer.data[offset++] = (byte)GetChecksum();
 		return writer;
 	}
 
 	public override void Deserialize(ByteWriter source)
 	{
-		if (source.Length != 13)
+		if (source.length != 13)
 		{
-			throw new FormatException(StringTable.Get(1869636890) + source.Length.ToString());
+			throw new FormatException(StringTable.Get(1869636890) + source.length.ToString());
 		}
 
-		System.IO.MemoryStream stream = source.GetStream();
+		System.IO.MemoryStream stream = source.ToStream();
 		SetStart(ByteConverter.ReadInt32(stream));
 		SetStop(ByteConverter.ReadInt32(stream));
 		SetStep(ByteConverter.ReadByte(stream));
@@ -355,6 +359,10 @@ internal sealed class RangeRecord : WrappedValue
 /// </summary>
 internal sealed class NamedPayload : WrappedValue
 {
+	public NamedPayload(string id, PaletteOptions options) : base(id, options)
+	{
+	}
+
 	private string _name;
 	private byte[] _payload;
 
@@ -366,27 +374,27 @@ internal sealed class NamedPayload : WrappedValue
 	public override ByteWriter Serialize()
 	{
 		ByteWriter writer = CreateChunk(_name.Length + _payload.Length + 2, true);
-		System.Array.Copy(BlobCodec.GetBytes(_name), 0, writer.Data, 0, _name.Length);
-		writer.Data[_name.Length] = 0;
-		writer.Data[_name.Length + 1] = 0;
-		System.Array.Copy(_payload, 0, writer.Data, _name.Length + 2, _payload.Length);
+		System.Array.Copy(BlobCodec.GetBytes(_name), 0, writer.data, 0, _name.Length);
+		writer.data[_name.Length] = 0;
+		writer.data[_name.Length + 1] = 0;
+		System.Array.Copy(_payload, 0, writer.data, _name.Length + 2, _payload.Length);
 		return writer;
 	}
 
 	public override void Deserialize(ByteWriter source)
 	{
-		int separator = BlobCodec.IndexOfZero(source.Data);
-		_name = ByteConverter.Latin1.GetString(source.Data, 0, separator);
+		int separator = BlobCodec.IndexOfZero(source.data);
+		_name = ByteConverter.Latin1.GetString(source.data, 0, separator);
 
 		// The byte after the zero that ends the name must also be zero.
-		if ((source.Data[separator + 1] & 255) != 0)
+		if ((source.data[separator + 1] & 255) != 0)
 		{
 			throw new System.Exception(StringTable.Get(1869636930));
 		}
 
-		int length = source.Data.Length - (separator + 2);
+		int length = source.data.Length - (separator + 2);
 		_payload = new byte[length];
-		System.Array.Copy(source.Data, separator + 2, _payload, 0, length);
+		System.Array.Copy(source.data, separator + 2, _payload, 0, length);
 	}
 
 	public override void CopyFrom(Record source)
@@ -409,7 +417,7 @@ internal sealed class NamedPayload : WrappedValue
 	public void Assign(string name, byte[] payload)
 	{
 		_name = name;
-		_payload = BlobCodec.Pack(payload, true);
+		_payload = BlobCodec.Transform(payload, true);
 	}
 
 	public string GetName()
@@ -419,7 +427,7 @@ internal sealed class NamedPayload : WrappedValue
 
 	public byte[] GetPayload()
 	{
-		return BlobCodec.Pack(_payload, false);
+		return BlobCodec.Transform(_payload, false);
 	}
 
 	public string GetPayloadText()

@@ -4,6 +4,10 @@ using System;
 /// </summary>
 internal sealed class IntegerValue : WrappedValue
 {
+    public IntegerValue(string id, PaletteOptions options) : base(id, options)
+    {
+    }
+
     private int value;
 
     public int ReadValue()
@@ -16,29 +20,29 @@ internal sealed class IntegerValue : WrappedValue
         this.value = value;
     }
 
-    public override Record.ValueKind GetKind()
+    public override Record.RecordKind GetKind()
     {
-        return Record.ValueKind.Integer;
+        return Record.RecordKind.Integer;
     }
 
     public override ByteWriter Serialize()
     {
-        ByteWriter buffer = base.CreateBuffer(1, true);
+        ByteWriter buffer = base.CreateChunk(1, true);
         // Only the low byte is kept, so values outside 0 to 255 do not survive a round trip.
-        buffer.Data[0] = (byte)this.ReadValue();
+        buffer.data[0] = (byte)this.ReadValue();
         return buffer;
     }
 
     public override void Deserialize(ByteWriter data)
     {
         // Any length other than one byte is rejected, and the data is included in the message.
-        if (data.Length != 1)
+        if (data.length != 1)
         {
             string message = StringTable.Get(1869636735);
             ByteWriter buffer = data;
             throw new FormatException(message + ((buffer != null) ? buffer.ToString() : null));
         }
-        this.WriteValue(ByteConverter.ReadInt(data.Data, 0));
+        this.WriteValue(ByteConverter.ReadByte(data.data, 0));
     }
 
     public override void CopyFrom(Record header)

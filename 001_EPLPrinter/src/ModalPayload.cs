@@ -6,6 +6,10 @@ using System;
 /// </summary>
 internal sealed class ModalPayload : WrappedValue
 {
+	public ModalPayload(string id, PaletteOptions options) : base(id, options)
+	{
+	}
+
 	private int single;
 
 	private int first;
@@ -16,31 +20,31 @@ internal sealed class ModalPayload : WrappedValue
 
 	private int modeByte;
 
-	public override Record.RecordKind GetStateKind()
+	public override Record.RecordKind GetKind()
 	{
 		return Record.RecordKind.Modal;
 	}
 
-	public override ByteWriter ToBlock()
+	public override ByteWriter Serialize()
 	{
 		ByteWriter result = null;
 		if (ModeFlags.IsSingleMode)
 		{
-			result = CreateWriter(2, true);
-			ByteConverter.WriteShort(single, result.Buffer, 0);
+			result = CreateChunk(2, true);
+			ByteConverter.WriteInt16(single, result.data, 0);
 		}
 		else if (ModeFlags.IsByteMode)
 		{
-			result = CreateWriter(1, true);
+			result = CreateChunk(1, true);
 			// The cast keeps only the low 8 bits, so 300 is stored as 44.
-			result.Buffer[0] = (byte)modeByte;
+			result.data[0] = (byte)modeByte;
 		}
 		else
 		{
-			result = CreateWriter(6, true);
-			ByteConverter.WriteShort(first, result.Buffer, 0);
-			ByteConverter.WriteShort(second, result.Buffer, 2);
-			ByteConverter.WriteShort(third, result.Buffer, 4);
+			result = CreateChunk(6, true);
+			ByteConverter.WriteInt16(first, result.data, 0);
+			ByteConverter.WriteInt16(second, result.data, 2);
+			ByteConverter.WriteInt16(third, result.data, 4);
 		}
 		return result;
 	}
@@ -49,21 +53,21 @@ internal sealed class ModalPayload : WrappedValue
 	/// The mode must match the one used when writing, and the buffer must hold at least that mode's
 	/// byte count.
 	/// </summary>
-	public override void FromBlock(ByteWriter block)
+	public override void Deserialize(ByteWriter block)
 	{
 		if (ModeFlags.IsSingleMode)
 		{
-			single = ByteConverter.ReadShort(block.Buffer, 0);
+			single = ByteConverter.ReadInt16(block.data, 0);
 		}
 		else if (ModeFlags.IsByteMode)
 		{
-			modeByte = block.Buffer[0];
+			modeByte = block.data[0];
 		}
 		else
 		{
-			first = ByteConverter.ReadShort(block.Buffer, 0);
-			second = ByteConverter.ReadShort(block.Buffer, 2);
-			third = ByteConverter.ReadShort(block.Buffer, 4);
+			first = ByteConverter.ReadInt16(block.data, 0);
+			second = ByteConverter.ReadInt16(block.data, 2);
+			third = ByteConverter.ReadInt16(block.data, 4);
 		}
 	}
 

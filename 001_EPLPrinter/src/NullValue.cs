@@ -3,9 +3,13 @@
 /// </summary>
 internal sealed class NullValue : WrappedValue
 {
-    public override Record.ValueKind GetKind()
+    public NullValue(PaletteOptions options) : base(BlobCodec.EmptyBytes, options)
     {
-        return Record.ValueKind.Null;
+    }
+
+    public override Record.RecordKind GetKind()
+    {
+        return Record.RecordKind.Null;
     }
 
     public override ByteWriter Serialize()

@@ -12,6 +12,6 @@ internal sealed class OwnerMatcher : IRenderFilter
 
     public bool Accepts(Record a)
     {
-        return BlobCodec.dhf(a, owner);
+        return BlobCodec.IsEquivalent(a, owner);
     }
 }

@@ -7,6 +7,10 @@ using SkiaSharp;
 /// </summary>
 internal sealed class PackedIntegers : WrappedValue
 {
+    public PackedIntegers(PaletteOptions options) : base(Commands.COMMAND_MANAGER_GET_FIRMWARE_VERSION_R, options)
+    {
+    }
+
 
     private int singleValue;
     private int firstValue;
@@ -19,52 +23,52 @@ internal sealed class PackedIntegers : WrappedValue
         return Record.RecordKind.Binary;
     }
 
-    public override ByteWriter ToBuffer()
+    public override ByteWriter Serialize()
     {
         ByteWriter buffer = null;
         if (ModeFlags.ahn)
         {
-            buffer = this.aaf(2, true);
-            ByteConverter.bhr(singleValue, buffer.any, 0);
+            buffer = this.CreateChunk(2, true);
+            ByteConverter.WriteInt16(singleValue, buffer.data, 0);
         }
         else if (ModeFlags.aho)
         {
             // The array must be set before this call in aho mode.
-            buffer = this.aaf(values.Length, true);
+            buffer = this.CreateChunk(values.Length, true);
             // Each int is cast to a byte, so only its low 8 bits are written; 0x1FF is written as
             // 0xFF.
             for (int i = 0; i < buffer.length; ++i)
-                buffer.any[i] = (byte)values[i];
+                buffer.data[i] = (byte)values[i];
         }
         else
         {
-            buffer = this.aaf(6, true);
-            ByteConverter.bhr(firstValue, buffer.any, 0);
-            ByteConverter.bhr(secondValue, buffer.any, 2);
-            ByteConverter.bhr(thirdValue, buffer.any, 4);
+            buffer = this.CreateChunk(6, true);
+            ByteConverter.WriteInt16(firstValue, buffer.data, 0);
+            ByteConverter.WriteInt16(secondValue, buffer.data, 2);
+            ByteConverter.WriteInt16(thirdValue, buffer.data, 4);
         }
 
         return buffer;
     }
 
-    public override void __nb461c3f4fadb51a12f66a2a4(ByteWriter buffer)
+    public override void Deserialize(ByteWriter buffer)
     {
         if (ModeFlags.ahn)
         {
-            singleValue = ByteConverter.bhp(buffer.any, 0);
+            singleValue = ByteConverter.ReadInt16(buffer.data, 0);
         }
         else if (ModeFlags.aho)
         {
-            values = new int[buffer.any.Length];
+            values = new int[buffer.data.Length];
             // Values read back always fall in 0..255.
-            for (int i = 0; i < buffer.any.Length; ++i)
-                values[i] = buffer.any[i] & 0xFF;
+            for (int i = 0; i < buffer.data.Length; ++i)
+                values[i] = buffer.data[i] & 0xFF;
         }
         else
         {
-            firstValue = ByteConverter.bhp(buffer.any, 0);
-            secondValue = ByteConverter.bhp(buffer.any, 2);
-            thirdValue = ByteConverter.bhp(buffer.any, 4);
+            firstValue = ByteConverter.ReadInt16(buffer.data, 0);
+            secondValue = ByteConverter.ReadInt16(buffer.data, 2);
+            thirdValue = ByteConverter.ReadInt16(buffer.data, 4);
         }
     }
 

@@ -445,7 +445,7 @@
 		public bool Accepts(Record record)
 		{
 			var current = record;
-			return current.zf.Equals(name);
+			return current.Name.Equals(name);
 		}
 		#endregion
 	}

@@ -3,7 +3,11 @@
 /// </summary>
 internal abstract class SerializableNode : Record
 {
-    public sealed override bool __n0d54fb68fb3ce8874bbfecca()
+    protected SerializableNode(string id, PaletteOptions options) : base(id, options)
+    {
+    }
+
+    public sealed override bool IsContainer()
     {
         return true;
     }

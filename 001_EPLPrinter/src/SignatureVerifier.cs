@@ -1,3 +1,5 @@
+using BigNumber = System.Numerics.BigInteger;
+
 /// <summary>
 /// Checks signatures as the pair (r, s) against the equation y^r * r^s = g^m (mod p).
 /// </summary>
@@ -42,5 +44,16 @@ internal sealed class SignatureVerifier
             result += divisor;
         }
         return result;
+    }
+}
+
+internal static class BigNumberExtensions
+{
+    /// <summary>
+    /// value^exponent mod modulus, called on the value.
+    /// </summary>
+    internal static BigNumber ModPow(this BigNumber value, BigNumber exponent, BigNumber modulus)
+    {
+        return BigNumber.ModPow(value, exponent, modulus);
     }
 }

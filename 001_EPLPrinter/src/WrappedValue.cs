@@ -3,6 +3,10 @@
 /// </summary>
 internal abstract class WrappedValue : Record
 {
+    protected WrappedValue(string id, PaletteOptions options) : base(id, options)
+    {
+    }
+
     public sealed override bool IsContainer()
     {
         return false;
@@ -10,16 +14,16 @@ internal abstract class WrappedValue : Record
     public override int GetHashCode()
     {
         int result = 1;
-        result = 31 * result + (Value == null ? 0 : Value.GetHashCode());
+        result = 31 * result + (Name == null ? 0 : Name.GetHashCode());
         return result;
     }
     public override bool Equals(object obj)
     {
-        // A null Value never equals anything, not even another wrapper holding null.
-        if (!(obj is WrappedValue) || Value == null)
+        // A null Name never equals anything, not even another wrapper holding null.
+        if (!(obj is WrappedValue) || Name == null)
         {
             return false;
         }
-        return Value.Equals(((WrappedValue)obj).Value);
+        return Name.Equals(((WrappedValue)obj).Name);
     }
 }

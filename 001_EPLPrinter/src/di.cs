@@ -4,8 +4,12 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Text;
 
-internal abstract class TextItem : ObjectItemCmd
+internal abstract class TextItem : SerializableNode
 {
+	protected TextItem(string id, PaletteOptions options) : base(id, options)
+	{
+	}
+
 	public sealed class DisplayFields
 	{
 		public string Label;
@@ -31,9 +35,9 @@ internal abstract class TextItem : ObjectItemCmd
 
 	protected internal string Content;
 
-	public override Record.ItemKind GetKind()
+	public override Record.RecordKind GetKind()
 	{
-		return Record.ItemKind.Text;
+		return Record.RecordKind.Text;
 	}
 
 	public string GetTitle()
@@ -121,38 +125,38 @@ internal sealed class ObjectFactory
 		AddSize(xy, xy);
 	}
 
-	public EndFormatCmd AddLine(int copies)
+	public DateTimeValue AddLine(int copies)
 	{
-		EndFormatCmd endFormatCmd = new EndFormatCmd(printer.Name);
-		endFormatCmd.SetCopies(copies);
+		DateTimeValue endFormatCmd = new DateTimeValue(printer.Name);
+		endFormatCmd.SetToNow(copies);
 		Append(endFormatCmd);
 		return endFormatCmd;
 	}
 
-	public EndFormatCmd AddLine()
+	public DateTimeValue AddLine()
 	{
 		return AddLine(0);
 	}
 
-	public EndFormatCmd AddBarcode(int value1, int value2, int value3, int value4, int value5, int value6)
+	public DateTimeValue AddBarcode(int value1, int value2, int value3, int value4, int value5, int value6)
 	{
-		EndFormatCmd endFormatCmd = new EndFormatCmd(printer.Name);
-		endFormatCmd.SetValues(value1, value2, value3, value4, value5, value6);
+		DateTimeValue endFormatCmd = new DateTimeValue(printer.Name);
+		endFormatCmd.Set(value1, value2, value3, value4, value5, value6);
 		Append(endFormatCmd, true);
 		return endFormatCmd;
 	}
 
-	public EndFormatCmd GetLine()
+	public DateTimeValue GetLine()
 	{
-		return (EndFormatCmd)printer.Execute(Commands.COMMAND_MANAGER_GET_FORMAT_END_R);
+		return (DateTimeValue)printer.Execute(Commands.COMMAND_MANAGER_GET_FORMAT_END_R);
 	}
 
 	public string GetLineText()
 	{
-		EndFormatCmd endFormatCmd = GetLine();
+		DateTimeValue endFormatCmd = GetLine();
 		if (endFormatCmd != null)
 		{
-			return endFormatCmd.GetText();
+			return endFormatCmd.Format();
 		}
 		return string.Empty;
 	}
@@ -178,8 +182,8 @@ internal sealed class ObjectFactory
 		}
 		else
 		{
-			item = new NamedItem(printer.Name);
-			((NamedItem)item).SetName(title);
+			item = new EncodedBlock(printer.Name);
+			((EncodedBlock)item).WriteHeader(title);
 		}
 		item.SetText(title, content);
 		Append(item, true);
@@ -238,14 +242,14 @@ internal sealed class ObjectFactory
 		return palette;
 	}
 
-	public FirmwareVersionCmd GetForm()
+	public PackedIntegers GetForm()
 	{
-		return (FirmwareVersionCmd)printer.Execute(Commands.COMMAND_MANAGER_GET_FIRMWARE_VERSION_R);
+		return (PackedIntegers)printer.Execute(Commands.COMMAND_MANAGER_GET_FIRMWARE_VERSION_R);
 	}
 
-	public FirmwareVersionCmd AddForm()
+	public PackedIntegers AddForm()
 	{
-		FirmwareVersionCmd firmwareVersionCmd = new FirmwareVersionCmd(printer.Name);
+		PackedIntegers firmwareVersionCmd = new PackedIntegers(printer.Name);
 		Append(firmwareVersionCmd);
 		return firmwareVersionCmd;
 	}
@@ -961,9 +965,9 @@ internal sealed class Palette : WrappedValue
 		count = 0;
 	}
 
-	public override Record.ItemKind GetKind()
+	public override Record.RecordKind GetKind()
 	{
-		return Record.ItemKind.Palette;
+		return Record.RecordKind.Palette;
 	}
 
 	public override ByteWriter Serialize()
@@ -971,14 +975,14 @@ internal sealed class Palette : WrappedValue
 		int num;
 		int[] array2 = new int[3];
 		// Three bytes, R, G and B, for each palette entry.
-		ByteWriter writer = GetStreamCmdValue(3 * count, limitToPrintCmd: true);
+		ByteWriter writer = CreateChunk(3 * count, limitToPrintCmd: true);
 		num = 0;
 		for (int i = 0; i < count; i++)
 		{
 			ReadColor(i, array2);
-			writer.Buffer[num++] = (byte)array2[0];
-			writer.Buffer[num++] = (byte)array2[1];
-			writer.Buffer[num++] = (byte)array2[2];
+			writer.data[num++] = (byte)array2[0];
+			writer.data[num++] = (byte)array2[1];
+			writer.data[num++] = (byte)array2[2];
 		}
 		return writer;
 	}
@@ -987,11 +991,11 @@ internal sealed class Palette : WrappedValue
 	{
 		// Trailing bytes beyond a multiple of three are ignored. An empty buffer makes SetCount
 		// throw.
-		SetCount(writer.Length / 3);
+		SetCount(writer.length / 3);
 		int num = 0;
 		for (int j = 0; j < count; j++)
 		{
-			SetColor(j, writer.Buffer[num++] & 0xFF, writer.Buffer[num++] & 0xFF, writer.Buffer[num++] & 0xFF);
+			SetColor(j, writer.data[num++] & 0xFF, writer.data[num++] & 0xFF, writer.data[num++] & 0xFF);
 		}
 	}
 

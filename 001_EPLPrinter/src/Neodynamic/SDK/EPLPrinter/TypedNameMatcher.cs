@@ -11,7 +11,7 @@ namespace Neodynamic.SDK.EPLPrinter
         }
 
         /// <summary>
-        /// Matches on an equal name. A TextItem or TitledRecord must also have an equal title.
+        /// Matches on an equal name. A TextItem or CodeTable must also have an equal title.
         /// </summary>
         public bool Accepts(Record record)
         {
@@ -25,7 +25,7 @@ namespace Neodynamic.SDK.EPLPrinter
                     }
                 }
 
-                if (record is TitledRecord && !((TitledRecord)record).GetTitle().Equals(this.title))
+                if (record is CodeTable && !((CodeTable)record).GetCaption().Equals(this.title))
                 {
                     return false;
                 }
