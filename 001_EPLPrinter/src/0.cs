@@ -386,7 +386,7 @@ abstract class BracketMirror
 
 sealed class OriginSetting : Dimensions
 {
-	internal override void Report(string value, char separator)
+	internal override void ReadFields(string value, char separator)
 	{
 		string[] parts = value.Split(new char[]
 		{
@@ -563,7 +563,7 @@ sealed class TimeFormatSetting : Dimensions
 	{
 	}
 
-	internal override void Report(string value, char separator)
+	internal override void ReadFields(string value, char separator)
 	{
 		// Null, blank, or a value lacking all three recognized tokens leaves the current format
 		// unchanged.

@@ -7,5 +7,5 @@ using System.Runtime.CompilerServices;
 internal sealed class CaretAtSource : Dimensions
 {
   [SpecialName]
-  internal override PrinterCommandCode __nc14dfaee306d096badf87d2f() => PrinterCommandCode.CaretAt;
+  internal override PrinterCommandCode GetCommandCode() => PrinterCommandCode.CaretAt;
 }

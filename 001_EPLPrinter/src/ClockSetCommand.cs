@@ -14,7 +14,7 @@ internal sealed class ClockSetCommand : Dimensions
 
     private int second;
     
-    internal override PrinterCommandCode __nc14dfaee306d096badf87d2f()
+    internal override PrinterCommandCode GetCommandCode()
     { return PrinterCommandCode.TextSpacing; }
 
     internal int GetMonth()
@@ -81,7 +81,7 @@ internal sealed class ClockSetCommand : Dimensions
     /// Fields are read in the order month, day, year, hour, minute, second. Missing trailing fields
     /// keep their previous values, and fields past the sixth are ignored.
     /// </summary>
-    internal override void Report(string data, char separator)
+    internal override void ReadFields(string data, char separator)
     {
         string[] array = data.Split(new char[]
         {

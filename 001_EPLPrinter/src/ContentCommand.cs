@@ -21,7 +21,7 @@ internal sealed class ContentCommand : Dimensions
 
     [System.Runtime.CompilerServices.
       SpecialName]
-    internal override PrinterCommandCode __nc14dfaee306d096badf87d2f()
+    internal override PrinterCommandCode GetCommandCode()
     {
         return PrinterCommandCode.Question;
     }

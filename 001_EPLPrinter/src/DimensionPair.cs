@@ -5,7 +5,7 @@ internal sealed class DimensionPair : Dimensions
     private int height;
     private int width = 1;
     public DimensionPair() {}
-    internal override PrinterCommandCode __nc14dfaee306d096badf87d2f()
+    internal override PrinterCommandCode GetCommandCode()
     {
         return PrinterCommandCode.Plain;
     }
@@ -35,7 +35,7 @@ internal sealed class DimensionPair : Dimensions
     /// absolute value, so "-5" sets 5. NumberParser.efn receives the current value as its second
     /// argument.
     /// </summary>
-    internal override void ParseDimensions(string a, char b)
+    internal override void ReadFields(string a, char b)
     {
         string[] array = a.Split(b);
 

@@ -13,7 +13,7 @@ internal abstract class Dimensions
         return active;
     }
     
-    internal virtual void Report(string value, char symbol)
+    internal virtual void ReadFields(string value, char symbol)
     {
     }
     

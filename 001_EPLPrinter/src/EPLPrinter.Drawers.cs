@@ -35,6 +35,12 @@ internal sealed class RenderContext2
     internal bool ReplaceNonAscii = true;
 
     /// <summary>
+    /// Set by EplPageRenderer for every element. The evaluation watermark itself is drawn by the
+    /// renderer over the whole label, so nothing here reads it.
+    /// </summary>
+    internal bool EvaluationMode;
+
+    /// <summary>
     /// Makes code pages outside the runtime's built-in set available to Encoding.GetEncoding for
     /// the whole process.
     /// </summary>
@@ -302,7 +308,7 @@ internal sealed class RenderContext2
         SkiaSharp.SKBitmap skbitmap = default(SkiaSharp.SKBitmap);
 
         // Blank data gives null, and any exception while building or rendering also gives null.
-        if (element.GetData() == null || string.IsNullOrWhiteSpace(element.GetData()))
+        if (element.GetText() == null || string.IsNullOrWhiteSpace(element.GetText()))
         {
             return null;
         }
@@ -310,7 +316,7 @@ internal sealed class RenderContext2
         SkiaSharp.SKColor barcodeColor = ForeColor;
         SkiaSharp.SKColor barcodeBackColor = BackColor;
 
-        string barcodeData = element.GetData();
+        string barcodeData = element.GetText();
         string barcodeType;
         int drawToImage = 0;
 

@@ -23,6 +23,11 @@ internal sealed class TextLayout : IDisposable
         private bool disposed;
         private int estimatedCharsPerLine = -1;
 
+        public TextLayout()
+                : this(new List<TextRun>())
+        {
+        }
+
         public TextLayout(List<TextRun> blocks)
         {
 
@@ -180,7 +185,7 @@ internal sealed class TextLayout : IDisposable
                                 // both passes walk the same chunk sequence.
                                 List<TextRun> chunks = new List<TextRun>();
                                 for (var j = 0; j < GetRuns().Count; j++)
-                                        chunks.AddRange(GetRuns()[j].GetSegments());
+                                        chunks.AddRange(GetRuns()[j].SplitLines());
                                 var line = String.Empty;
                                 var sb = new StringBuilder();
                                 float startXWhenMeasure = 0;
@@ -448,7 +453,7 @@ internal sealed class TextLayout : IDisposable
                                                                                                 }
                                                                                         }
 
-                                                                                        if (chunks[c].IsStrikeout())
+                                                                                        if (chunks[c].IsStrikethrough())
                                                                                         {
                                                                                                 using (var strikeoutPaint = paint.Clone())
                                                                                                 {
@@ -514,7 +519,7 @@ internal sealed class TextLayout : IDisposable
                                                                                         }
                                                                                 }
 
-                                                                                if (chunks[c].IsStrikeout())
+                                                                                if (chunks[c].IsStrikethrough())
                                                                                 {
                                                                                         using (var strikeoutPaint = paint.Clone())
                                                                                         {
@@ -687,7 +692,7 @@ internal sealed class TextLayout : IDisposable
                                                                                                 }
                                                                                         }
 
-                                                                                        if (chunks[c].IsStrikeout())
+                                                                                        if (chunks[c].IsStrikethrough())
                                                                                         {
                                                                                                 using (var strikeoutPaint = paint.Clone())
                                                                                                 {
@@ -740,7 +745,7 @@ internal sealed class TextLayout : IDisposable
                                                                                         }
                                                                                 }
 
-                                                                                if (chunks[c].IsStrikeout())
+                                                                                if (chunks[c].IsStrikethrough())
                                                                                 {
                                                                                         using (var strikeoutPaint = paint.Clone())
                                                                                         {
@@ -1000,7 +1005,7 @@ internal sealed class ElementPool
                 for (int i = 0; i < Tiles.Length; i++)
                 {
                         var tile = new NumericFieldDefinition();
-                        tile.SetNumber(i);
+                        tile.SetFirstNumber(i);
                         Tiles[i] = tile;
                 }
         }
@@ -1012,9 +1017,9 @@ internal sealed class ElementPool
         internal void UpdateTile(NumericFieldDefinition item)
         {
 
-                Tiles[item.GetNumber()].SetDigits(item.GetDigits());
-                Tiles[item.GetNumber()].SetJustification(item.GetJustification());
-                Tiles[item.GetNumber()].SetStep(item.GetStep());
-                Tiles[item.GetNumber()].SetPrompt(item.GetPrompt());
+                Tiles[item.GetFirstNumber()].SetSecondNumber(item.GetSecondNumber());
+                Tiles[item.GetFirstNumber()].SetSeparator(item.GetSeparator());
+                Tiles[item.GetFirstNumber()].SetFourthNumber(item.GetFourthNumber());
+                Tiles[item.GetFirstNumber()].SetLabel(item.GetLabel());
         }
 }

@@ -32,7 +32,7 @@ internal sealed class EplPageRenderer : IDisposable {
     internal SKColor BackgroundColor = SKColors.Transparent;
     internal SKColor TintColor = SKColors.Transparent;
     internal RenderOutputFormat OutputFormat;
-    internal RenderOutputRotation OutputRotation = RenderOutputRotation.Normal;
+    internal RenderOutputRotation OutputRotation = RenderOutputRotation.None;
     internal Encoding ContentEncoding = Encoding.GetEncoding(850);
     internal string PdfAuthor = string.Empty;
     internal string PdfCreator = string.Empty;
@@ -160,10 +160,10 @@ internal sealed class EplPageRenderer : IDisposable {
                             var varCmd = cmd as VariableCommand;
                             // A name of "?" deletes every stored format. Any other name deletes
                             // only that format, and nothing happens if it is absent.
-                            if (varCmd.GetName() == "?") {
+                            if (varCmd.GetValue() == "?") {
                                 DataStore.Fonts.Clear();
-                            } else if (DataStore.Fonts.ContainsKey(varCmd.GetName())) {
-                                DataStore.Fonts.Remove(varCmd.GetName());
+                            } else if (DataStore.Fonts.ContainsKey(varCmd.GetValue())) {
+                                DataStore.Fonts.Remove(varCmd.GetValue());
                             }
                         } else if (cmd is FormatStartCommand) {
                             formatStart = cmd as FormatStartCommand;
@@ -214,7 +214,7 @@ internal sealed class EplPageRenderer : IDisposable {
                     List<CommandGroup> repeated_layouts = new List<CommandGroup>();
                     lay = el.Clone();
                     rep_data = lay.GetContent();
-                    string[] data_arr = rep_data.GetValues();
+                    string[] data_arr = rep_data.GetLines();
 
                     for (int c = 0; c < iterations; c++) {
                         var cloneLay = lay.Clone();
@@ -228,17 +228,17 @@ internal sealed class EplPageRenderer : IDisposable {
                             // data_arr is rewritten in place, so each copy after the first adds
                             // the increment to the previous copy's value. Starting at "0005" with
                             // increment 1, the copies get 0005, 0006, 0007.
-                            int val = int.Parse(data_arr[idx]) + (c > 0 ? vdef.GetIncrement() : 0);
+                            int val = int.Parse(data_arr[idx]) + (c > 0 ? vdef.GetFourthNumber() : 0);
                             if (val < 0) {
                                 // A negative result wraps within the field width. With length 3
                                 // and val -2 it becomes 1000 - 2 = 998.
-                                val = (int)Math.Pow(10, vdef.GetLength()) + val;
+                                val = (int)Math.Pow(10, vdef.GetSecondNumber()) + val;
                             }
                             // A value written with a leading zero keeps its zero padding to the
                             // field length, so "007" incremented becomes "008". A value without a
                             // leading zero is written with no padding.
                             if (data_arr[idx].Length > 1 && data_arr[idx].StartsWith("0")) {
-                                data_arr[idx] = val.ToString().PadLeft(vdef.GetLength(), '0');
+                                data_arr[idx] = val.ToString().PadLeft(vdef.GetSecondNumber(), '0');
                             } else {
                                 data_arr[idx] = val.ToString();
                             }
@@ -293,12 +293,12 @@ internal sealed class EplPageRenderer : IDisposable {
                         }
                         c_cnt = Blocks[i].Commands.Count;
                     } else if (elc is ContentCommand) {
-                        string[] data_slices = (elc as ContentCommand).GetValues();
+                        string[] data_slices = (elc as ContentCommand).GetLines();
                         for (int v = 0; v < templateLay.Commands.Count; v++) {
                             if (templateLay.Commands[v] is BinaryTextElement || templateLay.Commands[v] is StringElement) {
                                 string full_data = null;
                                 if (templateLay.Commands[v] is BinaryTextElement) {
-                                    full_data = TextEncoding.GetString((templateLay.Commands[v] as BinaryTextElement).GetData().ToArray());
+                                    full_data = TextEncoding.GetString((templateLay.Commands[v] as BinaryTextElement).GetBytes().ToArray());
                                 } else if (templateLay.Commands[v] is StringElement) {
                                     full_data = (templateLay.Commands[v] as StringElement).GetText();
                                 }
@@ -340,8 +340,8 @@ internal sealed class EplPageRenderer : IDisposable {
                                         full_data = full_data.Replace(str_full_vnum, how);
 
                                         if (templateLay.Commands[v] is BinaryTextElement) {
-                                            (templateLay.Commands[v] as BinaryTextElement).GetData().Clear();
-                                            (templateLay.Commands[v] as BinaryTextElement).GetData().AddRange(TextEncoding.GetBytes(full_data));
+                                            (templateLay.Commands[v] as BinaryTextElement).GetBytes().Clear();
+                                            (templateLay.Commands[v] as BinaryTextElement).GetBytes().AddRange(TextEncoding.GetBytes(full_data));
                                         } else if (templateLay.Commands[v] is StringElement) {
                                             (templateLay.Commands[v] as StringElement).SetText(full_data);
                                         }
@@ -359,8 +359,8 @@ internal sealed class EplPageRenderer : IDisposable {
                                     if (varsTemplateCmdOffset + tnum < data_slices.Length && tnum < DataStore.Tiles.Length) {
                                         string how = data_slices[varsTemplateCmdOffset + tnum];
                                         NumericFieldDefinition vdef = DataStore.Tiles[tnum];
-                                        int len = vdef.GetLength();
-                                        char jus = vdef.GetJustification();
+                                        int len = vdef.GetSecondNumber();
+                                        char jus = vdef.GetSeparator();
                                         if (how.Length > len) {
                                             how = how.Substring(0, len);
                                         } else {
@@ -389,8 +389,8 @@ internal sealed class EplPageRenderer : IDisposable {
                                         full_data = full_data.Replace(str_full_tnum, how);
 
                                         if (templateLay.Commands[v] is BinaryTextElement) {
-                                            (templateLay.Commands[v] as BinaryTextElement).GetData().Clear();
-                                            (templateLay.Commands[v] as BinaryTextElement).GetData().AddRange(TextEncoding.GetBytes(full_data));
+                                            (templateLay.Commands[v] as BinaryTextElement).GetBytes().Clear();
+                                            (templateLay.Commands[v] as BinaryTextElement).GetBytes().AddRange(TextEncoding.GetBytes(full_data));
                                         } else if (templateLay.Commands[v] is StringElement) {
                                             (templateLay.Commands[v] as StringElement).SetText(full_data);
                                         }
@@ -429,11 +429,11 @@ internal sealed class EplPageRenderer : IDisposable {
             bool LGL_found = false;
 
             float layoutWidth = PageWidth.GetAmount();
-            float layoutHeight = PageHeight.GetValue();
+            float layoutHeight = PageHeight.GetScale();
             bool gw1row = false;
             for (int p = 0; p < cmd_cnt; p++) {
                 var lc = layout.Commands[p];
-                if (lc.IsEnabled()) {
+                if (lc.IsActive()) {
                     LGL_found = true;
                 }
 
@@ -444,7 +444,7 @@ internal sealed class EplPageRenderer : IDisposable {
                 // Only the first height command of a layout applies. gw1row is reset afterwards so
                 // the drawing pass below follows the same rule.
                 if (lc is PageHeight && !StyleLocked && !gw1row) {
-                    layoutHeight = (lc as PageHeight).GetValue();
+                    layoutHeight = (lc as PageHeight).GetScale();
                     gw1row = true;
                 }
             }
@@ -502,7 +502,7 @@ internal sealed class EplPageRenderer : IDisposable {
                             EncodeOutput();
                         }
                     }
-                } else if (com is ResetCommand) {
+                } else if (com is CaretAtSource) {
                     //Reset label parameters to defaults
                     ResetState();
                 } else if (com is OriginSetting) {
@@ -613,15 +613,15 @@ internal sealed class EplPageRenderer : IDisposable {
     internal void SyncRenderContext() {
         // copy props from this class to the render context
         RenderContext.Antialias = Antialias;
-        RenderContext.ForegroundColor = ForegroundColor;
-        RenderContext.BackgroundColor = BackgroundColor;
-        RenderContext.TintColor = TintColor;
-        RenderContext.ContentEncoding = ContentEncoding;
+        RenderContext.ForeColor = ForegroundColor;
+        RenderContext.BackColor = BackgroundColor;
+        RenderContext.InvertedColor = TintColor;
+        RenderContext.InputEncoding = ContentEncoding;
         RenderContext.TextEncoding = TextEncoding;
-        RenderContext.DataStore = DataStore;
-        RenderContext.Dpi = Dpi;
+        RenderContext.Assets = DataStore;
+        RenderContext.Resolution = Dpi;
         RenderContext.EvaluationMode = evaluationMode;
-        RenderContext.PrinterSettings = PrinterSettings;
+        RenderContext.Typefaces = PrinterSettings;
     }
 
     internal void DrawElement(Dimensions a) {
@@ -635,11 +635,11 @@ internal sealed class EplPageRenderer : IDisposable {
         //copy props
         SyncRenderContext();
 
-        RenderContext.Element = a;
+        RenderContext.Source = a;
 
         //move canvas horizontally and vertically according to the origin
-        float nx = Origin.GetX();
-        float ny = Origin.GetY();
+        float nx = Origin.ReadFirst();
+        float ny = Origin.ReadSecond();
         PageCanvas.Translate(nx, ny);
 
 
@@ -649,7 +649,7 @@ internal sealed class EplPageRenderer : IDisposable {
             //reverse image elements are drawn with XOR
             paint.BlendMode = a is OverlayElement || a is BoundsEntry ? SKBlendMode.Xor : SKBlendMode.SrcOver;
 
-            using (var bmp = RenderContext.RenderElement()) {
+            using (var bmp = RenderContext.RenderBitmap()) {
                 if (bmp != null) {
                     int x = 0, y = 0;
 
@@ -668,13 +668,13 @@ internal sealed class EplPageRenderer : IDisposable {
                     } else if (a is BoundsEntry) {
                         PageCanvas.Translate(((BoundsEntry)a).GetLeft(), ((BoundsEntry)a).GetTop());
                     } else if (a is MarkerElement) {
-                        PageCanvas.Translate(((MarkerElement)a).GetX(), ((MarkerElement)a).GetY());
+                        PageCanvas.Translate(((MarkerElement)a).GetWidth(), ((MarkerElement)a).GetHeight());
                     } else if (a is RecordParser) {
                         PageCanvas.Translate(((RecordParser)a).GetFirstValue(), ((RecordParser)a).GetSecondValue());
                     } else if (a is StringElement) {
                         PageCanvas.Translate(((StringElement)a).GetX(), ((StringElement)a).GetY());
                     } else if (a is CodeElement) {
-                        PageCanvas.Translate(((CodeElement)a).GetX(), ((CodeElement)a).GetY());
+                        PageCanvas.Translate(((CodeElement)a).GetFirstValue(), ((CodeElement)a).GetSecondValue());
                     } else if (a is BinaryTextElement) {
                         PageCanvas.Translate(((BinaryTextElement)a).GetX(), ((BinaryTextElement)a).GetY());
                     }
@@ -721,13 +721,13 @@ internal sealed class EplPageRenderer : IDisposable {
                             }
 
                             var elem = new EPLElement() {
-                                Name = a.GetCommandType().ToString() +
-                                 (a is StringElement ? (a as StringElement).GetSymbology()
-                                    : a is CodeElement ? (a as CodeElement).GetSymbology()
+                                Name = a.GetCommandCode().ToMnemonic() +
+                                 (a is StringElement ? (a as StringElement).GetBarcodeType()
+                                    : a is CodeElement ? (a as CodeElement).GetLabel()
                                     : string.Empty),
                                 Content = a is StringElement ? (a as StringElement).GetText()
-                                    : a is CodeElement ? ContentEncoding.GetString((a as CodeElement).GetData().ToArray())
-                                    : a is BinaryTextElement ? ContentEncoding.GetString((a as BinaryTextElement).GetData().ToArray())
+                                    : a is CodeElement ? ContentEncoding.GetString((a as CodeElement).GetPayload().ToArray())
+                                    : a is BinaryTextElement ? ContentEncoding.GetString((a as BinaryTextElement).GetBytes().ToArray())
                                     : string.Empty,
                                 X = x,
                                 Y = y,
@@ -1140,22 +1140,22 @@ internal sealed class EplPageRenderer : IDisposable {
             if (ts == "{time:now}") {
                 // Times use the current time-format command. The clock value is either the reset
                 // time or one set by a clock command.
-                rep = Clock.Now.ToString(this.TimeFormat.GetFormat());
+                rep = Clock.Now.ToString(this.TimeFormat.ReadFormat());
             } else if (ts.StartsWith("{time:+") || ts.StartsWith("{time:-")) {
                 try {
                     // If parsing fails, the exception is swallowed and rep stays null, so nothing
                     // is appended to the text.
-                    int offset = int.Parse(ts.Substring(3));
-                    if (ts[2] == '-') {
+                    int offset = int.Parse(ts.Substring(7, ts.Length - 8));
+                    if (ts[6] == '-') {
                         offset *= -1;
                     }
 
-                    rep = Clock.Now.AddMinutes(offset).ToString(this.TimeFormat.GetFormat());
+                    rep = Clock.Now.AddMinutes(offset).ToString(this.TimeFormat.ReadFormat());
                 } catch { }
             }
 
             if (rep != null && a is BinaryTextElement) {
-                (a as BinaryTextElement).GetData().AddRange(Encoding.UTF8.GetBytes(rep));
+                (a as BinaryTextElement).GetBytes().AddRange(Encoding.UTF8.GetBytes(rep));
             }
         }
     }
@@ -1172,8 +1172,8 @@ internal sealed class EplPageRenderer : IDisposable {
                 rep = Clock.Now.ToString(DateFormat.GetLabel());
             } else if (ds.StartsWith("{date:+") || ds.StartsWith("{date:-")) {
                 try {
-                    int offset = int.Parse(ds.Substring(3));
-                    if (ds[2] == '-') {
+                    int offset = int.Parse(ds.Substring(7, ds.Length - 8));
+                    if (ds[6] == '-') {
                         offset *= -1;
                     }
 
@@ -1182,7 +1182,7 @@ internal sealed class EplPageRenderer : IDisposable {
             }
 
             if (rep != null && a is BinaryTextElement) {
-                (a as BinaryTextElement).GetData().AddRange(Encoding.UTF8.GetBytes(rep.ToUpperInvariant()));
+                (a as BinaryTextElement).GetBytes().AddRange(Encoding.UTF8.GetBytes(rep.ToUpperInvariant()));
             }
         }
     }

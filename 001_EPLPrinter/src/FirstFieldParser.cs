@@ -8,7 +8,7 @@ internal sealed class FirstFieldParser : Dimensions
     {
     }
 
-    internal override PrinterCommandCode __nc14dfaee306d096badf87d2f()
+    internal override PrinterCommandCode GetCommandCode()
     {
         return PrinterCommandCode.GraphicKey;
     }
@@ -27,7 +27,7 @@ internal sealed class FirstFieldParser : Dimensions
     /// Only the text before the first separator is kept, trimmed; a blank first field leaves the
     /// previous value unchanged, so it stays empty until a non-blank field is seen.
     /// </summary>
-    internal override void ParseFirstField(string line, char separator)
+    internal override void ReadFields(string line, char separator)
     {
         string[] strArrays = line.Split(new char[] { separator });
         if (strArrays.Length != 0)

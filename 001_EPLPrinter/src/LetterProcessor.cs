@@ -4,7 +4,7 @@ internal sealed class LetterProcessor : Dimensions
    /// Starts as 'T' until a command line supplies another letter.
    /// </summary>
    private char currentLetter = 'T';
-   internal override PrinterCommandCode __nc14dfaee306d096badf87d2f()
+   internal override PrinterCommandCode GetCommandCode()
    {
       return PrinterCommandCode.Zero;
    }
@@ -19,7 +19,7 @@ internal sealed class LetterProcessor : Dimensions
       this.currentLetter = letter;
    }
 
-   internal override void ApplyLine(string line, char separator)
+   internal override void ReadFields(string line, char separator)
    {
       string[] array = line.Split(new char[]
       {

@@ -1,3 +1,5 @@
+global using BarcodePadding = Margins;
+
 using System;
 using System.Globalization;
 
@@ -34,6 +36,14 @@ internal sealed class Margins
         this.top = top;
         this.right = right;
         this.bottom = bottom;
+    }
+
+    /// <summary>
+    /// The same value on all four sides.
+    /// </summary>
+    public Margins(double all)
+        : this(all, all, all, all)
+    {
     }
 
 

@@ -2,7 +2,7 @@ using System;
 using SkiaSharp;
 
 /// <summary>
-/// Sized graphic element with a width, a height and an optional caption, filled in by Report.
+/// Sized graphic element with a width, a height and an optional caption, filled in by ReadFields.
 /// </summary>
 internal sealed class MarkerElement : Dimensions
 {
@@ -10,7 +10,7 @@ internal sealed class MarkerElement : Dimensions
     {
     }
 
-    internal override PrinterCommandCode __nc14dfaee306d096badf87d2f()
+    internal override PrinterCommandCode GetCommandCode()
     { return PrinterCommandCode.GraphicGroup; }
 
     internal override bool IsActive()
@@ -39,7 +39,7 @@ internal sealed class MarkerElement : Dimensions
     /// Reads "width, height, caption" split on the separator. Missing or blank fields keep their
     /// current values, so input with only a width changes only the width.
     /// </summary>
-    internal override void Report(string text, char separator)
+    internal override void ReadFields(string text, char separator)
     {
         string[] parts = text.Split(separator);
 

@@ -73,7 +73,7 @@ internal sealed class NumericFieldDefinition : Dimensions
 	/// Fields are positional: number, number, separator, number, label. Blank or missing fields
 	/// keep their current values, and fields past the fifth are ignored.
 	/// </summary>
-	internal override void Report(string text, char delimiter)
+	internal override void ReadFields(string text, char delimiter)
 	{
 		string[] array = text.Split(delimiter);
 		if (array.Length != 0 && !string.IsNullOrWhiteSpace(array[0]))

@@ -25,7 +25,7 @@ internal sealed class PageHeight : Dimensions
 	/// Only the first field is read. A blank field keeps the current scale (1218 by default), and
 	/// "-2.5" is stored as 2.5.
 	/// </summary>
-	internal override void Report(string text, char delimiter)
+	internal override void ReadFields(string text, char delimiter)
 	{
 		string[] array = text.Split(delimiter);
 		if (array.Length != 0 && !string.IsNullOrWhiteSpace(array[0]))

@@ -68,12 +68,12 @@ internal sealed class RecordParser : Dimensions
 		return PrinterCommandCode.GraphicWidth;
 	}
 
-	internal override bool IsEnabled()
+	internal override bool IsActive()
 	{
 		return true;
 	}
 
-	internal override void ParseLine(string a, char b)
+	internal override void ReadFields(string a, char b)
 	{
 		string[] array = a.Split(new char[]
 		{

@@ -34,7 +34,7 @@ internal sealed class TextSegment : Dimensions
     {
         return bytes;
     }
-    internal override void ParseSegment(string line, char separator)
+    internal override void ReadFields(string line, char separator)
     {
         // The first character is dropped before splitting on '"'. The part before the first quote
         // becomes the trimmed text and the next part becomes the number.

@@ -8,7 +8,7 @@ internal sealed class VariableCommand : Dimensions
     {
     }
 
-    internal override PrinterCommandCode __nc14dfaee306d096badf87d2f()
+    internal override PrinterCommandCode GetCommandCode()
     {
         return PrinterCommandCode.FontKern;
     }
@@ -23,10 +23,11 @@ internal sealed class VariableCommand : Dimensions
         this.value = value;
     }
 
-    internal override void Report(string command, char separator)
+    internal override void ReadFields(string command, char separator)
     {
-        // Drops the first character and keeps the trimmed text before the next quote, so Vname"x"
-        // gives "name". Blank text keeps the previous value, and an empty command throws.
+        // Drops the first character (the opening quote) and keeps the trimmed text before the
+        // next quote, so "name" gives name. Blank text keeps the previous value, and an empty
+        // command throws.
         string[] parts = command.Substring(1).Split(new char[] { '"' });
 
         if (parts.Length != 0)

@@ -268,7 +268,7 @@ internal sealed class PaddingValues : Dimensions
 	}
 
 	[SpecialName]
-	internal override bool IsAbsolute()
+	internal override bool IsActive()
 	{
 		return true;
 	}
@@ -313,7 +313,7 @@ internal sealed class PaddingValues : Dimensions
 		bottom = value;
 	}
 
-	internal override void Parse(string parseStr, char sep)
+	internal override void ReadFields(string parseStr, char sep)
 	{
 		string[] array = parseStr.Split(sep);
 		// Empty or blank fields keep the current value, so "5,,7" changes only left and right.

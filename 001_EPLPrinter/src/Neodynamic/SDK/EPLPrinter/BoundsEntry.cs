@@ -13,7 +13,7 @@ namespace Neodynamic.SDK.EPLPrinter
             return PrinterCommandCode.LabelWidth;
         }
 
-        internal override bool IsSpatial()
+        internal override bool IsActive()
         {
             return true;
         }

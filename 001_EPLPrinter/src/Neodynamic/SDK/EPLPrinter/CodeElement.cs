@@ -14,7 +14,7 @@ namespace Neodynamic.SDK.EPLPrinter
 
 		private List<byte> payload = new List<byte>();
 
-		internal override PrinterCommandCode __nc14dfaee306d096badf87d2f()
+		internal override PrinterCommandCode GetCommandCode()
 		{
 			return PrinterCommandCode.Blink;
 		}
@@ -74,7 +74,7 @@ namespace Neodynamic.SDK.EPLPrinter
 			payload = a;
 		}
 
-		internal override void Report(string a, char b)
+		internal override void ReadFields(string a, char b)
 		{
 			string[] array = a.Split(b);
 			// Blank or missing fields keep the current value, and Abs keeps both numbers

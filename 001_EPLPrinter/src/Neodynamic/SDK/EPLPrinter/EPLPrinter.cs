@@ -565,14 +565,14 @@ namespace Neodynamic.SDK.EPLPrinter
         #region Public Methods
         public List<string> GetFonts()
         {
-            return renderer.DataStore.Fonts.Keys.ToList();
+            return renderer.DataStore.FontData.Keys.ToList();
         }
 
         public bool FontExists(string fontName)
         {
             // Font keys are looked up upper-cased, so a null name throws NullReferenceException
             // here.
-            return renderer.DataStore.Fonts.ContainsKey(fontName.ToUpperInvariant());
+            return renderer.DataStore.FontData.ContainsKey(fontName.ToUpperInvariant());
         }
 
         /// <summary>
@@ -596,8 +596,8 @@ namespace Neodynamic.SDK.EPLPrinter
         private void ApplySettings()
         {
 
-            renderer.DataStore.Name = Name;
-            renderer.DataStore.Description = Description;
+            renderer.DataStore.Title = Name;
+            renderer.DataStore.Subtitle = Description;
             renderer.Dpi = Dpi;
             var pageWidth = new FloatEntry();
             pageWidth.SetAmount(LabelWidth);
@@ -856,10 +856,10 @@ namespace Neodynamic.SDK.EPLPrinter
             if (graphicBuffer[0] == 0xa)
             {
                 //store it as it is
-                if (renderer.DataStore.Graphics.ContainsKey(tkey))
-                    renderer.DataStore.Graphics[tkey] = graphicBuffer;
+                if (renderer.DataStore.Bitmaps.ContainsKey(tkey))
+                    renderer.DataStore.Bitmaps[tkey] = graphicBuffer;
                 else
-                    renderer.DataStore.Graphics.Add(tkey, graphicBuffer);
+                    renderer.DataStore.Bitmaps.Add(tkey, graphicBuffer);
 
                 return;
             }
@@ -875,10 +875,10 @@ namespace Neodynamic.SDK.EPLPrinter
             bmp.Dispose();
 
             // Adding a name that already exists replaces its data instead of throwing.
-            if (renderer.DataStore.Graphics.ContainsKey(tkey))
-                renderer.DataStore.Graphics[tkey] = bytes;
+            if (renderer.DataStore.Bitmaps.ContainsKey(tkey))
+                renderer.DataStore.Bitmaps[tkey] = bytes;
             else
-                renderer.DataStore.Graphics.Add(tkey, bytes);
+                renderer.DataStore.Bitmaps.Add(tkey, bytes);
         }
 
 

@@ -17,7 +17,7 @@ namespace Neodynamic.SDK.EPLPrinter
         /// </summary>
         internal Encoding TextEncoding = Encoding.GetEncoding(850);
         private char separator = ',';
-        private string[] commandNames = Enum.GetNames(typeof(PrinterCommandCode));
+        private string[] commandNames = PrinterCommandMnemonics.Names;
         internal EntryParser()
         {
             // Without this provider, GetEncoding(850) throws on .NET Core and later.
@@ -100,7 +100,7 @@ namespace Neodynamic.SDK.EPLPrinter
                             {
                                 if (data[index + 1] != lineFeed)
                                 {
-                                    segment = group.Entries[group.Entries.Count - 1] as TextSegment;
+                                    segment = group.Commands[group.Commands.Count - 1] as TextSegment;
                                     segment.GetBytes().Add(lineFeed);
                                     // The line feed itself has already been appended, so the scan
                                     // moves past it.
@@ -128,9 +128,9 @@ namespace Neodynamic.SDK.EPLPrinter
                             {
                                 if (data[index + 1] != lineFeed)
                                 {
-                                    content = group.Entries[group.Entries.Count - 1] as ContentCommand;
-                                    content.GetContent().Append(this.TextEncoding.GetString(buffer.ToArray()));
-                                    content.GetContent().Append('\n');
+                                    content = group.Commands[group.Commands.Count - 1] as ContentCommand;
+                                    content.GetBuilder().Append(this.TextEncoding.GetString(buffer.ToArray()));
+                                    content.GetBuilder().Append('\n');
                                     buffer.Clear();
                                     index++;
                                     for (; index < length; index++)
@@ -138,14 +138,14 @@ namespace Neodynamic.SDK.EPLPrinter
                                         current = data[index];
                                         if (current == lineFeed)
                                         {
-                                            content.GetContent().Append(this.TextEncoding.GetString(new[] { current }));
+                                            content.GetBuilder().Append(this.TextEncoding.GetString(new[] { current }));
                                             if (Regex.IsMatch(this.TextEncoding.GetString(buffer.ToArray()).Replace("\\", string.Empty), "^(\".*\")$"))
                                             {
                                                 // The quoted line was already appended, so it is
                                                 // removed along with its line feed. The index is
                                                 // also rewound so that the line is parsed again as a
                                                 // command.
-                                                content.GetContent().Remove(content.GetContent().Length - buffer.Count - 1, buffer.Count + 1);
+                                                content.GetBuilder().Remove(content.GetBuilder().Length - buffer.Count - 1, buffer.Count + 1);
                                                 index -= buffer.Count + 1;
                                                 buffer.Clear();
                                                 break;
@@ -156,7 +156,7 @@ namespace Neodynamic.SDK.EPLPrinter
                                         else
                                         {
                                             buffer.Add(current);
-                                            content.GetContent().Append(this.TextEncoding.GetString(new[] { current }));
+                                            content.GetBuilder().Append(this.TextEncoding.GetString(new[] { current }));
                                         }
                                     }
 
@@ -165,7 +165,7 @@ namespace Neodynamic.SDK.EPLPrinter
                                     // was appended after it.
                                     if (Regex.IsMatch(this.TextEncoding.GetString(buffer.ToArray()).Replace("\\", string.Empty), "^(\".*\")$"))
                                     {
-                                        content.GetContent().Remove(content.GetContent().Length - buffer.Count, buffer.Count);
+                                        content.GetBuilder().Remove(content.GetBuilder().Length - buffer.Count, buffer.Count);
                                         index -= buffer.Count + 1;
                                         buffer.Clear();
                                     }
@@ -216,7 +216,7 @@ namespace Neodynamic.SDK.EPLPrinter
                                 {
                                     if (labelOpen)
                                     {
-                                        group.Entries.Add(new DimensionPair());
+                                        group.Commands.Add(new DimensionPair());
                                         groups.Add(group);
                                         group = new CommandGroup();
                                     }
@@ -233,11 +233,11 @@ namespace Neodynamic.SDK.EPLPrinter
                                     // that lacks one.
                                     if (labelOpen == false)
                                     {
-                                        group.Entries.Add(new NoEmitMarker());
+                                        group.Commands.Add(new NoEmitMarker());
                                         labelOpen = true;
                                         if (entry is ContentCommand && group.GetSkipCommand() == null && skipCommand != null)
                                         {
-                                            group.Entries.Add(skipCommand);
+                                            group.Commands.Add(skipCommand);
                                         }
                                     }
 
@@ -343,7 +343,7 @@ namespace Neodynamic.SDK.EPLPrinter
                                                     {
                                                         // For DU, DP and DQ the whole remainder after that
                                                         // comma is used as the text, quotes included.
-                                                        if (((StringElement)entry).GetFieldCode() == "DU" || ((StringElement)entry).GetFieldCode() == "DP" || ((StringElement)entry).GetFieldCode() == "DQ")
+                                                        if (((StringElement)entry).GetBarcodeType() == "DU" || ((StringElement)entry).GetBarcodeType() == "DP" || ((StringElement)entry).GetBarcodeType() == "DQ")
                                                         {
                                                             ((StringElement)entry).SetText(this.TextEncoding.GetString(buffer.GetRange(commaIndex + 1, buffer.Count - commaIndex - 1).ToArray()));
                                                         }
@@ -364,16 +364,16 @@ namespace Neodynamic.SDK.EPLPrinter
                                                     }
                                                     else if (entry is CodeElement)
                                                     {
-                                                        ((CodeElement)entry).GetData().AddRange(buffer.GetRange(openingQuote + 1, closingQuote - openingQuote - 1));
+                                                        ((CodeElement)entry).GetPayload().AddRange(buffer.GetRange(openingQuote + 1, closingQuote - openingQuote - 1));
 
                                                         if (buffer.Count - closingQuote > 0)
                                                         {
-                                                            ((CodeElement)entry).GetData().AddRange(buffer.GetRange(closingQuote + 1, buffer.Count - closingQuote - 1));
+                                                            ((CodeElement)entry).GetPayload().AddRange(buffer.GetRange(closingQuote + 1, buffer.Count - closingQuote - 1));
                                                         }
                                                     }
                                                     else if (entry is BinaryTextElement)
                                                     {
-                                                        ((BinaryTextElement)entry).GetData().AddRange(buffer.GetRange(openingQuote + 1, closingQuote - openingQuote - 1));
+                                                        ((BinaryTextElement)entry).GetBytes().AddRange(buffer.GetRange(openingQuote + 1, closingQuote - openingQuote - 1));
 
                                                         if (buffer.Count - closingQuote > 0)
                                                         {
@@ -393,12 +393,12 @@ namespace Neodynamic.SDK.EPLPrinter
                                                             }
                                                             else
                                                             {
-                                                                ((BinaryTextElement)entry).GetData().AddRange(buffer.GetRange(closingQuote + 1, buffer.Count - closingQuote - 1));
+                                                                ((BinaryTextElement)entry).GetBytes().AddRange(buffer.GetRange(closingQuote + 1, buffer.Count - closingQuote - 1));
                                                             }
                                                         }
                                                     }
                                                 }
-                                                else if (entry is TextSegment || entry is MarkerElement || entry is ScaledEntry || entry is NumericFieldDefinition)
+                                                else if (entry is TextSegment || entry is MarkerElement || entry is ScaledEntry || entry is NumericFieldDefinition || entry is VariableCommand)
                                                 {
                                                     lineText = this.TextEncoding.GetString(buffer.ToArray());
                                                     entry.ReadFields(lineText.Substring(code.Length), this.separator);
@@ -425,12 +425,12 @@ namespace Neodynamic.SDK.EPLPrinter
                                             // text.
                                             throw new ArgumentException(
                                                 "EPL code is not properly formatted: The following EPL Command cannot be parsed: " +
-                                                entry.GetCommandCode().ToString() + " -> " + this.TextEncoding.GetString(buffer.ToArray()) + ". Parsing Error: " + ex.Message);
+                                                entry.GetCommandCode().ToMnemonic() + " -> " + this.TextEncoding.GetString(buffer.ToArray()) + ". Parsing Error: " + ex.Message);
                                         }
                                     }
                                 }
 
-                                group.Entries.Add(entry);
+                                group.Commands.Add(entry);
 
                                 // A DimensionPair or a GroupEndCommand closes the current label
                                 // group.
@@ -494,9 +494,9 @@ namespace Neodynamic.SDK.EPLPrinter
                     if (buffer.Count > 1 && buffer[0] == 'P' && buffer[1] > '0' && buffer[1] <= '9')
                     {
                         var printArgs = this.TextEncoding.GetString(buffer.GetRange(1, buffer.Count - 1).ToArray());
-                        printEntry.ParseDimensions(printArgs, this.separator);
+                        printEntry.ReadFields(printArgs, this.separator);
                     }
-                    group.Entries.Add(printEntry);
+                    group.Commands.Add(printEntry);
 
                     groups.Add(group);
                 }
@@ -506,7 +506,7 @@ namespace Neodynamic.SDK.EPLPrinter
         }
 
         /// <summary>
-        /// Looks up an exact, case-sensitive enum name match. Unknown codes return null and their
+        /// Looks up an exact, case-sensitive mnemonic match. Unknown codes return null and their
         /// line is ignored.
         /// </summary>
         private Dimensions LookupEntry(string code)
@@ -515,7 +515,7 @@ namespace Neodynamic.SDK.EPLPrinter
             {
                 if (name == code)
                 {
-                    return this.CreateEntry((PrinterCommandCode)Enum.Parse(typeof(PrinterCommandCode), name));
+                    return this.CreateEntry((PrinterCommandCode)Array.IndexOf(this.commandNames, name));
                 }
             }
 
@@ -540,7 +540,7 @@ namespace Neodynamic.SDK.EPLPrinter
                 case PrinterCommandCode.Quoted:
                     return new PageHeight();
                 case PrinterCommandCode.CaretAt:
-                    return new CaretCommand();
+                    return new CaretAtSource();
                 case PrinterCommandCode.LabelOn:
                     return new PaddingValues();
                 case PrinterCommandCode.LabelEnd:
@@ -590,6 +590,24 @@ namespace Neodynamic.SDK.EPLPrinter
                 default:
                     return null;
             }
+        }
+    }
+
+    /// <summary>
+    /// The EPL2 mnemonic of each command code, indexed by the code's numeric value. "?" and "^@"
+    /// are not C# identifiers, so the enum's member names cannot carry the mnemonics themselves.
+    /// </summary>
+    internal static class PrinterCommandMnemonics
+    {
+        internal static readonly string[] Names =
+        {
+            "N", "X", "P", "q", "Q", "Z", "^@", "LO", "LE", "LW", "LS", "R", "GG", "GK", "GM",
+            "GW", "B", "b", "A", "V", "FE", "FK", "FR", "FS", "?", "C", "TS", "TT", "TD",
+        };
+
+        internal static string ToMnemonic(this PrinterCommandCode code)
+        {
+            return Names[(int)code];
         }
     }
 }

@@ -5,7 +5,7 @@ namespace Neodynamic.SDK.EPLPrinter
 		/// <summary>
 		/// Always reports Normal; this class adds no fields or other members.
 		/// </summary>
-		internal override PrinterCommandCode __nc14dfaee306d096badf87d2f()
+		internal override PrinterCommandCode GetCommandCode()
 		{
 			return PrinterCommandCode.Normal;
 		}
