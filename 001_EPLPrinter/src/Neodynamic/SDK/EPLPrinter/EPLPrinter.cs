@@ -603,7 +603,7 @@ namespace Neodynamic.SDK.EPLPrinter
             pageWidth.SetAmount(LabelWidth);
             renderer.PageWidth = pageWidth;
             var pageHeight = new PageHeight();
-            pageHeight.SetValue(LabelHeight);
+            pageHeight.SetScale(LabelHeight);
             renderer.PageHeight = pageHeight;
             renderer.Antialias = AntiAlias;
             // SKColor.Parse reads the validated string; the pattern also accepts 3-, 4- and
