@@ -71,10 +71,10 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
     public static string GetSharedSuffix() { return sharedSuffix; }
     public static void SetSharedSuffix(string value) { sharedSuffix = value; }
 
-    public bool IsBarcodeValid() { return barcode.eup(); }
-    public void SetHumanReadable(bool value) { barcode.euq(value); }
-    public bool IsHumanReadable() { return barcode.evh(); }
-    public void SetInverted(bool value) { barcode.evi(value); }
+    public bool IsBarcodeValid() { return barcode.GetAddChecksum(); }
+    public void SetHumanReadable(bool value) { barcode.SetAddChecksum(value); }
+    public bool IsHumanReadable() { return barcode.GetAutoSize(); }
+    public void SetInverted(bool value) { barcode.SetAutoSize(value); }
 
     public bool IsAutoSize() { return autoSize; }
     public void SetAutoSize(bool value)
@@ -82,134 +82,134 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
         if (autoSize != value) autoSize = value;
     }
 
-    public int GetModuleCount() { return barcode.eyr(); }
-    public void SetModuleCount(int value) { barcode.eys(value); }
-    public SquareSymbolSize GetEncoding() { return barcode.eyp(); }
-    public void SetEncoding(SquareSymbolSize value) { barcode.eyq(value); }
+    public int GetModuleCount() { return barcode.GetAztecEccPercent(); }
+    public void SetModuleCount(int value) { barcode.SetAztecEccPercent(value); }
+    public SquareSymbolSize GetEncoding() { return barcode.GetAztecSymbolSize(); }
+    public void SetEncoding(SquareSymbolSize value) { barcode.SetAztecSymbolSize(value); }
 
-    public double GetMargin() { return barcode.ewf(); }
+    public double GetMargin() { return barcode.GetAztecModuleSize(); }
     public void SetMargin(double value)
     {
         // The !(value > 0) form rejects zero, negatives and NaN; the other setters written this
         // way follow the same rule.
         if (!(value > 0d)) throw new ArgumentException(StringTable.bad(1869667828));
-        barcode.ewg(value);
+        barcode.SetAztecModuleSize(value);
     }
 
-    public int GetBorderWidth() { return barcode.eyt(); }
-    public void SetBorderWidth(int value) { barcode.eyu(value); }
-    public SkiaSharp.SKColor GetForeground() { return barcode.etp(); }
-    public void SetForeground(SkiaSharp.SKColor value) { barcode.etq(value); }
-    public Margins GetPadding() { return barcode.etb(); }
-    public void SetPadding(Margins value) { barcode.etc(value); }
-    public MeasureUnit GetUnit() { return barcode.esz(); }
+    public int GetBorderWidth() { return barcode.GetAztecMaskPattern(); }
+    public void SetBorderWidth(int value) { barcode.SetAztecMaskPattern(value); }
+    public SkiaSharp.SKColor GetForeground() { return barcode.GetBackColor(); }
+    public void SetForeground(SkiaSharp.SKColor value) { barcode.SetBackColor(value); }
+    public Margins GetPadding() { return barcode.GetPadding(); }
+    public void SetPadding(Margins value) { barcode.SetPadding(value); }
+    public MeasureUnit GetUnit() { return barcode.GetUnit(); }
 
     public void SetUnit(MeasureUnit value)
     {
-        ConvertUnits(barcode.esz(), value);
-        barcode.eta(value);
+        ConvertUnits(barcode.GetUnit(), value);
+        barcode.SetUnit(value);
     }
 
-    public SkiaSharp.SKColor GetBackground() { return barcode.etr(); }
-    public void SetBackground(SkiaSharp.SKColor value) { barcode.ets(value); }
+    public SkiaSharp.SKColor GetBackground() { return barcode.GetBarColor(); }
+    public void SetBackground(SkiaSharp.SKColor value) { barcode.SetBarColor(value); }
 
-    public double GetBarWidth() { return barcode.etv(); }
+    public double GetBarWidth() { return barcode.GetBarHeight(); }
     public void SetBarWidth(double value)
     {
         if (!(value > 0d)) throw new ArgumentException(StringTable.bad(1869667828));
-        barcode.etw(value);
+        barcode.SetBarHeight(value);
     }
 
-    public double GetBarRatio() { return barcode.etz(); }
+    public double GetBarRatio() { return barcode.GetBarRatio(); }
     public void SetBarRatio(double value)
     {
         if (!(value > 0d)) throw new ArgumentException(StringTable.bad(1869667828));
-        barcode.eua(value);
+        barcode.SetBarRatio(value);
     }
 
-    public double GetSpacing() { return barcode.etx(); }
+    public double GetSpacing() { return barcode.GetBarWidth(); }
     public void SetSpacing(double value)
     {
         if (!(value > 0d)) throw new ArgumentException(StringTable.bad(1869667828));
-        barcode.ety(value);
+        barcode.SetBarWidth(value);
     }
 
-    public double GetQuietZone() { return barcode.etd(); }
-    public void SetQuietZone(double value) { barcode.ete(value); }
-    public LineStyle GetTextAlignment() { return barcode.evl(); }
-    public void SetTextAlignment(LineStyle value) { barcode.evm(value); }
+    public double GetQuietZone() { return barcode.GetBarWidthAdjustment(); }
+    public void SetQuietZone(double value) { barcode.SetBarWidthAdjustment(value); }
+    public LineStyle GetTextAlignment() { return barcode.GetBearerBarStyle(); }
+    public void SetTextAlignment(LineStyle value) { barcode.SetBearerBarStyle(value); }
 
-    public double GetTextSize() { return barcode.evn(); }
+    public double GetTextSize() { return barcode.GetBearerBarWidth(); }
     public void SetTextSize(double value)
     {
         if (value <= 0d) throw new ArgumentException(StringTable.bad(1869667828));
-        barcode.evo(value);
+        barcode.SetBearerBarWidth(value);
     }
 
-    public SkiaSharp.SKTypeface GetTypeface() { return barcode.eub(); }
-    public void SetTypeface(SkiaSharp.SKTypeface value) { barcode.euc(value); }
-    public float GetTextScale() { return barcode.ett(); }
-    public void SetTextScale(float value) { barcode.etu(value); }
-    public SkiaSharp.SKColor GetTextColor() { return barcode.etn(); }
-    public void SetTextColor(SkiaSharp.SKColor value) { barcode.eto(value); }
-    public SkiaSharp.SKTypeface GetLabelTypeface() { return barcode.ezl(); }
-    public void SetLabelTypeface(SkiaSharp.SKTypeface value) { barcode.ezm(value); }
-    public float GetLabelSize() { return barcode.ezn(); }
-    public void SetLabelSize(float value) { barcode.ezo(value); }
-    public SkiaSharp.SKColor GetLabelColor() { return barcode.ezj(); }
-    public void SetLabelColor(SkiaSharp.SKColor value) { barcode.ezk(value); }
-    public bool IsTextBold() { return barcode.fdd(); }
-    public void SetTextBold(bool value) { barcode.fde(value); }
-    public bool IsTextItalic() { return barcode.fdf(); }
-    public void SetTextItalic(bool value) { barcode.fdg(value); }
-    public bool IsTextUnderline() { return barcode.fdh(); }
-    public void SetTextUnderline(bool value) { barcode.fdi(value); }
-    public bool IsLabelVisible() { return barcode.fdj(); }
-    public void SetLabelVisible(bool value) { barcode.fdk(value); }
-    public SkiaSharp.SKColor GetLineColor() { return barcode.eun(); }
-    public void SetLineColor(SkiaSharp.SKColor value) { barcode.euo(value); }
-    public double GetLineWidth() { return barcode.eul(); }
-    public void SetLineWidth(double value) { barcode.eum(value); }
-    public double GetLineSpacing() { return barcode.eut(); }
-    public void SetLineSpacing(double value) { barcode.euu(value); }
-    public Quadrant GetLogo() { return barcode.evr(); }
-    public void SetLogo(Quadrant value) { barcode.evs(value); }
-    public Quadrant GetWatermark() { return barcode.evt(); }
-    public void SetWatermark(Quadrant value) { barcode.evu(value); }
-    public string GetTitleText() { return barcode.etl(); }
-    public void SetTitleText(string value) { barcode.etm(value); }
-    public ImageMode GetCodeSet() { return barcode.evx(); }
-    public void SetCodeSet(ImageMode value) { barcode.evy(value); }
-    public fu GetOutputFormat() { return barcode.ewb(); }
-    public void SetOutputFormat(fu value) { barcode.ewc(value); }
-    public TextPosition GetColorScheme() { return barcode.euj(); }
-    public void SetColorScheme(TextPosition value) { barcode.euk(value); }
-    public CompactionMode GetResolutionProfile() { return barcode.ewp(); }
-    public void SetResolutionProfile(CompactionMode value) { barcode.ewq(value); }
-    public DataMatrixSize GetDataMatrixSize() { return barcode.ewn(); }
-    public void SetDataMatrixSize(DataMatrixSize value) { barcode.ewo(value); }
+    public SkiaSharp.SKTypeface GetTypeface() { return barcode.GetFont(); }
+    public void SetTypeface(SkiaSharp.SKTypeface value) { barcode.SetFont(value); }
+    public float GetTextScale() { return barcode.GetFontSize(); }
+    public void SetTextScale(float value) { barcode.SetFontSize(value); }
+    public SkiaSharp.SKColor GetTextColor() { return barcode.GetForeColor(); }
+    public void SetTextColor(SkiaSharp.SKColor value) { barcode.SetForeColor(value); }
+    public SkiaSharp.SKTypeface GetLabelTypeface() { return barcode.GetCaptionFont(); }
+    public void SetLabelTypeface(SkiaSharp.SKTypeface value) { barcode.SetCaptionFont(value); }
+    public float GetLabelSize() { return barcode.GetCaptionFontSize(); }
+    public void SetLabelSize(float value) { barcode.SetCaptionFontSize(value); }
+    public SkiaSharp.SKColor GetLabelColor() { return barcode.GetBorderColor(); }
+    public void SetLabelColor(SkiaSharp.SKColor value) { barcode.SetBorderColor(value); }
+    public bool IsTextBold() { return barcode.GetCustomFlag1(); }
+    public void SetTextBold(bool value) { barcode.SetCustomFlag1(value); }
+    public bool IsTextItalic() { return barcode.GetCustomFlag2(); }
+    public void SetTextItalic(bool value) { barcode.SetCustomFlag2(value); }
+    public bool IsTextUnderline() { return barcode.GetCustomFlag3(); }
+    public void SetTextUnderline(bool value) { barcode.SetCustomFlag3(value); }
+    public bool IsLabelVisible() { return barcode.GetCustomFlag4(); }
+    public void SetLabelVisible(bool value) { barcode.SetCustomFlag4(value); }
+    public SkiaSharp.SKColor GetLineColor() { return barcode.GetTextColor(); }
+    public void SetLineColor(SkiaSharp.SKColor value) { barcode.SetTextColor(value); }
+    public double GetLineWidth() { return barcode.GetAngle(); }
+    public void SetLineWidth(double value) { barcode.SetAngle(value); }
+    public double GetLineSpacing() { return barcode.GetTopMargin(); }
+    public void SetLineSpacing(double value) { barcode.SetTopMargin(value); }
+    public Quadrant GetLogo() { return barcode.GetPrimaryQuadrant(); }
+    public void SetLogo(Quadrant value) { barcode.SetPrimaryQuadrant(value); }
+    public Quadrant GetWatermark() { return barcode.GetSecondaryQuadrant(); }
+    public void SetWatermark(Quadrant value) { barcode.SetSecondaryQuadrant(value); }
+    public string GetTitleText() { return barcode.GetCode(); }
+    public void SetTitleText(string value) { barcode.SetCode(value); }
+    public Code128CharSet GetCodeSet() { return barcode.GetCode128CharSet(); }
+    public void SetCodeSet(Code128CharSet value) { barcode.SetCode128CharSet(value); }
+    public SymbolOption GetOutputFormat() { return barcode.GetSymbolOption(); }
+    public void SetOutputFormat(SymbolOption value) { barcode.SetSymbolOption(value); }
+    public TextPosition GetColorScheme() { return barcode.GetCodePosition(); }
+    public void SetColorScheme(TextPosition value) { barcode.SetCodePosition(value); }
+    public CompactionMode GetResolutionProfile() { return barcode.GetDataMatrixCompaction(); }
+    public void SetResolutionProfile(CompactionMode value) { barcode.SetDataMatrixCompaction(value); }
+    public DataMatrixSize GetDataMatrixSize() { return barcode.GetDataMatrixSize(); }
+    public void SetDataMatrixSize(DataMatrixSize value) { barcode.SetDataMatrixSize(value); }
 
-    public double GetMinimumHeight() { return barcode.ewh(); }
+    public double GetMinimumHeight() { return barcode.GetDataMatrixModuleSize(); }
     public void SetMinimumHeight(double value)
     {
         if (!(value > 0d)) throw new ArgumentException(StringTable.bad(1869667828));
-        barcode.ewi(value);
+        barcode.SetDataMatrixModuleSize(value);
     }
 
-    public bool IsChecksumRequired() { return barcode.ewl(); }
-    public void SetChecksumRequired(bool value) { barcode.ewm(value); }
-    public bool IsExtendedMode() { return barcode.evj(); }
-    public void SetExtendedMode(bool value) { barcode.evk(value); }
-    public bool IsCompressed() { return barcode.euf(); }
-    public void SetCompressed(bool value) { barcode.eug(value); }
-    public bool IsGuarded() { return barcode.ext(); }
-    public void SetGuarded(bool value) { barcode.exu(value); }
-    public bool IsEmbedded() { return barcode.evv(); }
-    public void SetEmbedded(bool value) { barcode.evw(value); }
-    public EncodingKind GetErrorLevel() { return barcode.ewr(); }
-    public void SetErrorLevel(EncodingKind value) { barcode.ews(value); }
+    public bool IsChecksumRequired() { return barcode.GetDataMatrixEscapeEnabled(); }
+    public void SetChecksumRequired(bool value) { barcode.SetDataMatrixEscapeEnabled(value); }
+    public bool IsExtendedMode() { return barcode.GetDisplayStartStop(); }
+    public void SetExtendedMode(bool value) { barcode.SetDisplayStartStop(value); }
+    public bool IsCompressed() { return barcode.GetDisplayCode(); }
+    public void SetCompressed(bool value) { barcode.SetDisplayCode(value); }
+    public bool IsGuarded() { return barcode.GetDesignMode(); }
+    public void SetGuarded(bool value) { barcode.SetDesignMode(value); }
+    public bool IsEmbedded() { return barcode.GetDisplayChecksum(); }
+    public void SetEmbedded(bool value) { barcode.SetDisplayChecksum(value); }
+    public EncodingKind GetErrorLevel() { return barcode.GetEanEncodingKind(); }
+    public void SetErrorLevel(EncodingKind value) { barcode.SetEanEncodingKind(value); }
 
-    public string GetData() { return barcode.ewx(); }
+    public string GetData() { return barcode.GetEanCaption(); }
     /// <summary>
     /// The symbol is formatted with the error level current at call time, so set that level before
     /// the data. A null or empty value is replaced by the table default. Any other value must match
@@ -219,102 +219,102 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
     {
         if (value != null && Regex.IsMatch(value, StringTable.bad(1869676189)))
         {
-            barcode.ewy(FormatSupplementData(value));
+            barcode.SetEanCaption(FormatSupplementData(value));
             return;
         }
         if (string.IsNullOrEmpty(value))
         {
-            barcode.ewy(FormatSupplementData(StringTable.bad(1869670410)));
+            barcode.SetEanCaption(FormatSupplementData(StringTable.bad(1869670410)));
             return;
         }
         throw new ArgumentException(StringTable.bad(1869667783));
     }
 
-    public double GetXOffset() { return barcode.ewv(); }
-    public void SetXOffset(double value) { barcode.eww(value); }
-    public double GetYOffset() { return barcode.ewt(); }
-    public void SetYOffset(double value) { barcode.ewu(value); }
-    public bool IsFixedWidth() { return barcode.ewd(); }
-    public void SetFixedWidth(bool value) { barcode.ewe(value); }
-    public bool IsWrapped() { return barcode.evd(); }
-    public void SetWrapped(bool value) { barcode.eve(value); }
-    public double GetContentHeight() { return barcode.evf(); }
-    public void SetContentHeight(double value) { barcode.evg(value); }
+    public double GetXOffset() { return barcode.GetEanGapWidth(); }
+    public void SetXOffset(double value) { barcode.SetEanGapWidth(value); }
+    public double GetYOffset() { return barcode.GetEanQuietZone(); }
+    public void SetYOffset(double value) { barcode.SetEanQuietZone(value); }
+    public bool IsFixedWidth() { return barcode.GetExtendedMode(); }
+    public void SetFixedWidth(bool value) { barcode.SetExtendedMode(value); }
+    public bool IsWrapped() { return barcode.GetAutoTextPosition(); }
+    public void SetWrapped(bool value) { barcode.SetAutoTextPosition(value); }
+    public double GetContentHeight() { return barcode.GetTextMargin(); }
+    public void SetContentHeight(double value) { barcode.SetTextMargin(value); }
 
-    public double GetTotalHeight() { return barcode.eux(); }
+    public double GetTotalHeight() { return barcode.GetVerticalScale(); }
     public void SetTotalHeight(double value)
     {
         if (!(value > 0d)) throw new ArgumentException(StringTable.bad(1869667828));
-        barcode.euy(value);
+        barcode.SetVerticalScale(value);
     }
 
-    public bool IsStretched() { return barcode.ezh(); }
-    public void SetStretched(bool value) { barcode.ezi(value); }
-    public string GetDisplayText() { return barcode.ezp(); }
-    public void SetDisplayText(string value) { barcode.ezq(value); }
-    public IdKind GetCheckDigitMode() { return barcode.ezf(); }
-    public void SetCheckDigitMode(IdKind value) { barcode.ezg(value); }
-    public MaxiCodeMode GetCaptionStyle() { return barcode.ezt(); }
-    public void SetCaptionStyle(MaxiCodeMode value) { barcode.ezu(value); }
-    public bool IsRotated() { return barcode.ezv(); }
-    public void SetRotated(bool value) { barcode.ezw(value); }
-    public bool IsSecure() { return barcode.fcj(); }
-    public void SetSecure(bool value) { barcode.fck(value); }
-    public int GetSegmentCount() { return barcode.ezx(); }
-    public void SetSegmentCount(int value) { barcode.ezy(value); }
-    public int GetColumns() { return barcode.ezz(); }
-    public void SetColumns(int value) { barcode.faa(value); }
-    public RectangularMatrixSize GetSeparatorStyle() { return barcode.ezd(); }
-    public void SetSeparatorStyle(RectangularMatrixSize value) { barcode.eze(value); }
-    public MicroQRVersion GetGuardStyle() { return barcode.fab(); }
-    public void SetGuardStyle(MicroQRVersion value) { barcode.fac(value); }
-    public CheckAlgorithm GetTextPosition() { return barcode.eth(); }
-    public void SetTextPosition(CheckAlgorithm value) { barcode.eti(value); }
+    public bool IsStretched() { return barcode.GetAutoValidate(); }
+    public void SetStretched(bool value) { barcode.SetAutoValidate(value); }
+    public string GetDisplayText() { return barcode.GetCaption(); }
+    public void SetDisplayText(string value) { barcode.SetCaption(value); }
+    public IdKind GetCheckDigitMode() { return barcode.GetIsbtIdKind(); }
+    public void SetCheckDigitMode(IdKind value) { barcode.SetIsbtIdKind(value); }
+    public MaxiCodeMode GetCaptionStyle() { return barcode.GetMaxiCodeMode(); }
+    public void SetCaptionStyle(MaxiCodeMode value) { barcode.SetMaxiCodeMode(value); }
+    public bool IsRotated() { return barcode.GetMaxiCodeProcessTilde(); }
+    public void SetRotated(bool value) { barcode.SetMaxiCodeProcessTilde(value); }
+    public bool IsSecure() { return barcode.GetMaxiCodeUseScale(); }
+    public void SetSecure(bool value) { barcode.SetMaxiCodeUseScale(value); }
+    public int GetSegmentCount() { return barcode.GetMaxiCodeSymbolIndex(); }
+    public void SetSegmentCount(int value) { barcode.SetMaxiCodeSymbolIndex(value); }
+    public int GetColumns() { return barcode.GetMaxiCodeSymbolCount(); }
+    public void SetColumns(int value) { barcode.SetMaxiCodeSymbolCount(value); }
+    public RectangularMatrixSize GetSeparatorStyle() { return barcode.GetMicroPdf417Size(); }
+    public void SetSeparatorStyle(RectangularMatrixSize value) { barcode.SetMicroPdf417Size(value); }
+    public MicroQRVersion GetGuardStyle() { return barcode.GetMicroQrVersion(); }
+    public void SetGuardStyle(MicroQRVersion value) { barcode.SetMicroQrVersion(value); }
+    public CheckAlgorithm GetTextPosition() { return barcode.GetMsiCheckAlgorithm(); }
+    public void SetTextPosition(CheckAlgorithm value) { barcode.SetMsiCheckAlgorithm(value); }
 
-    public double GetModuleSpacing() { return barcode.ezb(); }
+    public double GetModuleSpacing() { return barcode.GetPdf417AspectRatio(); }
     public void SetModuleSpacing(double value)
     {
         // Both ends, 0 and 1, are allowed.
         if (value < 0d || value > 1d) throw new ArgumentException(StringTable.bad(1869667730));
-        barcode.ezc(value);
+        barcode.SetPdf417AspectRatio(value);
     }
 
-    public int GetVersion() { return barcode.exd(); }
+    public int GetVersion() { return barcode.GetPdf417Rows(); }
     public void SetVersion(int value)
     {
         if (value > 30 || value < 0) throw new ArgumentException(StringTable.bad(1869667665));
-        barcode.exe(value);
+        barcode.SetPdf417Rows(value);
     }
 
-    public ResourceKind GetEncodingMode() { return barcode.exh(); }
-    public void SetEncodingMode(ResourceKind value) { barcode.exi(value); }
-    public ErrorCorrectionLevel GetMaskPattern() { return barcode.exf(); }
-    public void SetMaskPattern(ErrorCorrectionLevel value) { barcode.exg(value); }
+    public ResourceKind GetEncodingMode() { return barcode.GetPdf417ResourceKind(); }
+    public void SetEncodingMode(ResourceKind value) { barcode.SetPdf417ResourceKind(value); }
+    public ErrorCorrectionLevel GetMaskPattern() { return barcode.GetPdf417ErrorCorrection(); }
+    public void SetMaskPattern(ErrorCorrectionLevel value) { barcode.SetPdf417ErrorCorrection(value); }
 
-    public string GetSecondaryData() { return barcode.eyz(); }
+    public string GetSecondaryData() { return barcode.GetMacroPdfFileId(); }
     public void SetSecondaryData(string value)
     {
         if (!Regex.IsMatch(value, LookupTables.ega)) throw new ArgumentException(StringTable.bad(1869667607));
-        barcode.eza(value);
+        barcode.SetMacroPdfFileId(value);
     }
 
-    public int GetRowCount() { return barcode.exb(); }
+    public int GetRowCount() { return barcode.GetPdf417Columns(); }
     public void SetRowCount(int value)
     {
         // Zero is allowed; any other value must lie between 3 and 90.
         if (value != 0 && (value > 90 || value < 3)) throw new ArgumentException(StringTable.bad(1869667426));
-        barcode.exc(value);
+        barcode.SetPdf417Columns(value);
     }
 
-    public int GetMaxRows() { return barcode.eyx(); }
+    public int GetMaxRows() { return barcode.GetMacroPdfSegmentIndex(); }
     public void SetMaxRows(int value)
     {
         // Only the upper bound is checked here.
         if (value > 99999) throw new ArgumentException(StringTable.bad(1869668323));
-        barcode.eyy(value);
+        barcode.SetMacroPdfSegmentIndex(value);
     }
 
-    public int GetStartCode() { return barcode.eyv(); }
+    public int GetStartCode() { return barcode.GetMacroPdfSegmentCount(); }
     /// <summary>
     /// Set MaxRows first: when it is positive, the start code must be below it. The start code must
     /// also lie between 0 and 99998.
@@ -323,160 +323,160 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
     {
         if (GetMaxRows() > 0 && value >= GetMaxRows()) throw new ArgumentException(StringTable.bad(1869668249));
         if (value < 0 || value > 99998) throw new ArgumentException(StringTable.bad(1869668175));
-        barcode.eyw(value);
+        barcode.SetMacroPdfSegmentCount(value);
     }
 
-    public bool IsUpperCase() { return barcode.exj(); }
-    public void SetUpperCase(bool value) { barcode.exk(value); }
+    public bool IsUpperCase() { return barcode.GetPdf417Truncated(); }
+    public void SetUpperCase(bool value) { barcode.SetPdf417Truncated(value); }
 
-    public double GetNarrowBarWidth() { return barcode.eyn(); }
+    public double GetNarrowBarWidth() { return barcode.GetDefaultModuleSize(); }
     public void SetNarrowBarWidth(double value)
     {
         if (!(value > 0d)) throw new ArgumentException(StringTable.bad(1869667828));
-        barcode.eyo(value);
+        barcode.SetDefaultModuleSize(value);
     }
 
-    public double GetWideBarWidth() { return barcode.eyl(); }
+    public double GetWideBarWidth() { return barcode.GetLargeModuleSize(); }
     public void SetWideBarWidth(double value)
     {
         if (!(value > 0d)) throw new ArgumentException(StringTable.bad(1869667828));
-        barcode.eym(value);
+        barcode.SetLargeModuleSize(value);
     }
 
-    public double GetSpaceWidth() { return barcode.eyj(); }
+    public double GetSpaceWidth() { return barcode.GetSmallModuleSize(); }
     public void SetSpaceWidth(double value)
     {
         if (!(value > 0d)) throw new ArgumentException(StringTable.bad(1869667828));
-        barcode.eyk(value);
+        barcode.SetSmallModuleSize(value);
     }
 
-    public double GetPlanetBarWidth() { return barcode.evb(); }
+    public double GetPlanetBarWidth() { return barcode.GetPostalShortBarHeight(); }
     public void SetPlanetBarWidth(double value)
     {
         if (!(value > 0d)) throw new ArgumentException(StringTable.bad(1869667828));
-        barcode.evc(value);
+        barcode.SetPostalShortBarHeight(value);
     }
 
-    public double GetPlanetSpacing() { return barcode.euz(); }
+    public double GetPlanetSpacing() { return barcode.GetPostalTallBarHeight(); }
     public void SetPlanetSpacing(double value)
     {
         if (!(value > 0d)) throw new ArgumentException(StringTable.bad(1869667828));
-        barcode.eva(value);
+        barcode.SetPostalTallBarHeight(value);
     }
 
-    public double GetPostnetBarWidth() { return barcode.evb(); }
+    public double GetPostnetBarWidth() { return barcode.GetPostalShortBarHeight(); }
     public void SetPostnetBarWidth(double value)
     {
         if (!(value > 0d)) throw new ArgumentException(StringTable.bad(1869667828));
-        barcode.evc(value);
+        barcode.SetPostalShortBarHeight(value);
     }
 
-    public double GetPostnetSpacing() { return barcode.euz(); }
+    public double GetPostnetSpacing() { return barcode.GetPostalTallBarHeight(); }
     public void SetPostnetSpacing(double value)
     {
         if (!(value > 0d)) throw new ArgumentException(StringTable.bad(1869667828));
-        barcode.eva(value);
+        barcode.SetPostalTallBarHeight(value);
     }
 
-    public double GetCheckMargin() { return barcode.exl(); }
+    public double GetCheckMargin() { return barcode.GetImbTrackerWidth(); }
     public void SetCheckMargin(double value)
     {
         if (!(value > 0d)) throw new ArgumentException(StringTable.bad(1869667828));
-        barcode.exm(value);
+        barcode.SetImbTrackerWidth(value);
     }
 
-    public double GetTopMargin() { return barcode.exn(); }
+    public double GetTopMargin() { return barcode.GetImbBarPitch(); }
     public void SetTopMargin(double value)
     {
         if (!(value > 0d)) throw new ArgumentException(StringTable.bad(1869667828));
-        barcode.exo(value);
+        barcode.SetImbBarPitch(value);
     }
 
-    public double GetBottomMargin() { return barcode.exp(); }
+    public double GetBottomMargin() { return barcode.GetImbFullBarHeight(); }
     public void SetBottomMargin(double value)
     {
         if (!(value > 0d)) throw new ArgumentException(StringTable.bad(1869667828));
-        barcode.exq(value);
+        barcode.SetImbFullBarHeight(value);
     }
 
-    public bool IsDotted() { return barcode.exr(); }
-    public void SetDotted(bool value) { barcode.exs(value); }
-    public string GetNote() { return barcode.eyb(); }
-    public void SetNote(string value) { barcode.eyc(value); }
-    public EncodingMode GetSubtitle() { return barcode.exv(); }
-    public void SetSubtitle(EncodingMode value) { barcode.exw(value); }
-    public ErrorCorrectionLevel2 GetAlignment() { return barcode.exx(); }
-    public void SetAlignment(ErrorCorrectionLevel2 value) { barcode.exy(value); }
-    public de GetBorderStyle() { return barcode.exz(); }
-    public void SetBorderStyle(de value) { barcode.eya(value); }
+    public bool IsDotted() { return barcode.GetEanInverted(); }
+    public void SetDotted(bool value) { barcode.SetEanInverted(value); }
+    public string GetNote() { return barcode.GetQrEncodingName(); }
+    public void SetNote(string value) { barcode.SetQrEncodingName(value); }
+    public EncodingMode GetSubtitle() { return barcode.GetQrEncodingMode(); }
+    public void SetSubtitle(EncodingMode value) { barcode.SetQrEncodingMode(value); }
+    public ErrorCorrectionLevel2 GetAlignment() { return barcode.GetQrErrorCorrection(); }
+    public void SetAlignment(ErrorCorrectionLevel2 value) { barcode.SetQrErrorCorrection(value); }
+    public QrVersion GetBorderStyle() { return barcode.GetQrVersion(); }
+    public void SetBorderStyle(QrVersion value) { barcode.SetQrVersion(value); }
 
-    public double GetPaddingScale() { return barcode.ewj(); }
+    public double GetPaddingScale() { return barcode.GetQrModuleSize(); }
     public void SetPaddingScale(double value)
     {
         if (!(value > 0d)) throw new ArgumentException(StringTable.bad(1869667828));
-        barcode.ewk(value);
+        barcode.SetQrModuleSize(value);
     }
 
-    public bool IsDoubleLine() { return barcode.far(); }
-    public void SetDoubleLine(bool value) { barcode.fas(value); }
+    public bool IsDoubleLine() { return barcode.GetQrEscapeEnabled(); }
+    public void SetDoubleLine(bool value) { barcode.SetQrEscapeEnabled(value); }
 
-    public double GetGap() { return barcode.eud(); }
+    public double GetGap() { return barcode.GetQuietZoneWidth(); }
     public void SetGap(double value)
     {
         // Zero is accepted; negatives and NaN are rejected.
         if (!(value >= 0d)) throw new ArgumentException(StringTable.bad(1869668097));
-        barcode.eue(value);
+        barcode.SetQuietZoneWidth(value);
     }
 
     public Orientation GetRotation() { return rotation; }
     public void SetRotation(Orientation value) { rotation = value; }
 
-    public int GetPrecision() { return barcode.ezr(); }
-    public void SetPrecision(int value) { barcode.ezs(value); }
-    public BarcodeSymbology GetBarcodeType() { return barcode.evz(); }
-    public void SetBarcodeType(BarcodeSymbology value) { barcode.ewa(value); }
-    public mv GetSymbolMode() { return barcode.eyh(); }
-    public void SetSymbolMode(mv value) { barcode.eyi(value); }
-    public string GetHeader() { return barcode.etj(); }
-    public void SetHeader(string value) { barcode.etk(value); }
-    public TextPosition GetFooter() { return barcode.euh(); }
-    public void SetFooter(TextPosition value) { barcode.eui(value); }
-    public double GetHeight() { return barcode.eur(); }
-    public void SetHeight(double value) { barcode.eus(value); }
-    public CodeSet GetCompression() { return barcode.ewz(); }
-    public void SetCompression(CodeSet value) { barcode.exa(value); }
-    public bool IsInverse() { return barcode.evp(); }
-    public void SetInverse(bool value) { barcode.evq(value); }
-    public cu GetTextMode() { return barcode.eyd(); }
-    public void SetTextMode(cu value) { barcode.eye(value); }
+    public int GetPrecision() { return barcode.GetDataBarSegmentsPerRow(); }
+    public void SetPrecision(int value) { barcode.SetDataBarSegmentsPerRow(value); }
+    public BarcodeSymbology GetBarcodeType() { return barcode.GetSymbology(); }
+    public void SetBarcodeType(BarcodeSymbology value) { barcode.SetSymbology(value); }
+    public FrameStyle GetSymbolMode() { return barcode.GetFrameStyle(); }
+    public void SetSymbolMode(FrameStyle value) { barcode.SetFrameStyle(value); }
+    public string GetHeader() { return barcode.GetText(); }
+    public void SetHeader(string value) { barcode.SetText(value); }
+    public TextPosition GetFooter() { return barcode.GetTextPosition(); }
+    public void SetFooter(TextPosition value) { barcode.SetTextPosition(value); }
+    public double GetHeight() { return barcode.GetLeftMargin(); }
+    public void SetHeight(double value) { barcode.SetLeftMargin(value); }
+    public UpcENumberSystem GetCompression() { return barcode.GetUpcENumberSystem(); }
+    public void SetCompression(UpcENumberSystem value) { barcode.SetUpcENumberSystem(value); }
+    public bool IsInverse() { return barcode.GetAntiAliasing(); }
+    public void SetInverse(bool value) { barcode.SetAntiAliasing(value); }
+    public SymbolStyle GetTextMode() { return barcode.GetSymbolStyle(); }
+    public void SetTextMode(SymbolStyle value) { barcode.SetSymbolStyle(value); }
 
-    public int GetLength() { return barcode.eyf(); }
+    public int GetLength() { return barcode.GetSizePercent(); }
     public void SetLength(int value)
     {
         if (value <= 0) throw new ArgumentException(StringTable.bad(1869668037));
-        barcode.eyg(value);
+        barcode.SetSizePercent(value);
     }
 
-    public double GetWidth() { return barcode.euv(); }
+    public double GetWidth() { return barcode.GetHorizontalScale(); }
     public void SetWidth(double value)
     {
         if (!(value > 0d)) throw new ArgumentException(StringTable.bad(1869667828));
-        barcode.euw(value);
+        barcode.SetHorizontalScale(value);
     }
 
-    public string GetPrefixText() { return barcode.fad(); }
-    public void SetPrefixText(string value) { barcode.fae(value); }
-    public string GetSuffixText() { return barcode.etf(); }
-    public void SetSuffixText(string value) { barcode.etg(value); }
+    public string GetPrefixText() { return barcode.GetPdf417EncodingName(); }
+    public void SetPrefixText(string value) { barcode.SetPdf417EncodingName(value); }
+    public string GetSuffixText() { return barcode.GetAztecEncodingName(); }
+    public void SetSuffixText(string value) { barcode.SetAztecEncodingName(value); }
 
-    public int GetGroupSize() { return barcode.fah(); }
+    public int GetGroupSize() { return barcode.GetDataMatrixSecondaryIndex(); }
     public void SetGroupSize(int value)
     {
         if (value < 1 || value > 16) throw new ArgumentException(StringTable.bad(1869667977));
-        barcode.fai(value);
+        barcode.SetDataMatrixSecondaryIndex(value);
     }
 
-    public int GetCellCount() { return barcode.faf(); }
+    public int GetCellCount() { return barcode.GetDataMatrixPrimaryIndex(); }
     /// <summary>
     /// Must not exceed a positive group size, and must lie between 0 and 16; set the group size
     /// first.
@@ -485,25 +485,25 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
     {
         if (GetGroupSize() > 0 && value > GetGroupSize()) throw new ArgumentException(StringTable.bad(1869667915));
         if (value < 0 || value > 16) throw new ArgumentException(StringTable.bad(1869666803));
-        barcode.fag(value);
+        barcode.SetDataMatrixPrimaryIndex(value);
     }
 
-    public string GetPayload() { return barcode.faj(); }
+    public string GetPayload() { return barcode.GetDataMatrixStructuredAppendInfo(); }
     public void SetPayload(string value)
     {
         if (!DataMatrixEncoder.IsStructuredAppendValid(value)) throw new ArgumentException(StringTable.bad(1869666728));
-        barcode.fak(value);
+        barcode.SetDataMatrixStructuredAppendInfo(value);
     }
 
-    public bool IsLocked() { return barcode.fat(); }
-    public void SetLocked(bool value) { barcode.fau(value); }
-    public string GetFontName() { return barcode.fav(); }
-    public void SetFontName(string value) { barcode.faw(value); }
+    public bool IsLocked() { return barcode.GetAztecEscapeEnabled(); }
+    public void SetLocked(bool value) { barcode.SetAztecEscapeEnabled(value); }
+    public string GetFontName() { return barcode.GetDataMatrixEncodingName(); }
+    public void SetFontName(string value) { barcode.SetDataMatrixEncodingName(value); }
 
     public bool TryFlush() { return TryRender(); }
 
-    public bool IsPrintable() { return barcode.fax(); }
-    public void SetPrintable(bool value) { barcode.fay(value); }
+    public bool IsPrintable() { return barcode.GetEanExtended(); }
+    public void SetPrintable(bool value) { barcode.SetEanExtended(value); }
 
     public float GetXDimension() { return xDimension; }
     public void SetXDimension(float value)
@@ -552,70 +552,70 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
         }
     }
 
-    public bool IsSpaced() { return barcode.fbd(); }
-    public void SetSpaced(bool value) { barcode.fbe(value); }
-    public string GetFormatName() { return barcode.faz(); }
-    public void SetFormatName(string value) { barcode.fba(value); }
-    public string GetSymbolName() { return barcode.fbb(); }
-    public void SetSymbolName(string value) { barcode.fbc(value); }
-    public bool IsScaled() { return barcode.fbv(); }
-    public void SetScaled(bool value) { barcode.fbw(value); }
-    public string GetImageText() { return barcode.fbn(); }
-    public void SetImageText(string value) { barcode.fbo(value); }
-    public k GetOptions() { return barcode.fbh(); }
-    public void SetOptions(k value) { barcode.fbi(value); }
-    public bx GetMarkup() { return barcode.fbj(); }
-    public void SetMarkup(bx value) { barcode.fbk(value); }
-    public ae GetFlags() { return barcode.fbl(); }
-    public void SetFlags(ae value) { barcode.fbm(value); }
+    public bool IsSpaced() { return barcode.GetFlipHorizontal(); }
+    public void SetSpaced(bool value) { barcode.SetFlipHorizontal(value); }
+    public string GetFormatName() { return barcode.GetCodeFormat(); }
+    public void SetFormatName(string value) { barcode.SetCodeFormat(value); }
+    public string GetSymbolName() { return barcode.GetTextFormat(); }
+    public void SetSymbolName(string value) { barcode.SetTextFormat(value); }
+    public bool IsScaled() { return barcode.GetPreserveAspect(); }
+    public void SetScaled(bool value) { barcode.SetPreserveAspect(value); }
+    public string GetImageText() { return barcode.GetEncodingName(); }
+    public void SetImageText(string value) { barcode.SetEncodingName(value); }
+    public HorizontalAlign GetOptions() { return barcode.GetHorizontalAlign(); }
+    public void SetOptions(HorizontalAlign value) { barcode.SetHorizontalAlign(value); }
+    public VerticalAlign GetMarkup() { return barcode.GetVerticalAlign(); }
+    public void SetMarkup(VerticalAlign value) { barcode.SetVerticalAlign(value); }
+    public TextEffect GetFlags() { return barcode.GetTextEffect(); }
+    public void SetFlags(TextEffect value) { barcode.SetTextEffect(value); }
 
-    public double GetOffset() { return barcode.fbp(); }
+    public double GetOffset() { return barcode.GetModuleSize(); }
     public void SetOffset(double value)
     {
         if (!(value > 0d)) throw new ArgumentException(StringTable.bad(1869667828));
-        barcode.fbq(value);
+        barcode.SetModuleSize(value);
     }
 
-    public bool IsAligned() { return barcode.fbf(); }
-    public void SetAligned(bool value) { barcode.fbg(value); }
-    public HeaderNode GetPixelFormat() { return barcode.fbr(); }
-    public void SetPixelFormat(HeaderNode value) { barcode.fbs(value); }
-    public HeaderNode GetFilter() { return barcode.fbt(); }
-    public void SetFilter(HeaderNode value) { barcode.fbu(value); }
-    public Hashtable GetExtraProperties() { return barcode.fbx(); }
-    public bool IsBold() { return barcode.fcl(); }
-    public void SetBold(bool value) { barcode.fcm(value); }
+    public bool IsAligned() { return barcode.GetFlipVertical(); }
+    public void SetAligned(bool value) { barcode.SetFlipVertical(value); }
+    public HriIndicator GetPixelFormat() { return barcode.GetItf14LeftIndicator(); }
+    public void SetPixelFormat(HriIndicator value) { barcode.SetItf14LeftIndicator(value); }
+    public HriIndicator GetFilter() { return barcode.GetItf14RightIndicator(); }
+    public void SetFilter(HriIndicator value) { barcode.SetItf14RightIndicator(value); }
+    public Hashtable GetExtraProperties() { return barcode.GetParameters(); }
+    public bool IsBold() { return barcode.GetGs1Enabled(); }
+    public void SetBold(bool value) { barcode.SetGs1Enabled(value); }
 
-    public double GetScale() { return barcode.fct(); }
+    public double GetScale() { return barcode.GetDotSize(); }
     public void SetScale(double value)
     {
         if (!(value > 0d)) throw new ArgumentException(StringTable.bad(1869667828));
-        barcode.fcu(value);
+        barcode.SetDotSize(value);
     }
 
-    public bool IsTight() { return barcode.fcr(); }
-    public void SetTight(bool value) { barcode.fcs(value); }
+    public bool IsTight() { return barcode.GetAutoFit(); }
+    public void SetTight(bool value) { barcode.SetAutoFit(value); }
 
-    public int GetIndent() { return barcode.fcp(); }
+    public int GetIndent() { return barcode.GetDpiY(); }
     public void SetIndent(int value)
     {
         // Zero is allowed; any other value must be above 5.
         if (value != 0 && value <= 5) throw new ArgumentException(StringTable.bad(1869666496));
-        barcode.fcq(value);
+        barcode.SetDpiY(value);
     }
 
-    public int GetMargins() { return barcode.fcn(); }
+    public int GetMargins() { return barcode.GetDpiX(); }
     public void SetMargins(int value)
     {
         // Zero is allowed; any other value must be above 5.
         if (value != 0 && value <= 5) throw new ArgumentException(StringTable.bad(1869666431));
-        barcode.fco(value);
+        barcode.SetDpiX(value);
     }
 
-    public string GetCaption() { return barcode.fcv(); }
-    public void SetCaption(string value) { barcode.fcw(value); }
-    public cc GetDisplayMode() { return barcode.fcx(); }
-    public void SetDisplayMode(cc value) { barcode.fcy(value); }
+    public string GetCaption() { return barcode.GetExtraData(); }
+    public void SetCaption(string value) { barcode.SetExtraData(value); }
+    public ExtraOption GetDisplayMode() { return barcode.GetExtraOption(); }
+    public void SetDisplayMode(ExtraOption value) { barcode.SetExtraOption(value); }
 
     public bool IsCompactLayout() { return compactLayout; }
     public void SetCompactLayout(bool value)
@@ -623,82 +623,82 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
         if (compactLayout != value) compactLayout = value;
     }
 
-    public double GetFrameWidth() { return barcode.fcz(); }
-    public void SetFrameWidth(double value) { barcode.fda(value); }
-    public bool IsFramed() { return barcode.fdb(); }
-    public void SetFramed(bool value) { barcode.fdc(value); }
-    public string GetImagePath() { return barcode.fbz(); }
-    public void SetImagePath(string value) { barcode.fca(LoadImageAsBase64(value)); }
-    public string GetImageData() { return barcode.fcb(); }
-    public void SetImageData(string value) { barcode.fcc(LoadImageAsBase64(value)); }
-    public LogoPosition GetStyle() { return barcode.fcd(); }
-    public void SetStyle(LogoPosition value) { barcode.fce(value); }
-    public int GetAnchor() { return barcode.fcf(); }
-    public void SetAnchor(int value) { barcode.fcg(value); }
+    public double GetFrameWidth() { return barcode.GetExtraSpacing(); }
+    public void SetFrameWidth(double value) { barcode.SetExtraSpacing(value); }
+    public bool IsFramed() { return barcode.GetAllowRectangular(); }
+    public void SetFramed(bool value) { barcode.SetAllowRectangular(value); }
+    public string GetImagePath() { return barcode.GetLogoFileName(); }
+    public void SetImagePath(string value) { barcode.SetLogoFileName(LoadImageAsBase64(value)); }
+    public string GetImageData() { return barcode.GetLogoData(); }
+    public void SetImageData(string value) { barcode.SetLogoData(LoadImageAsBase64(value)); }
+    public LogoPosition GetStyle() { return barcode.GetLogoPosition(); }
+    public void SetStyle(LogoPosition value) { barcode.SetLogoPosition(value); }
+    public int GetAnchor() { return barcode.GetLogoSizePercent(); }
+    public void SetAnchor(int value) { barcode.SetLogoSizePercent(value); }
 
-    public int GetRepeat() { return barcode.fch(); }
+    public int GetRepeat() { return barcode.GetLogoOpacity(); }
     public void SetRepeat(int value)
     {
         if (value < 1 || value > 100) throw new ArgumentOutOfRangeException(StringTable.bad(1869666363));
-        barcode.fci(value);
+        barcode.SetLogoOpacity(value);
     }
 
-    public fg GetEdgeStyle() { return barcode.fdl(); }
-    public void SetEdgeStyle(fg value) { barcode.fdm(value); }
-    public ch GetShadow() { return barcode.fdn(); }
-    public void SetShadow(ch value) { barcode.fdo(value); }
+    public ComparisonMode GetEdgeStyle() { return barcode.GetComparisonMode(); }
+    public void SetEdgeStyle(ComparisonMode value) { barcode.SetComparisonMode(value); }
+    public ScaleMode GetShadow() { return barcode.GetScaleMode(); }
+    public void SetShadow(ScaleMode value) { barcode.SetScaleMode(value); }
     /// <summary>
     /// Colours are stored as packed ARGB uint and rebuilt on read, so they round-trip exactly.
     /// </summary>
-    public SkiaSharp.SKColor GetFillColor() { return new SkiaSharp.SKColor(barcode.fdp()); }
-    public void SetFillColor(SkiaSharp.SKColor value) { barcode.fdq((uint)value); }
-    public SkiaSharp.SKColor GetStrokeColor() { return new SkiaSharp.SKColor(barcode.fdr()); }
-    public void SetStrokeColor(SkiaSharp.SKColor value) { barcode.fds((uint)value); }
-    public SkiaSharp.SKColor GetHighlightColor() { return new SkiaSharp.SKColor(barcode.fdt()); }
-    public void SetHighlightColor(SkiaSharp.SKColor value) { barcode.fdu((uint)value); }
-    public SkiaSharp.SKColor GetShadowColor() { return new SkiaSharp.SKColor(barcode.fdv()); }
-    public void SetShadowColor(SkiaSharp.SKColor value) { barcode.fdw((uint)value); }
-    public SkiaSharp.SKColor GetBorderColor() { return new SkiaSharp.SKColor(barcode.fdx()); }
-    public void SetBorderColor(SkiaSharp.SKColor value) { barcode.fdy((uint)value); }
-    public SkiaSharp.SKColor GetGridColor() { return new SkiaSharp.SKColor(barcode.fdz()); }
-    public void SetGridColor(SkiaSharp.SKColor value) { barcode.fea((uint)value); }
-    public SkiaSharp.SKColor GetTextBackground() { return new SkiaSharp.SKColor(barcode.feb()); }
-    public void SetTextBackground(SkiaSharp.SKColor value) { barcode.fec((uint)value); }
-    public SkiaSharp.SKColor GetAccentColor() { return new SkiaSharp.SKColor(barcode.fed()); }
-    public void SetAccentColor(SkiaSharp.SKColor value) { barcode.fee((uint)value); }
+    public SkiaSharp.SKColor GetFillColor() { return new SkiaSharp.SKColor(barcode.GetPaletteColor1()); }
+    public void SetFillColor(SkiaSharp.SKColor value) { barcode.SetPaletteColor1((uint)value); }
+    public SkiaSharp.SKColor GetStrokeColor() { return new SkiaSharp.SKColor(barcode.GetPaletteColor2()); }
+    public void SetStrokeColor(SkiaSharp.SKColor value) { barcode.SetPaletteColor2((uint)value); }
+    public SkiaSharp.SKColor GetHighlightColor() { return new SkiaSharp.SKColor(barcode.GetPaletteColor3()); }
+    public void SetHighlightColor(SkiaSharp.SKColor value) { barcode.SetPaletteColor3((uint)value); }
+    public SkiaSharp.SKColor GetShadowColor() { return new SkiaSharp.SKColor(barcode.GetPaletteColor4()); }
+    public void SetShadowColor(SkiaSharp.SKColor value) { barcode.SetPaletteColor4((uint)value); }
+    public SkiaSharp.SKColor GetBorderColor() { return new SkiaSharp.SKColor(barcode.GetPaletteColor5()); }
+    public void SetBorderColor(SkiaSharp.SKColor value) { barcode.SetPaletteColor5((uint)value); }
+    public SkiaSharp.SKColor GetGridColor() { return new SkiaSharp.SKColor(barcode.GetPaletteColor6()); }
+    public void SetGridColor(SkiaSharp.SKColor value) { barcode.SetPaletteColor6((uint)value); }
+    public SkiaSharp.SKColor GetTextBackground() { return new SkiaSharp.SKColor(barcode.GetPaletteColor7()); }
+    public void SetTextBackground(SkiaSharp.SKColor value) { barcode.SetPaletteColor7((uint)value); }
+    public SkiaSharp.SKColor GetAccentColor() { return new SkiaSharp.SKColor(barcode.GetPaletteColor8()); }
+    public void SetAccentColor(SkiaSharp.SKColor value) { barcode.SetPaletteColor8((uint)value); }
 
-    public int GetCharacterSet() { return barcode.fef(); }
+    public int GetCharacterSet() { return barcode.GetPaletteColorCount(); }
     public void SetCharacterSet(int value)
     {
         if (value < 3 || value > 8) throw new ArgumentException(StringTable.bad(1869667315));
-        barcode.feg(value);
+        barcode.SetPaletteColorCount(value);
     }
 
-    public double GetQuietWidth() { return barcode.feh(); }
+    public double GetQuietWidth() { return barcode.GetPaletteModuleSize(); }
     public void SetQuietWidth(double value)
     {
         if (!(value > 0d)) throw new ArgumentException(StringTable.bad(1869667828));
-        barcode.fei(value);
+        barcode.SetPaletteModuleSize(value);
     }
 
-    public int GetMinimumWidth() { return barcode.fej(); }
-    public void SetMinimumWidth(int value) { barcode.fek(value); }
-    public int GetMaximumWidth() { return barcode.fel(); }
-    public void SetMaximumWidth(int value) { barcode.fem(value); }
-    public string GetEncodedText() { return barcode.fen(); }
-    public void SetEncodedText(string value) { barcode.feo(value); }
-    public string GetRawText() { return barcode.fep(); }
-    public void SetRawText(string value) { barcode.feq(value); }
-    public string GetLabelText() { return barcode.fer(); }
-    public void SetLabelText(string value) { barcode.fes(value); }
-    public bool IsChecked() { return barcode.fet(); }
-    public void SetChecked(bool value) { barcode.feu(value); }
-    public double GetLeftMargin() { return barcode.fev(); }
-    public void SetLeftMargin(double value) { barcode.few(value); }
-    public double GetRightMargin() { return barcode.fex(); }
-    public void SetRightMargin(double value) { barcode.fey(value); }
-    public ct GetLayoutMode() { return barcode.GetRenderOptions(); }
-    public void SetLayoutMode(ct value) { barcode.SetRenderOptions(value); }
+    public int GetMinimumWidth() { return barcode.GetPaletteEccLevel(); }
+    public void SetMinimumWidth(int value) { barcode.SetPaletteEccLevel(value); }
+    public int GetMaximumWidth() { return barcode.GetPaletteSymbolCount(); }
+    public void SetMaximumWidth(int value) { barcode.SetPaletteSymbolCount(value); }
+    public string GetEncodedText() { return barcode.GetPaletteSetting1(); }
+    public void SetEncodedText(string value) { barcode.SetPaletteSetting1(value); }
+    public string GetRawText() { return barcode.GetPaletteSetting2(); }
+    public void SetRawText(string value) { barcode.SetPaletteSetting2(value); }
+    public string GetLabelText() { return barcode.GetPaletteSetting3(); }
+    public void SetLabelText(string value) { barcode.SetPaletteSetting3(value); }
+    public bool IsChecked() { return barcode.GetAppendSecondCheck(); }
+    public void SetChecked(bool value) { barcode.SetAppendSecondCheck(value); }
+    public double GetLeftMargin() { return barcode.GetTlcNarrowWidth(); }
+    public void SetLeftMargin(double value) { barcode.SetTlcNarrowWidth(value); }
+    public double GetRightMargin() { return barcode.GetTlcRowHeight(); }
+    public void SetRightMargin(double value) { barcode.SetTlcRowHeight(value); }
+    public RenderOptions GetLayoutMode() { return barcode.GetRenderOptions(); }
+    public void SetLayoutMode(RenderOptions value) { barcode.SetRenderOptions(value); }
 
     /// <summary>
     /// An existing file path is read and encoded. Any other value must already parse as Base64 and
@@ -809,7 +809,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
         barcode.eqn = sharedPrefix;
         barcode.eqo = sharedSuffix;
 
-        if (barcode.esx())
+        if (barcode.GetIsDirty())
         {
             if (autoSize) ScaleToDpi(currentDpi);
 
@@ -820,89 +820,89 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
             // once to measure, then scale by the measured factors.
             if (compactLayout && !autoSize)
             {
-                if (barcode.evz() == BarcodeSymbology.Pdf417 || barcode.evz() == BarcodeSymbology.CompactPdf417 || barcode.evz() == BarcodeSymbology.MacroPdf417 || barcode.evz() == BarcodeSymbology.MicroPdf417)
+                if (barcode.GetSymbology() == BarcodeSymbology.Pdf417 || barcode.GetSymbology() == BarcodeSymbology.CompactPdf417 || barcode.GetSymbology() == BarcodeSymbology.MacroPdf417 || barcode.GetSymbology() == BarcodeSymbology.MicroPdf417)
                 {
                     // When neither a version nor a row count is set for the PDF417 family, version
                     // 3 is forced so the measuring render below has a defined shape.
-                    if (barcode.exd() == 0 && barcode.exb() == 0)
+                    if (barcode.GetPdf417Rows() == 0 && barcode.GetPdf417Columns() == 0)
                     {
-                        barcode.exe(3);
+                        barcode.SetPdf417Rows(3);
                     }
                 }
                 // Spacing is set to exactly one printer dot, 1/currentDpi inch, in the symbol
                 // unit. At 203 dpi that is about 0.00493 in, or 0.125 mm.
-                barcode.ety(ByteConverter2.edq(MeasureUnit.Inch, 1d / currentDpi, barcode.esz()));
+                barcode.SetBarWidth(ByteConverter2.edq(MeasureUnit.Inch, 1d / currentDpi, barcode.GetUnit()));
 
                 // These seven lengths start from one dot. They are rescaled later by the smaller
                 // of the two fit factors.
-                double unit = barcode.etx();
-                barcode.exo(unit);
-                barcode.ewk(unit);
-                barcode.fbq(unit);
-                barcode.ewi(unit);
-                barcode.ewg(unit);
-                barcode.fcu(unit);
-                barcode.fei(unit);
+                double unit = barcode.GetBarWidth();
+                barcode.SetImbBarPitch(unit);
+                barcode.SetQrModuleSize(unit);
+                barcode.SetModuleSize(unit);
+                barcode.SetDataMatrixModuleSize(unit);
+                barcode.SetAztecModuleSize(unit);
+                barcode.SetDotSize(unit);
+                barcode.SetPaletteModuleSize(unit);
 
                 // The wide/space ratio must be read before eyk changes the space width; otherwise
                 // the ratio would be computed from the new value. For example, space 0.02 and wide
                 // 0.06 give ratio 3, so at 203 dpi the result is space 1/203 and wide 3/203.
-                double wideRatio = barcode.eyl() / barcode.eyj();
-                barcode.eyk(barcode.etx());
-                barcode.eym(barcode.eyj() * wideRatio);
+                double wideRatio = barcode.GetLargeModuleSize() / barcode.GetSmallModuleSize();
+                barcode.SetSmallModuleSize(barcode.GetBarWidth());
+                barcode.SetLargeModuleSize(barcode.GetSmallModuleSize() * wideRatio);
                 barcode.Render();
 
                 // The real part of this size is compared with widths and the imaginary part with
                 // heights below. Both are compared against edp results.
-                Complex matrix = barcode.esv().dyz();
+                Complex matrix = barcode.GetBounds().dyz();
 
                 double extra = 0.0;
                 // When eqm is set, text height (twice the text size) is removed from the measured
                 // height. With centred text, the same amount is also reserved horizontally.
                 if (barcode.eqm)
                 {
-                    matrix.SetImaginary(matrix.GetImaginary() - ByteConverter2.edp(barcode.esz(), barcode.evn() * 2d));
-                    if (GetTextAlignment() == LineStyle.Center) extra = barcode.evn() * 2d;
+                    matrix.SetImaginary(matrix.GetImaginary() - ByteConverter2.edp(barcode.GetUnit(), barcode.GetBearerBarWidth() * 2d));
+                    if (GetTextAlignment() == LineStyle.Center) extra = barcode.GetBearerBarWidth() * 2d;
                 }
 
                 // Horizontal fit factor: usable width divided by measured width. Usable width is
                 // Width minus gap on both sides, the centred-text reserve, left and right padding,
                 // and line width on both sides. Example: width 2, gap 0.1, no padding or line,
                 // measured 0.9 gives (2 - 0.2) / 0.9 = 2.
-                double resizeFR = ByteConverter2.edp(barcode.esz(), barcode.euv() - barcode.eud() * 2d - extra - barcode.etb().GetLeft() - barcode.etb().GetRight() - barcode.eul() * 2d) / matrix.GetReal();
+                double resizeFR = ByteConverter2.edp(barcode.GetUnit(), barcode.GetHorizontalScale() - barcode.GetQuietZoneWidth() * 2d - extra - barcode.GetPadding().GetLeft() - barcode.GetPadding().GetRight() - barcode.GetAngle() * 2d) / matrix.GetReal();
                 // A zero or negative factor means the fixed parts alone exceed the width. This
                 // throws PrinterException 17000 before any value has been scaled.
                 if (resizeFR <= 0d) throw new PrinterException(17000, StringTable.bad(1869667195));
 
                 // Top and bottom margins and the narrow, wide and space widths follow the
                 // horizontal factor.
-                barcode.exo(barcode.exn() * resizeFR);
-                barcode.exq(barcode.exp() * resizeFR);
-                barcode.eyo(barcode.eyn() * resizeFR);
-                barcode.eyk(barcode.eyj() * resizeFR);
-                barcode.eym(barcode.eyl() * resizeFR);
+                barcode.SetImbBarPitch(barcode.GetImbBarPitch() * resizeFR);
+                barcode.SetImbFullBarHeight(barcode.GetImbFullBarHeight() * resizeFR);
+                barcode.SetDefaultModuleSize(barcode.GetDefaultModuleSize() * resizeFR);
+                barcode.SetSmallModuleSize(barcode.GetSmallModuleSize() * resizeFR);
+                barcode.SetLargeModuleSize(barcode.GetLargeModuleSize() * resizeFR);
 
                 // The wrap width for text measurement leaves out the gap unless IsInverse is set.
                 float availableWidth = (float)GetWidth() - (IsInverse() ? 0f : (float)ByteConverter2.edp(GetUnit(), GetGap()));
 
                 double headerHeight = 0d;
                 // The header is measured only when it is non-empty; otherwise it takes no height.
-                if (barcode.etj() != null && barcode.etj().Length > 0)
+                if (barcode.GetText() != null && barcode.GetText().Length > 0)
                 {
-                    SkiaSharp.SKSize headerSize = painter.MeasureTextInches(barcode.etj(), GetLabelTypeface(), GetLabelSize(), IsHumanReadable(), availableWidth);
+                    SkiaSharp.SKSize headerSize = painter.MeasureTextInches(barcode.GetText(), GetLabelTypeface(), GetLabelSize(), IsHumanReadable(), availableWidth);
                     headerHeight = headerSize.Height;
                 }
                 // Text is measured in inches and edq converts it into the symbol unit, so every
                 // term in the height formulas shares one unit.
-                headerHeight = ByteConverter2.edq(MeasureUnit.Inch, headerHeight, barcode.esz());
+                headerHeight = ByteConverter2.edq(MeasureUnit.Inch, headerHeight, barcode.GetUnit());
 
                 double textHeight = 0d;
-                if (barcode.euf())
+                if (barcode.GetDisplayCode())
                 {
                     string text;
                     // A blank or whitespace-only display text falls back to renderedText from the
                     // last Render.
-                    if (barcode.ezp() != null && barcode.ezp().Trim() != string.Empty) text = barcode.ezp();
+                    if (barcode.GetCaption() != null && barcode.GetCaption().Trim() != string.Empty) text = barcode.GetCaption();
                     else text = barcode.renderedText;
 
                     if (text != null && text.Length > 0)
@@ -911,183 +911,183 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                         textHeight = textSize.Height;
                     }
                 }
-                textHeight = ByteConverter2.edq(MeasureUnit.Inch, textHeight, barcode.esz());
+                textHeight = ByteConverter2.edq(MeasureUnit.Inch, textHeight, barcode.GetUnit());
 
                 // Vertical fit factor: usable height divided by measured height. Usable height is
                 // TotalHeight minus eur, line spacing, header, text, top and bottom padding, and
                 // line width on both sides.
-                double resizeFRH = ByteConverter2.edp(barcode.esz(), barcode.eux() - barcode.eur() - barcode.eut() - headerHeight - textHeight - barcode.etb().GetTop() - barcode.etb().GetBottom() - barcode.eul() * 2d) / matrix.GetImaginary();
+                double resizeFRH = ByteConverter2.edp(barcode.GetUnit(), barcode.GetVerticalScale() - barcode.GetLeftMargin() - barcode.GetTopMargin() - headerHeight - textHeight - barcode.GetPadding().GetTop() - barcode.GetPadding().GetBottom() - barcode.GetAngle() * 2d) / matrix.GetImaginary();
                 // The content-height-to-bar-width difference is captured before any bar width
                 // changes, so content height can later be rebuilt with the same offset.
-                double heightDelta = barcode.evf() - barcode.etv();
+                double heightDelta = barcode.GetTextMargin() - barcode.GetBarHeight();
                 if (resizeFRH <= 0d) throw new PrinterException(17000, StringTable.bad(1869667153));
 
-                barcode.eva(barcode.euz() * resizeFRH);
-                barcode.evc(barcode.evb() * resizeFRH);
-                barcode.exm(barcode.exl() * resizeFRH);
+                barcode.SetPostalTallBarHeight(barcode.GetPostalTallBarHeight() * resizeFRH);
+                barcode.SetPostalShortBarHeight(barcode.GetPostalShortBarHeight() * resizeFRH);
+                barcode.SetImbTrackerWidth(barcode.GetImbTrackerWidth() * resizeFRH);
 
                 // The one-dot lengths set earlier are scaled by the smaller factor, so they never
                 // grow past either fit. Example: factors 2 and 3 at 203 dpi give 2/203 in.
-                double scaled = barcode.ewj() * (resizeFR <= resizeFRH ? resizeFR : resizeFRH);
-                barcode.ewk(scaled);
-                barcode.fbq(scaled);
-                barcode.ewi(scaled);
-                barcode.ewg(scaled);
-                barcode.fcu(scaled);
-                barcode.fei(scaled);
+                double scaled = barcode.GetQrModuleSize() * (resizeFR <= resizeFRH ? resizeFR : resizeFRH);
+                barcode.SetQrModuleSize(scaled);
+                barcode.SetModuleSize(scaled);
+                barcode.SetDataMatrixModuleSize(scaled);
+                barcode.SetAztecModuleSize(scaled);
+                barcode.SetDotSize(scaled);
+                barcode.SetPaletteModuleSize(scaled);
 
                 // For this symbology the axes are swapped relative to the general case: spacing
                 // follows the vertical factor and bar width the horizontal one.
-                if (barcode.evz() == BarcodeSymbology.UspsHorizontalBars)
+                if (barcode.GetSymbology() == BarcodeSymbology.UspsHorizontalBars)
                 {
-                    barcode.ety(barcode.etx() * resizeFRH);
-                    barcode.etw(barcode.etv() * resizeFR);
+                    barcode.SetBarWidth(barcode.GetBarWidth() * resizeFRH);
+                    barcode.SetBarHeight(barcode.GetBarHeight() * resizeFR);
                 }
-                else if (barcode.evz().ToString().IndexOf(StringTable.bad(1869667112)) > -1)
+                else if (barcode.GetSymbology().ToString().IndexOf(StringTable.bad(1869667112)) > -1)
                 {
-                    barcode.ety(barcode.etx() * resizeFR);
+                    barcode.SetBarWidth(barcode.GetBarWidth() * resizeFR);
 
-                    if (barcode.fbx()[StringTable.bad(1869660161)] != null)
+                    if (barcode.GetParameters()[StringTable.bad(1869660161)] != null)
                     {
                         // The row-count entry must be a boxed int. The stacked rows plus three
                         // spacings between each pair of rows must fit the usable height. Example:
                         // 3 rows need 3 bar widths plus 6 spacings.
-                        double DataBarRowsCount = (int)barcode.fbx()[StringTable.bad(1869660161)];
-                        if (barcode.etv() * DataBarRowsCount + barcode.etx() * 3d * (DataBarRowsCount - 1d) > barcode.eux() - barcode.eur() - barcode.eut() - headerHeight - textHeight - barcode.etb().GetTop() - barcode.etb().GetBottom() - barcode.eul() * 2d)
+                        double DataBarRowsCount = (int)barcode.GetParameters()[StringTable.bad(1869660161)];
+                        if (barcode.GetBarHeight() * DataBarRowsCount + barcode.GetBarWidth() * 3d * (DataBarRowsCount - 1d) > barcode.GetVerticalScale() - barcode.GetLeftMargin() - barcode.GetTopMargin() - headerHeight - textHeight - barcode.GetPadding().GetTop() - barcode.GetPadding().GetBottom() - barcode.GetAngle() * 2d)
                         {
                             throw new PrinterException(17000, StringTable.bad(1869667153));
                         }
                     }
                     else
                     {
-                        if (barcode.evz().ToString().IndexOf(StringTable.bad(1869667102)) > -1)
+                        if (barcode.GetSymbology().ToString().IndexOf(StringTable.bad(1869667102)) > -1)
                         {
                             // Two rows share a separator three spacings tall, so each row receives
                             // half of what is left. A row shorter than one spacing throws.
-                            barcode.etw((barcode.eux() - barcode.eur() - barcode.eut() - barcode.etx() * 3d - headerHeight - textHeight - barcode.etb().GetTop() - barcode.etb().GetBottom() - barcode.eul() * 2d) / 2d);
+                            barcode.SetBarHeight((barcode.GetVerticalScale() - barcode.GetLeftMargin() - barcode.GetTopMargin() - barcode.GetBarWidth() * 3d - headerHeight - textHeight - barcode.GetPadding().GetTop() - barcode.GetPadding().GetBottom() - barcode.GetAngle() * 2d) / 2d);
 
-                            if (barcode.etv() < barcode.etx()) throw new PrinterException(17000, StringTable.bad(1869667153));
+                            if (barcode.GetBarHeight() < barcode.GetBarWidth()) throw new PrinterException(17000, StringTable.bad(1869667153));
 
-                            if (barcode.evz().ToString().IndexOf(StringTable.bad(1869667076)) > -1 && barcode.fbx()[StringTable.bad(1869669773)] != null)
+                            if (barcode.GetSymbology().ToString().IndexOf(StringTable.bad(1869667076)) > -1 && barcode.GetParameters()[StringTable.bad(1869669773)] != null)
                             {
-                                double DataBarRowsCount = (int)barcode.fbx()[StringTable.bad(1869669773)];
-                                double DataBarColumnsCount = barcode.etx();
+                                double DataBarRowsCount = (int)barcode.GetParameters()[StringTable.bad(1869669773)];
+                                double DataBarColumnsCount = barcode.GetBarWidth();
 
                                 // With a row-count entry, the bar width is recomputed with the
                                 // composite rows removed: rows × spacing × bar ratio, plus one
                                 // more spacing.
-                                barcode.etw((barcode.eux() - barcode.eur() - barcode.eut() - barcode.etx() * 3d - DataBarColumnsCount - barcode.etx() * barcode.etz() * DataBarRowsCount - headerHeight - textHeight - barcode.etb().GetTop() - barcode.etb().GetBottom() - barcode.eul() * 2d) / 2d);
+                                barcode.SetBarHeight((barcode.GetVerticalScale() - barcode.GetLeftMargin() - barcode.GetTopMargin() - barcode.GetBarWidth() * 3d - DataBarColumnsCount - barcode.GetBarWidth() * barcode.GetBarRatio() * DataBarRowsCount - headerHeight - textHeight - barcode.GetPadding().GetTop() - barcode.GetPadding().GetBottom() - barcode.GetAngle() * 2d) / 2d);
                             }
 
-                            if (barcode.etv() <= 0d) throw new PrinterException(17000, StringTable.bad(1869667153));
+                            if (barcode.GetBarHeight() <= 0d) throw new PrinterException(17000, StringTable.bad(1869667153));
                         }
                         else
                         {
-                            if (barcode.evz().ToString().IndexOf(StringTable.bad(1869667076)) > -1 && barcode.fbx()[StringTable.bad(1869669773)] != null)
+                            if (barcode.GetSymbology().ToString().IndexOf(StringTable.bad(1869667076)) > -1 && barcode.GetParameters()[StringTable.bad(1869669773)] != null)
                             {
-                                double DataBarRowsCount = (int)barcode.fbx()[StringTable.bad(1869669773)];
-                                double DataBarColumnsCount = barcode.etx();
+                                double DataBarRowsCount = (int)barcode.GetParameters()[StringTable.bad(1869669773)];
+                                double DataBarColumnsCount = barcode.GetBarWidth();
 
-                                barcode.etw(barcode.etv() * resizeFRH);
+                                barcode.SetBarHeight(barcode.GetBarHeight() * resizeFRH);
 
                                 // At least fourteen spacings of height must remain after the
                                 // composite rows, or the label is too small.
-                                if (barcode.etx() * 14d > barcode.eux() - barcode.eur() - barcode.eut() - barcode.etx() - DataBarColumnsCount - barcode.etx() * barcode.etz() * DataBarRowsCount - headerHeight - textHeight - barcode.etb().GetTop() - barcode.etb().GetBottom() - barcode.eul() * 2d)
+                                if (barcode.GetBarWidth() * 14d > barcode.GetVerticalScale() - barcode.GetLeftMargin() - barcode.GetTopMargin() - barcode.GetBarWidth() - DataBarColumnsCount - barcode.GetBarWidth() * barcode.GetBarRatio() * DataBarRowsCount - headerHeight - textHeight - barcode.GetPadding().GetTop() - barcode.GetPadding().GetBottom() - barcode.GetAngle() * 2d)
                                     throw new PrinterException(17000, StringTable.bad(1869667153));
                             }
                             else
                             {
-                                barcode.etw(barcode.etv() * resizeFRH);
+                                barcode.SetBarHeight(barcode.GetBarHeight() * resizeFRH);
 
-                                if (barcode.etx() * 14d > barcode.eux() - barcode.eur() - barcode.eut() - headerHeight - textHeight - barcode.etb().GetTop() - barcode.etb().GetBottom() - barcode.eul() * 2d)
+                                if (barcode.GetBarWidth() * 14d > barcode.GetVerticalScale() - barcode.GetLeftMargin() - barcode.GetTopMargin() - headerHeight - textHeight - barcode.GetPadding().GetTop() - barcode.GetPadding().GetBottom() - barcode.GetAngle() * 2d)
                                     throw new PrinterException(17000, StringTable.bad(1869667153));
                             }
 
-                            if (barcode.etv() <= 0d) throw new PrinterException(17000, StringTable.bad(1869667153));
+                            if (barcode.GetBarHeight() <= 0d) throw new PrinterException(17000, StringTable.bad(1869667153));
                         }
                     }
                 }
                 else
                 {
-                    barcode.ety(barcode.etx() * resizeFR);
-                    barcode.etw(barcode.etv() * resizeFRH);
+                    barcode.SetBarWidth(barcode.GetBarWidth() * resizeFR);
+                    barcode.SetBarHeight(barcode.GetBarHeight() * resizeFRH);
                     // Removing the text height here mirrors the trim applied to the measured
                     // height above, so bars and text still fill the box together.
-                    if (barcode.eqm) barcode.etw(barcode.etv() - barcode.evn() * 2d);
+                    if (barcode.eqm) barcode.SetBarHeight(barcode.GetBarHeight() - barcode.GetBearerBarWidth() * 2d);
 
                     // Content height keeps its earlier offset from bar width. Example: content 1.2
                     // and bar 1.0 give delta 0.2; a new bar of 1.5 gives content 1.7.
-                    barcode.evg(barcode.etv() + heightDelta);
+                    barcode.SetTextMargin(barcode.GetBarHeight() + heightDelta);
 
-                    if (barcode.evz().ToString().IndexOf(StringTable.bad(1869667076)) > -1 && barcode.fbx()[StringTable.bad(1869669773)] != null)
+                    if (barcode.GetSymbology().ToString().IndexOf(StringTable.bad(1869667076)) > -1 && barcode.GetParameters()[StringTable.bad(1869669773)] != null)
                     {
                         // The entry must be a boxed int. Separator height is six spacings or one
                         // spacing depending on the name markers, and zero when neither matches.
-                        double rowsCount = (int)barcode.fbx()[StringTable.bad(1869669773)];
+                        double rowsCount = (int)barcode.GetParameters()[StringTable.bad(1869669773)];
                         double separators = 0d;
-                        if (barcode.evz().ToString().IndexOf(StringTable.bad(1869667069)) > -1 || barcode.evz().ToString().IndexOf(StringTable.bad(1869667063)) > -1)
+                        if (barcode.GetSymbology().ToString().IndexOf(StringTable.bad(1869667069)) > -1 || barcode.GetSymbology().ToString().IndexOf(StringTable.bad(1869667063)) > -1)
                         {
-                            separators = barcode.etx() * 6d;
+                            separators = barcode.GetBarWidth() * 6d;
                         }
-                        else if (barcode.evz().ToString().IndexOf(StringTable.bad(1869667049)) > -1)
+                        else if (barcode.GetSymbology().ToString().IndexOf(StringTable.bad(1869667049)) > -1)
                         {
-                            separators = barcode.etx();
+                            separators = barcode.GetBarWidth();
                         }
 
-                        barcode.etw(barcode.eux() - barcode.eur() - barcode.eut() - separators - barcode.etx() * barcode.etz() * rowsCount - headerHeight - textHeight - barcode.etb().GetTop() - barcode.etb().GetBottom() - barcode.eul() * 2d);
-                        barcode.evg(barcode.etv() + heightDelta);
+                        barcode.SetBarHeight(barcode.GetVerticalScale() - barcode.GetLeftMargin() - barcode.GetTopMargin() - separators - barcode.GetBarWidth() * barcode.GetBarRatio() * rowsCount - headerHeight - textHeight - barcode.GetPadding().GetTop() - barcode.GetPadding().GetBottom() - barcode.GetAngle() * 2d);
+                        barcode.SetTextMargin(barcode.GetBarHeight() + heightDelta);
                         // Bars thinner than one printer dot cannot be printed, so they throw even
                         // when positive.
-                        if (ByteConverter2.edp(barcode.esz(), barcode.etv()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869667153));
-                        if (barcode.etv() <= 0d) throw new PrinterException(17000, StringTable.bad(1869667153));
+                        if (ByteConverter2.edp(barcode.GetUnit(), barcode.GetBarHeight()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869667153));
+                        if (barcode.GetBarHeight() <= 0d) throw new PrinterException(17000, StringTable.bad(1869667153));
                     }
-                    else if (barcode.evz() == BarcodeSymbology.Code16k)
+                    else if (barcode.GetSymbology() == BarcodeSymbology.Code16k)
                     {
                         // The row entry must be present and a boxed int; unboxing a missing entry
                         // throws. Rows are separated by rows + 1 lines of text-size height.
                         // Example: 4 rows, usable 2.0, text 0.05 gives (2 - 0.25) / 4 = 0.4375 per
                         // row.
-                        double rows16k = (int)barcode.fbx()[StringTable.bad(1869667043)];
-                        barcode.etw((barcode.eux() - barcode.eur() - barcode.eut() - barcode.evn() * (rows16k + 1d) - headerHeight - textHeight - barcode.etb().GetTop() - barcode.etb().GetBottom() - barcode.eul() * 2d) / rows16k);
-                        if (ByteConverter2.edp(barcode.esz(), barcode.etv()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869667153));
-                        if (barcode.etv() <= 0d) throw new PrinterException(17000, StringTable.bad(1869667153));
+                        double rows16k = (int)barcode.GetParameters()[StringTable.bad(1869667043)];
+                        barcode.SetBarHeight((barcode.GetVerticalScale() - barcode.GetLeftMargin() - barcode.GetTopMargin() - barcode.GetBearerBarWidth() * (rows16k + 1d) - headerHeight - textHeight - barcode.GetPadding().GetTop() - barcode.GetPadding().GetBottom() - barcode.GetAngle() * 2d) / rows16k);
+                        if (ByteConverter2.edp(barcode.GetUnit(), barcode.GetBarHeight()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869667153));
+                        if (barcode.GetBarHeight() <= 0d) throw new PrinterException(17000, StringTable.bad(1869667153));
                     }
                 }
 
-                if (barcode.evz() == BarcodeSymbology.Pdf417 || barcode.evz() == BarcodeSymbology.CompactPdf417 || barcode.evz() == BarcodeSymbology.MacroPdf417 || barcode.evz() == BarcodeSymbology.MicroPdf417)
+                if (barcode.GetSymbology() == BarcodeSymbology.Pdf417 || barcode.GetSymbology() == BarcodeSymbology.CompactPdf417 || barcode.GetSymbology() == BarcodeSymbology.MacroPdf417 || barcode.GetSymbology() == BarcodeSymbology.MicroPdf417)
                 {
-                    double rowsCount = (int)barcode.fbx()[StringTable.bad(1869669773)];
+                    double rowsCount = (int)barcode.GetParameters()[StringTable.bad(1869669773)];
                     // The bar ratio is set so that the rows fill the usable height. Example:
                     // usable 1.0, 10 rows, spacing 0.02 gives 1.0 / 10 / 0.02 = 5. Below 2, the
                     // label is too short and this throws.
-                    barcode.eua((barcode.eux() - barcode.eur() - barcode.eut() - headerHeight - textHeight - barcode.etb().GetTop() - barcode.etb().GetBottom() - barcode.eul() * 2d) / rowsCount / barcode.etx());
-                    if (barcode.etz() < 2d) throw new PrinterException(17000, StringTable.bad(1869667021));
+                    barcode.SetBarRatio((barcode.GetVerticalScale() - barcode.GetLeftMargin() - barcode.GetTopMargin() - headerHeight - textHeight - barcode.GetPadding().GetTop() - barcode.GetPadding().GetBottom() - barcode.GetAngle() * 2d) / rowsCount / barcode.GetBarWidth());
+                    if (barcode.GetBarRatio() < 2d) throw new PrinterException(17000, StringTable.bad(1869667021));
                 }
-                else if (barcode.evz() == BarcodeSymbology.MaxiCode)
+                else if (barcode.GetSymbology() == BarcodeSymbology.MaxiCode)
                 {
                     // MaxiCode is not rescaled; the box must be at least its measured size in both
                     // directions.
-                    if (ByteConverter2.edp(barcode.esz(), barcode.euv()) < matrix.GetReal() || ByteConverter2.edp(barcode.esz(), barcode.eux()) < matrix.GetImaginary())
+                    if (ByteConverter2.edp(barcode.GetUnit(), barcode.GetHorizontalScale()) < matrix.GetReal() || ByteConverter2.edp(barcode.GetUnit(), barcode.GetVerticalScale()) < matrix.GetImaginary())
                     {
                         throw new PrinterException(17000, StringTable.bad(1869666986));
                     }
                 }
-                else if (barcode.evz() == BarcodeSymbology.Postnet || barcode.evz() == BarcodeSymbology.Planet)
+                else if (barcode.GetSymbology() == BarcodeSymbology.Postnet || barcode.GetSymbology() == BarcodeSymbology.Planet)
                 {
-                    if (ByteConverter2.edp(barcode.esz(), barcode.evb()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869666986));
+                    if (ByteConverter2.edp(barcode.GetUnit(), barcode.GetPostalShortBarHeight()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869666986));
                 }
-                else if (barcode.evz() == BarcodeSymbology.AustraliaPost || barcode.evz() == BarcodeSymbology.JapanPost || barcode.evz() == BarcodeSymbology.RoyalMail || barcode.evz() == BarcodeSymbology.RoyalTpgPostKix || barcode.evz() == BarcodeSymbology.SingaporePost || barcode.evz() == BarcodeSymbology.UspsIntelligentMail || barcode.evz() == BarcodeSymbology.UspsOneCode4CB)
+                else if (barcode.GetSymbology() == BarcodeSymbology.AustraliaPost || barcode.GetSymbology() == BarcodeSymbology.JapanPost || barcode.GetSymbology() == BarcodeSymbology.RoyalMail || barcode.GetSymbology() == BarcodeSymbology.RoyalTpgPostKix || barcode.GetSymbology() == BarcodeSymbology.SingaporePost || barcode.GetSymbology() == BarcodeSymbology.UspsIntelligentMail || barcode.GetSymbology() == BarcodeSymbology.UspsOneCode4CB)
                 {
-                    if (ByteConverter2.edp(barcode.esz(), barcode.exl()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869666986));
+                    if (ByteConverter2.edp(barcode.GetUnit(), barcode.GetImbTrackerWidth()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869666986));
                 }
 
                 // Whatever the symbology, the final spacing must be at least one printer dot.
-                if (ByteConverter2.edp(barcode.esz(), barcode.etx()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869666986));
+                if (ByteConverter2.edp(barcode.GetUnit(), barcode.GetBarWidth()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869666986));
             }
             // Render runs on every path inside esx, and esy(false) is reached only when Render
             // does not throw.
             barcode.Render();
-            barcode.esy(false);
+            barcode.SetIsDirty(false);
         }
     }
 
@@ -1100,7 +1100,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
         ImageHeight = 0;
 
         // The gap is counted on both sides. It is subtracted only when a label size is given.
-        float BorderWidth = (float)ByteConverter2.edp(barcode.esz(), barcode.eud()) * 2f;
+        float BorderWidth = (float)ByteConverter2.edp(barcode.GetUnit(), barcode.GetQuietZoneWidth()) * 2f;
 
         SkiaSharp.SKSize tplSize = SkiaSharp.SKSize.Empty;
         if (lblSize != SkiaSharp.SKSize.Empty) tplSize = new SkiaSharp.SKSize(lblSize.Width - BorderWidth, lblSize.Height);
