@@ -2434,6 +2434,17 @@ internal sealed class BarcodeRenderer
         }
     }
 
+    /// <summary>
+    /// Read by SymbolRenderer for DotCode: 0 draws round dots, any other value squares. Nothing
+    /// sets it, so the dots stay round.
+    /// </summary>
+    int dotCodeModuleShape;
+
+    public int GetDotCodeModuleShape()
+    {
+        return dotCodeModuleShape;
+    }
+
     bool appendSecondCheck;
 
     public bool GetAppendSecondCheck()

@@ -73,8 +73,8 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
 
     public bool IsBarcodeValid() { return barcode.GetAddChecksum(); }
     public void SetHumanReadable(bool value) { barcode.SetAddChecksum(value); }
-    public bool IsHumanReadable() { return barcode.GetAutoSize(); }
-    public void SetInverted(bool value) { barcode.SetAutoSize(value); }
+    public bool IsHumanReadable() { return barcode.GetAntiAliasing(); }
+    public void SetInverted(bool value) { barcode.SetAntiAliasing(value); }
 
     public bool IsAutoSize() { return autoSize; }
     public void SetAutoSize(bool value)
@@ -445,8 +445,8 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
     public void SetHeight(double value) { barcode.SetLeftMargin(value); }
     public UpcENumberSystem GetCompression() { return barcode.GetUpcENumberSystem(); }
     public void SetCompression(UpcENumberSystem value) { barcode.SetUpcENumberSystem(value); }
-    public bool IsInverse() { return barcode.GetAntiAliasing(); }
-    public void SetInverse(bool value) { barcode.SetAntiAliasing(value); }
+    public bool IsInverse() { return barcode.GetAutoSize(); }
+    public void SetInverse(bool value) { barcode.SetAutoSize(value); }
     public SymbolStyle GetTextMode() { return barcode.GetSymbolStyle(); }
     public void SetTextMode(SymbolStyle value) { barcode.SetSymbolStyle(value); }
 
@@ -805,9 +805,9 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
     {
         // The render DPI and the static prefix and suffix are pushed into barcode on every pass.
         // This means a change to the shared values reaches every instance at its next layout.
-        barcode.ess = currentDpi;
-        barcode.eqn = sharedPrefix;
-        barcode.eqo = sharedSuffix;
+        barcode.maxiCodeScale = currentDpi;
+        barcode.noteText = sharedPrefix;
+        barcode.extraNoteText = sharedSuffix;
 
         if (barcode.GetIsDirty())
         {
@@ -854,12 +854,12 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
 
                 // The real part of this size is compared with widths and the imaginary part with
                 // heights below. Both are compared against edp results.
-                Complex matrix = barcode.GetBounds().dyz();
+                Complex matrix = barcode.GetBounds().GetCombinedBounds();
 
                 double extra = 0.0;
                 // When eqm is set, text height (twice the text size) is removed from the measured
                 // height. With centred text, the same amount is also reserved horizontally.
-                if (barcode.eqm)
+                if (barcode.hasBearerBars)
                 {
                     matrix.SetImaginary(matrix.GetImaginary() - ByteConverter2.edp(barcode.GetUnit(), barcode.GetBearerBarWidth() * 2d));
                     if (GetTextAlignment() == LineStyle.Center) extra = barcode.GetBearerBarWidth() * 2d;
@@ -1013,7 +1013,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                     barcode.SetBarHeight(barcode.GetBarHeight() * resizeFRH);
                     // Removing the text height here mirrors the trim applied to the measured
                     // height above, so bars and text still fill the box together.
-                    if (barcode.eqm) barcode.SetBarHeight(barcode.GetBarHeight() - barcode.GetBearerBarWidth() * 2d);
+                    if (barcode.hasBearerBars) barcode.SetBarHeight(barcode.GetBarHeight() - barcode.GetBearerBarWidth() * 2d);
 
                     // Content height keeps its earlier offset from bar width. Example: content 1.2
                     // and bar 1.0 give delta 0.2; a new bar of 1.5 gives content 1.7.

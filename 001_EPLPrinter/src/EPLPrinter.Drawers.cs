@@ -363,7 +363,7 @@ internal sealed class RenderContext2
                         drawer.SetCompressed(false);
                         BinaryTextElement tempStr = new BinaryTextElement();
                         tempStr.SetFont('4');
-                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.DisplayText) ? drawer.GetTitleText() : drawer.barcode.DisplayText));
+                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.renderedText) ? drawer.GetTitleText() : drawer.barcode.renderedText));
                         labelBitmap = RenderText(tempStr);
                         drawToImage = 3;
                     }
@@ -387,7 +387,7 @@ internal sealed class RenderContext2
                         drawer.SetCompressed(false);
                         BinaryTextElement tempStr = new BinaryTextElement();
                         tempStr.SetFont('4');
-                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.DisplayText) ? drawer.GetTitleText() : drawer.barcode.DisplayText));
+                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.renderedText) ? drawer.GetTitleText() : drawer.barcode.renderedText));
                         labelBitmap = RenderText(tempStr);
                         drawToImage = 3;
                     }
@@ -407,7 +407,7 @@ internal sealed class RenderContext2
                         drawer.SetCompressed(false);
                         BinaryTextElement tempStr = new BinaryTextElement();
                         tempStr.SetFont('4');
-                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.DisplayText) ? drawer.GetTitleText() : drawer.barcode.DisplayText));
+                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.renderedText) ? drawer.GetTitleText() : drawer.barcode.renderedText));
                         labelBitmap = RenderText(tempStr);
                         drawToImage = 3;
                     }
@@ -455,7 +455,7 @@ internal sealed class RenderContext2
                         drawer.SetCompressed(false);
                         BinaryTextElement tempStr = new BinaryTextElement();
                         tempStr.SetFont('4');
-                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.DisplayText) ? drawer.GetTitleText() : drawer.barcode.DisplayText));
+                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.renderedText) ? drawer.GetTitleText() : drawer.barcode.renderedText));
                         labelBitmap = RenderText(tempStr);
                         drawToImage = 3;
                     }
@@ -488,7 +488,7 @@ internal sealed class RenderContext2
                     // The plain type string selects code set 0. The other variants use the
                     // character code of their second character minus 64, so 'A' gives 1 and 'B'
                     // gives 2.
-                    drawer.SetCodeSet((ImageMode)(barcodeType == StringTable.Get(1869669730) ? 0 : (byte)barcodeType[1] - 64));
+                    drawer.SetCodeSet((Code128CharSet)(barcodeType == StringTable.Get(1869669730) ? 0 : (byte)barcodeType[1] - 64));
                     if (barcodeType != StringTable.Get(1869648303) && System.Text.RegularExpressions.Regex.IsMatch(barcodeData, StringTable.Get(1869648288)))
                     {
                         var rebuild = new System.Text.StringBuilder();
@@ -543,7 +543,7 @@ internal sealed class RenderContext2
                         drawer.SetCompressed(false);
                         BinaryTextElement tempStr = new BinaryTextElement();
                         tempStr.SetFont('4');
-                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.DisplayText) ? drawer.GetTitleText() : drawer.barcode.DisplayText));
+                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.renderedText) ? drawer.GetTitleText() : drawer.barcode.renderedText));
                         labelBitmap = RenderText(tempStr);
                         drawToImage = 3;
                     }
@@ -559,7 +559,7 @@ internal sealed class RenderContext2
                         drawer.SetCompressed(false);
                         BinaryTextElement tempStr = new BinaryTextElement();
                         tempStr.SetFont('3');
-                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.DisplayText) ? drawer.GetTitleText() : drawer.barcode.DisplayText));
+                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.renderedText) ? drawer.GetTitleText() : drawer.barcode.renderedText));
                         labelBitmap = RenderText(tempStr);
                         drawToImage = 3;
                     }
@@ -695,7 +695,7 @@ internal sealed class RenderContext2
                         drawer.SetCompressed(false);
                         BinaryTextElement tempStr = new BinaryTextElement();
                         tempStr.SetFont('4');
-                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.DisplayText) ? drawer.GetTitleText() : drawer.barcode.DisplayText));
+                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.renderedText) ? drawer.GetTitleText() : drawer.barcode.renderedText));
                         labelBitmap = RenderText(tempStr);
                         drawToImage = 3;
                     }
@@ -800,7 +800,7 @@ internal sealed class RenderContext2
                         drawer.SetCompressed(false);
                         BinaryTextElement tempStr = new BinaryTextElement();
                         tempStr.SetFont('4');
-                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.DisplayText) ? drawer.GetTitleText() : drawer.barcode.DisplayText));
+                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.renderedText) ? drawer.GetTitleText() : drawer.barcode.renderedText));
                         labelBitmap = RenderText(tempStr);
                         drawToImage = 3;
                     }
@@ -844,7 +844,7 @@ internal sealed class RenderContext2
                         drawer.SetCompressed(false);
                         BinaryTextElement tempStr = new BinaryTextElement();
                         tempStr.SetFont('4');
-                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.DisplayText) ? drawer.GetTitleText() : drawer.barcode.DisplayText));
+                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.renderedText) ? drawer.GetTitleText() : drawer.barcode.renderedText));
                         labelBitmap = RenderText(tempStr);
                         drawToImage = 3;
                     }
@@ -858,7 +858,7 @@ internal sealed class RenderContext2
                     drawer.SetRotation((Orientation)element.GetRotation());
                 }
 
-                barcodeBitmap = drawer.Render(lblResolution / 96);
+                barcodeBitmap = drawer.GetImage(lblResolution / 96);
 
                 if (barcodeBitmap == null)
                 {
@@ -1080,7 +1080,7 @@ internal sealed class RenderContext2
 
                     drawer.SetMinimumHeight(w / Resolution);
                     drawer.SetGap(0);
-                    drawer.SetPadding(new Margins(drawer.GetMinimumHeight()));
+                    drawer.SetPadding(new Margins(drawer.GetMinimumHeight(), drawer.GetMinimumHeight(), drawer.GetMinimumHeight(), drawer.GetMinimumHeight()));
                     drawer.SetTitleText(chunk);
                     #endregion
                 }
@@ -1296,7 +1296,7 @@ internal sealed class RenderContext2
                                 drawer.SetVersion(i);
 
                                 drawer.ComputeLayout();
-                                Complex extends = drawer.barcode.GetSymbol().GetSize();
+                                Complex extends = drawer.barcode.GetBounds().GetCombinedBounds();
 
                                 if (extends.GetReal() * Resolution <= maxWidth && extends.GetImaginary() * Resolution <= maxHeight)
                                     sizes.Add(i, extends);
@@ -1339,7 +1339,7 @@ internal sealed class RenderContext2
                 // resolution, so 600 dpi becomes 576. Other symbols use the resolution unchanged.
                 // Render takes a scale relative to 96 dpi: 203 / 96 ≈ 2.11.
                 float labelResolution = (((drawer.GetBarcodeType() == BarcodeSymbology.MaxiCode) && (Resolution > 305)) ? (96 * (float)Math.Truncate(Resolution / (float)96)) : Resolution);
-                barcodeBitmap = drawer.Render(labelResolution / 96);
+                barcodeBitmap = drawer.GetImage(labelResolution / 96);
 
                 if (barcodeBitmap == null)
                 {

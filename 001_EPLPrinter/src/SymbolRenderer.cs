@@ -45,7 +45,7 @@ internal sealed class SymbolRenderer
                 using (TextLayout jt = new TextLayout())
                 {
                     jt.Fonts = Options;
-                    jt.GetRuns().Add(new TextRun(theText));
+                    jt.GetRuns().Add(new TextRun(theText, false, false, false, false));
                     // The 0.225 line gap matches the 1.225 line height used by DrawTextMono and
                     // the gap set in DrawText, so measured and drawn heights agree.
                     jt.SetLineGap(paint.TextSize * 0.225f);
@@ -91,9 +91,9 @@ internal sealed class SymbolRenderer
     {
         Complex rsz = default(Complex);
 
-        if (cmd != null && cmd.GetSymbol().GetModules().Count > 0)
+        if (cmd != null && cmd.GetBounds().GetItems().Count > 0)
         {
-            Complex cmdSize = cmd.GetSymbol().GetSize();
+            Complex cmdSize = cmd.GetBounds().GetCombinedBounds();
 
             //calculate scale
             float scale = 1;
@@ -112,14 +112,14 @@ internal sealed class SymbolRenderer
             // secondaryBarWidth is counted twice, once for the left quiet zone and once for the
             // right. Margins are converted from the document unit to inches before everything is
             // multiplied by the dot density.
-            rsz.SetReal(rsz.GetReal() + (cmdSize.GetReal() + (cmd.secondaryBarWidth * 2d) + ByteConverter2.ToInches(cmd.GetUnit(), cmd.GetMargins().GetLeft() + cmd.GetMargins().GetRight())) * defaultDPIndex);
-            rsz.SetImaginary(rsz.GetImaginary() + (cmdSize.GetImaginary() + ByteConverter2.ToInches(cmd.GetUnit(), cmd.GetMargins().GetTop() + cmd.GetMargins().GetBottom())) * defaultDPIndex);
+            rsz.SetReal(rsz.GetReal() + (cmdSize.GetReal() + (cmd.secondaryBarWidth * 2d) + ByteConverter2.ToInches(cmd.GetUnit(), cmd.GetPadding().GetLeft() + cmd.GetPadding().GetRight())) * defaultDPIndex);
+            rsz.SetImaginary(rsz.GetImaginary() + (cmdSize.GetImaginary() + ByteConverter2.ToInches(cmd.GetUnit(), cmd.GetPadding().GetTop() + cmd.GetPadding().GetBottom())) * defaultDPIndex);
 
             SkiaSharp.SKSize textMaxWidth = SkiaSharp.SKSize.Empty;
             // Text may wrap within the symbol width. When text is allowed over the quiet zones,
             // one extra quiet-zone width is added, which matches the limit DrawSymbol uses.
             textMaxWidth.Width = (float)cmdSize.GetReal() * defaultDPIndex;
-            if (cmd.GetTextOverQuietZones())
+            if (cmd.GetFlipHorizontal())
             {
                 textMaxWidth.Width += ((float)cmd.secondaryBarWidth * defaultDPIndex);
             }
@@ -127,11 +127,11 @@ internal sealed class SymbolRenderer
             SkiaSharp.SKSize topTextSize = SkiaSharp.SKSize.Empty;
             SkiaSharp.SKSize bottomTextSize = SkiaSharp.SKSize.Empty;
 
-            if (cmd.GetTopText() != null && cmd.GetTopText().Length > 0)
+            if (cmd.GetText() != null && cmd.GetText().Length > 0)
             {
                 // The size is measured in inches and then scaled to dots so it can be added to
                 // rsz.
-                topTextSize = MeasureTextInches(cmd.GetTopText(), cmd.GetTopTextTypeface(), cmd.GetTopTextFontSize(), cmd.GetAntialias(), textMaxWidth.Width);
+                topTextSize = MeasureTextInches(cmd.GetText(), cmd.GetCaptionFont(), cmd.GetCaptionFontSize(), cmd.GetAntiAliasing(), textMaxWidth.Width);
                 
                 topTextSize.Height *= defaultDPIndex;
                 topTextSize.Width *= defaultDPIndex;
@@ -140,10 +140,10 @@ internal sealed class SymbolRenderer
 
             // Explicit human-readable text takes priority. If it is null or only whitespace, the
             // encoded text (renderedText) is shown instead.
-            string ht = (cmd.GetHumanReadableText() != null && cmd.GetHumanReadableText().Trim() != string.Empty ? cmd.GetHumanReadableText() : cmd.renderedText);
-            if (cmd.GetShowText() && ht != null && ht.Length > 0)
+            string ht = (cmd.GetCaption() != null && cmd.GetCaption().Trim() != string.Empty ? cmd.GetCaption() : cmd.renderedText);
+            if (cmd.GetDisplayCode() && ht != null && ht.Length > 0)
             {
-                bottomTextSize = MeasureTextInches(ht, cmd.GetTextTypeface(), cmd.GetTextFontSize(), cmd.GetAntialias(), textMaxWidth.Width);
+                bottomTextSize = MeasureTextInches(ht, cmd.GetFont(), cmd.GetFontSize(), cmd.GetAntiAliasing(), textMaxWidth.Width);
 
                 bottomTextSize.Height *= defaultDPIndex;
                 bottomTextSize.Width *= defaultDPIndex;
@@ -157,7 +157,7 @@ internal sealed class SymbolRenderer
             // extraTextMarginY logic in DrawSymbol.
             if (topTextSize != SkiaSharp.SKSize.Empty && bottomTextSize == SkiaSharp.SKSize.Empty)
             {
-                if (cmd.GetTopTextPosition().ToString().StartsWith(StringTable.Get(1869676298)))
+                if (cmd.GetCodePosition().ToString().StartsWith(StringTable.Get(1869676298)))
                 {
                     barcodeHeight += topTextSize.Height;
                 }
@@ -188,15 +188,15 @@ internal sealed class SymbolRenderer
 
 
             // The text spacing is added once if either text sits below the symbol.
-            if ((topTextSize != SkiaSharp.SKSize.Empty && cmd.GetTopTextPosition().ToString().StartsWith(StringTable.Get(1869676286))) || (bottomTextSize != SkiaSharp.SKSize.Empty && cmd.GetTextPosition().ToString().StartsWith(StringTable.Get(1869676286))))
+            if ((topTextSize != SkiaSharp.SKSize.Empty && cmd.GetCodePosition().ToString().StartsWith(StringTable.Get(1869676286))) || (bottomTextSize != SkiaSharp.SKSize.Empty && cmd.GetTextPosition().ToString().StartsWith(StringTable.Get(1869676286))))
             {
                 //extra space for TopAndBottomMargin
-                rsz.SetImaginary(rsz.GetImaginary() + (float)ByteConverter2.ToInches(cmd.GetUnit(), cmd.GetTextSpacing()) * defaultDPIndex);
+                rsz.SetImaginary(rsz.GetImaginary() + (float)ByteConverter2.ToInches(cmd.GetUnit(), cmd.GetTopMargin()) * defaultDPIndex);
             }
 
             //let's get the more height between top text and bottom text (if any)
             barcodeHeight = 0;
-            if (topTextSize != SkiaSharp.SKSize.Empty && cmd.GetTopTextPosition().ToString().StartsWith(StringTable.Get(1869676286)))
+            if (topTextSize != SkiaSharp.SKSize.Empty && cmd.GetCodePosition().ToString().StartsWith(StringTable.Get(1869676286)))
             {
                 barcodeHeight = topTextSize.Height;
             }
@@ -205,13 +205,13 @@ internal sealed class SymbolRenderer
                 // For guard-bar symbols that show the extended digit layout, the text below adds
                 // only as much as the text line extends past the guard bars. It does not add its
                 // full height.
-                if (cmd.GetGuardBar() && cmd.hasExtendedText && cmd.GetHumanReadableText().Trim() == string.Empty)//extended barcode
+                if (cmd.GetAutoTextPosition() && cmd.hasAltText && cmd.GetCaption().Trim() == string.Empty)//extended barcode
                 {
                     // This is the bar height plus one digit's text height. It is compared with the
                     // guard bar height, because the digits sit under the shorter bars and partly
                     // overlap the guard extension.
-                    double extCodeHeight = (ByteConverter2.ToInches(cmd.GetUnit(), cmd.GetBarHeight()) * scale + MeasureTextInches(StringTable.Get(1869670410), cmd.GetTextTypeface(), cmd.GetTextFontSize(), cmd.GetAntialias(), 0f).Height) * defaultDPIndex;
-                    double mainCodeHeight = ByteConverter2.ToInches(cmd.GetUnit(), cmd.GetGuardBarHeight()) * scale * defaultDPIndex;
+                    double extCodeHeight = (ByteConverter2.ToInches(cmd.GetUnit(), cmd.GetBarHeight()) * scale + MeasureTextInches(StringTable.Get(1869670410), cmd.GetFont(), cmd.GetFontSize(), cmd.GetAntiAliasing(), 0f).Height) * defaultDPIndex;
+                    double mainCodeHeight = ByteConverter2.ToInches(cmd.GetUnit(), cmd.GetTextMargin()) * scale * defaultDPIndex;
                     // If the guard bars already reach below the text, the bottom text adds
                     // nothing.
                     if (extCodeHeight > mainCodeHeight)//only get height difference if extCodeHeight is greater than mainCodeHeight
@@ -251,10 +251,10 @@ internal sealed class SymbolRenderer
     public void DrawSymbol(BarcodeRenderer cmd, SkiaSharp.SKCanvas g, SkiaSharp.SKPoint p, SkiaSharp.SKSize customSize, float defaultDPIndex)
     {
         m_doc = cmd;
-        if (m_doc != null && m_doc.GetSymbol().GetModules().Count > 0 && g != null)
+        if (m_doc != null && m_doc.GetBounds().GetItems().Count > 0 && g != null)
         {
             //cmd size
-            Complex cmdSize = m_doc.GetSymbol().GetSize();
+            Complex cmdSize = m_doc.GetBounds().GetCombinedBounds();
 
             //calculate scale
             float ImgScaleX = 1;
@@ -274,7 +274,7 @@ internal sealed class SymbolRenderer
             textMaxWidth.Width = (float)cmdSize.GetReal();
 
             //let's adjust width -> barcodes doesn't include left/right quiet zones, so we need to add them to the max width available
-            if (m_doc.GetTextOverQuietZones())
+            if (m_doc.GetFlipHorizontal())
             {
                 textMaxWidth.Width += (float)m_doc.secondaryBarWidth;
             }
@@ -285,15 +285,15 @@ internal sealed class SymbolRenderer
             SkiaSharp.SKSize bottomTextSize = SkiaSharp.SKSize.Empty;
             using (SkiaSharp.SKPaint paint = new SkiaSharp.SKPaint())
             {
-                if (m_doc.GetTopText() != null && m_doc.GetTopText().Length > 0)
+                if (m_doc.GetText() != null && m_doc.GetText().Length > 0)
                 {
-                    topTextSize = MeasureTextInches(m_doc.GetTopText(), m_doc.GetTopTextTypeface(), m_doc.GetTopTextFontSize(), m_doc.GetAntialias(), textMaxWidth.Width);
+                    topTextSize = MeasureTextInches(m_doc.GetText(), m_doc.GetCaptionFont(), m_doc.GetCaptionFontSize(), m_doc.GetAntiAliasing(), textMaxWidth.Width);
                 }
 
-                string ht = (m_doc.GetHumanReadableText() != null && m_doc.GetHumanReadableText().Trim() != string.Empty ? m_doc.GetHumanReadableText() : m_doc.renderedText);
-                if (m_doc.GetShowText() && ht != null && ht.Length > 0)
+                string ht = (m_doc.GetCaption() != null && m_doc.GetCaption().Trim() != string.Empty ? m_doc.GetCaption() : m_doc.renderedText);
+                if (m_doc.GetDisplayCode() && ht != null && ht.Length > 0)
                 {
-                    bottomTextSize = MeasureTextInches(ht, m_doc.GetTextTypeface(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), textMaxWidth.Width);
+                    bottomTextSize = MeasureTextInches(ht, m_doc.GetFont(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), textMaxWidth.Width);
                 }
 
 
@@ -301,8 +301,8 @@ internal sealed class SymbolRenderer
                 SkiaSharp.SKPoint centerOffSet = p;
                 // Margins are turned into inches and added before the single pixel translate, so
                 // everything after this point is drawn relative to the top-left margin corner.
-                centerOffSet.X += (float)ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetMargins().GetLeft());
-                centerOffSet.Y += (float)ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetMargins().GetTop());
+                centerOffSet.X += (float)ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetPadding().GetLeft());
+                centerOffSet.Y += (float)ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetPadding().GetTop());
 
                 g.Translate(
                     (float)ByteConverter2.ToPixels(centerOffSet.X, defaultDPIndex), 
@@ -315,7 +315,7 @@ internal sealed class SymbolRenderer
                 // Without text over the quiet zones, top text starts after the left quiet zone.
                 // With it, the text starts at zero, and the quiet-zone width is passed as extra
                 // width instead.
-                if (!(m_doc.GetTextOverQuietZones()))
+                if (!(m_doc.GetFlipHorizontal()))
                 {
                     moveToPoint.X += (float)m_doc.secondaryBarWidth;
                 }
@@ -326,9 +326,9 @@ internal sealed class SymbolRenderer
 
                 if (topTextSize != SkiaSharp.SKSize.Empty)
                 {
-                    if ((m_doc.GetTopTextPosition().ToString().StartsWith(StringTable.Get(1869676298))))
+                    if ((m_doc.GetCodePosition().ToString().StartsWith(StringTable.Get(1869676298))))
                     {
-                        DrawText(m_doc.GetTopText(), g, paint, m_doc.GetTopTextTypeface(), m_doc.GetTopTextColor(), m_doc.GetTopTextFontSize(), m_doc.GetAntialias(), m_doc.GetTopTextPosition(), defaultDPIndex, textMaxWidth, moveToPoint, moveToX, false, m_doc.GetTopTextUnderline(), m_doc.GetTopTextStrikeout());
+                        DrawText(m_doc.GetText(), g, paint, m_doc.GetCaptionFont(), m_doc.GetBorderColor(), m_doc.GetCaptionFontSize(), m_doc.GetAntiAliasing(), m_doc.GetCodePosition(), defaultDPIndex, textMaxWidth, moveToPoint, moveToX, false, m_doc.GetCustomFlag3(), m_doc.GetCustomFlag4());
                     } 
                 }
 
@@ -342,13 +342,13 @@ internal sealed class SymbolRenderer
                         {
                             Draw_ISBT128_DonationIdentificationNumberText(g, paint, moveToPoint, textMaxWidth, moveToX, new SkiaSharp.SKSize((float)cmdSize.GetReal(), (float)cmdSize.GetImaginary()), defaultDPIndex);
                         }
-                        else if (m_doc.hasExtendedText)
+                        else if (m_doc.hasAltText)
                         {
                             DrawExtHumanReadableTextAbove(g, paint, new SkiaSharp.SKSize((float)cmdSize.GetReal(), (float)cmdSize.GetImaginary()), ImgScaleX, ImgScaleY, defaultDPIndex);
                         }
                         else
                         {
-                            DrawText(ht, g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), m_doc.GetTextPosition(), defaultDPIndex, textMaxWidth, moveToPoint, moveToX, true, m_doc.GetTextUnderline(), m_doc.GetTextStrikeout());
+                            DrawText(ht, g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), m_doc.GetTextPosition(), defaultDPIndex, textMaxWidth, moveToPoint, moveToX, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
                         }
 
                     }
@@ -359,7 +359,7 @@ internal sealed class SymbolRenderer
                 float extraTextMarginY = 0;
                 if (topTextSize != SkiaSharp.SKSize.Empty && bottomTextSize == SkiaSharp.SKSize.Empty)
                 {
-                    if ((m_doc.GetTopTextPosition().ToString().StartsWith(StringTable.Get(1869676298))))
+                    if ((m_doc.GetCodePosition().ToString().StartsWith(StringTable.Get(1869676298))))
                     {
                         extraTextMarginY += topTextSize.Height;
                     }
@@ -405,7 +405,7 @@ internal sealed class SymbolRenderer
                 }
 
                 //draw watermark
-                if (!string.IsNullOrEmpty(cmd.GetWatermarkImage()) && cmd.GetWatermarkPosition() == LogoPosition.BelowBarcode)
+                if (!string.IsNullOrEmpty(cmd.GetLogoData()) && cmd.GetLogoPosition() == LogoPosition.BelowBarcode)
                 {
                     SkiaProcessWatermarkImage(g, cmd, new SkiaSharp.SKSize((float)cmdSize.GetReal(), (float)cmdSize.GetImaginary()), defaultDPIndex);
                 }
@@ -421,12 +421,12 @@ internal sealed class SymbolRenderer
                 // With a bar image set, modules are filled with that bitmap tiled as a shader
                 // instead of the bar colour. The bitmap and shader are disposed after the bearer
                 // marks, which also use this paint.
-                if (!string.IsNullOrEmpty(m_doc.GetBarImage()))
+                if (!string.IsNullOrEmpty(m_doc.GetLogoFileName()))
                 {
                     try
                     {
                         //set original image as shader
-                        bmp = SkiaSharp.SKBitmap.Decode(Convert.FromBase64String(m_doc.GetBarImage()));
+                        bmp = SkiaSharp.SKBitmap.Decode(Convert.FromBase64String(m_doc.GetLogoFileName()));
                         bmpShader = SkiaSharp.SKShader.CreateBitmap(bmp, SkiaSharp.SKShaderTileMode.Repeat, SkiaSharp.SKShaderTileMode.Repeat);
                         paint.Shader = bmpShader;
                     }
@@ -436,9 +436,9 @@ internal sealed class SymbolRenderer
                     }
                 }
 
-                for (int i=0; i<m_doc.GetSymbol().GetModules().Count;i++)
+                for (int i=0; i<m_doc.GetBounds().GetItems().Count;i++)
                 {
-                    ModuleRect cvm = m_doc.GetSymbol().GetModules()[i];
+                    ModuleRect cvm = m_doc.GetBounds().GetItems()[i];
                     SkiaSharp.SKRect reg = new SkiaSharp.SKRect();
                     // Module geometry is in inches, and multiplying by the dot density gives
                     // pixels.
@@ -498,7 +498,7 @@ internal sealed class SymbolRenderer
                     // ≈ 0.00866 in.
                     float HEX_WIDTH = (float)0.03464567, HEX_HEIGHT = (float)0.040157482; //in Inches
                     float HEX_DISS = (HEX_WIDTH / 2) * (float)Math.Sin(Math.PI / 6);
-                    if (m_doc.GetMaxiCodeDotAligned())
+                    if (m_doc.GetFlipVertical())
                     {
                         // Dot-aligned output uses sizes fitted to whole dots at roughly 200 and
                         // 300 dpi. Other densities keep the nominal sizes.
@@ -564,9 +564,9 @@ internal sealed class SymbolRenderer
 
 
                 //draw border
-                if (m_doc.drawBorder)
+                if (m_doc.hasBearerBars)
                 {
-                    double BORDER_WIDTH_IN = ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetBorderWidth());
+                    double BORDER_WIDTH_IN = ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetBearerBarWidth());
 
                     paint.IsAntialias = false;
                     paint.IsStroke = true;
@@ -582,11 +582,11 @@ internal sealed class SymbolRenderer
                         (float)ByteConverter2.ToPixels((float)(cmdSize.GetReal() + m_doc.secondaryBarWidth), defaultDPIndex) - halfBorder,
                         (float)ByteConverter2.ToPixels((float)(cmdSize.GetImaginary() - BORDER_WIDTH_IN), defaultDPIndex) + halfBorder);
 
-                    if (m_doc.GetBorderStyle() == LineStyle.Rectangular)
+                    if (m_doc.GetBearerBarStyle() == LineStyle.Rectangular)
                     {
                         g.DrawRect(borderRect, paint);
                     }
-                    else if (m_doc.GetBorderStyle() == LineStyle.TopAndBottom)
+                    else if (m_doc.GetBearerBarStyle() == LineStyle.TopAndBottom)
                     {
                         // The ends are extended by half a stroke so top and bottom lines reach the
                         // outer corners.
@@ -600,10 +600,10 @@ internal sealed class SymbolRenderer
                 {
                     // A nonzero left or right mark value turns on that side's H-shaped bearer
                     // mark.
-                    if (m_doc.GetItf14LeftHMark() != 0 || m_doc.GetItf14RightHMark() != 0)
+                    if (m_doc.GetItf14LeftIndicator() != 0 || m_doc.GetItf14RightIndicator() != 0)
                     {
                         float leftOffset = (float)0.11811024; //in Inches
-                        if (m_doc.GetFitToDots())
+                        if (m_doc.GetPreserveAspect())
                         {
                             // With fit-to-dots, each mark dimension is snapped to whole printer
                             // dots before use.
@@ -611,29 +611,29 @@ internal sealed class SymbolRenderer
                         }
 
                         float vBarWidth = (float)0.031496063;
-                        if (m_doc.GetFitToDots())
+                        if (m_doc.GetPreserveAspect())
                         {
                             vBarWidth = (float)ByteConverter2.SnapToDots(vBarWidth, m_doc.GetUnit(), defaultDPIndex);
                         }
 
                         float vBarHeight = (float)0.39370078;
-                        if (m_doc.GetFitToDots())
+                        if (m_doc.GetPreserveAspect())
                         {
                             vBarHeight = (float)ByteConverter2.SnapToDots(vBarHeight, m_doc.GetUnit(), defaultDPIndex);
                         }
 
                         float hBarHeight = (float)0.03937008;
-                        if (m_doc.GetFitToDots())
+                        if (m_doc.GetPreserveAspect())
                         {
                             hBarHeight = (float)ByteConverter2.SnapToDots(hBarHeight, m_doc.GetUnit(), defaultDPIndex);
                         }
 
-                        if (m_doc.GetItf14LeftHMark() != 0)
+                        if (m_doc.GetItf14LeftIndicator() != 0)
                         {
                             // The mark length is given in tenths of a millimetre. For example, 50
                             // gives 5 mm, which is 5/25.4 ≈ 0.197 in.
-                            float Lw_in = (float)((int)m_doc.GetItf14LeftHMark() / (float) 10) / (float)25.4;
-                            if (m_doc.GetFitToDots())
+                            float Lw_in = (float)((int)m_doc.GetItf14LeftIndicator() / (float) 10) / (float)25.4;
+                            if (m_doc.GetPreserveAspect())
                             {
                                 Lw_in = (float)ByteConverter2.SnapToDots(Lw_in, m_doc.GetUnit(), defaultDPIndex);
                             }
@@ -672,10 +672,10 @@ internal sealed class SymbolRenderer
 
                         }
 
-                        if (m_doc.GetItf14RightHMark() != 0)
+                        if (m_doc.GetItf14RightIndicator() != 0)
                         {
-                            float Rw_in = (float)((int)m_doc.GetItf14RightHMark() / (float)10) / (float)25.4;
-                            if (m_doc.GetFitToDots())
+                            float Rw_in = (float)((int)m_doc.GetItf14RightIndicator() / (float)10) / (float)25.4;
+                            if (m_doc.GetPreserveAspect())
                             {
                                 Rw_in = (float)ByteConverter2.SnapToDots(Rw_in, m_doc.GetUnit(), defaultDPIndex);
                             }
@@ -716,7 +716,7 @@ internal sealed class SymbolRenderer
 
                 
                 //restore paint shader
-                if (!string.IsNullOrEmpty(m_doc.GetBarImage()))
+                if (!string.IsNullOrEmpty(m_doc.GetLogoFileName()))
                 {
                     // The shader is released only after the bearer marks, which were painted with
                     // it. Later text must not inherit the image fill.
@@ -731,7 +731,7 @@ internal sealed class SymbolRenderer
                 paint.IsStroke = false;
 
                 //draw watermark
-                if (!string.IsNullOrEmpty(cmd.GetWatermarkImage()) && cmd.GetWatermarkPosition() == LogoPosition.AboveBarcode)
+                if (!string.IsNullOrEmpty(cmd.GetLogoData()) && cmd.GetLogoPosition() == LogoPosition.AboveBarcode)
                 {
                     SkiaProcessWatermarkImage(g, cmd, new SkiaSharp.SKSize((float)cmdSize.GetReal(), (float)cmdSize.GetImaginary()), defaultDPIndex);
                 }
@@ -744,24 +744,24 @@ internal sealed class SymbolRenderer
 
                 //human readable
                 moveToPoint.X = 0;
-                if (m_doc.GetTextOverQuietZones())
+                if (m_doc.GetFlipHorizontal())
                 {
                     moveToPoint.X -= (float)m_doc.secondaryBarWidth;
                 }
 
                 moveToPoint.Y = (float)cmdSize.GetImaginary();
 
-                if ((topTextSize != SkiaSharp.SKSize.Empty && m_doc.GetTopTextPosition().ToString().StartsWith(StringTable.Get(1869676286))) || (bottomTextSize != SkiaSharp.SKSize.Empty && m_doc.GetTextPosition().ToString().StartsWith(StringTable.Get(1869676286))))
+                if ((topTextSize != SkiaSharp.SKSize.Empty && m_doc.GetCodePosition().ToString().StartsWith(StringTable.Get(1869676286))) || (bottomTextSize != SkiaSharp.SKSize.Empty && m_doc.GetTextPosition().ToString().StartsWith(StringTable.Get(1869676286))))
                 {
-                    moveToPoint.Y += (float)ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetTextSpacing());
+                    moveToPoint.Y += (float)ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetTopMargin());
                 }
 
 
                 if (topTextSize != SkiaSharp.SKSize.Empty)
                 {
-                    if ((m_doc.GetTopTextPosition().ToString().StartsWith(StringTable.Get(1869676286))))
+                    if ((m_doc.GetCodePosition().ToString().StartsWith(StringTable.Get(1869676286))))
                     {
-                        DrawText(m_doc.GetTopText(), g, paint, m_doc.GetTopTextTypeface(), m_doc.GetTopTextColor(), m_doc.GetTopTextFontSize(), m_doc.GetAntialias(), m_doc.GetTopTextPosition(), defaultDPIndex, textMaxWidth, moveToPoint, moveToX, true, m_doc.GetTopTextUnderline(), m_doc.GetTopTextStrikeout());
+                        DrawText(m_doc.GetText(), g, paint, m_doc.GetCaptionFont(), m_doc.GetBorderColor(), m_doc.GetCaptionFontSize(), m_doc.GetAntiAliasing(), m_doc.GetCodePosition(), defaultDPIndex, textMaxWidth, moveToPoint, moveToX, true, m_doc.GetCustomFlag3(), m_doc.GetCustomFlag4());
                     } 
                 }
 
@@ -776,14 +776,14 @@ internal sealed class SymbolRenderer
                             Draw_ISBT128_DonationIdentificationNumberText(g, paint, moveToPoint, textMaxWidth, moveToX, new SkiaSharp.SKSize((float)cmdSize.GetReal(), (float)cmdSize.GetImaginary()), defaultDPIndex);
                             return;//we're done
                         }
-                        else if (m_doc.hasExtendedText)
+                        else if (m_doc.hasAltText)
                         {
                             DrawExtHumanReadableTextAsImage(g, paint, new SkiaSharp.SKSize((float)cmdSize.GetReal(), (float)cmdSize.GetImaginary()), ImgScaleX, ImgScaleY, defaultDPIndex);
                             return;//we're done
                         }
                         else
                         {
-                            DrawText(ht, g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), m_doc.GetTextPosition(), defaultDPIndex, textMaxWidth, moveToPoint, moveToX, true, m_doc.GetTextUnderline(), m_doc.GetTextStrikeout());
+                            DrawText(ht, g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), m_doc.GetTextPosition(), defaultDPIndex, textMaxWidth, moveToPoint, moveToX, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
                         }
 
                     }
@@ -806,7 +806,7 @@ internal sealed class SymbolRenderer
 
         compX = 0;
         compY = 0;
-        if (m_doc.GetMaxiCodeDotAligned())
+        if (m_doc.GetFlipVertical())
         {
             if (defaultDPIndex == 300 || defaultDPIndex == 305)
             {
@@ -1032,9 +1032,9 @@ internal sealed class SymbolRenderer
         try
         {
             SkiaSharp.SKSize quietZoneMarkSize = SkiaSharp.SKSize.Empty;
-            if (m_doc.GetQuietZoneMark())
+            if (m_doc.GetDesignMode())
             {
-                quietZoneMarkSize = MeasureTextInches(StringTable.Get(1869676220), m_doc.GetTextTypeface(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), 0f);
+                quietZoneMarkSize = MeasureTextInches(StringTable.Get(1869676220), m_doc.GetFont(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), 0f);
             }
 
             double barHeight = m_doc.GetBarHeight();
@@ -1045,21 +1045,21 @@ internal sealed class SymbolRenderer
                 m_doc.GetSymbology() == BarcodeSymbology.UpcACCA || m_doc.GetSymbology() == BarcodeSymbology.UpcACCB ||
                 m_doc.GetSymbology() == BarcodeSymbology.UpcECCA || m_doc.GetSymbology() == BarcodeSymbology.UpcECCB)
             {
-                Complex symbolSize = m_doc.GetSymbol().GetSize();
+                Complex symbolSize = m_doc.GetBounds().GetCombinedBounds();
                 barHeight = ByteConverter2.ConvertUnits(MeasureUnit.Inch, symbolSize.GetImaginary(), m_doc.GetUnit());
-                if (m_doc.GetGuardBar())
+                if (m_doc.GetAutoTextPosition())
                 {
-                    if (m_doc.GetGuardBarHeight() - m_doc.GetBarHeight() > 0)
+                    if (m_doc.GetTextMargin() - m_doc.GetBarHeight() > 0)
                     {
-                        barHeight = barHeight - (m_doc.GetGuardBarHeight() - m_doc.GetBarHeight());
+                        barHeight = barHeight - (m_doc.GetTextMargin() - m_doc.GetBarHeight());
                     }
                 }
             }
 
             // The text starts below the bars, scaled by the custom Y ratio, plus the text spacing.
-            SkiaSharp.SKPoint aPoint = new SkiaSharp.SKPoint(0, (float)(ByteConverter2.ToInches(m_doc.GetUnit(), barHeight) * scaleY + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetTextSpacing())));
+            SkiaSharp.SKPoint aPoint = new SkiaSharp.SKPoint(0, (float)(ByteConverter2.ToInches(m_doc.GetUnit(), barHeight) * scaleY + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetTopMargin())));
 
-            SkiaSharp.SKSize digitSize = MeasureTextInches(StringTable.Get(1869670410), m_doc.GetTextTypeface(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), 0f);
+            SkiaSharp.SKSize digitSize = MeasureTextInches(StringTable.Get(1869670410), m_doc.GetFont(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), 0f);
             SkiaSharp.SKSize textBounds = new SkiaSharp.SKSize(0, digitSize.Height);
 
             if (m_doc.GetSymbology() == BarcodeSymbology.Ean8 ||
@@ -1067,28 +1067,28 @@ internal sealed class SymbolRenderer
                 m_doc.GetSymbology() == BarcodeSymbology.EanVelocity ||
                 m_doc.GetSymbology() == BarcodeSymbology.Ean8CCA || m_doc.GetSymbology() == BarcodeSymbology.Ean8CCB)
             {
-                aPoint.X = (float)(m_doc.GetSymbol().GetLeftGuardEnd() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetGuardTextGap())) * scaleX;
+                aPoint.X = (float)(m_doc.GetBounds().GetRight() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
                 // Each group fits between the end of one guard and the start of the next, less a
                 // gap on each side. The right-hand groups subtract 3 or 4 gaps rather than 2,
                 // which leaves extra room near the right guard.
-                textBounds.Width = (float)(m_doc.GetSymbol().GetCenterGuardStart() - m_doc.GetSymbol().GetLeftGuardEnd() - (ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetGuardTextGap()) * 2)) * scaleX;
-                DrawText(m_doc.renderedText.Substring(0, 4), g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetTextUnderline(), m_doc.GetTextStrikeout());
+                textBounds.Width = (float)(m_doc.GetBounds().GetBottom() - m_doc.GetBounds().GetRight() - (ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()) * 2)) * scaleX;
+                DrawText(m_doc.renderedText.Substring(0, 4), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
 
-                aPoint.X = (float)(m_doc.GetSymbol().GetCenterGuardEnd() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetGuardTextGap())) * scaleX;
-                textBounds.Width = (float)(m_doc.GetSymbol().GetRightGuardStart() - m_doc.GetSymbol().GetCenterGuardEnd() - (ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetGuardTextGap()) * 3)) * scaleX;
-                DrawText(m_doc.renderedText.Substring(4, 4), g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetTextUnderline(), m_doc.GetTextStrikeout());
+                aPoint.X = (float)(m_doc.GetBounds().GetOffsetX() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
+                textBounds.Width = (float)(m_doc.GetBounds().GetOffsetY() - m_doc.GetBounds().GetOffsetX() - (ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()) * 3)) * scaleX;
+                DrawText(m_doc.renderedText.Substring(4, 4), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
 
-                if (m_doc.GetQuietZoneMark())
+                if (m_doc.GetDesignMode())
                 {
                     aPoint.X = -(float)m_doc.secondaryBarWidth;
                     textBounds.Width = (float)m_doc.secondaryBarWidth;
-                    DrawText(StringTable.Get(1869676212), g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), TextPosition.BelowLeft, defaultDPIndex, textBounds, aPoint, 0, true, false, false);
+                    DrawText(StringTable.Get(1869676212), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), TextPosition.BelowLeft, defaultDPIndex, textBounds, aPoint, 0, true, false, false);
 
-                    if (m_doc.GetAddOnPosition() == 0)
+                    if (m_doc.GetEanEncodingKind() == 0)
                     {
-                        aPoint.X = (float)(m_doc.GetSymbol().GetRightGuardEnd() - ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetGuardTextGap())) * scaleX;
+                        aPoint.X = (float)(m_doc.GetBounds().GetScale() - ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
                         textBounds.Width = (float)m_doc.secondaryBarWidth;
-                        DrawText(StringTable.Get(1869676220), g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), TextPosition.BelowRight, defaultDPIndex, textBounds, aPoint, 0, true, false, false);
+                        DrawText(StringTable.Get(1869676220), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), TextPosition.BelowRight, defaultDPIndex, textBounds, aPoint, 0, true, false, false);
                     }
                 }
             }
@@ -1101,56 +1101,56 @@ internal sealed class SymbolRenderer
                 m_doc.GetSymbology() == BarcodeSymbology.Ean13CCA || m_doc.GetSymbology() == BarcodeSymbology.Ean13CCB)
             {
                 // The leading digit goes in the left quiet zone, outside the guards.
-                aPoint.X = (float)(-m_doc.secondaryBarWidth - ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetGuardTextGap()));
+                aPoint.X = (float)(-m_doc.secondaryBarWidth - ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()));
                 textBounds.Width = (float)m_doc.secondaryBarWidth;
-                DrawText(m_doc.renderedText.Substring(0, 1), g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetTextUnderline(), m_doc.GetTextStrikeout());
+                DrawText(m_doc.renderedText.Substring(0, 1), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
 
-                aPoint.X = (float)(m_doc.GetSymbol().GetLeftGuardEnd() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetGuardTextGap())) * scaleX;
-                textBounds.Width = (float)(m_doc.GetSymbol().GetCenterGuardStart() - m_doc.GetSymbol().GetLeftGuardEnd() - (ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetGuardTextGap()) * 2)) * scaleX;
-                DrawText(m_doc.renderedText.Substring(1, 6), g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetTextUnderline(), m_doc.GetTextStrikeout());
+                aPoint.X = (float)(m_doc.GetBounds().GetRight() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
+                textBounds.Width = (float)(m_doc.GetBounds().GetBottom() - m_doc.GetBounds().GetRight() - (ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()) * 2)) * scaleX;
+                DrawText(m_doc.renderedText.Substring(1, 6), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
 
-                aPoint.X = (float)(m_doc.GetSymbol().GetCenterGuardEnd() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetGuardTextGap())) * scaleX;
-                textBounds.Width = (float)(m_doc.GetSymbol().GetRightGuardStart() - m_doc.GetSymbol().GetCenterGuardEnd() - (ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetGuardTextGap()) * 3)) * scaleX;
-                DrawText(m_doc.renderedText.Substring(7, 6), g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetTextUnderline(), m_doc.GetTextStrikeout());
+                aPoint.X = (float)(m_doc.GetBounds().GetOffsetX() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
+                textBounds.Width = (float)(m_doc.GetBounds().GetOffsetY() - m_doc.GetBounds().GetOffsetX() - (ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()) * 3)) * scaleX;
+                DrawText(m_doc.renderedText.Substring(7, 6), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
 
-                if (m_doc.GetQuietZoneMark() && m_doc.GetAddOnPosition() == 0 && m_doc.GetAddOnPosition() == 0)
+                if (m_doc.GetDesignMode() && m_doc.GetEanEncodingKind() == 0 && m_doc.GetEanEncodingKind() == 0)
                 {
-                    aPoint.X = (float)(m_doc.GetSymbol().GetRightGuardEnd() - ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetGuardTextGap())) * scaleX;
+                    aPoint.X = (float)(m_doc.GetBounds().GetScale() - ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
                     textBounds.Width = (float)m_doc.secondaryBarWidth;
-                    DrawText(StringTable.Get(1869676220), g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), TextPosition.BelowRight, defaultDPIndex, textBounds, aPoint, 0, true, false, false);
+                    DrawText(StringTable.Get(1869676220), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), TextPosition.BelowRight, defaultDPIndex, textBounds, aPoint, 0, true, false, false);
                 }
             }
             else if (m_doc.GetSymbology() == BarcodeSymbology.UpcA || m_doc.GetSymbology() == BarcodeSymbology.UpcACCA || m_doc.GetSymbology() == BarcodeSymbology.UpcACCB)
             {
                 aPoint.X = -(float)m_doc.secondaryBarWidth;
                 textBounds.Width = (float)m_doc.secondaryBarWidth;
-                DrawText(m_doc.renderedText.Substring(0, 1), g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), TextPosition.BelowLeft, defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetTextUnderline(), m_doc.GetTextStrikeout());
+                DrawText(m_doc.renderedText.Substring(0, 1), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), TextPosition.BelowLeft, defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
 
-                aPoint.X = (float)(m_doc.GetSymbol().GetLeftGuardEnd() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetGuardTextGap())) * scaleX;
-                textBounds.Width = (float)(m_doc.GetSymbol().GetCenterGuardStart() - m_doc.GetSymbol().GetLeftGuardEnd() - (ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetGuardTextGap()) * 2)) * scaleX;
-                DrawText(m_doc.renderedText.Substring(1, 5), g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetTextUnderline(), m_doc.GetTextStrikeout());
+                aPoint.X = (float)(m_doc.GetBounds().GetRight() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
+                textBounds.Width = (float)(m_doc.GetBounds().GetBottom() - m_doc.GetBounds().GetRight() - (ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()) * 2)) * scaleX;
+                DrawText(m_doc.renderedText.Substring(1, 5), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
 
-                aPoint.X = (float)(m_doc.GetSymbol().GetCenterGuardEnd() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetGuardTextGap())) * scaleX;
-                textBounds.Width = (float)(m_doc.GetSymbol().GetRightGuardStart() - m_doc.GetSymbol().GetCenterGuardEnd() - (ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetGuardTextGap()) * 4)) * scaleX;
-                DrawText(m_doc.renderedText.Substring(6, 5), g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetTextUnderline(), m_doc.GetTextStrikeout());
+                aPoint.X = (float)(m_doc.GetBounds().GetOffsetX() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
+                textBounds.Width = (float)(m_doc.GetBounds().GetOffsetY() - m_doc.GetBounds().GetOffsetX() - (ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()) * 4)) * scaleX;
+                DrawText(m_doc.renderedText.Substring(6, 5), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
 
-                aPoint.X = (float)(m_doc.GetSymbol().GetRightGuardEnd() - ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetGuardTextGap())) * scaleX;
+                aPoint.X = (float)(m_doc.GetBounds().GetScale() - ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
                 textBounds.Width = (float)m_doc.secondaryBarWidth;
-                DrawText(m_doc.renderedText.Substring(11, 1), g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), TextPosition.BelowRight, defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetTextUnderline(), m_doc.GetTextStrikeout());
+                DrawText(m_doc.renderedText.Substring(11, 1), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), TextPosition.BelowRight, defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
             }
             else if (m_doc.GetSymbology() == BarcodeSymbology.UpcE || m_doc.GetSymbology() == BarcodeSymbology.UpcECCA || m_doc.GetSymbology() == BarcodeSymbology.UpcECCB)
             {
                 aPoint.X = -(float)m_doc.secondaryBarWidth;
                 textBounds.Width = (float)m_doc.secondaryBarWidth;
-                DrawText(m_doc.renderedText.Substring(0, 1), g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), TextPosition.BelowLeft, defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetTextUnderline(), m_doc.GetTextStrikeout());
+                DrawText(m_doc.renderedText.Substring(0, 1), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), TextPosition.BelowLeft, defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
 
-                aPoint.X = (float)(m_doc.GetSymbol().GetLeftGuardEnd() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetGuardTextGap())) * scaleX;
-                textBounds.Width = (float)(m_doc.GetSymbol().GetRightGuardStart() - m_doc.GetSymbol().GetLeftGuardEnd() - (ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetGuardTextGap()) * 2)) * scaleX;
-                DrawText(m_doc.renderedText.Substring(1, 6), g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetTextUnderline(), m_doc.GetTextStrikeout());
+                aPoint.X = (float)(m_doc.GetBounds().GetRight() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
+                textBounds.Width = (float)(m_doc.GetBounds().GetOffsetY() - m_doc.GetBounds().GetRight() - (ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()) * 2)) * scaleX;
+                DrawText(m_doc.renderedText.Substring(1, 6), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
 
-                aPoint.X = (float)(m_doc.GetSymbol().GetRightGuardEnd() - ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetGuardTextGap())) * scaleX;
+                aPoint.X = (float)(m_doc.GetBounds().GetScale() - ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
                 textBounds.Width = (float)m_doc.secondaryBarWidth;
-                DrawText(m_doc.renderedText.Substring(7, 1), g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), TextPosition.BelowRight, defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetTextUnderline(), m_doc.GetTextStrikeout());
+                DrawText(m_doc.renderedText.Substring(7, 1), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), TextPosition.BelowRight, defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
             }
 
             double heightAdjusted = 0d;
@@ -1160,41 +1160,41 @@ internal sealed class SymbolRenderer
                 m_doc.GetSymbology() == BarcodeSymbology.UpcECCA || m_doc.GetSymbology() == BarcodeSymbology.UpcECCB)
             {
                 //get main barcode height (1D only)
-                Complex cmdSize = m_doc.GetSymbol().GetSize();
+                Complex cmdSize = m_doc.GetBounds().GetCombinedBounds();
                 // For composites, this is the height of the 2D part above the linear bars. It
                 // places add-on text relative to the bars rather than the whole symbol.
-                heightAdjusted = cmdSize.GetImaginary() - ByteConverter2.ToInches(m_doc.GetUnit(), Math.Max(m_doc.GetGuardBar() ? m_doc.GetGuardBarHeight() : 0, m_doc.GetBarHeight()));
+                heightAdjusted = cmdSize.GetImaginary() - ByteConverter2.ToInches(m_doc.GetUnit(), Math.Max(m_doc.GetAutoTextPosition() ? m_doc.GetTextMargin() : 0, m_doc.GetBarHeight()));
             }
 
             //draw extended barcode additional information: last scanned number
-            if (m_doc.GetQuietZoneMark() && m_doc.GetAddOnPosition() != 0)
+            if (m_doc.GetDesignMode() && m_doc.GetEanEncodingKind() != 0)
             {
                 aPoint.X = actualSizeInPixels.Width;
                 // Subtracts the ascent, converted from pixels to inches, so the add-on text sits
                 // with its top at the offset.
-                aPoint.Y = (float)(ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetAddOnOffset() - m_doc.GetTextMargin()) + heightAdjusted) - Math.Abs(paint.FontMetrics.Ascent) / defaultDPIndex;
+                aPoint.Y = (float)(ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetEanQuietZone() - m_doc.GetTextMargin()) + heightAdjusted) - Math.Abs(paint.FontMetrics.Ascent) / defaultDPIndex;
 
                 textBounds.Width = (float)m_doc.secondaryBarWidth;
                 textBounds.Height = quietZoneMarkSize.Height;
 
-                DrawText(StringTable.Get(1869676220), g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), TextPosition.AboveRight, defaultDPIndex, textBounds, aPoint, 0, true, false, false);
+                DrawText(StringTable.Get(1869676220), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), TextPosition.AboveRight, defaultDPIndex, textBounds, aPoint, 0, true, false, false);
             }
 
             //RIGHT-ALIGNED
-            if (m_doc.GetAddOnPosition() != 0)
+            if (m_doc.GetEanEncodingKind() != 0)
             {
                 //measure text
-                SkiaSharp.SKSize supportingTextSize = MeasureTextInches(m_doc.GetAddOnText(), m_doc.GetTextTypeface(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), 0f);
+                SkiaSharp.SKSize supportingTextSize = MeasureTextInches(m_doc.GetEanCaption(), m_doc.GetFont(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), 0f);
 
                 //adjust point
-                aPoint.X = (float)(m_doc.GetSymbol().GetRightGuardEnd() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetAddOnGap())) * scaleX;
-                aPoint.Y = (float)(ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetAddOnOffset() - m_doc.GetTextMargin()) + heightAdjusted) - Math.Abs(paint.FontMetrics.Ascent) / defaultDPIndex;
+                aPoint.X = (float)(m_doc.GetBounds().GetScale() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetEanGapWidth())) * scaleX;
+                aPoint.Y = (float)(ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetEanQuietZone() - m_doc.GetTextMargin()) + heightAdjusted) - Math.Abs(paint.FontMetrics.Ascent) / defaultDPIndex;
 
                 // The add-on text may use everything from its start to the symbol's right edge.
                 textBounds.Width = actualSizeInPixels.Width - aPoint.X;
                 textBounds.Height = supportingTextSize.Height;
 
-                DrawText(m_doc.GetAddOnText(), g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetTextUnderline(), m_doc.GetTextStrikeout());
+                DrawText(m_doc.GetEanCaption(), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
             }
 
         }
@@ -1214,36 +1214,36 @@ internal sealed class SymbolRenderer
         try
         {
             SkiaSharp.SKSize quietZoneMarkSize = SkiaSharp.SKSize.Empty;
-            if (m_doc.GetQuietZoneMark())
+            if (m_doc.GetDesignMode())
             {
-                quietZoneMarkSize = MeasureTextInches(StringTable.Get(1869676220), m_doc.GetTextTypeface(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), 0f);
+                quietZoneMarkSize = MeasureTextInches(StringTable.Get(1869676220), m_doc.GetFont(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), 0f);
             }
 
             SkiaSharp.SKPoint aPoint = SkiaSharp.SKPoint.Empty;
 
-            SkiaSharp.SKSize digitSize = MeasureTextInches(StringTable.Get(1869670410), m_doc.GetTextTypeface(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), 0f);
+            SkiaSharp.SKSize digitSize = MeasureTextInches(StringTable.Get(1869670410), m_doc.GetFont(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), 0f);
             SkiaSharp.SKSize textBounds = new SkiaSharp.SKSize(0, digitSize.Height);
 
             aPoint.X = (float)m_doc.secondaryBarWidth;
-            textBounds.Width = (float)m_doc.GetSymbol().GetRightGuardEnd() * scaleX;
-            DrawText(m_doc.renderedText, g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetTextUnderline(), m_doc.GetTextStrikeout());
+            textBounds.Width = (float)m_doc.GetBounds().GetScale() * scaleX;
+            DrawText(m_doc.renderedText, g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
 
             if (m_doc.GetSymbology() == BarcodeSymbology.Ean8 ||
                 m_doc.GetSymbology() == BarcodeSymbology.Jan8 ||
                 m_doc.GetSymbology() == BarcodeSymbology.EanVelocity ||
                 m_doc.GetSymbology() == BarcodeSymbology.Ean8CCA || m_doc.GetSymbology() == BarcodeSymbology.Ean8CCB)
             {
-                if (m_doc.GetQuietZoneMark())
+                if (m_doc.GetDesignMode())
                 {
                     aPoint.X = 0;
                     textBounds.Width = (float)m_doc.secondaryBarWidth;
-                    DrawText(StringTable.Get(1869676212), g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), TextPosition.BelowLeft, defaultDPIndex, textBounds, aPoint, 0, true, false, false);
+                    DrawText(StringTable.Get(1869676212), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), TextPosition.BelowLeft, defaultDPIndex, textBounds, aPoint, 0, true, false, false);
 
-                    if (m_doc.GetAddOnPosition() == 0)
+                    if (m_doc.GetEanEncodingKind() == 0)
                     {
-                        aPoint.X = (float)(m_doc.GetSymbol().GetRightGuardEnd() + m_doc.secondaryBarWidth) * scaleX;
+                        aPoint.X = (float)(m_doc.GetBounds().GetScale() + m_doc.secondaryBarWidth) * scaleX;
                         textBounds.Width = (float)m_doc.secondaryBarWidth;
-                        DrawText(StringTable.Get(1869676220), g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), TextPosition.BelowRight, defaultDPIndex, textBounds, aPoint, 0, true, false, false);
+                        DrawText(StringTable.Get(1869676220), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), TextPosition.BelowRight, defaultDPIndex, textBounds, aPoint, 0, true, false, false);
                     }
                 }
             }
@@ -1258,11 +1258,11 @@ internal sealed class SymbolRenderer
                 m_doc.GetSymbology() == BarcodeSymbology.Ean13CCA || m_doc.GetSymbology() == BarcodeSymbology.Ean13CCB)
             {
                 //other symbologies draws extended human readable text
-                if ((m_doc.GetSymbology() != BarcodeSymbology.UpcA && m_doc.GetSymbology() != BarcodeSymbology.UpcE) && (m_doc.GetQuietZoneMark() && m_doc.GetAddOnPosition() == 0 && m_doc.GetAddOnPosition() == 0))
+                if ((m_doc.GetSymbology() != BarcodeSymbology.UpcA && m_doc.GetSymbology() != BarcodeSymbology.UpcE) && (m_doc.GetDesignMode() && m_doc.GetEanEncodingKind() == 0 && m_doc.GetEanEncodingKind() == 0))
                 {
-                    aPoint.X = (float)(m_doc.GetSymbol().GetRightGuardEnd() + m_doc.secondaryBarWidth) * scaleX;
+                    aPoint.X = (float)(m_doc.GetBounds().GetScale() + m_doc.secondaryBarWidth) * scaleX;
                     textBounds.Width = (float)m_doc.secondaryBarWidth;
-                    DrawText(StringTable.Get(1869676220), g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), TextPosition.BelowRight, defaultDPIndex, textBounds, aPoint, 0, true, false, false);
+                    DrawText(StringTable.Get(1869676220), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), TextPosition.BelowRight, defaultDPIndex, textBounds, aPoint, 0, true, false, false);
                 }
             }
 
@@ -1273,36 +1273,36 @@ internal sealed class SymbolRenderer
                 m_doc.GetSymbology() == BarcodeSymbology.UpcECCA || m_doc.GetSymbology() == BarcodeSymbology.UpcECCB)
             {
                 //get main barcode height (1D only)
-                Complex cmdSize = m_doc.GetSymbol().GetSize();
-                heightAdjusted = cmdSize.GetImaginary() - ByteConverter2.ToInches(m_doc.GetUnit(), Math.Max(m_doc.GetGuardBar() ? m_doc.GetGuardBarHeight() : 0, m_doc.GetBarHeight()));
+                Complex cmdSize = m_doc.GetBounds().GetCombinedBounds();
+                heightAdjusted = cmdSize.GetImaginary() - ByteConverter2.ToInches(m_doc.GetUnit(), Math.Max(m_doc.GetAutoTextPosition() ? m_doc.GetTextMargin() : 0, m_doc.GetBarHeight()));
             }
 
             //draw extended barcode additional information: last scanned number
-            if (m_doc.GetQuietZoneMark() && m_doc.GetAddOnPosition() != 0)
+            if (m_doc.GetDesignMode() && m_doc.GetEanEncodingKind() != 0)
             {
                 aPoint.X = actualSizeInPixels.Width + (float)m_doc.secondaryBarWidth;
-                aPoint.Y = (float)(ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetAddOnOffset() - m_doc.GetTextMargin()) + heightAdjusted);
+                aPoint.Y = (float)(ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetEanQuietZone() - m_doc.GetTextMargin()) + heightAdjusted);
 
                 textBounds.Width = (float)m_doc.secondaryBarWidth;
                 textBounds.Height = quietZoneMarkSize.Height;
 
-                DrawText(StringTable.Get(1869676220), g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), TextPosition.AboveRight, defaultDPIndex, textBounds, aPoint, 0, true, false, false);
+                DrawText(StringTable.Get(1869676220), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), TextPosition.AboveRight, defaultDPIndex, textBounds, aPoint, 0, true, false, false);
             }
 
             //RIGHT-ALIGNED
-            if (m_doc.GetAddOnPosition() != 0)
+            if (m_doc.GetEanEncodingKind() != 0)
             {
                 //measure text
-                SkiaSharp.SKSize supportingTextSize = MeasureTextInches(m_doc.GetAddOnText(), m_doc.GetTextTypeface(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), 0f);
+                SkiaSharp.SKSize supportingTextSize = MeasureTextInches(m_doc.GetEanCaption(), m_doc.GetFont(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), 0f);
 
                 //adjust point
-                aPoint.X = (float)(m_doc.GetSymbol().GetRightGuardEnd() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetAddOnGap()) + m_doc.secondaryBarWidth) * scaleX;
-                aPoint.Y = (float)(ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetAddOnOffset() - m_doc.GetTextMargin()) + heightAdjusted);
+                aPoint.X = (float)(m_doc.GetBounds().GetScale() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetEanGapWidth()) + m_doc.secondaryBarWidth) * scaleX;
+                aPoint.Y = (float)(ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetEanQuietZone() - m_doc.GetTextMargin()) + heightAdjusted);
 
                 textBounds.Width = actualSizeInPixels.Width - aPoint.X + (float)m_doc.secondaryBarWidth;
                 textBounds.Height = supportingTextSize.Height;
 
-                DrawText(m_doc.GetAddOnText(), g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetTextUnderline(), m_doc.GetTextStrikeout());
+                DrawText(m_doc.GetEanCaption(), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
             }
         }
         catch
@@ -1325,10 +1325,10 @@ internal sealed class SymbolRenderer
                 TextPosition alignText = m_doc.GetTextPosition();
 
                 //measure data
-                SkiaSharp.SKSize donationIdNumberSize = MeasureTextInches(m_doc.renderedText, m_doc.GetTextTypeface(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), 0f);
+                SkiaSharp.SKSize donationIdNumberSize = MeasureTextInches(m_doc.renderedText, m_doc.GetFont(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), 0f);
 
                 //let's check data to know if donation id number has space for flag character
-                bool withFlagCharacter = ChecksumIdentifier.CheckDigitFlags[(int)m_doc.GetIsbtFlagCharacter()];
+                bool withFlagCharacter = ChecksumIdentifier.CheckDigitFlags[(int)m_doc.GetIsbtIdKind()];
 
                 string flagCharacter = string.Empty;
                 SkiaSharp.SKSize flagCharacterTextSize = SkiaSharp.SKSize.Empty;
@@ -1338,7 +1338,7 @@ internal sealed class SymbolRenderer
 	            {
 		            //get flag character
                     flagCharacter = m_doc.renderedText.Substring(m_doc.renderedText.Length - 1, 1);
-		            flagCharacterTextSize = MeasureTextInches(flagCharacter, m_doc.GetTextTypeface(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), 0f);
+		            flagCharacterTextSize = MeasureTextInches(flagCharacter, m_doc.GetFont(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), 0f);
                     // The descent is removed so the box hugs the glyph above its baseline.
                     flagCharacterTextSize.Height -= (float)Math.Abs(paint.FontMetrics.Descent) / defaultDPIndex;
 	            }
@@ -1346,7 +1346,7 @@ internal sealed class SymbolRenderer
                 // For flag type 0, centre-style positions are mapped to above or below centre. The
                 // plain text draw is skipped, because the number, check and flag are drawn piece
                 // by piece further down.
-                if (m_doc.GetIsbtFlagCharacter() == 0)
+                if (m_doc.GetIsbtIdKind() == 0)
                 {
                     if (m_doc.GetTextPosition().ToString().EndsWith(StringTable.Get(1869676274)))
                     {
@@ -1362,7 +1362,7 @@ internal sealed class SymbolRenderer
                 }
                 else
                 {
-                    DrawText(m_doc.renderedText, g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), alignText, defaultDPIndex, bounds, point, xOffset, true, m_doc.GetTextUnderline(), m_doc.GetTextStrikeout());
+                    DrawText(m_doc.renderedText, g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), alignText, defaultDPIndex, bounds, point, xOffset, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
                 }
 
                 
@@ -1372,7 +1372,7 @@ internal sealed class SymbolRenderer
                     {
                         // With per-character spacing, the number spans the full symbol width, plus
                         // the quiet zone when text is allowed over it.
-                        donationIdNumberSize.Width = actualSizeInPixels.Width + (float)(m_doc.GetTextOverQuietZones() ? m_doc.secondaryBarWidth : 0d);
+                        donationIdNumberSize.Width = actualSizeInPixels.Width + (float)(m_doc.GetFlipHorizontal() ? m_doc.secondaryBarWidth : 0d);
                     }
 
                     SkiaSharp.SKRect flagCharacterRect = SkiaSharp.SKRect.Empty;
@@ -1387,7 +1387,7 @@ internal sealed class SymbolRenderer
                     }
                     else if (alignText.ToString().EndsWith(StringTable.Get(1869676251)))
                     {
-                        if (m_doc.GetTextOverQuietZones())
+                        if (m_doc.GetFlipHorizontal())
                         {
                             flagCharacterRect.Left = actualSizeInPixels.Width - flagCharacterTextSize.Width + (float)m_doc.secondaryBarWidth;
                         }
@@ -1402,7 +1402,7 @@ internal sealed class SymbolRenderer
                     }
                     else if (alignText.ToString().EndsWith(StringTable.Get(1869676256)))
                     {
-                        if (m_doc.GetTextOverQuietZones())
+                        if (m_doc.GetFlipHorizontal())
                         {
                             flagCharacterRect.Left = donationIdNumberSize.Width - flagCharacterTextSize.Width;
                         }
@@ -1430,16 +1430,16 @@ internal sealed class SymbolRenderer
                     flagCharacterRect.Bottom = flagCharacterRect.Top + flagCharacterTextSize.Height;
                     flagCharacterRect.Bottom -= (float)(Math.Abs(paint.FontMetrics.Descent) / defaultDPIndex);
 
-                    if (m_doc.GetIsbtFlagCharacter() == 0)
+                    if (m_doc.GetIsbtIdKind() == 0)
                     {
-                        DrawText(flagCharacter, g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), TextPosition.BelowLeft, defaultDPIndex, flagCharacterTextSize, new SkiaSharp.SKPoint(flagCharacterRect.Left, point.Y), xOffset, true, false, false);
+                        DrawText(flagCharacter, g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), TextPosition.BelowLeft, defaultDPIndex, flagCharacterTextSize, new SkiaSharp.SKPoint(flagCharacterRect.Left, point.Y), xOffset, true, false, false);
 
-                        SkiaSharp.SKSize digitSize = MeasureTextInches(StringTable.Get(1869670410), m_doc.GetTextTypeface(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), 0f);
+                        SkiaSharp.SKSize digitSize = MeasureTextInches(StringTable.Get(1869670410), m_doc.GetFont(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), 0f);
                         // Characters 16–17 are the check pair and 0–15 the donation number. This
                         // requires renderedText to be at least 18 characters long. Otherwise the
                         // exception ends drawing here.
                         string checkText = m_doc.renderedText.Substring(16, 2);
-                        SkiaSharp.SKSize checkTextSize = MeasureTextInches(checkText, m_doc.GetTextTypeface(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), 0f);
+                        SkiaSharp.SKSize checkTextSize = MeasureTextInches(checkText, m_doc.GetFont(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), 0f);
                         checkTextSize.Height -= Math.Abs(paint.FontMetrics.Descent) / defaultDPIndex;
 
                         SkiaSharp.SKRect checkTextRect = new SkiaSharp.SKRect(flagCharacterRect.Left - digitSize.Width - checkTextSize.Width, point.Y, point.X + checkTextSize.Width, point.Y + checkTextSize.Height);
@@ -1450,14 +1450,14 @@ internal sealed class SymbolRenderer
                         g.RotateDegrees(90f, 0f, 0f);
                         // This scales the rotated text so its em size equals the measured
                         // character height.
-                        float textScale = checkTextSize.Height / ConvertPointToInches(m_doc.GetTextFontSize());
+                        float textScale = checkTextSize.Height / ConvertPointToInches(m_doc.GetFontSize());
                         g.Scale(textScale);
-                        DrawText(checkText, g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), TextPosition.BelowLeft, defaultDPIndex, new SkiaSharp.SKSize(checkTextSize.Width * 1.1f, checkTextSize.Height), new SkiaSharp.SKPoint(0f, 0f), 0f, true, false, false);
+                        DrawText(checkText, g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), TextPosition.BelowLeft, defaultDPIndex, new SkiaSharp.SKSize(checkTextSize.Width * 1.1f, checkTextSize.Height), new SkiaSharp.SKPoint(0f, 0f), 0f, true, false, false);
                         g.Restore();
 
                         string donationIdNumber = m_doc.renderedText.Substring(0, 16);
-                        SkiaSharp.SKSize donationIdNumberSpacedSize = MeasureTextInches(donationIdNumber + StringTable.Get(1869676204), m_doc.GetTextTypeface(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), 0f);
-                        DrawText(donationIdNumber, g, paint, m_doc.GetTextTypeface(), m_doc.GetTextColor(), m_doc.GetTextFontSize(), m_doc.GetAntialias(), TextPosition.BelowLeft, defaultDPIndex, bounds, new SkiaSharp.SKPoint(point.X + flagCharacterRect.Left - donationIdNumberSpacedSize.Width, point.Y), xOffset, true, m_doc.GetTextUnderline(), m_doc.GetTextStrikeout());
+                        SkiaSharp.SKSize donationIdNumberSpacedSize = MeasureTextInches(donationIdNumber + StringTable.Get(1869676204), m_doc.GetFont(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), 0f);
+                        DrawText(donationIdNumber, g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), TextPosition.BelowLeft, defaultDPIndex, bounds, new SkiaSharp.SKPoint(point.X + flagCharacterRect.Left - donationIdNumberSpacedSize.Width, point.Y), xOffset, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
                     }
 
                     paint.IsAntialias = false;
@@ -1648,9 +1648,9 @@ internal sealed class SymbolRenderer
     {
         try
         {
-            using (SkiaSharp.SKBitmap watermark = SkiaSharp.SKBitmap.Decode(Convert.FromBase64String(cmd.GetWatermarkImage())))
+            using (SkiaSharp.SKBitmap watermark = SkiaSharp.SKBitmap.Decode(Convert.FromBase64String(cmd.GetLogoData())))
             {
-                float watermarkW = cmdSize.Width * cmd.GetWatermarkScale() / 100f;
+                float watermarkW = cmdSize.Width * cmd.GetLogoSizePercent() / 100f;
 
                 float watermarkScale = watermarkW / (watermark.Width / 96f);
 
@@ -1665,7 +1665,7 @@ internal sealed class SymbolRenderer
                         // Opacity is a percentage turned into alpha. For example, 50 gives 127.
                         // DstIn keeps the image's colours and multiplies their alpha by this
                         // value.
-                        byte alphaChanel = (byte)(cmd.GetWatermarkOpacity() / 100f * 255f);
+                        byte alphaChanel = (byte)(cmd.GetLogoOpacity() / 100f * 255f);
                         using (SkiaSharp.SKColorFilter watermarkFilter = SkiaSharp.SKColorFilter.CreateBlendMode(SkiaSharp.SKColors.White.WithAlpha(alphaChanel), SkiaSharp.SKBlendMode.DstIn))
                         {
                             p.ColorFilter = watermarkFilter;
