@@ -142,7 +142,7 @@ internal class BarcodeWriter : EncoderBase
         int oddSum, evenSum;
         string sum;
         double start = GetX();
-        GetBounds().SetStart(start);
+        GetBounds().SetLeft(start);
         // The height is saved here and restored at the end, because the margin is subtracted only
         // for this draw.
         double savedHeight = GetCurrentHeight();
@@ -302,7 +302,7 @@ internal class BarcodeWriter : EncoderBase
         }
         // The end is taken from the current X after drawing, so DrawPattern is expected to advance
         // X.
-        GetBounds().SetEnd(GetX());
+        GetBounds().SetTop(GetX());
         SetCurrentHeight(savedHeight);
     }
     private void InitializeTables()
