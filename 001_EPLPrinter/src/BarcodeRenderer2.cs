@@ -844,7 +844,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                 barcode.SetDotSize(unit);
                 barcode.SetPaletteModuleSize(unit);
 
-                // The wide/space ratio must be read before eyk changes the space width; otherwise
+                // The wide/space ratio must be read before SetSmallModuleSize changes the space width; otherwise
                 // the ratio would be computed from the new value. For example, space 0.02 and wide
                 // 0.06 give ratio 3, so at 203 dpi the result is space 1/203 and wide 3/203.
                 double wideRatio = barcode.GetLargeModuleSize() / barcode.GetSmallModuleSize();
@@ -857,8 +857,8 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                 Complex matrix = barcode.GetBounds().GetCombinedBounds();
 
                 double extra = 0.0;
-                // When eqm is set, text height (twice the text size) is removed from the measured
-                // height. With centred text, the same amount is also reserved horizontally.
+                // With bearer bars, their two widths are removed from the measured height. With
+                // centred bearer bars, the same amount is also reserved horizontally.
                 if (barcode.hasBearerBars)
                 {
                     matrix.SetImaginary(matrix.GetImaginary() - ByteConverter2.edp(barcode.GetUnit(), barcode.GetBearerBarWidth() * 2d));
@@ -914,7 +914,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                 textHeight = ByteConverter2.edq(MeasureUnit.Inch, textHeight, barcode.GetUnit());
 
                 // Vertical fit factor: usable height divided by measured height. Usable height is
-                // TotalHeight minus eur, line spacing, header, text, top and bottom padding, and
+                // TotalHeight minus GetLeftMargin, line spacing, header, text, top and bottom padding, and
                 // line width on both sides.
                 double resizeFRH = ByteConverter2.edp(barcode.GetUnit(), barcode.GetVerticalScale() - barcode.GetLeftMargin() - barcode.GetTopMargin() - headerHeight - textHeight - barcode.GetPadding().GetTop() - barcode.GetPadding().GetBottom() - barcode.GetAngle() * 2d) / matrix.GetImaginary();
                 // The content-height-to-bar-width difference is captured before any bar width
@@ -1011,8 +1011,8 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                 {
                     barcode.SetBarWidth(barcode.GetBarWidth() * resizeFR);
                     barcode.SetBarHeight(barcode.GetBarHeight() * resizeFRH);
-                    // Removing the text height here mirrors the trim applied to the measured
-                    // height above, so bars and text still fill the box together.
+                    // Removing the bearer bars here mirrors the trim applied to the measured
+                    // height above, so bars and bearer bars still fill the box together.
                     if (barcode.hasBearerBars) barcode.SetBarHeight(barcode.GetBarHeight() - barcode.GetBearerBarWidth() * 2d);
 
                     // Content height keeps its earlier offset from bar width. Example: content 1.2
@@ -1084,7 +1084,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                 // Whatever the symbology, the final spacing must be at least one printer dot.
                 if (ByteConverter2.edp(barcode.GetUnit(), barcode.GetBarWidth()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869666986));
             }
-            // Render runs on every path inside esx, and esy(false) is reached only when Render
+            // Render runs on every path inside GetIsDirty, and SetIsDirty(false) is reached only when Render
             // does not throw.
             barcode.Render();
             barcode.SetIsDirty(false);
