@@ -142,7 +142,7 @@ internal class BarcodeWriter : EncoderBase
         int oddSum, evenSum;
         string sum;
         double start = GetX();
-        GetBounds().SetLeft(start);
+        GetBounds().SetStart(start);
         // The height is saved here and restored at the end, because the margin is subtracted only
         // for this draw.
         double savedHeight = GetCurrentHeight();
@@ -302,7 +302,7 @@ internal class BarcodeWriter : EncoderBase
         }
         // The end is taken from the current X after drawing, so DrawPattern is expected to advance
         // X.
-        GetBounds().SetTop(GetX());
+        GetBounds().SetEnd(GetX());
         SetCurrentHeight(savedHeight);
     }
     private void InitializeTables()

@@ -264,24 +264,24 @@ internal class DataMatrixEncoder : EncoderBase
                     // directions.
                     if (above == 0 && right == 0)
                     {
-                        RenderContext.GetItems().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k - (double)this.brn(), (double)this.moduleSize + (double)this.brn(), (double)this.moduleSize + (double)this.brn()));
+                        RenderContext.dyy().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k - (double)this.brn(), (double)this.moduleSize + (double)this.brn(), (double)this.moduleSize + (double)this.brn()));
                     }
                     else if (above == 0 && right != 0)
                     {
-                        RenderContext.GetItems().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k - (double)this.brn(), (double)this.moduleSize, (double)this.moduleSize + (double)this.brn()));
+                        RenderContext.dyy().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k - (double)this.brn(), (double)this.moduleSize, (double)this.moduleSize + (double)this.brn()));
                     }
                     else if (above != 0 && right == 0)
                     {
-                        RenderContext.GetItems().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k, (double)this.moduleSize + (double)this.brn(), (double)this.moduleSize));
+                        RenderContext.dyy().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k, (double)this.moduleSize + (double)this.brn(), (double)this.moduleSize));
                     }
                     else if (aboveRight == 0)
                     {
-                        RenderContext.GetItems().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k, (double)this.moduleSize + (double)this.brn(), (double)this.moduleSize));
-                        RenderContext.GetItems().Add(new ModuleRect(x + (double)this.moduleSize * l + (double)this.moduleSize + (double)this.brn(), y + (double)this.moduleSize * k - (double)this.brn(), (double)Math.Abs((double)this.brn()), (double)this.moduleSize + (double)this.brn()));
+                        RenderContext.dyy().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k, (double)this.moduleSize + (double)this.brn(), (double)this.moduleSize));
+                        RenderContext.dyy().Add(new ModuleRect(x + (double)this.moduleSize * l + (double)this.moduleSize + (double)this.brn(), y + (double)this.moduleSize * k - (double)this.brn(), (double)Math.Abs((double)this.brn()), (double)this.moduleSize + (double)this.brn()));
                     }
                     else
                     {
-                        RenderContext.GetItems().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k, (double)this.moduleSize, (double)this.moduleSize));
+                        RenderContext.dyy().Add(new ModuleRect(x + (double)this.moduleSize * l, y + (double)this.moduleSize * k, (double)this.moduleSize, (double)this.moduleSize));
                     }
                     this.lastX = x + (double)this.moduleSize * l;
                 }

@@ -1471,32 +1471,32 @@ internal class QrCodeWriter : EncoderBase
                             // ways.
                             if (s1_p == 0 && s2_p == 0)
                             {
-                                RenderContext.GetItems().Add(new ModuleRect(pos_x + _moduleWidth*nc, pos_y + _moduleWidth*nr - Pdf_Rotation,
+                                RenderContext.GetModuleRects().Add(new ModuleRect(pos_x + _moduleWidth*nc, pos_y + _moduleWidth*nr - Pdf_Rotation,
                                                                                   _moduleWidth + Pdf_Rotation, _moduleWidth + Pdf_Rotation));
                             }
                             else if (s1_p == 0 && s2_p != 0)
                             {
-                                RenderContext.GetItems().Add(new ModuleRect(pos_x + _moduleWidth*nc, pos_y + _moduleWidth*nr - Pdf_Rotation,
+                                RenderContext.GetModuleRects().Add(new ModuleRect(pos_x + _moduleWidth*nc, pos_y + _moduleWidth*nr - Pdf_Rotation,
                                                                                   _moduleWidth, _moduleWidth + Pdf_Rotation));
                             }
                             else if (s1_p != 0 && s2_p == 0)
                             {
-                                RenderContext.GetItems().Add(new ModuleRect(pos_x + _moduleWidth*nc, pos_y + _moduleWidth*nr,
+                                RenderContext.GetModuleRects().Add(new ModuleRect(pos_x + _moduleWidth*nc, pos_y + _moduleWidth*nr,
                                                                                   _moduleWidth + Pdf_Rotation, _moduleWidth));
                             }
                             else if (s3_p == 0)
                             {
-                                RenderContext.GetItems().Add(new ModuleRect(pos_x + _moduleWidth*nc, pos_y + _moduleWidth*nr,
+                                RenderContext.GetModuleRects().Add(new ModuleRect(pos_x + _moduleWidth*nc, pos_y + _moduleWidth*nr,
                                                                                   _moduleWidth + Pdf_Rotation, _moduleWidth));
 
-                                RenderContext.GetItems().Add(new ModuleRect(pos_x + _moduleWidth*nc + _moduleWidth + Pdf_Rotation,
+                                RenderContext.GetModuleRects().Add(new ModuleRect(pos_x + _moduleWidth*nc + _moduleWidth + Pdf_Rotation,
                                                                                   pos_y + _moduleWidth*nr - Pdf_Rotation, Math.Abs(Pdf_Rotation),
                                                                                   _moduleWidth + Pdf_Rotation));
                             }
                             else
                             {
                                 // Fully surrounded modules keep their plain size.
-                                RenderContext.GetItems().Add(new ModuleRect(pos_x + _moduleWidth*nc, pos_y + _moduleWidth*nr,
+                                RenderContext.GetModuleRects().Add(new ModuleRect(pos_x + _moduleWidth*nc, pos_y + _moduleWidth*nr,
                                                                                   _moduleWidth, _moduleWidth));
                             }
                         }

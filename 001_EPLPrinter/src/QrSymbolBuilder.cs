@@ -1216,24 +1216,24 @@ internal sealed class QrSymbolBuilder : QrEncoderBase
 					// is not.
 					if (!this.IsControlCode(above) && !this.IsControlCode(right))
 					{
-						RenderContext.GetItems().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row - this.brn(), (double)this.ErrorRate + this.brn(), (double)this.ErrorRate + this.brn()));
+						RenderContext.dyy().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row - this.brn(), (double)this.ErrorRate + this.brn(), (double)this.ErrorRate + this.brn()));
 					}
 					else if (!this.IsControlCode(above) && this.IsControlCode(right))
 					{
-						RenderContext.GetItems().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row - this.brn(), (double)this.ErrorRate, (double)this.ErrorRate + this.brn()));
+						RenderContext.dyy().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row - this.brn(), (double)this.ErrorRate, (double)this.ErrorRate + this.brn()));
 					}
 					else if (this.IsControlCode(above) && !this.IsControlCode(right))
 					{
-						RenderContext.GetItems().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row, (double)this.ErrorRate + this.brn(), (double)this.ErrorRate));
+						RenderContext.dyy().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row, (double)this.ErrorRate + this.brn(), (double)this.ErrorRate));
 					}
 					else if (!this.IsControlCode(aboveRight))
 					{
-						RenderContext.GetItems().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row, (double)this.ErrorRate + this.brn(), (double)this.ErrorRate));
-						RenderContext.GetItems().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col + (double)this.ErrorRate + this.brn(), y + (double)this.ErrorRate * (double)row - this.brn(), Math.Abs(this.brn()), (double)this.ErrorRate + this.brn()));
+						RenderContext.dyy().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row, (double)this.ErrorRate + this.brn(), (double)this.ErrorRate));
+						RenderContext.dyy().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col + (double)this.ErrorRate + this.brn(), y + (double)this.ErrorRate * (double)row - this.brn(), Math.Abs(this.brn()), (double)this.ErrorRate + this.brn()));
 					}
 					else
 					{
-						RenderContext.GetItems().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row, (double)this.ErrorRate, (double)this.ErrorRate));
+						RenderContext.dyy().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row, (double)this.ErrorRate, (double)this.ErrorRate));
 					}
 				}
 			}
