@@ -369,7 +369,7 @@ internal sealed class RenderContext2
                         drawer.SetCompressed(false);
                         BinaryTextElement tempStr = new BinaryTextElement();
                         tempStr.SetFont('4');
-                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.DisplayText) ? drawer.GetTitleText() : drawer.barcode.DisplayText));
+                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.renderedText) ? drawer.GetTitleText() : drawer.barcode.renderedText));
                         labelBitmap = RenderText(tempStr);
                         drawToImage = 3;
                     }
@@ -393,7 +393,7 @@ internal sealed class RenderContext2
                         drawer.SetCompressed(false);
                         BinaryTextElement tempStr = new BinaryTextElement();
                         tempStr.SetFont('4');
-                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.DisplayText) ? drawer.GetTitleText() : drawer.barcode.DisplayText));
+                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.renderedText) ? drawer.GetTitleText() : drawer.barcode.renderedText));
                         labelBitmap = RenderText(tempStr);
                         drawToImage = 3;
                     }
@@ -413,7 +413,7 @@ internal sealed class RenderContext2
                         drawer.SetCompressed(false);
                         BinaryTextElement tempStr = new BinaryTextElement();
                         tempStr.SetFont('4');
-                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.DisplayText) ? drawer.GetTitleText() : drawer.barcode.DisplayText));
+                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.renderedText) ? drawer.GetTitleText() : drawer.barcode.renderedText));
                         labelBitmap = RenderText(tempStr);
                         drawToImage = 3;
                     }
@@ -461,7 +461,7 @@ internal sealed class RenderContext2
                         drawer.SetCompressed(false);
                         BinaryTextElement tempStr = new BinaryTextElement();
                         tempStr.SetFont('4');
-                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.DisplayText) ? drawer.GetTitleText() : drawer.barcode.DisplayText));
+                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.renderedText) ? drawer.GetTitleText() : drawer.barcode.renderedText));
                         labelBitmap = RenderText(tempStr);
                         drawToImage = 3;
                     }
@@ -549,7 +549,7 @@ internal sealed class RenderContext2
                         drawer.SetCompressed(false);
                         BinaryTextElement tempStr = new BinaryTextElement();
                         tempStr.SetFont('4');
-                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.DisplayText) ? drawer.GetTitleText() : drawer.barcode.DisplayText));
+                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.renderedText) ? drawer.GetTitleText() : drawer.barcode.renderedText));
                         labelBitmap = RenderText(tempStr);
                         drawToImage = 3;
                     }
@@ -565,7 +565,7 @@ internal sealed class RenderContext2
                         drawer.SetCompressed(false);
                         BinaryTextElement tempStr = new BinaryTextElement();
                         tempStr.SetFont('3');
-                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.DisplayText) ? drawer.GetTitleText() : drawer.barcode.DisplayText));
+                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.renderedText) ? drawer.GetTitleText() : drawer.barcode.renderedText));
                         labelBitmap = RenderText(tempStr);
                         drawToImage = 3;
                     }
@@ -701,7 +701,7 @@ internal sealed class RenderContext2
                         drawer.SetCompressed(false);
                         BinaryTextElement tempStr = new BinaryTextElement();
                         tempStr.SetFont('4');
-                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.DisplayText) ? drawer.GetTitleText() : drawer.barcode.DisplayText));
+                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.renderedText) ? drawer.GetTitleText() : drawer.barcode.renderedText));
                         labelBitmap = RenderText(tempStr);
                         drawToImage = 3;
                     }
@@ -806,7 +806,7 @@ internal sealed class RenderContext2
                         drawer.SetCompressed(false);
                         BinaryTextElement tempStr = new BinaryTextElement();
                         tempStr.SetFont('4');
-                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.DisplayText) ? drawer.GetTitleText() : drawer.barcode.DisplayText));
+                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.renderedText) ? drawer.GetTitleText() : drawer.barcode.renderedText));
                         labelBitmap = RenderText(tempStr);
                         drawToImage = 3;
                     }
@@ -850,7 +850,7 @@ internal sealed class RenderContext2
                         drawer.SetCompressed(false);
                         BinaryTextElement tempStr = new BinaryTextElement();
                         tempStr.SetFont('4');
-                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.DisplayText) ? drawer.GetTitleText() : drawer.barcode.DisplayText));
+                        tempStr.GetBytes().AddRange(System.Text.Encoding.UTF8.GetBytes(string.IsNullOrWhiteSpace(drawer.barcode.renderedText) ? drawer.GetTitleText() : drawer.barcode.renderedText));
                         labelBitmap = RenderText(tempStr);
                         drawToImage = 3;
                     }
@@ -864,7 +864,7 @@ internal sealed class RenderContext2
                     drawer.SetRotation((Orientation)element.GetRotation());
                 }
 
-                barcodeBitmap = drawer.Render(lblResolution / 96);
+                barcodeBitmap = drawer.GetImage(lblResolution / 96);
 
                 if (barcodeBitmap == null)
                 {
@@ -1086,7 +1086,7 @@ internal sealed class RenderContext2
 
                     drawer.SetMinimumHeight(w / Resolution);
                     drawer.SetGap(0);
-                    drawer.SetPadding(new Margins(drawer.GetMinimumHeight()));
+                    drawer.SetPadding(new Margins(drawer.GetMinimumHeight(), drawer.GetMinimumHeight(), drawer.GetMinimumHeight(), drawer.GetMinimumHeight()));
                     drawer.SetTitleText(chunk);
                     #endregion
                 }
@@ -1302,7 +1302,7 @@ internal sealed class RenderContext2
                                 drawer.SetVersion(i);
 
                                 drawer.ComputeLayout();
-                                Complex extends = drawer.barcode.GetSymbol().GetSize();
+                                Complex extends = drawer.barcode.GetBounds().GetCombinedBounds();
 
                                 if (extends.GetReal() * Resolution <= maxWidth && extends.GetImaginary() * Resolution <= maxHeight)
                                     sizes.Add(i, extends);
@@ -1345,7 +1345,7 @@ internal sealed class RenderContext2
                 // resolution, so 600 dpi becomes 576. Other symbols use the resolution unchanged.
                 // Render takes a scale relative to 96 dpi: 203 / 96 ≈ 2.11.
                 float labelResolution = (((drawer.GetBarcodeType() == BarcodeSymbology.MaxiCode) && (Resolution > 305)) ? (96 * (float)Math.Truncate(Resolution / (float)96)) : Resolution);
-                barcodeBitmap = drawer.Render(labelResolution / 96);
+                barcodeBitmap = drawer.GetImage(labelResolution / 96);
 
                 if (barcodeBitmap == null)
                 {
