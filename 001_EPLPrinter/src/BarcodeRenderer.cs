@@ -3740,9 +3740,9 @@ internal sealed class BarcodeRenderer
 
                     encoder.SetHasChecksum(this.GetAddChecksum());
 
-                    ((PostnetEncoder)(encoder)).SetTallBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetPostalTallBarHeight()));
+                    ((PostnetEncoder)(encoder)).SetTallHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetPostalTallBarHeight()));
 
-                    ((PostnetEncoder)(encoder)).SetShortBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetPostalShortBarHeight()));
+                    ((PostnetEncoder)(encoder)).SetShortHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetPostalShortBarHeight()));
                     // Postal bars take their heights from the tall/short settings. The common bar
                     // height is not passed here.
                     encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
