@@ -4407,10 +4407,10 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.GS1QRCode:
 
                     encoder = new Gs1QrCodeEncoder();
-                    ((Gs1QrCodeEncoder)(encoder)).SetEncodingMode(this.GetQrEncodingMode());
-                    ((Gs1QrCodeEncoder)(encoder)).SetVersion(this.GetQrVersion());
+                    ((Gs1QrCodeEncoder)(encoder)).SetErrorLog(this.GetQrEncodingMode());
+                    ((Gs1QrCodeEncoder)(encoder)).SetSelectedVersion(this.GetQrVersion());
 
-                    ((Gs1QrCodeEncoder)(encoder)).SetErrorCorrectionLevel(this.GetQrErrorCorrection());
+                    ((Gs1QrCodeEncoder)(encoder)).SetErrorCorrection(this.GetQrErrorCorrection());
 
                     ((Gs1QrCodeEncoder)(encoder)).SetModuleSize(ByteConverter2.ToInches(this.GetUnit(), this.GetQrModuleSize()));
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-internal sealed class QrSymbolBuilder : QrEncoderBase
+internal class QrSymbolBuilder : QrEncoderBase
 {
 	private double renderedHeight;
 
@@ -1150,7 +1150,7 @@ internal sealed class QrSymbolBuilder : QrEncoderBase
 		this.DrawModules();
 	}
 
-	protected void DrawModules()
+	protected virtual void DrawModules()
 	{
 		this.EncodeSymbol();
 		this.renderedHeight = 0.0;
