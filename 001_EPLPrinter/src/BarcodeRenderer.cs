@@ -3809,7 +3809,7 @@ internal sealed class BarcodeRenderer
 
                     ((PhoneFormat)(encoder)).SetCaption(this.GetEanCaption());
 
-                    ((PhoneFormat)(encoder)).SetNumberSystem(this.GetUpcENumberSystem());
+                    ((PhoneFormat)(encoder)).SetSource(this.GetUpcENumberSystem());
 
                     ((PhoneFormat)(encoder)).SetExtended(this.GetEanExtended());
 
@@ -3827,12 +3827,12 @@ internal sealed class BarcodeRenderer
 
                     if ((this.GetSymbology() == BarcodeSymbology.UpcECCA))
                     {
-                        ((PhoneFormat)(encoder)).CompositeMode = 1;
+                        ((PhoneFormat)(encoder)).checkMode = 1;
                     }
 
                     else if ((this.GetSymbology() == BarcodeSymbology.UpcECCB))
                     {
-                        ((PhoneFormat)(encoder)).CompositeMode = 2;
+                        ((PhoneFormat)(encoder)).checkMode = 2;
                     }
 
                     hasAltText = true;
@@ -3987,11 +3987,11 @@ internal sealed class BarcodeRenderer
                     // The common bar sizes are not passed.
                     encoder = new ProductKeyValidator();
 
-                    ((ProductKeyValidator)(encoder)).SetBarPitch(ByteConverter2.ToInches(this.GetUnit(), this.GetImbBarPitch()));
+                    ((ProductKeyValidator)(encoder)).SetGap(ByteConverter2.ToInches(this.GetUnit(), this.GetImbBarPitch()));
 
-                    ((ProductKeyValidator)(encoder)).SetFullBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetImbFullBarHeight()));
+                    ((ProductKeyValidator)(encoder)).SetGuardHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetImbFullBarHeight()));
 
-                    ((ProductKeyValidator)(encoder)).SetTrackerWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetImbTrackerWidth()));
+                    ((ProductKeyValidator)(encoder)).SetGuardWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetImbTrackerWidth()));
 
                     encoder.SetContent(this.GetCode());
                     break;

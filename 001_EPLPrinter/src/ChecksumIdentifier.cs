@@ -105,28 +105,26 @@ internal sealed class ChecksumIdentifier : ValueHolderBase {
         kind = value;
     }
 
-    public override string Value
+    public override string GetContent()
     {
-        get
-        {
-            return base.Value;
-        }
-        set
-        {
-            // SetKind must be called first, since the kind picks the pattern. An input that fails
-            // the pattern throws PrinterException 11000 and leaves the earlier value in place.
-            int index = (int)kind;
-            if (EncoderBase.MatchesPattern(value, Patterns[index]))
-            {
-                rawValue = value;
-                base.Value = value;
-                return;
-            }
-            throw new PrinterException(11000);
-        }
+        return base.GetContent();
     }
 
-    protected override void ApplyCheckDigit()
+    public override void SetContent(string value)
+    {
+        // SetKind must be called first, since the kind picks the pattern. An input that fails the
+        // pattern throws PrinterException 11000 and leaves the earlier value in place.
+        int index = (int)kind;
+        if (EncoderBase.MatchesPattern(value, Patterns[index]))
+        {
+            rawValue = value;
+            base.SetContent(value);
+            return;
+        }
+        throw new PrinterException(11000);
+    }
+
+    internal override void Encode()
     {
         int index = (int)kind;
 
@@ -143,8 +141,8 @@ internal sealed class ChecksumIdentifier : ValueHolderBase {
 
         // The prefix is added only to the encoded value and never to the readable text. The check
         // character is not part of the encoded value.
-        base.Value = Prefixes[index] + rawValue;
-        base.ApplyCheckDigit();
+        base.SetContent(Prefixes[index] + rawValue);
+        base.Encode();
 
         if (GetAutoLabel())
         {

@@ -43,7 +43,7 @@ internal sealed class PhoneFormat : BarcodeWriter
     /// Null or empty content throws 10000. Only the first two '|' parts are used. Render runs last,
     /// after the main code and supplement pass validation.
     /// </summary>
-    internal override void InitializeRenderContext()
+    internal override void Encode()
     {
         if ((GetContent() == null) ||
             (GetContent() ==
@@ -93,7 +93,7 @@ internal sealed class PhoneFormat : BarcodeWriter
         }
         else
             checkMode = 0;
-        base.InitializeRenderContext();
+        base.Encode();
         Render();
     }
     /// <summary>
@@ -242,7 +242,7 @@ internal sealed class PhoneFormat : BarcodeWriter
                     barcode.SetContent(supplementCode);
                     barcode.SetUnitWidth(GetUnitWidth());
                     barcode.SetWideRatio(GetWideRatio());
-                    barcode.InitializeRenderContext();
+                    barcode.Encode();
 
                     if (barcode.GetProperties().
                       Count > 0)
@@ -266,7 +266,7 @@ internal sealed class PhoneFormat : BarcodeWriter
                 barcode.SetContent(supplementCode);
                 barcode.SetUnitWidth(GetUnitWidth());
                 barcode.SetWideRatio(GetWideRatio());
-                barcode.InitializeRenderContext();
+                barcode.Encode();
 
                 if (barcode.GetProperties().
                   Count > 0)

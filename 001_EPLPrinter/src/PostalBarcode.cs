@@ -66,7 +66,7 @@ internal sealed class PostalBarcode : BarcodeWriter
             encodingMode = 0;
         }
         
-        base.InitializeRenderContext();
+        base.Encode();
         EncodeBars();
     }
     
@@ -264,7 +264,7 @@ internal sealed class PostalBarcode : BarcodeWriter
                     addOn.SetContent(supplement);
                     addOn.SetUnitWidth(GetUnitWidth());
                     addOn.SetWideRatio(GetWideRatio());
-                    addOn.InitializeRenderContext();
+                    addOn.Encode();
                     
                     if (addOn.GetProperties().Count > 0)
                     {
@@ -287,7 +287,7 @@ internal sealed class PostalBarcode : BarcodeWriter
                 addOn.SetContent(supplement);
                 addOn.SetUnitWidth(GetUnitWidth());
                 addOn.SetWideRatio(GetWideRatio());
-                addOn.InitializeRenderContext();
+                addOn.Encode();
                 
                 if (addOn.GetProperties().Count > 0)
                 {

@@ -1769,7 +1769,7 @@ internal sealed class QrSymbolBuilder : QrEncoderBase
 		this.LastSegmentIndex = 0;
 		foreach (EncodingSegment segment in segments)
 		{
-			if (segment.ahz() == CharacterMode.EciVersioned)
+			if (segment.GetMode() == CharacterMode.EciVersioned)
 			{
 				if (this.LastSegmentIndex > 0)
 				{
@@ -1802,7 +1802,7 @@ internal sealed class QrSymbolBuilder : QrEncoderBase
 				}
 				position++;
 			}
-			else if (segment.ahz() == CharacterMode.StructuredAppendVersioned)
+			else if (segment.GetMode() == CharacterMode.StructuredAppendVersioned)
 			{
 				bitLengths.Add(3);
 				bitValues.Add(5);
@@ -1810,25 +1810,25 @@ internal sealed class QrSymbolBuilder : QrEncoderBase
 			}
 			else
 			{
-				if (segment.ahz() == CharacterMode.AlphanumericVersioned)
+				if (segment.GetMode() == CharacterMode.AlphanumericVersioned)
 				{
 					this.LastSegmentIndex = 1;
 					bitLengths.Add(3);
 					bitValues.Add(2);
 				}
-				else if (segment.ahz() == CharacterMode.NumericVersioned)
+				else if (segment.GetMode() == CharacterMode.NumericVersioned)
 				{
 					this.LastSegmentIndex = 2;
 					bitLengths.Add(3);
 					bitValues.Add(1);
 				}
-				else if (segment.ahz() == CharacterMode.ByteVersioned)
+				else if (segment.GetMode() == CharacterMode.ByteVersioned)
 				{
 					this.LastSegmentIndex = 3;
 					bitLengths.Add(3);
 					bitValues.Add(3);
 				}
-				else if (segment.ahz() == CharacterMode.KanjiVersioned)
+				else if (segment.GetMode() == CharacterMode.KanjiVersioned)
 				{
 					this.LastSegmentIndex = 4;
 					bitLengths.Add(3);
@@ -1837,7 +1837,7 @@ internal sealed class QrSymbolBuilder : QrEncoderBase
 				bitLengths.Add(-this.LastSegmentIndex);
 				bitValues.Add(-1);
 				countIndex = bitValues.Count - 1;
-				int segmentLength = segment.aia();
+				int segmentLength = segment.GetLength();
 				for (int i = 0; i < segmentLength; i++)
 				{
 					if (this.LastSegmentIndex == 2)
@@ -2601,16 +2601,16 @@ internal sealed class QrSymbolBuilder : QrEncoderBase
 			CharacterMode[] modes = this.ComputeModes(tokens, candidate);
 			result = this.SplitSegments(tokens, modes);
 			int availableBits = this.GetDataCodewordCount(candidate, errorCorrection) * 8;
-			int usedBits = EncodingSegment.aic(result, candidate);
-			// A value of -1 from aic means the segments cannot be encoded at this version, and the
-			// search moves on to the next size up.
+			int usedBits = EncodingSegment.GetTotalBits(result, candidate);
+			// A value of -1 from GetTotalBits means the segments cannot be encoded at this version,
+			// and the search moves on to the next size up.
 			if (usedBits != -1 && usedBits <= availableBits)
 			{
 				version = candidate;
 				return result;
 			}
 			// Once the version reaches 32 the search stops and throws. The message includes the
-			// bit counts only when aic could size the segments.
+			// bit counts only when GetTotalBits could size the segments.
 			if (candidate >= 32)
 			{
 				string text = StringTable.bad(1869653896);
@@ -2745,28 +2745,28 @@ internal sealed class QrSymbolBuilder : QrEncoderBase
 			{
 				if (current == CharacterMode.ByteVersioned)
 				{
-					list.Add(EncodingSegment.aht(i - start));
+					list.Add(EncodingSegment.Byte(i - start));
 				}
 				else if (current == CharacterMode.NumericVersioned)
 				{
-					list.Add(EncodingSegment.ahv(i - start));
+					list.Add(EncodingSegment.Numeric(i - start));
 				}
 				else if (current == CharacterMode.AlphanumericVersioned)
 				{
-					list.Add(EncodingSegment.ahw(i - start));
+					list.Add(EncodingSegment.Alphanumeric(i - start));
 				}
 				else if (current == CharacterMode.KanjiVersioned)
 				{
-					list.Add(EncodingSegment.ahu(i - start));
+					list.Add(EncodingSegment.Kanji(i - start));
 				}
 				else if (current == CharacterMode.EciVersioned)
 				{
 					// For ECI the segment records the assignment at the index where the run ends.
-					list.Add(EncodingSegment.ahx(this.EciAssignments[i]));
+					list.Add(EncodingSegment.Eci(this.EciAssignments[i]));
 				}
 				else if (current == CharacterMode.StructuredAppendVersioned)
 				{
-					list.Add(EncodingSegment.ahy());
+					list.Add(EncodingSegment.StructuredAppend());
 				}
 				if (i >= tokens.Length)
 				{

@@ -3,7 +3,7 @@ internal sealed class TextNode : ValueHolderBase
     public TextNode()
     {
         this.SetHasChecksum(true);
-        this.wb(Code128CharSet.C);
+        this.SetCharSet(Code128CharSet.C);
     }
 
     public override string GetContent()
@@ -31,9 +31,9 @@ internal sealed class TextNode : ValueHolderBase
         throw new PrinterException(11000);
     }
 
-    protected override void BuildOutput()
+    internal override void Encode()
     {
-        base.BuildOutput();
+        base.Encode();
         if (this.GetAutoLabel())
         {
             // Groups of four, then the rest, so fullValue needs at least 16 characters. For

@@ -89,10 +89,11 @@ internal sealed class ToneSequence : BarcodeWriter
 
     protected void BuildSequence()
     {
-        // In extended mode some digits are shifted up or down by one thirteenth of the module
-        // width; for a module width of 0.26 that is 0.02.
+        // In extended mode the bars of some digits grow or shrink by one thirteenth of the module
+        // width; for a module width of 0.26 that is 0.02. The growth is EncoderBase's, which
+        // BarcodeWriter's add-on quiet zone hides under the same name.
         double shift = this.GetUnitWidth() / 13.0;
-        double baseline = this.GetBarOffset();
+        double baseline = ((EncoderBase)this).GetQuietZone();
         // After this step the code is 12 characters long, which the twelve-step loop below relies
         // on.
         if (this.GetContent().Length == 11)
@@ -101,7 +102,7 @@ internal sealed class ToneSequence : BarcodeWriter
         }
         else if (this.GetContent().Length == 6)
         {
-            this.SetContent(PhoneFormat.Expand(this.GetContent()));
+            this.SetContent(PhoneFormat.BuildFullCode(this.GetContent()));
         }
         if (this.GetEnableGuardBars())
         {
@@ -121,11 +122,11 @@ internal sealed class ToneSequence : BarcodeWriter
             {
                 if (BarcodeWriter.IsFirstGroupChar(this.GetContent()[i]) && this.GetExtended())
                 {
-                    this.SetBarOffset(baseline - shift);
+                    ((EncoderBase)this).SetQuietZone(baseline - shift);
                 }
                 else if (BarcodeWriter.IsSecondGroupChar(this.GetContent()[i]) && this.GetExtended())
                 {
-                    this.SetBarOffset(baseline + shift);
+                    ((EncoderBase)this).SetQuietZone(baseline + shift);
                 }
                 pattern = (string)this.leftPatterns[this.GetContent()[i]];
                 this.AddPattern(pattern, StringTable.Get(1869676166));
@@ -141,11 +142,11 @@ internal sealed class ToneSequence : BarcodeWriter
             {
                 if (BarcodeWriter.IsFirstGroupChar(this.GetContent()[i]) && this.GetExtended())
                 {
-                    this.SetBarOffset(baseline + shift);
+                    ((EncoderBase)this).SetQuietZone(baseline + shift);
                 }
                 else if (BarcodeWriter.IsSecondGroupChar(this.GetContent()[i]) && this.GetExtended())
                 {
-                    this.SetBarOffset(baseline - shift);
+                    ((EncoderBase)this).SetQuietZone(baseline - shift);
                 }
                 pattern = (string)this.rightPatterns[this.GetContent()[i]];
                 if (i == 11 && this.GetEnableGuardBars())
@@ -157,7 +158,7 @@ internal sealed class ToneSequence : BarcodeWriter
             }
             // The offset is restored after every digit so a shift never carries over to the next
             // one.
-            this.SetBarOffset(baseline);
+            ((EncoderBase)this).SetQuietZone(baseline);
             // The centre pattern follows the sixth digit; with long guards its start and end
             // positions are recorded as bounds.
             if (i == 5)

@@ -343,7 +343,7 @@ internal class DataBarEncoder : EncoderBase
 		return 4;
 	}
 
-	internal override void Decode()
+	internal override void Encode()
 	{
 		if (GetBarcodeText() == null || GetBarcodeText().Length == 0)
 		{
@@ -371,7 +371,7 @@ internal class DataBarEncoder : EncoderBase
 		{
 			encodingMode = 0;
 		}
-		base.Decode();
+		base.Encode();
 		Expand();
 	}
 
@@ -448,7 +448,7 @@ internal class DataBarEncoder : EncoderBase
 				encoder.SetBarcodeText(argument);
 				encoder.SetCode2DModuleWidth(GetCode2DModuleWidth());
 				encoder.SetCode2DModuleHeight(GetCode2DModuleHeight());
-				encoder.Decode();
+				encoder.Encode();
 				if (encoder.GetCodeChunks().Count > 0)
 				{
 					foreach (object key in encoder.GetCodeChunks().Keys)
@@ -471,7 +471,7 @@ internal class DataBarEncoder : EncoderBase
 			encoder.SetBarcodeText(argument);
 			encoder.SetCode2DModuleWidth(GetCode2DModuleWidth());
 			encoder.SetCode2DModuleHeight(GetCode2DModuleHeight());
-			encoder.Decode();
+			encoder.Encode();
 			if (encoder.GetCodeChunks().Count > 0)
 			{
 				foreach (object key2 in encoder.GetCodeChunks().Keys)

@@ -11,14 +11,14 @@ namespace Neodynamic.SDK.EPLPrinter
         private static string specialCharacters = "~!@#$?();:|\\[]{}<>=-_&./+,' \"";
         internal override void Encode()
         {
-            // Null or empty input is rejected with error 10000. Text outside the allowed set is
-            // rejected with error 11000.
+            // Null or empty input is rejected with error 10000. Text other than digits and the
+            // separators in specialCharacters is rejected with error 11000.
             if (this.GetContent() == null || this.GetContent().Length == 0)
             {
                 throw new PrinterException(10000);
             }
 
-            if (!ContainsOnly(this.GetContent(), specialCharacters))
+            if (!ContainsOnly(this.GetContent(), "0123456789" + specialCharacters))
             {
                 throw new PrinterException(11000);
             }
