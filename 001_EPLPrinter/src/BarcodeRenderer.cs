@@ -4007,7 +4007,7 @@ internal sealed class BarcodeRenderer
 
                     ((QrSymbolBuilder)(encoder)).SetErrorCorrection(this.GetQrErrorCorrection());
 
-                    ((QrSymbolBuilder)(encoder)).SetModuleSize(ByteConverter2.ToInches(this.GetUnit(), this.GetQrModuleSize()));
+                    ((QrSymbolBuilder)(encoder)).SetErrorRate(ByteConverter2.ToInches(this.GetUnit(), this.GetQrModuleSize()));
 
                     ((QrSymbolBuilder)(encoder)).SetEncodingName(this.GetQrEncodingName());
 
