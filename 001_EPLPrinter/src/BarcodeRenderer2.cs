@@ -294,7 +294,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
     public string GetSecondaryData() { return barcode.GetMacroPdfFileId(); }
     public void SetSecondaryData(string value)
     {
-        if (!Regex.IsMatch(value, LookupTables.ega)) throw new ArgumentException(StringTable.bad(1869667607));
+        if (!Regex.IsMatch(value, LookupTables.FileIdPattern)) throw new ArgumentException(StringTable.bad(1869667607));
         barcode.SetMacroPdfFileId(value);
     }
 

@@ -345,7 +345,7 @@ internal class Gs1Encoder : EncoderBase
                     SecondaryEncoder secondary = new SecondaryEncoder();
                     component = secondary;
                     // The chosen component is drawn with 4 columns.
-                    secondary.apm = 4;
+                    secondary.mode = 4;
                     component.SetContent(secondaryData);
                     component.SetUnitWidth(GetUnitWidth());
                     component.SetWideRatio(GetWideRatio());

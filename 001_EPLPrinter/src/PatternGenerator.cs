@@ -426,14 +426,14 @@ internal sealed class PatternGenerator : Barcode
 		return array3;
 	}
 
-	protected override bool LoadHeader()
+	protected override bool BuildSegments()
 	{
 		if (this.GetContent() != null && this.GetContent().Length > 0)
 		{
-			this.efx = new ArrayList();
-			string b = QrTables.bfi(Gs1Encoder.ExpandAiSyntax(this.GetContent()), 1, this.channels).bgb;
-			this.efx.AddRange(PatternGenerator.EncodeBinaryString(b));
-			int a = this.efx.Count;
+			this.codewords = new ArrayList();
+			string b = QrTables.Encode(Gs1Encoder.ExpandAiSyntax(this.GetContent()), 1, this.channels).Text;
+			this.codewords.AddRange(PatternGenerator.EncodeBinaryString(b));
+			int a = this.codewords.Count;
 			int num = -1;
 			// The first size with this column count and at least as many data codewords as needed
 			// is chosen, so table order decides which fits.
@@ -450,15 +450,15 @@ internal sealed class PatternGenerator : Barcode
 				// No size in the table holds this much data for the current column count.
 				throw new Exception();
 			}
-			this.efr = this.symbolSizes[num][0];
-			this.efq = this.symbolSizes[num][1];
-			this.GetProperties().Add(StringTable.bad(1869669793), this.efr);
-			this.GetProperties().Add(StringTable.bad(1869669773), this.efq);
+			this.columnCount = this.symbolSizes[num][0];
+			this.rowCount = this.symbolSizes[num][1];
+			this.GetProperties().Add(StringTable.bad(1869669793), this.columnCount);
+			this.GetProperties().Add(StringTable.bad(1869669773), this.rowCount);
 			int a2 = this.symbolSizes[num][3];
-			int[] array = (int[])this.efx.ToArray(typeof(int));
+			int[] array = (int[])this.codewords.ToArray(typeof(int));
 			// Error-correction codewords are appended after the data, so the data must be complete
 			// before this call.
-			this.efx.AddRange(this.eii(array, this.eccCoefficients, a2, this.symbolSizes[num][5]));
+			this.codewords.AddRange(this.ComputeErrorCorrection(array, this.eccCoefficients, a2, this.symbolSizes[num][5]));
 			this.selectedSize = num;
 			return true;
 		}
@@ -467,9 +467,9 @@ internal sealed class PatternGenerator : Barcode
 
 	protected override void RenderSequence()
 	{
-		this.efu = 0.0;
+		this.rowTop = 0.0;
 		this.SetBarHeight(this.GetUnitWidth() * this.GetWideRatio());
-		if (!this.LoadHeader())
+		if (!this.BuildSegments())
 		{
 			return;
 		}
@@ -483,29 +483,29 @@ internal sealed class PatternGenerator : Barcode
 		int num3 = 0;
 		int num11 = 0;
 		int i2;
-		for (int i1 = 1; i1 <= this.efq; i1++)
+		for (int i1 = 1; i1 <= this.rowCount; i1++)
 		{
 			this.SetCursorX(0.0);
-			num11 = Barcode.dow[i];
+			num11 = Barcode.SideRowAddressPatterns[i];
 			// With three columns the left row-address pattern is omitted and a centre pattern
 			// follows the first column instead.
-			if (this.efr != 3)
+			if (this.columnCount != 3)
 			{
-				this.AddPattern(num11.ToString(), StringTable.bad(1869669758), this.GetBarHeight(), this.efu);
+				this.AddPattern(num11.ToString(), StringTable.bad(1869669758), this.GetBarHeight(), this.rowTop);
 			}
-			for (i2 = 0; i2 < this.efr; i2++)
+			for (i2 = 0; i2 < this.columnCount; i2++)
 			{
-				this.AddPattern(LookupTables.efp[num2][(int)this.efx[num3]].ToString(), StringTable.bad(1869669747), this.GetBarHeight(), this.efu);
+				this.AddPattern(LookupTables.ClusterPatterns[num2][(int)this.codewords[num3]].ToString(), StringTable.bad(1869669747), this.GetBarHeight(), this.rowTop);
 				num3++;
-				if ((this.efr == 3 && i2 == 0) || (this.efr == 4 && i2 == 1))
+				if ((this.columnCount == 3 && i2 == 0) || (this.columnCount == 4 && i2 == 1))
 				{
-					this.AddPattern(Barcode.dox[j].ToString(), StringTable.bad(1869669758), this.GetBarHeight(), this.efu);
+					this.AddPattern(Barcode.CentreRowAddressPatterns[j].ToString(), StringTable.bad(1869669758), this.GetBarHeight(), this.rowTop);
 				}
 			}
-			num11 = Barcode.dow[k];
-			this.AddPattern(num11.ToString(), StringTable.bad(1869669758), this.GetBarHeight(), this.efu);
-			this.AddPattern(StringTable.bad(1869669730), StringTable.bad(1869669722), this.GetBarHeight(), this.efu);
-			this.efu += this.GetBarHeight();
+			num11 = Barcode.SideRowAddressPatterns[k];
+			this.AddPattern(num11.ToString(), StringTable.bad(1869669758), this.GetBarHeight(), this.rowTop);
+			this.AddPattern(StringTable.bad(1869669730), StringTable.bad(1869669722), this.GetBarHeight(), this.rowTop);
+			this.rowTop += this.GetBarHeight();
 			i++;
 			j++;
 			k++;

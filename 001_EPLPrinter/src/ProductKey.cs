@@ -268,7 +268,7 @@ internal sealed class ProductKey : BarcodeWriter
 
             if (Mode == 2)
             {
-                supplement = new SecondaryEncoder { channels = 3 };
+                supplement = new SecondaryEncoder { mode = 3 };
                 supplement.SetContent(_keyCodeStr);
                 supplement.SetUnitWidth(GetUnitWidth());
                 supplement.SetWideRatio(GetWideRatio());

@@ -14,13 +14,13 @@ internal sealed class QrCodeBuilder : LookupTables
         // below; Version 8: 82/17-4 = 0, also rejected.
         int R = (Version * 11 + 22 - 1 - 5) / 17 - 4;
         if (R < 1) throw new ArgumentException();
-        pdf417 = QrTables.Encode(Gs1Encoder.ExpandAiSyntax(GetData()), 3, (short)R);
+        pdf417 = QrTables.Encode(Gs1Encoder.ExpandAiSyntax(GetContent()), 3, (short)R);
         // Codewords available for data: total cells minus those reserved for error correction.
-        int numCW = R * pdf417.Columns - pdf417.EccCW;
+        int numCW = R * pdf417.Columns - pdf417.Depth;
         dataCodewords = new ArrayList();
         dataCodewords.Add(numCW);
         dataCodewords.Add(920);
-        string data = pdf417.Matrix;
+        string data = pdf417.Text;
         // Matrix is read as a bit string; trailing bits beyond a multiple of eight are dropped.
         int numOctets = data.Length / 8;
         byte[] octets = new byte[numOctets];
@@ -28,7 +28,7 @@ internal sealed class QrCodeBuilder : LookupTables
             octets[n] = (byte) Convert.ToInt32(data.Substring(n * 8, 8), 2);
         dataCodewords.AddRange(EncodeBytes(octets));
         int numDataCW = dataCodewords.Count;
-        int numECCCW = pdf417.EccCW;
+        int numECCCW = pdf417.Depth;
         int ECCLevel = 0;
         // Finds the level whose 2^(level+1) equals the ECC count; if none matches the loop exits
         // with 9.

@@ -8,73 +8,74 @@ internal sealed class SegmentEncoder : Barcode
     /// <summary>
     /// Builds the codeword list only when there is data and returns false otherwise. It starts from
     /// the leading 918, then the encoded data, then 900 padding up to the capacity of the chosen
-    /// size, then the codewords from eii.
+    /// size, then the codewords from ComputeErrorCorrection.
     /// </summary>
     protected override bool BuildSegments()
     {
         if (GetContent() != null && GetContent().Length > 0)
         {
-            efx = new ArrayList();
-            efx.Add(918);
-            efx.AddRange(eie(GetContent(), 2));
-            // The cap of 126 is checked before padding and eii add their codewords, so the limit
-            // applies to the leading 918 plus the data.
-            if (efx.Count > 126)
+            codewords = new ArrayList();
+            codewords.Add(918);
+            codewords.AddRange(EncodeData(GetContent(), 2));
+            // The cap of 126 is checked before padding and ComputeErrorCorrection add their
+            // codewords, so the limit applies to the leading 918 plus the data.
+            if (codewords.Count > 126)
                 throw new PrinterException(15000);
 
             int index;
             RectangularMatrixSize v;
             int i;
 
-            int length = efx.Count;
+            int length = codewords.Count;
 
-            v = dpc(length);
+            v = SmallestSize(length);
 
             if (v == RectangularMatrixSize.Auto)
                 throw new PrinterException(15000);
             
             // A size set by the caller is kept only if it is at least as large as the smallest
             // size that fits. A smaller one throws rather than truncating.
-            if (doz == RectangularMatrixSize.Auto)
-                doz = v;
-            else if (doz < v)
+            if (size == RectangularMatrixSize.Auto)
+                size = v;
+            else if (size < v)
                 throw new PrinterException(15000);
             
-            GetProperties().Add(StringTable.bad(1869665284), doz);
+            GetProperties().Add(StringTable.bad(1869665284), size);
 
-            index = (int)doz - 1;
+            index = (int)size - 1;
 
-            efr = dov[index][0];
+            columnCount = SymbolSizes[index][0];
 
-            // Any size whose first dov entry is below 4 is replaced by row 23 with 4 and V4X4, so
-            // efq and the padding below come from that row.
-            if (efr < 4)
+            // Any size whose first SymbolSizes entry is below 4 is replaced by row 23 with 4 and
+            // V4X4, so rowCount and the padding below come from that row.
+            if (columnCount < 4)
             {    
-                index = 23; efr = 4; doz = RectangularMatrixSize.V4X4;
+                index = 23; columnCount = 4; size = RectangularMatrixSize.V4X4;
             }
 
-            efq = dov[index][1];
+            rowCount = SymbolSizes[index][1];
 
-            GetProperties().Add(StringTable.bad(1869669793), efr);
-            GetProperties().Add(StringTable.bad(1869669773), efq);
+            GetProperties().Add(StringTable.bad(1869669793), columnCount);
+            GetProperties().Add(StringTable.bad(1869669773), rowCount);
 
             // Example: a capacity of 20 and 14 codewords gives k3 = 6 padding values of 900. When
             // k3 is zero or negative, nothing is added.
-            int k3 = dov[index][4] - length;
+            int k3 = SymbolSizes[index][4] - length;
 
             if (k3 > 0)
             {
                 for (i = 0; i < k3; i++)
-                    efx.Add(900);
+                    codewords.Add(900);
             }
 
-            int k1 = dov[index][3];
+            int k1 = SymbolSizes[index][3];
 
-            // Snapshot taken after padding, so eii sees the padded list. Its output is appended to
+            // Snapshot taken after padding, so ComputeErrorCorrection sees the padded list. Its
+            // output is appended to
             // the same list.
-            int[] b = (int[])efx.ToArray(typeof(int));
+            int[] b = (int[])codewords.ToArray(typeof(int));
 
-            efx.AddRange(eii(b, dou, k1, dov[index][5]));
+            codewords.AddRange(ComputeErrorCorrection(b, EccCoefficients, k1, SymbolSizes[index][5]));
 
             return true;
         }

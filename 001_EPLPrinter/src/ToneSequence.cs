@@ -237,7 +237,7 @@ internal sealed class ToneSequence : BarcodeWriter
         if (this.Mode == 2)
         {
             addOn = new SecondaryEncoder();
-            ((SecondaryEncoder)addOn).channels = 4;
+            ((SecondaryEncoder)addOn).mode = 4;
             addOn.SetContent(this.addOnData);
             addOn.SetUnitWidth(this.GetUnitWidth());
             addOn.SetBarHeight(this.GetBarHeight());

@@ -467,7 +467,7 @@ internal class DataBarEncoder : EncoderBase
 		if (encodingMode == 2)
 		{
 			encoder = new SecondaryEncoder();
-			((SecondaryEncoder)encoder).columns = GetMaxMode();
+			((SecondaryEncoder)encoder).mode = GetMaxMode();
 			encoder.SetBarcodeText(argument);
 			encoder.SetCode2DModuleWidth(GetCode2DModuleWidth());
 			encoder.SetCode2DModuleHeight(GetCode2DModuleHeight());
