@@ -130,12 +130,13 @@ internal class Barcode : EncoderBase
     }
 
     /// <summary>
-    /// Data codewords for text, compacted as LookupTables.Compact does for mode (a ResourceKind).
+    /// Data codewords for text, compacted as LookupTables.Compact does for mode (a ResourceKind),
+    /// with the text latch written out when the data starts with text.
     /// </summary>
     protected int[] EncodeData(string text, int mode)
     {
         byte[] bytes = string.IsNullOrEmpty(encodingName) ? EncodeString(text) : Encoding.GetEncoding(encodingName).GetBytes(text);
-        return LookupTables.Compact(bytes, mode);
+        return LookupTables.Compact(bytes, mode, true);
     }
 
     protected int[] EncodeBytes(byte[] bytes)
@@ -188,9 +189,8 @@ internal class Barcode : EncoderBase
     }
 
     /// <summary>
-    /// Draws the rows GetBarHeight() tall: left RAP (left out with three columns), the data
-    /// columns with the centre RAP after the first (three columns) or second (four columns), the
-    /// right RAP and a one-module stop bar. RAP numbers run 1 to 52 and the cluster cycles 0, 3, 6
+    /// Draws the rows GetBarHeight() tall: left RAP, the data columns with the centre RAP after the
+    /// first (three columns) or second (four columns), the right RAP and a one-module stop bar. RAP numbers run 1 to 52 and the cluster cycles 0, 3, 6
     /// from the size's starting values.
     /// </summary>
     protected virtual void RenderSequence()
@@ -209,16 +209,15 @@ internal class Barcode : EncoderBase
         for (int row = 0; row < rowCount; row++)
         {
             SetCursorX(0.0);
-            if (columnCount != 3)
-                AddPattern(SideRowAddressPatterns[left].ToString(), StringTable.bad(1869669758), GetBarHeight(), rowTop);
+            LookupTables.AddModules(this, SideRowAddressPatterns[left], GetBarHeight(), rowTop);
             for (int column = 0; column < columnCount; column++)
             {
-                AddPattern(LookupTables.ClusterPatterns[cluster][(int)codewords[n++]].ToString(), StringTable.bad(1869669747), GetBarHeight(), rowTop);
+                LookupTables.AddModules(this, LookupTables.ClusterPatterns[cluster][(int)codewords[n++]], GetBarHeight(), rowTop);
                 if ((columnCount == 3 && column == 0) || (columnCount == 4 && column == 1))
-                    AddPattern(CentreRowAddressPatterns[centre].ToString(), StringTable.bad(1869669758), GetBarHeight(), rowTop);
+                    LookupTables.AddModules(this, CentreRowAddressPatterns[centre], GetBarHeight(), rowTop);
             }
-            AddPattern(SideRowAddressPatterns[right].ToString(), StringTable.bad(1869669758), GetBarHeight(), rowTop);
-            AddPattern(StringTable.bad(1869669730), StringTable.bad(1869669722), GetBarHeight(), rowTop);
+            LookupTables.AddModules(this, SideRowAddressPatterns[right], GetBarHeight(), rowTop);
+            LookupTables.AddModules(this, 1, GetBarHeight(), rowTop);
             rowTop += GetBarHeight();
 
             left = left % 52 + 1;

@@ -83,7 +83,7 @@ internal partial class LookupTables : EncoderBase
 
         dataCodewords = new ArrayList();
         dataCodewords.Add(0);
-        dataCodewords.AddRange(Compact(GetBytes(GetContent()), (int)compaction));
+        dataCodewords.AddRange(Compact(GetBytes(GetContent()), (int)compaction, false));
         int used = dataCodewords.Count + macro.Length + eccCount;
 
         if (rows <= 0)
@@ -159,30 +159,30 @@ internal partial class LookupTables : EncoderBase
             double y = r * height;
 
             SetCursorX(0.0);
-            AddModules(StartPattern, height, y);
-            AddModules(ClusterPatterns[cluster][indicators[cluster]], height, y);
+            AddModules(this, StartPattern, height, y);
+            AddModules(this, ClusterPatterns[cluster][indicators[cluster]], height, y);
             for (int c = 0; c < rows; c++)
-                AddModules(ClusterPatterns[cluster][(int)dataCodewords[n++]], height, y);
+                AddModules(this, ClusterPatterns[cluster][(int)dataCodewords[n++]], height, y);
             if (truncated)
             {
-                AddModules(1, height, y);
+                AddModules(this, 1, height, y);
             }
             else
             {
-                AddModules(ClusterPatterns[cluster][indicators[(cluster + 2) % 3]], height, y);
-                AddModules(StopPattern, height, y);
+                AddModules(this, ClusterPatterns[cluster][indicators[(cluster + 2) % 3]], height, y);
+                AddModules(this, StopPattern, height, y);
             }
         }
     }
 
     /// <summary>
-    /// Draws the element widths given as decimal digits, bar first.
+    /// Draws the element widths given as decimal digits, bar first, on the encoder's current row.
     /// </summary>
-    private void AddModules(int widths, double height, double y)
+    internal static void AddModules(EncoderBase encoder, int widths, double height, double y)
     {
         string digits = widths.ToString();
         for (int i = 0; i < digits.Length; i++)
-            AddElement(i % 2 == 0, GetUnitWidth() * (digits[i] - '0'), height, y);
+            encoder.AddElement(i % 2 == 0, encoder.GetUnitWidth() * (digits[i] - '0'), height, y);
     }
 
     private byte[] GetBytes(string text)
@@ -226,9 +226,10 @@ internal partial class LookupTables : EncoderBase
     /// Data codewords for the bytes, starting in text compaction (upper case). mode is a
     /// ResourceKind: First chooses per run (13 or more digits numeric, 5 or more text
     /// characters text, else bytes), Second is byte compaction only, Third prefers text and
-    /// Fourth numeric for every run they can hold.
+    /// Fourth numeric for every run they can hold. latchText writes the 900 latch before leading
+    /// text too (MicroPDF417).
     /// </summary>
-    internal static int[] Compact(byte[] data, int mode)
+    internal static int[] Compact(byte[] data, int mode, bool latchText)
     {
         if (mode == (int)ResourceKind.Second)
             return EncodeBytes(data);
@@ -236,7 +237,7 @@ internal partial class LookupTables : EncoderBase
         int minDigits = mode == (int)ResourceKind.Fourth ? 1 : mode == (int)ResourceKind.Third ? int.MaxValue : 13;
         int minText = mode == (int)ResourceKind.Third ? 1 : 5;
         List<int> result = new List<int>();
-        int current = 900;
+        int current = latchText ? 0 : 900;
         int subMode = 0;
         int pos = 0;
 

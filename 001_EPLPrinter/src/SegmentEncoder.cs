@@ -71,8 +71,7 @@ internal sealed class SegmentEncoder : Barcode
             int k1 = SymbolSizes[index][3];
 
             // Snapshot taken after padding, so ComputeErrorCorrection sees the padded list. Its
-            // output is appended to
-            // the same list.
+            // output is appended to the same list.
             int[] b = (int[])codewords.ToArray(typeof(int));
 
             codewords.AddRange(ComputeErrorCorrection(b, EccCoefficients, k1, SymbolSizes[index][5]));
