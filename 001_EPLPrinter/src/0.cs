@@ -515,7 +515,7 @@ sealed class EncodedBlock : TextItem
 	private string trailer = string.Empty;
 }
 
-sealed class Ean13Renderer : DataBarEncoder
+sealed class DataBarStackedOmniEncoder : DataBarEncoder
 {
 	protected override short GetMaxMode() => 2;
 
@@ -544,7 +544,7 @@ sealed class Ean13Renderer : DataBarEncoder
 		string text6 = this.EncodeDigits(StringTable.Get(1869674765) + text2.Substring(num2), true);
 		int length = text5.Length;
 		// num5 is the height of the three one-unit rows between the top and bottom rows. Row tops
-		// are 0, B, B+u, B+2u and B+3u, with B = GetBarWidth() and u = GetUnitWidth(). For B = 20
+		// are 0, B, B+u, B+2u and B+3u, with B = GetBarHeight() and u = GetUnitWidth(). For B = 20
 		// and u = 2 that gives 0, 20, 22, 24 and 26.
 		double num5 = this.GetUnitWidth();
 		StringBuilder stringBuilder = new StringBuilder();
@@ -555,7 +555,7 @@ sealed class Ean13Renderer : DataBarEncoder
 			// Each character is read as a width in modules (char minus 48, so '3' gives 3). Bars
 			// and spaces alternate starting with a bar, and the first character of text3 is
 			// skipped.
-			this.AddElement(flag, this.GetUnitWidth() * (double)((byte)text3[num6] - 48), this.GetBarWidth(), 0.0);
+			this.AddElement(flag, this.GetUnitWidth() * (double)((byte)text3[num6] - 48), this.GetBarHeight(), 0.0);
 			stringBuilder.Append(flag ? StringTable.Get(1869669730).PadRight((int)((byte)text2[num6] - 48), '1') : StringTable.Get(1869670410).PadRight((int)((byte)text2[num6] - 48), '0'));
 			flag = !flag;
 		}
@@ -565,7 +565,7 @@ sealed class Ean13Renderer : DataBarEncoder
 		{
 			if (this.GetQuietZone() == 0.0)
 			{
-				this.AddElement(text7[num7] == '1', this.GetUnitWidth(), num5, this.GetBarWidth());
+				this.AddElement(text7[num7] == '1', this.GetUnitWidth(), num5, this.GetBarHeight());
 			}
 			else
 			{
@@ -576,11 +576,11 @@ sealed class Ean13Renderer : DataBarEncoder
 				{
 					if (num7 < length - 1 && text7[num7 + 1] == '1')
 					{
-						this.renderContext.GetItems().Add(new ModuleRect(this.GetCursorX(), this.GetBarWidth() - this.GetQuietZone(), this.GetUnitWidth(), this.GetUnitWidth() + this.GetQuietZone()));
+						this.renderContext.GetItems().Add(new ModuleRect(this.GetCursorX(), this.GetBarHeight() - this.GetQuietZone(), this.GetUnitWidth(), this.GetUnitWidth() + this.GetQuietZone()));
 					}
 					else
 					{
-						this.renderContext.GetItems().Add(new ModuleRect(this.GetCursorX(), this.GetBarWidth() - this.GetQuietZone(), this.GetUnitWidth() + this.GetQuietZone(), this.GetUnitWidth() + this.GetQuietZone()));
+						this.renderContext.GetItems().Add(new ModuleRect(this.GetCursorX(), this.GetBarHeight() - this.GetQuietZone(), this.GetUnitWidth() + this.GetQuietZone(), this.GetUnitWidth() + this.GetQuietZone()));
 					}
 				}
 				// AddElement is not used in this branch, so the cursor is advanced by hand, one
@@ -599,7 +599,7 @@ sealed class Ean13Renderer : DataBarEncoder
 		{
 			if (this.GetQuietZone() == 0.0)
 			{
-				this.AddElement(flag, this.GetUnitWidth(), num5, this.GetBarWidth() + num5);
+				this.AddElement(flag, this.GetUnitWidth(), num5, this.GetBarHeight() + num5);
 			}
 			else
 			{
@@ -607,11 +607,11 @@ sealed class Ean13Renderer : DataBarEncoder
 				{
 					if (text7[num8] == '1')
 					{
-						this.renderContext.GetItems().Add(new ModuleRect(this.GetCursorX(), this.GetBarWidth() + num5, this.GetUnitWidth() + this.GetQuietZone(), this.GetUnitWidth()));
+						this.renderContext.GetItems().Add(new ModuleRect(this.GetCursorX(), this.GetBarHeight() + num5, this.GetUnitWidth() + this.GetQuietZone(), this.GetUnitWidth()));
 					}
 					else
 					{
-						this.renderContext.GetItems().Add(new ModuleRect(this.GetCursorX(), this.GetBarWidth() + num5 - this.GetQuietZone(), this.GetUnitWidth() + this.GetQuietZone(), this.GetUnitWidth() + this.GetQuietZone()));
+						this.renderContext.GetItems().Add(new ModuleRect(this.GetCursorX(), this.GetBarHeight() + num5 - this.GetQuietZone(), this.GetUnitWidth() + this.GetQuietZone(), this.GetUnitWidth() + this.GetQuietZone()));
 					}
 				}
 				this.SetCursorX(this.GetCursorX() + this.GetUnitWidth());
@@ -626,7 +626,7 @@ sealed class Ean13Renderer : DataBarEncoder
 		{
 			if (this.GetQuietZone() == 0.0)
 			{
-				this.AddElement(text8[num9] == '1', this.GetUnitWidth(), num5, this.GetBarWidth() + num5 * 2.0);
+				this.AddElement(text8[num9] == '1', this.GetUnitWidth(), num5, this.GetBarHeight() + num5 * 2.0);
 			}
 			else
 			{
@@ -638,26 +638,26 @@ sealed class Ean13Renderer : DataBarEncoder
 						{
 							if (stringBuilder2[num9 + 1] == '1')
 							{
-								this.renderContext.GetItems().Add(new ModuleRect(this.GetCursorX(), this.GetBarWidth() + num5 * 2.0, this.GetUnitWidth(), this.GetUnitWidth()));
+								this.renderContext.GetItems().Add(new ModuleRect(this.GetCursorX(), this.GetBarHeight() + num5 * 2.0, this.GetUnitWidth(), this.GetUnitWidth()));
 							}
 							else
 							{
-								this.renderContext.GetItems().Add(new ModuleRect(this.GetCursorX(), this.GetBarWidth() + num5 * 2.0, this.GetUnitWidth() + this.GetQuietZone(), this.GetUnitWidth()));
-								this.renderContext.GetItems().Add(new ModuleRect(this.GetCursorX() + this.GetUnitWidth() + this.GetQuietZone(), this.GetBarWidth() + num5 * 2.0 - this.GetQuietZone(), Math.Abs(this.GetQuietZone()), this.GetUnitWidth() + this.GetQuietZone()));
+								this.renderContext.GetItems().Add(new ModuleRect(this.GetCursorX(), this.GetBarHeight() + num5 * 2.0, this.GetUnitWidth() + this.GetQuietZone(), this.GetUnitWidth()));
+								this.renderContext.GetItems().Add(new ModuleRect(this.GetCursorX() + this.GetUnitWidth() + this.GetQuietZone(), this.GetBarHeight() + num5 * 2.0 - this.GetQuietZone(), Math.Abs(this.GetQuietZone()), this.GetUnitWidth() + this.GetQuietZone()));
 							}
 						}
 						else
 						{
-							this.renderContext.GetItems().Add(new ModuleRect(this.GetCursorX(), this.GetBarWidth() + num5 * 2.0, this.GetUnitWidth() + this.GetQuietZone(), this.GetUnitWidth()));
+							this.renderContext.GetItems().Add(new ModuleRect(this.GetCursorX(), this.GetBarHeight() + num5 * 2.0, this.GetUnitWidth() + this.GetQuietZone(), this.GetUnitWidth()));
 						}
 					}
 					else if (num9 < length - 1 && text8[num9 + 1] == '1')
 					{
-						this.renderContext.GetItems().Add(new ModuleRect(this.GetCursorX(), this.GetBarWidth() + num5 * 2.0 - this.GetQuietZone(), this.GetUnitWidth(), this.GetUnitWidth() + this.GetQuietZone()));
+						this.renderContext.GetItems().Add(new ModuleRect(this.GetCursorX(), this.GetBarHeight() + num5 * 2.0 - this.GetQuietZone(), this.GetUnitWidth(), this.GetUnitWidth() + this.GetQuietZone()));
 					}
 					else
 					{
-						this.renderContext.GetItems().Add(new ModuleRect(this.GetCursorX(), this.GetBarWidth() + num5 * 2.0 - this.GetQuietZone(), this.GetUnitWidth() + this.GetQuietZone(), this.GetUnitWidth() + this.GetQuietZone()));
+						this.renderContext.GetItems().Add(new ModuleRect(this.GetCursorX(), this.GetBarHeight() + num5 * 2.0 - this.GetQuietZone(), this.GetUnitWidth() + this.GetQuietZone(), this.GetUnitWidth() + this.GetQuietZone()));
 					}
 				}
 				this.SetCursorX(this.GetCursorX() + this.GetUnitWidth());
@@ -667,7 +667,7 @@ sealed class Ean13Renderer : DataBarEncoder
 		bool flag2 = true;
 		for (int num10 = 0; num10 < text4.Length; num10++)
 		{
-			this.AddElement(flag2, this.GetUnitWidth() * (double)((byte)text4[num10] - 48), this.GetBarWidth(), num5 * 3.0 + this.GetBarWidth());
+			this.AddElement(flag2, this.GetUnitWidth() * (double)((byte)text4[num10] - 48), this.GetBarHeight(), num5 * 3.0 + this.GetBarHeight());
 			flag2 = !flag2;
 		}
 		if (this.GetAutoLabel())

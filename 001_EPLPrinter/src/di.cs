@@ -287,7 +287,7 @@ internal class DataBarEncoder : EncoderBase
 
 	protected int[] childEvenWidths = new int[4] { 7, 5, 3, 1 };
 
-	protected string[] checkCharacters = new string[9] { "114", "231", "312", "213", "411", "123", "321", "132", "222" };
+	protected string[] checkCharacters = new string[9] { "38211", "35511", "33711", "31911", "27411", "25611", "23811", "15711", "13911" };
 
 	protected int[,] checksumWeights = new int[4, 8]
 	{
@@ -642,16 +642,16 @@ internal class DataBarEncoder : EncoderBase
 		int num3 = val % 9;
 		leftPad = checkCharacters[num2];
 		rightPad = checkCharacters[num3];
-		// The symbol starts and ends with a single-width space. Groups 2 and 3 and the right check
-		// character are reversed so the two halves of the row mirror each other.
-		StringBuilder stringBuilder = new StringBuilder("0");
+		// The symbol starts and ends with a guard of a single-width space and bar. Groups 2 and 3 and
+		// the right check character are reversed so the two halves of the row mirror each other.
+		StringBuilder stringBuilder = new StringBuilder("11");
 		stringBuilder.Append(group1Pattern);
 		stringBuilder.Append(leftPad);
 		stringBuilder.Append(StringExtensions.Reverse(group2Pattern));
 		stringBuilder.Append(group4Pattern);
 		stringBuilder.Append(StringExtensions.Reverse(rightPad));
 		stringBuilder.Append(StringExtensions.Reverse(group3Pattern));
-		stringBuilder.Append("0");
+		stringBuilder.Append("11");
 		return stringBuilder.ToString();
 	}
 
