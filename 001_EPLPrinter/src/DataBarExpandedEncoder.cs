@@ -76,7 +76,8 @@ internal class DataBarExpandedEncoder : DataBarEncoder
         // The flat element string: AI digits and data, FNC1 after each variable-length element.
         string data = Gs1Encoder.ExpandAiSyntax(parts[0]).Replace('È', Fnc1);
         InitializeRenderContext();
-        List<string> rows = BuildRows(BuildBits(data));
+        List<string> separators = new List<string>();
+        List<string> rows = BuildRows(BuildBits(data), separators);
         double unit = GetUnitWidth();
         double y = 0.0;
         for (int i = 0; i < rows.Count; i++)
@@ -84,9 +85,9 @@ internal class DataBarExpandedEncoder : DataBarEncoder
             if (i > 0)
             {
                 // Three one-module separator rows join two rows (ISO/IEC 24724, 7.2.8).
-                DataBarRows.Draw(this, DataBarRows.Complement(rows[i - 1]), y, unit);
+                DataBarRows.Draw(this, separators[i - 1], y, unit);
                 DataBarRows.Draw(this, Alternating(rows[i - 1].Length), y + unit, unit);
-                DataBarRows.Draw(this, DataBarRows.Complement(rows[i]), y + 2.0 * unit, unit);
+                DataBarRows.Draw(this, separators[i], y + 2.0 * unit, unit);
                 y += 3.0 * unit;
             }
             DataBarRows.Draw(this, rows[i], y, GetBarHeight());
@@ -98,7 +99,7 @@ internal class DataBarExpandedEncoder : DataBarEncoder
         }
         if (encodingMode > 0)
         {
-            encodingMode = DataBarRows.AddComposite(this, encodingMode, argument, GetMaxMode(), DataBarRows.Complement(rows[0]));
+            encodingMode = DataBarRows.AddComposite(this, encodingMode, argument, GetMaxMode(), separators[0]);
         }
     }
 
@@ -138,7 +139,7 @@ internal class DataBarExpandedEncoder : DataBarEncoder
             padding = 36 - bits.Length;
         }
         // The last row must hold more than one character.
-        if ((bits.Length + padding) / 12 % segmentsPerRow == segmentsPerRow - 1 && (bits.Length + padding) / 12 + 1 > segmentsPerRow)
+        if (((bits.Length + padding) / 12 + 1) % segmentsPerRow == 1)
         {
             padding += 12;
         }
@@ -265,9 +266,13 @@ internal class DataBarExpandedEncoder : DataBarEncoder
     /// In an even-numbered row of a symbol with an even number of pairs per row the pairs read
     /// right to left, and such a row starts with a dark module.
     /// </summary>
-    private List<string> BuildRows(string bits)
+    private List<string> BuildRows(string bits, List<string> separators)
     {
         int count = bits.Length / 12;
+        if (count > 21)
+        {
+            throw new PrinterException(11000);
+        }
         int[][] characters = new int[count + 1][];
         int checksum = 0;
         int[] sequence = FinderSequences[(count + 1 + 1) / 2 - 2];
@@ -311,12 +316,33 @@ internal class DataBarExpandedEncoder : DataBarEncoder
             {
                 elements.Append(pairs[p]);
             }
-            // Pair p starts with a light module when p is even; rows whose first pair is odd are
-            // read right to left unless that gives a last row that cannot be read so.
-            bool reversed = perRow % 2 == 0 && number % 2 == 0 && !(first + columns == pairs.Count && columns % 2 == 1);
+            // In a symbol with an even number of pairs per row the even-numbered rows read right
+            // to left, but for a last row with an odd number of pairs.
+            bool shifted = perRow % 2 == 0 && number % 2 == 0 && first + columns == pairs.Count && columns % 2 == 1;
+            bool reversed = perRow % 2 == 0 && number % 2 == 0 && !shifted;
             string row = reversed ? StringExtensions.Reverse(elements.ToString()) : elements.ToString();
-            bool darkFirst = first % 2 == 1 ^ reversed && row.Length % 2 == 1 && reversed || (!reversed && first % 2 == 1);
-            rows.Add(EncodeDigits("11" + row + "11", darkFirst));
+            // Pairs start light and dark in turn; a reversed row starts with the colour of its
+            // last element.
+            bool darkFirst = (first % 2 == 1) ^ (reversed && row.Length % 2 == 0);
+            string modules = EncodeDigits("11" + row + "11", darkFirst);
+            // Above and below the finders the separator alternates in the light runs (7.2.8).
+            StringBuilder separator = new StringBuilder(DataBarRows.Complement(modules));
+            int width = modules.Length - 4;
+            for (int p = 0; p < columns; p++)
+            {
+                int start = 2 + (reversed ? width - 49 * p - 32 : 49 * p + 17);
+                // A reversed row is read, and so alternated, from the right.
+                bool dark = true;
+                for (int n = 0; n < 15; n++)
+                {
+                    int i = reversed ? start + 14 - n : start + n;
+                    separator[i] = modules[i] == '0' && dark ? '1' : '0';
+                    dark = modules[i] == '1' || !dark;
+                }
+            }
+            // Such a last row that is read left to right moves one module to the right.
+            rows.Add(shifted ? "0" + modules : modules);
+            separators.Add(shifted ? "0" + separator : separator.ToString());
         }
         return rows;
     }
