@@ -699,7 +699,7 @@ sealed class DataBarStackedOmniEncoder : DataBarEncoder
 				encoder.SetContent(this.argument);
 				encoder.SetUnitWidth(this.GetUnitWidth());
 				encoder.SetWideRatio(this.GetWideRatio());
-				encoder.InitializeRenderContext();
+				encoder.Encode();
 				if (encoder.GetProperties().Count > 0)
 				{
 					foreach (var key in encoder.GetProperties().Keys)
@@ -721,7 +721,7 @@ sealed class DataBarStackedOmniEncoder : DataBarEncoder
 			encoder.SetContent(this.argument);
 			encoder.SetUnitWidth(this.GetUnitWidth());
 			encoder.SetWideRatio(this.GetWideRatio());
-			encoder.InitializeRenderContext();
+			encoder.Encode();
 			if (encoder.GetProperties().Count > 0)
 			{
 				foreach (var key in encoder.GetProperties().Keys)
@@ -745,14 +745,14 @@ sealed class DataBarStackedOmniEncoder : DataBarEncoder
 			for (int num14 = 0; num14 < encoder.GetRenderContext().GetItems().Count; num14++)
 			{
 				ModuleRect rect = encoder.GetRenderContext().GetItems()[num14];
-				rect.SetLeft(rect.GetLeft() + num12);
+				rect.SetX(rect.GetX() + num12);
 				encoder.GetRenderContext().GetItems()[num14] = rect;
 			}
 			this.GetRenderContext().GetItems().AddRange(encoder.GetRenderContext().GetItems());
 			for (int num15 = 0; num15 < boundsCollector.GetItems().Count; num15++)
 			{
 				ModuleRect rect2 = boundsCollector.GetItems()[num15];
-				rect2.SetTop(rect2.GetTop() + (num13 + this.GetUnitWidth()));
+				rect2.SetY(rect2.GetY() + (num13 + this.GetUnitWidth()));
 				boundsCollector.GetItems()[num15] = rect2;
 			}
 			this.GetRenderContext().GetItems().AddRange(boundsCollector.GetItems());
