@@ -3999,21 +3999,21 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.QRCode:
 
                 case BarcodeSymbology.SwissQRCode:
-                    encoder = new QrSymbolBuilder();
+                    encoder = new QrCodeEncoder();
 
-                    ((QrSymbolBuilder)(encoder)).SetErrorLog(this.GetQrEncodingMode());
+                    ((QrCodeEncoder)(encoder)).SetErrorLog(this.GetQrEncodingMode());
 
-                    ((QrSymbolBuilder)(encoder)).SetSelectedVersion(this.GetQrVersion());
+                    ((QrCodeEncoder)(encoder)).SetVersion(this.GetQrVersion());
 
-                    ((QrSymbolBuilder)(encoder)).SetErrorCorrection(this.GetQrErrorCorrection());
+                    ((QrCodeEncoder)(encoder)).SetErrorCorrection(this.GetQrErrorCorrection());
 
-                    ((QrSymbolBuilder)(encoder)).SetModuleSize(ByteConverter2.ToInches(this.GetUnit(), this.GetQrModuleSize()));
+                    ((QrCodeEncoder)(encoder)).SetErrorRate(ByteConverter2.ToInches(this.GetUnit(), this.GetQrModuleSize()));
 
-                    ((QrSymbolBuilder)(encoder)).SetEncodingName(this.GetQrEncodingName());
+                    ((QrCodeEncoder)(encoder)).SetEncodingName(this.GetQrEncodingName());
 
-                    ((QrSymbolBuilder)(encoder)).SetEscapesEnabled(this.GetQrEscapeEnabled());
+                    ((QrCodeEncoder)(encoder)).SetEscapesEnabled(this.GetQrEscapeEnabled());
 
-                    ((QrSymbolBuilder)(encoder)).SetRenderOptions(this.GetRenderOptions());
+                    ((QrCodeEncoder)(encoder)).SetRenderOptions(this.GetRenderOptions());
 
                     encoder.SetContent(this.GetCode());
                     break;
@@ -4408,11 +4408,11 @@ internal sealed class BarcodeRenderer
 
                     encoder = new Gs1QrCodeEncoder();
                     ((Gs1QrCodeEncoder)(encoder)).SetErrorLog(this.GetQrEncodingMode());
-                    ((Gs1QrCodeEncoder)(encoder)).SetSelectedVersion(this.GetQrVersion());
+                    ((Gs1QrCodeEncoder)(encoder)).SetVersion(this.GetQrVersion());
 
                     ((Gs1QrCodeEncoder)(encoder)).SetErrorCorrection(this.GetQrErrorCorrection());
 
-                    ((Gs1QrCodeEncoder)(encoder)).SetModuleSize(ByteConverter2.ToInches(this.GetUnit(), this.GetQrModuleSize()));
+                    ((Gs1QrCodeEncoder)(encoder)).SetErrorRate(ByteConverter2.ToInches(this.GetUnit(), this.GetQrModuleSize()));
 
                     ((Gs1QrCodeEncoder)(encoder)).SetEncodingName(this.GetQrEncodingName());
 

@@ -1,26 +1,30 @@
 /// <summary>
-/// GS1 QR Code: the QR encoder in FNC1 first-position mode. As the GS1 DataMatrix and GS1 Aztec
+/// GS1 QR Code: the QR Code encoder in FNC1 first-position mode. As the GS1 DataMatrix and GS1 Aztec
 /// encoders do, it checks the AI content when GS1 is enabled, labels the symbol with the bracketed
 /// AIs and encodes the element string with an FNC1 first and one after each variable-length
 /// element; "~1" is the QR encoder's FNC1 escape.
 /// </summary>
-internal sealed class Gs1QrCodeEncoder : QrSymbolBuilder
+internal sealed class Gs1QrCodeEncoder : QrCodeEncoder
 {
     private bool gs1Enabled;
 
     public void SetGs1Enabled(bool v)
     { gs1Enabled = v; }
 
-    protected override void DrawModules()
+    internal override void Encode()
     {
-        if (gs1Enabled)
-            Gs1Encoder.ParseAiElements(GetContent());
+        // Empty content is left to the QR Code encoder, which rejects it.
+        if (!string.IsNullOrEmpty(GetContent()))
+        {
+            if (gs1Enabled)
+                Gs1Encoder.ParseAiElements(GetContent());
 
-        if (GetAutoLabel() && string.IsNullOrEmpty(GetLabel()))
-            SetLabel(Gs1Encoder.FormatAiString(GetContent()));
+            if (GetAutoLabel() && string.IsNullOrEmpty(GetLabel()))
+                SetLabel(Gs1Encoder.FormatAiString(GetContent()));
 
-        SetEscapesEnabled(true);
-        SetContent("~1" + Gs1Encoder.ExpandAiSyntax(GetContent()).Replace("È", "~1"));
-        base.DrawModules();
+            SetEscapesEnabled(true);
+            SetContent("~1" + Gs1Encoder.ExpandAiSyntax(GetContent()).Replace("È", "~1"));
+        }
+        base.Encode();
     }
 }

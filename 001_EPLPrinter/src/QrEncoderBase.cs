@@ -456,4 +456,100 @@ matrix[(row+top)*width+(col+left)]=2;
 }
 }
 
+private double renderedHeight;
+/// <summary>
+/// Draws the matrix in EncodedBits (row-major, Version modules wide and ModuleCount rows high)
+/// with modules ErrorRate wide: every module whose code IsControlCode reports as dark becomes a
+/// square, grown by the bar width adjustment (GetQuietZone) where a neighbour is light.
+/// </summary>
+protected void DrawMatrix()
+{
+		this.renderedHeight = 0.0;
+		double x = 0.0;
+		double y = this.renderedHeight;
+		int module = 0;
+		if (this.GetQuietZone() == 0.0)
+		{
+			for (int row = 0; row < this.ModuleCount; row++)
+			{
+				for (int col = 0; col < this.Version; col++)
+				{
+					// EncodedBits is stored row-major with Version as the row width in modules,
+					// and ModuleCount as the number of rows.
+					module = this.EncodedBits[row * this.Version + col];
+					if (this.IsControlCode(module))
+					{
+						this.AddBar(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row, (double)this.ErrorRate);
+					}
+				}
+				this.renderedHeight += (double)this.ErrorRate;
+			}
+			return;
+		}
+		y += this.GetQuietZone();
+		int above = 0;
+		int right = 0;
+		int aboveRight = 0;
+		for (int row = 0; row < this.ModuleCount; row++)
+		{
+			for (int col = 0; col < this.Version; col++)
+			{
+				module = this.EncodedBits[row * this.Version + col];
+				if (this.IsControlCode(module))
+				{
+					if (row > 0)
+					{
+						above = this.EncodedBits[(row - 1) * this.Version + col];
+					}
+					else
+					{
+						above = 0;
+					}
+					if (col < this.Version - 1)
+					{
+						right = this.EncodedBits[row * this.Version + col + 1];
+					}
+					else
+					{
+						right = 0;
+					}
+					if (row > 0 && col < this.Version - 1)
+					{
+						aboveRight = this.EncodedBits[(row - 1) * this.Version + col + 1];
+					}
+					else
+					{
+						aboveRight = 0;
+					}
+					// With a nonzero brn, a module is extended by brn toward each side whose
+					// neighbour above or to the right is not drawn. A second rectangle fills in
+					// the corner when both neighbours are drawn but the one diagonally above-right
+					// is not.
+					if (!this.IsControlCode(above) && !this.IsControlCode(right))
+					{
+						GetRenderContext().GetItems().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row - this.GetQuietZone(), (double)this.ErrorRate + this.GetQuietZone(), (double)this.ErrorRate + this.GetQuietZone()));
+					}
+					else if (!this.IsControlCode(above) && this.IsControlCode(right))
+					{
+						GetRenderContext().GetItems().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row - this.GetQuietZone(), (double)this.ErrorRate, (double)this.ErrorRate + this.GetQuietZone()));
+					}
+					else if (this.IsControlCode(above) && !this.IsControlCode(right))
+					{
+						GetRenderContext().GetItems().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row, (double)this.ErrorRate + this.GetQuietZone(), (double)this.ErrorRate));
+					}
+					else if (!this.IsControlCode(aboveRight))
+					{
+						GetRenderContext().GetItems().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row, (double)this.ErrorRate + this.GetQuietZone(), (double)this.ErrorRate));
+						GetRenderContext().GetItems().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col + (double)this.ErrorRate + this.GetQuietZone(), y + (double)this.ErrorRate * (double)row - this.GetQuietZone(), Math.Abs(this.GetQuietZone()), (double)this.ErrorRate + this.GetQuietZone()));
+					}
+					else
+					{
+						GetRenderContext().GetItems().Add(new ModuleRect(x + (double)this.ErrorRate * (double)col, y + (double)this.ErrorRate * (double)row, (double)this.ErrorRate, (double)this.ErrorRate));
+					}
+				}
+			}
+			this.renderedHeight += (double)this.ErrorRate;
+		}
+	}
+
 }
