@@ -1973,7 +1973,7 @@ internal sealed class QrSymbolBuilder : QrEncoderBase
 		}
 		int totalCodewords = totalCodewordCounts[version - 1];
 		ReedSolomonEncoder encoder = new ReedSolomonEncoder();
-		encoder.alt(285);
+		encoder.InitTables(285);
 		// Each version has two layout rows, one per level. A row holds triples of count, data
 		// length and ECC length, and a second triple describes a group of longer blocks.
 		int[] layout = blockLayout[(version - 1) * 2 + level];
@@ -2011,8 +2011,8 @@ internal sealed class QrSymbolBuilder : QrEncoderBase
 				block = new int[dataLength + eccLength];
 				Array.Copy(codewords, offset, block, 0, dataLength);
 				offset += dataLength;
-				encoder.alu(eccLength, 0);
-				encoder.alv(ref block, dataLength);
+				encoder.BuildGenerator(eccLength, 0);
+				encoder.Encode(ref block, dataLength);
 				for (int k = 0; k < dataLength; k++)
 				{
 					dataBlocks[blockIndex, k] = block[k];
