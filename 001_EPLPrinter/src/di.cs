@@ -345,14 +345,14 @@ internal class DataBarEncoder : EncoderBase
 
 	internal override void Encode()
 	{
-		if (GetBarcodeText() == null || GetBarcodeText().Length == 0)
+		if (GetContent() == null || GetContent().Length == 0)
 		{
 			throw new PrinterException(10000);
 		}
-		string[] array = GetBarcodeText().Split('|');
-		base.SetBarcodeText(array[0]);
+		string[] array = GetContent().Split('|');
+		base.SetContent(array[0]);
 		argument = ((array.Length <= 1) ? string.Empty : array[1]);
-		if (!EncoderBase.ValidatePattern(GetBarcodeText(), acceptedCharacters))
+		if (!EncoderBase.ContainsOnly(GetContent(), acceptedCharacters))
 		{
 			throw new PrinterException(11000);
 		}
@@ -388,11 +388,11 @@ internal class DataBarEncoder : EncoderBase
 		{
 			// A leading 1 marks the extended form, so the extended value has 14 digits. Text
 			// longer than 13 digits is not padded and may make long.Parse overflow.
-			value = "1" + GetBarcodeText().PadLeft(13, '0');
+			value = "1" + GetContent().PadLeft(13, '0');
 		}
 		else
 		{
-			value = GetBarcodeText().PadLeft(13, '0');
+			value = GetContent().PadLeft(13, '0');
 		}
 		long num15 = long.Parse(value);
 		string text = EncodeValue(num15);
@@ -400,29 +400,29 @@ internal class DataBarEncoder : EncoderBase
 		flag = false;
 		int length = text.Length;
 		// Starting one module to the left lets the first space run place the first bar at x = 0.
-		SetX(-GetCode2DModuleWidth());
+		SetCursorX(-GetUnitWidth());
 		for (num14 = 0; num14 < length; num14++)
 		{
 			// With a zero value, modules go out as text chunks. Otherwise bar rectangles are
-			// drawn, each widened by GetValue() for the bar width adjustment.
-			if (GetValue() == 0.0)
+			// drawn, each widened by GetQuietZone() for the bar width adjustment.
+			if (GetQuietZone() == 0.0)
 			{
-				AppendChunkValue(text.Substring(num14, 1), flag ? "1" : "0");
+				AddPattern(text.Substring(num14, 1), flag ? "1" : "0");
 			}
 			else
 			{
 				if (flag)
 				{
-					RenderContext.GetItems().Add(new ModuleRect(GetX(), 0.0, (double)(text[num14] - 48) * GetCode2DModuleWidth() + GetValue(), GetY()));
+					GetRenderContext().GetItems().Add(new ModuleRect(GetCursorX(), 0.0, (double)(text[num14] - 48) * GetUnitWidth() + GetQuietZone(), GetBarHeight()));
 				}
-				SetX(GetX() + (double)(text[num14] - 48) * GetCode2DModuleWidth());
+				SetCursorX(GetCursorX() + (double)(text[num14] - 48) * GetUnitWidth());
 			}
 			// Each width digit d adds d characters of "1" for a bar or "0" for a space, giving the
 			// module string used for the separator row below.
 			stringBuilder.Append(flag ? "1".PadRight(text[num14] - 48, '1') : "0".PadRight(text[num14] - 48, '0'));
 			flag = !flag;
 		}
-		if (GetUnitOfMeasure())
+		if (GetAutoLabel())
 		{
 			int num5 = 0;
 			// Skips the leading extended flag so that the human-readable text always holds 13
@@ -432,7 +432,7 @@ internal class DataBarEncoder : EncoderBase
 				num5 = 1;
 			}
 			string val = value.Substring(num5, 13);
-			SetChunks(StringTable.Get(1869661914) + val + EncoderBase.GetMod10(val).ToString());
+			SetLabel(StringTable.Get(1869661914) + val + EncoderBase.CalculateEanChecksum(val).ToString());
 		}
 		if (encodingMode <= 0)
 		{
@@ -445,15 +445,15 @@ internal class DataBarEncoder : EncoderBase
 			{
 				encoder = new PatternGenerator();
 				((PatternGenerator)encoder).channels = GetMaxMode();
-				encoder.SetBarcodeText(argument);
-				encoder.SetCode2DModuleWidth(GetCode2DModuleWidth());
-				encoder.SetCode2DModuleHeight(GetCode2DModuleHeight());
+				encoder.SetContent(argument);
+				encoder.SetUnitWidth(GetUnitWidth());
+				encoder.SetBarHeight(GetBarHeight());
 				encoder.Encode();
-				if (encoder.GetCodeChunks().Count > 0)
+				if (encoder.GetProperties().Count > 0)
 				{
-					foreach (object key in encoder.GetCodeChunks().Keys)
+					foreach (object key in encoder.GetProperties().Keys)
 					{
-						GetCodeChunks().Add(key, encoder.GetCodeChunks()[key]);
+						GetProperties().Add(key, encoder.GetProperties()[key]);
 					}
 				}
 			}
@@ -468,27 +468,27 @@ internal class DataBarEncoder : EncoderBase
 		{
 			encoder = new SecondaryEncoder();
 			((SecondaryEncoder)encoder).mode = GetMaxMode();
-			encoder.SetBarcodeText(argument);
-			encoder.SetCode2DModuleWidth(GetCode2DModuleWidth());
-			encoder.SetCode2DModuleHeight(GetCode2DModuleHeight());
+			encoder.SetContent(argument);
+			encoder.SetUnitWidth(GetUnitWidth());
+			encoder.SetBarHeight(GetBarHeight());
 			encoder.Encode();
-			if (encoder.GetCodeChunks().Count > 0)
+			if (encoder.GetProperties().Count > 0)
 			{
-				foreach (object key2 in encoder.GetCodeChunks().Keys)
+				foreach (object key2 in encoder.GetProperties().Keys)
 				{
-					GetCodeChunks().Add(key2, encoder.GetCodeChunks()[key2]);
+					GetProperties().Add(key2, encoder.GetProperties()[key2]);
 				}
 			}
 		}
 		// If the 2D part produced no modules, the linear part keeps its original position.
-		if (encoder.GetBounds().GetItems().Count <= 0)
+		if (encoder.GetRenderContext().GetItems().Count <= 0)
 		{
 			return;
 		}
 		BoundsCollector boundsCollector = new BoundsCollector();
-		boundsCollector.GetItems().AddRange(GetBounds().GetItems());
-		GetBounds().GetItems().Clear();
-		Complex coord = encoder.GetBounds().GetCombinedBounds();
+		boundsCollector.GetItems().AddRange(GetRenderContext().GetItems());
+		GetRenderContext().GetItems().Clear();
+		Complex coord = encoder.GetRenderContext().GetCombinedBounds();
 		Complex coord2 = boundsCollector.GetCombinedBounds();
 		double num = 0.0;
 		double num2 = 0.0;
@@ -496,53 +496,53 @@ internal class DataBarEncoder : EncoderBase
 		// always gets at least one module of offset.
 		if (coord2.GetReal() > coord.GetReal())
 		{
-			num2 = coord2.GetReal() - coord.GetReal() - GetCode2DModuleWidth();
+			num2 = coord2.GetReal() - coord.GetReal() - GetUnitWidth();
 		}
 		else if (coord2.GetReal() < coord.GetReal())
 		{
-			num = coord.GetReal() - coord2.GetReal() + GetCode2DModuleWidth();
+			num = coord.GetReal() - coord2.GetReal() + GetUnitWidth();
 		}
 		else
 		{
-			num = GetCode2DModuleWidth();
+			num = GetUnitWidth();
 		}
 		double num3 = coord.GetImaginary();
 		if (num2 != 0.0)
 		{
-			for (num4 = 0; num4 < encoder.GetBounds().GetItems().Count; num4++)
+			for (num4 = 0; num4 < encoder.GetRenderContext().GetItems().Count; num4++)
 			{
-				ModuleRect value3 = encoder.GetBounds().GetItems()[num4];
+				ModuleRect value3 = encoder.GetRenderContext().GetItems()[num4];
 				value3.SetX(value3.GetX() + num2);
-				encoder.GetBounds().GetItems()[num4] = value3;
+				encoder.GetRenderContext().GetItems()[num4] = value3;
 			}
 		}
-		GetBounds().GetItems().AddRange(encoder.GetBounds().GetItems());
+		GetRenderContext().GetItems().AddRange(encoder.GetRenderContext().GetItems());
 		for (num4 = 0; num4 < boundsCollector.GetItems().Count; num4++)
 		{
 			ModuleRect value2 = boundsCollector.GetItems()[num4];
 			value2.SetX(value2.GetX() + num);
 			// Moves the linear row below the 2D part, leaving one module for the separator row.
-			value2.SetY(value2.GetY() + (num3 + GetCode2DModuleWidth()));
+			value2.SetY(value2.GetY() + (num3 + GetUnitWidth()));
 			boundsCollector.GetItems()[num4] = value2;
 		}
-		GetBounds().GetItems().AddRange(boundsCollector.GetItems());
+		GetRenderContext().GetItems().AddRange(boundsCollector.GetItems());
 		// The separator starts three modules in and skips the first and last four modules. It
 		// draws a module over each space of the linear row.
-		double num16 = num + 3.0 * GetCode2DModuleWidth();
+		double num16 = num + 3.0 * GetUnitWidth();
 		for (num4 = 4; num4 < stringBuilder.Length - 4; num4++)
 		{
 			if (GetMaxMode() == 3)
 			{
 				if (stringBuilder[num4] == '0')
 				{
-					GetBounds().GetItems().Add(new ModuleRect(num16, num3, GetCode2DModuleWidth(), GetCode2DModuleWidth(), moveDown: true));
+					GetRenderContext().GetItems().Add(new ModuleRect(num16, num3, GetUnitWidth(), GetUnitWidth(), true));
 				}
 			}
 			else if (GetMaxMode() == 4)
 			{
 				if (num4 <= 17 && stringBuilder[num4] == '0')
 				{
-					GetBounds().GetItems().Add(new ModuleRect(num16, num3, GetCode2DModuleWidth(), GetCode2DModuleWidth(), moveDown: true));
+					GetRenderContext().GetItems().Add(new ModuleRect(num16, num3, GetUnitWidth(), GetUnitWidth(), true));
 				}
 				else if (num4 > 17 && num4 <= 32)
 				{
@@ -554,7 +554,7 @@ internal class DataBarEncoder : EncoderBase
 					}
 					if (stringBuilder[num4] == '0' & flag)
 					{
-						GetBounds().GetItems().Add(new ModuleRect(num16, num3, GetCode2DModuleWidth(), GetCode2DModuleWidth(), moveDown: true));
+						GetRenderContext().GetItems().Add(new ModuleRect(num16, num3, GetUnitWidth(), GetUnitWidth(), true));
 					}
 					if (stringBuilder[num4] == '0')
 					{
@@ -563,7 +563,7 @@ internal class DataBarEncoder : EncoderBase
 				}
 				else if (num4 > 32 && num4 <= 64 && stringBuilder[num4] == '0')
 				{
-					GetBounds().GetItems().Add(new ModuleRect(num16, num3, GetCode2DModuleWidth(), GetCode2DModuleWidth(), moveDown: true));
+					GetRenderContext().GetItems().Add(new ModuleRect(num16, num3, GetUnitWidth(), GetUnitWidth(), true));
 				}
 				else if (num4 > 64 && num4 <= 77)
 				{
@@ -573,7 +573,7 @@ internal class DataBarEncoder : EncoderBase
 					}
 					if (stringBuilder[num4] == '0' & flag)
 					{
-						GetBounds().GetItems().Add(new ModuleRect(num16, num3, GetCode2DModuleWidth(), GetCode2DModuleWidth(), moveDown: true));
+						GetRenderContext().GetItems().Add(new ModuleRect(num16, num3, GetUnitWidth(), GetUnitWidth(), true));
 					}
 					if (stringBuilder[num4] == '0')
 					{
@@ -582,10 +582,10 @@ internal class DataBarEncoder : EncoderBase
 				}
 				else if (num4 > 77 && stringBuilder[num4] == '0')
 				{
-					GetBounds().GetItems().Add(new ModuleRect(num16, num3, GetCode2DModuleWidth(), GetCode2DModuleWidth(), moveDown: true));
+					GetRenderContext().GetItems().Add(new ModuleRect(num16, num3, GetUnitWidth(), GetUnitWidth(), true));
 				}
 			}
-			num16 += GetCode2DModuleWidth();
+			num16 += GetUnitWidth();
 		}
 	}
 
