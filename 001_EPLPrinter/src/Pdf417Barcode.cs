@@ -149,12 +149,7 @@ internal sealed partial class Pdf417Barcode : EncoderBase
     private static void AddBase48(List<int> codes, int value, int count)
     {
         for (int n = count - 1; n >= 0; n--)
-        {
-            int power = 1;
-            for (int k = 0; k < n; k++)
-                power *= 48;
-            codes.Add(value / power % 48);
-        }
+            codes.Add(value / (int)System.Math.Pow(48, n) % 48);
     }
 
     /// <summary>
