@@ -10,21 +10,21 @@ using System.Text;
 /// </summary>
 internal class ValueHolderBase : EncoderBase
 {
-    private const int ShiftValue = 98;
-    private const int CodeCValue = 99;
-    private const int CodeBValue = 100;
-    private const int CodeAValue = 101;
-    private const int Fnc1Value = 102;
-    private const int StartAValue = 103;
-    private const int StopValue = 106;
-    private const char Fnc1 = (char)300;
-    private const char Fnc4 = (char)303;
+    internal const int ShiftValue = 98;
+    internal const int CodeCValue = 99;
+    internal const int CodeBValue = 100;
+    internal const int CodeAValue = 101;
+    internal const int Fnc1Value = 102;
+    internal const int StartAValue = 103;
+    internal const int StopValue = 106;
+    internal const char Fnc1 = (char)300;
+    internal const char Fnc4 = (char)303;
 
     /// <summary>
     /// Bar, space, bar, space, bar, space widths in modules, indexed by symbol value; 103 to 105 are
     /// Start A, B and C, 106 is the stop with its final two-module bar.
     /// </summary>
-    private static readonly string[] patterns =
+    internal static readonly string[] patterns =
     {
         "212222", "222122", "222221", "121223", "121322", "131222", "122213", "122312", "132212", "221213",
         "221312", "231212", "112232", "122132", "122231", "113222", "123122", "123221", "223211", "221132",
@@ -214,7 +214,7 @@ internal class ValueHolderBase : EncoderBase
     /// The value of c in code set A or B, or -1 when that set has no such char. A holds ASCII 0 to
     /// 95, B holds 32 to 127, and both hold FNC1 to FNC4 (FNC4 has a value of its own in each).
     /// </summary>
-    private static int ValueIn(Code128CharSet set, char c)
+    internal static int ValueIn(Code128CharSet set, char c)
     {
         switch (c)
         {
@@ -232,7 +232,7 @@ internal class ValueHolderBase : EncoderBase
         return -1;
     }
 
-    private static int DigitRun(string data, int pos)
+    internal static int DigitRun(string data, int pos)
     {
         int count = 0;
         while (pos + count < data.Length && data[pos + count] >= '0' && data[pos + count] <= '9')
@@ -244,7 +244,7 @@ internal class ValueHolderBase : EncoderBase
     /// A when the first char from pos on that only one of A and B holds is a control char, B when
     /// it is a lower-case char, Auto when there is none.
     /// </summary>
-    private static Code128CharSet NextSingleSet(string data, int pos)
+    internal static Code128CharSet NextSingleSet(string data, int pos)
     {
         for (int i = pos; i < data.Length; i++)
         {
