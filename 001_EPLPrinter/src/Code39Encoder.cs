@@ -109,7 +109,7 @@ internal sealed class Code39Encoder : EncoderBase
         }
     }
 
-    private void AddChar(char a)
+    internal void AddChar(char a)
     {
             AddPattern((string)charPatterns[a], barPattern);
             AddElement(false, GetUnitWidth());
