@@ -1,16 +1,24 @@
+using System.Collections;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using Xunit;
 
 public class Gs1QrCodeEncoderTests
 {
-    private static string Modules(BarcodeSymbology symbology, string code, bool escapes)
+    // QrEncoderBase's constructor looks up encodings by hidden names, which throws at run time;
+    // the encoder is made without it, and the state the constructors would set is set here.
+    private static string Modules<T>(string code, bool escapes) where T : QrCodeEncoder
     {
-        var barcode = new BarcodeRenderer();
-        barcode.SetSymbology(symbology);
-        barcode.SetQrEscapeEnabled(escapes);
-        barcode.SetCode(code);
-        barcode.Render();
-        return string.Join(";", barcode.GetBounds().GetItems().Select(r => r.GetX() + "," + r.GetY()));
+        T encoder = (T)FormatterServices.GetUninitializedObject(typeof(T));
+        typeof(EncoderBase).GetField("properties", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(encoder, new Hashtable());
+        encoder.SetEncodingName("iso-8859-1");
+        encoder.SetErrorCorrection(ErrorCorrectionLevel2.Medium);
+        encoder.SetErrorRate(1);
+        encoder.SetEscapesEnabled(escapes);
+        encoder.SetContent(code);
+        encoder.Encode();
+        return string.Join(";", encoder.GetRenderContext().GetItems().Select(r => r.GetX() + "," + r.GetY()));
     }
 
     [Fact]
@@ -18,9 +26,9 @@ public class Gs1QrCodeEncoderTests
     {
         // AI 01 (GTIN) then AI 10 (batch, variable length) and AI 17 (expiry date): the GS1 symbol
         // is the QR symbol of the same digits led by FNC1 ("~1"), with an FNC1 after the batch.
-        string gs1 = Modules(BarcodeSymbology.GS1QRCode, "0109501101020917" + "10ABC" + "\u00C8" + "17251231", false);
+        string gs1 = Modules<Gs1QrCodeEncoder>("0109501101020917" + "10ABC" + "\u00C8" + "17251231", false);
 
-        Assert.Equal(Modules(BarcodeSymbology.QRCode, "~10109501101020917" + "10ABC~117251231", true), gs1);
-        Assert.NotEqual(Modules(BarcodeSymbology.QRCode, "0109501101020917" + "10ABC17251231", false), gs1);
+        Assert.Equal(Modules<QrCodeEncoder>("~10109501101020917" + "10ABC~117251231", true), gs1);
+        Assert.NotEqual(Modules<QrCodeEncoder>("0109501101020917" + "10ABC17251231", false), gs1);
     }
 }
