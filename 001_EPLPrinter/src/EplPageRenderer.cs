@@ -504,7 +504,11 @@ internal sealed class EplPageRenderer : IDisposable {
                     }
                 } else if (com is CaretAtSource) {
                     //Reset label parameters to defaults
+                    // ResetState also empties Blocks; the job being rendered goes on with the
+                    // blocks that follow the reset.
+                    var jobBlocks = Blocks;
                     ResetState();
+                    Blocks = jobBlocks;
                 } else if (com is OriginSetting) {
                     this.Origin = com as OriginSetting;
                 } else if (com is FloatEntry && !LayoutLocked) {

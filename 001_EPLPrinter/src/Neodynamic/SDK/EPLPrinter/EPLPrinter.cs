@@ -608,8 +608,8 @@ namespace Neodynamic.SDK.EPLPrinter
             renderer.Antialias = AntiAlias;
             // SKColor.Parse reads the validated string; the pattern also accepts 3-, 4- and
             // 6-digit forms, so a value need not carry an alpha pair.
-            renderer.TintColor = SKColor.Parse(LabelBackColor);// default;
-            renderer.ForegroundColor = SKColor.Parse(RibbonColor);// default;
+            renderer.TintColor = ParseRgba(LabelBackColor);// default;
+            renderer.ForegroundColor = ParseRgba(RibbonColor);// default;
             // The renderer's background color is always reset to transparent here, whatever the
             // previous job left.
             renderer.BackgroundColor = SKColors.Transparent;// default;
@@ -641,6 +641,16 @@ namespace Neodynamic.SDK.EPLPrinter
             renderer.WrapCommands = EnablePrinting;
             renderer.RegistrationName = licenseOwner;
             renderer.RegistrationCode = licenseKey;
+        }
+
+        /// <summary>
+        /// The colours are given as #RRGGBBAA (or #RGBA); SKColor.Parse reads those lengths with
+        /// the alpha first, so the alpha digits are moved to the front before parsing.
+        /// </summary>
+        private static SKColor ParseRgba(string color)
+        {
+            int n = (color.Length - 1) / 4;
+            return SKColor.Parse(color.Length == 5 || color.Length == 9 ? "#" + color.Substring(color.Length - n) + color.Substring(1, color.Length - 1 - n) : color);
         }
 
         #endregion

@@ -91,9 +91,9 @@ namespace Neodynamic.SDK.EPLPrinter
 
                     if (current == lineFeed)
                     {
-                        // A line after a TextSegment command is raw payload. Its bytes are
-                        // appended to that segment up to the next CR or LF. A blank line (LF LF)
-                        // ends the payload.
+                        // The data after a TextSegment (GM) command is raw payload, starting
+                        // with the PCX header byte 10 (LF). Bytes are appended to that segment
+                        // until it holds the size the command gave. A blank line (LF LF) ends it.
                         if (readingSegment)
                         {
                             if (index + 1 < length)
@@ -108,7 +108,7 @@ namespace Neodynamic.SDK.EPLPrinter
                                     for (; index < length; index++)
                                     {
                                         current = data[index];
-                                        if (current == 13 || current == lineFeed)
+                                        if (segment.GetBytes().Count >= segment.GetNumber())
                                         {
                                             break;
                                         }
