@@ -181,9 +181,11 @@ internal sealed class EplPageRenderer : IDisposable {
 
                                 // A completed format block is removed so it is never rendered as a
                                 // label. def_cnt is refreshed so the loop bound matches the
-                                // shortened list.
+                                // shortened list, and i steps back to the block that moved into
+                                // this slot.
                                 Blocks.RemoveAt(i);
                                 def_cnt = Blocks.Count;
+                                i--;
                             }
                         } else if (format != null) {
                             format.Commands.Add(cmd);
