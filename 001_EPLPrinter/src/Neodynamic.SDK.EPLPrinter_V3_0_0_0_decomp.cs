@@ -1129,6 +1129,8 @@ internal sealed class BitmapPrinterCodec
 						result[j] = data[position];
 						j++;
 					}
+					// The caller passes its buffer by ref and keeps it, so the longer array replaces it there.
+					data = result;
 					return result;
 				}
 			}

@@ -606,10 +606,10 @@ namespace Neodynamic.SDK.EPLPrinter
             pageHeight.SetScale(LabelHeight);
             renderer.PageHeight = pageHeight;
             renderer.Antialias = AntiAlias;
-            // SKColor.Parse reads the validated string; the pattern also accepts 3-, 4- and
-            // 6-digit forms, so a value need not carry an alpha pair.
-            renderer.TintColor = SKColor.Parse(LabelBackColor);// default;
-            renderer.ForegroundColor = SKColor.Parse(RibbonColor);// default;
+            // The pattern also accepts 3-, 4- and 6-digit forms, so a value need not carry an
+            // alpha pair.
+            renderer.TintColor = ParseRgba(LabelBackColor);// default;
+            renderer.ForegroundColor = ParseRgba(RibbonColor);// default;
             // The renderer's background color is always reset to transparent here, whatever the
             // previous job left.
             renderer.BackgroundColor = SKColors.Transparent;// default;
@@ -641,6 +641,19 @@ namespace Neodynamic.SDK.EPLPrinter
             renderer.WrapCommands = EnablePrinting;
             renderer.RegistrationName = licenseOwner;
             renderer.RegistrationCode = licenseKey;
+        }
+
+        /// <summary>
+        /// The colour properties hold #RRGGBBAA (or #RGBA), while SKColor.Parse reads the alpha
+        /// first (#AARRGGBB, #ARGB), so the alpha digits are moved to the front.
+        /// </summary>
+        private static SKColor ParseRgba(string color)
+        {
+            if (color.Length == 9)
+                color = "#" + color.Substring(7, 2) + color.Substring(1, 6);
+            else if (color.Length == 5)
+                color = "#" + color.Substring(4, 1) + color.Substring(1, 3);
+            return SKColor.Parse(color);
         }
 
         #endregion
@@ -680,6 +693,7 @@ namespace Neodynamic.SDK.EPLPrinter
             PdfMetadataTitle = string.Empty;
             PdfMetadataSubject = string.Empty;
             CompressionQuality = 100;
+            WatermarkOpacity = 50;
         }
 
         // Current SDK version
