@@ -606,8 +606,8 @@ namespace Neodynamic.SDK.EPLPrinter
             pageHeight.SetScale(LabelHeight);
             renderer.PageHeight = pageHeight;
             renderer.Antialias = AntiAlias;
-            // SKColor.Parse reads the validated string; the pattern also accepts 3-, 4- and
-            // 6-digit forms, so a value need not carry an alpha pair.
+            // The pattern also accepts 3-, 4- and 6-digit forms, so a value need not carry an
+            // alpha pair.
             renderer.TintColor = ParseRgba(LabelBackColor);// default;
             renderer.ForegroundColor = ParseRgba(RibbonColor);// default;
             // The renderer's background color is always reset to transparent here, whatever the
@@ -644,13 +644,16 @@ namespace Neodynamic.SDK.EPLPrinter
         }
 
         /// <summary>
-        /// The colours are given as #RRGGBBAA (or #RGBA); SKColor.Parse reads those lengths with
-        /// the alpha first, so the alpha digits are moved to the front before parsing.
+        /// The colour properties hold #RRGGBBAA (or #RGBA), while SKColor.Parse reads the alpha
+        /// first (#AARRGGBB, #ARGB), so the alpha digits are moved to the front.
         /// </summary>
         private static SKColor ParseRgba(string color)
         {
-            int n = (color.Length - 1) / 4;
-            return SKColor.Parse(color.Length == 5 || color.Length == 9 ? "#" + color.Substring(color.Length - n) + color.Substring(1, color.Length - 1 - n) : color);
+            if (color.Length == 9)
+                color = "#" + color.Substring(7, 2) + color.Substring(1, 6);
+            else if (color.Length == 5)
+                color = "#" + color.Substring(4, 1) + color.Substring(1, 3);
+            return SKColor.Parse(color);
         }
 
         #endregion
@@ -690,6 +693,7 @@ namespace Neodynamic.SDK.EPLPrinter
             PdfMetadataTitle = string.Empty;
             PdfMetadataSubject = string.Empty;
             CompressionQuality = 100;
+            WatermarkOpacity = 50;
         }
 
         // Current SDK version
