@@ -21,16 +21,7 @@ public class CodablockFTests
         barcode.SetCode("Codablock F 2024");
         barcode.Render();
 
-        string[] bands = barcode.GetBounds().GetItems().GroupBy(r => r.GetY()).OrderBy(g => g.Key).Select(g =>
-        {
-            var modules = new char[(int)Math.Round(g.Max(r => r.Right()))];
-            for (int i = 0; i < modules.Length; i++)
-                modules[i] = '0';
-            foreach (var r in g)
-                for (int x = (int)Math.Round(r.GetX()); x < (int)Math.Round(r.Right()); x++)
-                    modules[x] = '1';
-            return g.Key + ":" + g.First().GetHeight() + ":" + new string(modules);
-        }).ToArray();
+        string[] bands = Bands.Of(barcode);
 
         string edge = new string('1', 101);
         string separator = new string('0', 11) + new string('1', 77);

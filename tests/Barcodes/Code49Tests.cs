@@ -22,16 +22,7 @@ public class Code49Tests
         barcode.SetCode("Code 49: 1234567");
         barcode.Render();
 
-        var rows = barcode.GetBounds().GetItems().GroupBy(r => r.GetY()).OrderBy(g => g.Key).Select(g =>
-        {
-            var modules = new char[(int)Math.Round(g.Max(r => r.Right()))];
-            for (int i = 0; i < modules.Length; i++)
-                modules[i] = '0';
-            foreach (var r in g)
-                for (int x = (int)Math.Round(r.GetX()); x < (int)Math.Round(r.Right()); x++)
-                    modules[x] = '1';
-            return g.Key + ":" + g.First().GetHeight() + ":" + new string(modules);
-        }).ToArray();
+        var rows = Bands.Of(barcode);
 
         string separator = new string('1', 70);
         Assert.Equal(new[]

@@ -23,22 +23,6 @@ public class StackedDataBarTests
         return barcode;
     }
 
-    // "top:height:modules" for each row.
-    private static string[] Rows(BarcodeRenderer barcode)
-    {
-        var items = barcode.GetBounds().GetItems();
-        return items.GroupBy(r => r.GetY()).OrderBy(g => g.Key).Select(g =>
-        {
-            var modules = new char[(int)Math.Round(g.Max(r => r.Right()))];
-            for (int i = 0; i < modules.Length; i++)
-                modules[i] = '0';
-            foreach (var r in g)
-                for (int x = (int)Math.Round(r.GetX()); x < (int)Math.Round(r.Right()); x++)
-                    modules[x] = '1';
-            return g.Key + ":" + g.First().GetHeight() + ":" + new string(modules);
-        }).ToArray();
-    }
-
     // GTIN 24012345678905 (the check digit is the encoder's).
     private const string Top = "01010000100100011100111110000001011110001010011010";
     private const string Bottom = "10110100101111100101111100000111011011111010111101";
@@ -51,13 +35,13 @@ public class StackedDataBarTests
             "0:5:" + Top.TrimEnd('0'),
             "5:1:00001011010010101010000011111010100101010101",
             "6:7:" + Bottom,
-        }, Rows(Render(BarcodeSymbology.GS1DataBarStacked, "2401234567890")));
+        }, Bands.Of(Render(BarcodeSymbology.GS1DataBarStacked, "2401234567890")));
     }
 
     [Fact]
     public void StackedOmnidirectional_TopRowOfBarHeight_ThenThreeSeparatorRows()
     {
-        string[] rows = Rows(Render(BarcodeSymbology.GS1DataBarStackedOmnidirectional, "2401234567890"));
+        string[] rows = Bands.Of(Render(BarcodeSymbology.GS1DataBarStackedOmnidirectional, "2401234567890"));
 
         // The right guard of the top row and the left guard of the bottom row are hidden strings
         // (stand-ins here), so only the rows up to the top row's second data character are checked.
@@ -79,7 +63,7 @@ public class StackedDataBarTests
         Assert.Equal(new[]
         {
             "0:10:01011001110100001110111111110000101001110001001111011010000001100010101111100000011010011100000010010100111110111001100011111100001011100011001000010100111011111101101011111111001110101111100111011100011000110110111000110000000010111111101111010101010111001110000010111111111001101",
-        }, Rows(Render(BarcodeSymbology.GS1DataBarExpanded, Gs1)));
+        }, Bands.Of(Render(BarcodeSymbology.GS1DataBarExpanded, Gs1)));
     }
 
     [Fact]
@@ -96,6 +80,6 @@ public class StackedDataBarTests
             "24:1:00000101010101010101010101010101010101010101010101010101010101010101010101010101010101010101010101",
             "25:1:00001001110010010001010010101010010000000100001010101010001100011111010000000001",
             "26:10:0100011000110110111000110000000010111111101111010101010111001110000010111111111001101",
-        }, Rows(Render(BarcodeSymbology.GS1DataBarExpandedStacked, Gs1)));
+        }, Bands.Of(Render(BarcodeSymbology.GS1DataBarExpandedStacked, Gs1)));
     }
 }

@@ -26,16 +26,7 @@ public class Tlc39Tests
 
         barcode.Render();
 
-        var rows = barcode.GetBounds().GetItems().GroupBy(r => r.GetY()).OrderBy(g => g.Key).Select(g =>
-        {
-            var modules = new char[(int)Math.Round(g.Max(r => r.Right()))];
-            for (int i = 0; i < modules.Length; i++)
-                modules[i] = '0';
-            foreach (var r in g)
-                for (int x = (int)Math.Round(r.GetX()); x < (int)Math.Round(r.Right()); x++)
-                    modules[x] = '1';
-            return g.Key + ":" + g.First().GetHeight() + ":" + new string(modules);
-        });
+        var rows = Bands.Of(barcode);
         Assert.Equal(new[]
         {
             "0:2:110100111010111111010110000111111010101110001001110110110101111110111101111000001000101011010010001",
