@@ -133,7 +133,7 @@ internal sealed class BarcodeRenderer
     /// </summary>
     bool isDirty = true;
 
-    Margins padding = new Margins(0d, 0d, 0d, 0d);
+    BarcodePadding padding = new BarcodePadding(0d);
 
     public bool GetIsDirty()
     {
@@ -155,7 +155,7 @@ internal sealed class BarcodeRenderer
         unit = value;
     }
 
-    public Margins GetPadding()
+    public BarcodePadding GetPadding()
     {
         return padding;
     }
@@ -163,7 +163,7 @@ internal sealed class BarcodeRenderer
     /// <summary>
     /// Marks dirty on every call, even when the same padding is set again.
     /// </summary>
-    public void SetPadding(Margins value)
+    public void SetPadding(BarcodePadding value)
     {
         padding = value;
 

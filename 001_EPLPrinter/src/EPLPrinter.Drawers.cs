@@ -1086,7 +1086,7 @@ internal sealed class RenderContext2
 
                     drawer.SetMinimumHeight(w / Resolution);
                     drawer.SetGap(0);
-                    drawer.SetPadding(new Margins(drawer.GetMinimumHeight(), drawer.GetMinimumHeight(), drawer.GetMinimumHeight(), drawer.GetMinimumHeight()));
+                    drawer.SetPadding(new Margins(drawer.GetMinimumHeight()));
                     drawer.SetTitleText(chunk);
                     #endregion
                 }

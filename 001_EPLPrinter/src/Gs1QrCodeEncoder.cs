@@ -2,7 +2,7 @@
 /// GS1 QR Code: the QR Code encoder in FNC1 first-position mode. As the GS1 DataMatrix and GS1 Aztec
 /// encoders do, it checks the AI content when GS1 is enabled, labels the symbol with the bracketed
 /// AIs and encodes the element string with an FNC1 first and one after each variable-length
-/// element; "~1" is the QR encoder's FNC1 escape.
+/// element, as the GS1 Aztec encoder (LabelRenderer) writes them.
 /// </summary>
 internal sealed class Gs1QrCodeEncoder : QrCodeEncoder
 {
@@ -23,7 +23,7 @@ internal sealed class Gs1QrCodeEncoder : QrCodeEncoder
                 SetLabel(Gs1Encoder.FormatAiString(GetContent()));
 
             SetEscapesEnabled(true);
-            SetContent("~1" + Gs1Encoder.ExpandAiSyntax(GetContent()).Replace("È", "~1"));
+            SetContent(StringTable.bad(1869662052) + Gs1Encoder.ExpandAiSyntax(GetContent()).Replace("È", StringTable.bad(1869662052)));
         }
         base.Encode();
     }

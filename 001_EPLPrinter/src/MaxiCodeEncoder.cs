@@ -284,17 +284,19 @@ internal sealed class MaxiCodeEncoder : EncoderBase
 
     /// <summary>
     /// Takes the class of service, country code and postal code off the front of data (after an
-    /// optional "[)>" RS "01" GS "yy" header, which stays), each field ended by GS, and returns the
+    /// optional header, its marker and the five characters after it, which stays), each field
+    /// ended by the separator the drawers join them with, and returns the
     /// 60 primary bits, least significant first: mode (4), postal code (36), country (10), class
     /// (10). Mode 2 carries a numeric postal code of up to 9 digits as its value (30 bits) and
     /// length (6 bits); mode 3 six code set A characters, space padded.
     /// </summary>
     private long EncodeCarrierMessage(List<int> data)
     {
-        const char GS = (char)29;
+        // The marker and the separator are the drawers' (EPLPrinter.Drawers, MaxiCode branch).
+        string marker = StringTable.Get(1869648001);
         string text = new string(data.ConvertAll(b => (char)b).ToArray());
-        string header = text.StartsWith("[)>\u001e01\u001d", StringComparison.Ordinal) && text.Length >= 9 ? text.Substring(0, 9) : string.Empty;
-        string[] fields = text.Substring(header.Length).Split(new[] { GS }, 4);
+        string header = text.StartsWith(marker, StringComparison.Ordinal) && text.Length >= marker.Length + 5 ? text.Substring(0, marker.Length + 5) : string.Empty;
+        string[] fields = text.Substring(header.Length).Split(new[] { StringTable.Get(1869647988) }, 4, StringSplitOptions.None);
         if (fields.Length < 3 || fields[0].Length < 3)
         {
             throw new PrinterException(15000);

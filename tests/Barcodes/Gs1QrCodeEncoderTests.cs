@@ -25,10 +25,12 @@ public class Gs1QrCodeEncoderTests
     public void Gs1QrCode_EncodesTheElementStringInFnc1FirstPositionMode()
     {
         // AI 01 (GTIN) then AI 10 (batch, variable length) and AI 17 (expiry date): the GS1 symbol
-        // is the QR symbol of the same digits led by FNC1 ("~1"), with an FNC1 after the batch.
+        // is the QR symbol of the same digits led by the FNC1 escape (written, as the GS1 Aztec
+        // encoder writes it, through its string id), with another after the batch.
         string gs1 = Modules<Gs1QrCodeEncoder>("0109501101020917" + "10ABC" + "\u00C8" + "17251231", false);
+        string fnc1 = StringTable.bad(1869662052);
 
-        Assert.Equal(Modules<QrCodeEncoder>("~10109501101020917" + "10ABC~117251231", true), gs1);
+        Assert.Equal(Modules<QrCodeEncoder>(fnc1 + "0109501101020917" + "10ABC" + fnc1 + "17251231", true), gs1);
         Assert.NotEqual(Modules<QrCodeEncoder>("0109501101020917" + "10ABC17251231", false), gs1);
     }
 }
