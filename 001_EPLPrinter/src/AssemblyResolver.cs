@@ -22,7 +22,7 @@ internal static partial class AssemblyResolver
 
     internal static void RegisterResolver()
     {
-        AppDomain.CurrentDomain.ResourceResolve += DotfuscatorAttribute_ResolveEventHandler;
+        AppDomain.CurrentDomain.AssemblyResolve += DotfuscatorAttribute_ResolveEventHandler;
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
