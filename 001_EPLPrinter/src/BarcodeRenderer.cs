@@ -14,6 +14,8 @@ internal sealed class BarcodeRenderer
 {
     string text;
     string code;
+    string sourceText = string.Empty;
+    string sourceCode;
     SKColor backColor;
     SKColor foreColor;
     SKColor barColor;
@@ -48,6 +50,7 @@ internal sealed class BarcodeRenderer
         barRatio = 2;
         textAlignment = default(TextAlignment);
         code = StringTable.Get(1869665969);
+        sourceCode = code;
         quietZoneWidth = 0.10;
         displayCode = true;
         // Text above and code below start on opposite sides. SetTextPosition and SetCodePosition
@@ -226,6 +229,7 @@ internal sealed class BarcodeRenderer
     public void SetText(string value)
     {
         text = value;
+        sourceText = value;
     }
 
     public string GetCode()
@@ -238,8 +242,9 @@ internal sealed class BarcodeRenderer
     /// </summary>
     public void SetCode(string value)
     {
-        if ((code != value))
+        if ((sourceCode != value))
         {
+            sourceCode = value;
             code = value;
             SetIsDirty(true);
         }
@@ -3183,15 +3188,15 @@ internal sealed class BarcodeRenderer
 
             if ((!string.IsNullOrEmpty(this.codeFormat)))
             {
-                // Overwrites the stored code. Each later Render formats the already formatted code
-                // again, and GetCode returns the formatted value.
-                this.code = string.Format(this.codeFormat, this.code);
+                // Overwrites the stored code with the last value passed to SetCode, formatted, so
+                // GetCode returns the formatted value.
+                this.code = string.Format(this.codeFormat, this.sourceCode);
             }
 
             if ((!string.IsNullOrEmpty(this.textFormat)))
             {
                 // Overwrites the stored text in the same way as the code above.
-                this.text = string.Format(this.textFormat, this.text);
+                this.text = string.Format(this.textFormat, this.sourceText);
             }
 
             BarcodeSymbology symbology = this.GetSymbology();
