@@ -15,12 +15,14 @@ internal sealed class BufferedStreamReader
       true;
     private bool strict;
     private bool closed;
+    private int bufferSize;
 
 
 
     public BufferedStreamReader(System.IO.Stream stream, int bufferSize)
     {
         this.stream = stream;
+        this.bufferSize = bufferSize;
         buffer = new byte[bufferSize];
     }
 
@@ -200,6 +202,9 @@ internal sealed class BufferedStreamReader
     {
         this.stream =
           stream;
+
+        if (buffer == null)
+            buffer = new byte[bufferSize];
 
         closed = false;
     }
