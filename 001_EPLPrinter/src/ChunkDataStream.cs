@@ -266,7 +266,7 @@ internal sealed class ChunkDataStream : Stream
     {
         byte[] single = new byte[1];
 
-        if (this.Read(single, 0, 1) >= 0)
+        if (this.Read(single, 0, 1) > 0)
         {
             return single[0];
         }
