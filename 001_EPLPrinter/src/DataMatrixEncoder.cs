@@ -450,11 +450,12 @@ internal class DataMatrixEncoder : EncoderBase
         {
             throw new PrinterException(10000);
         }
-        // A structured append header comes first: the symbol position in the high four bits and 17
-        // minus the total count in the low four. For example, position 2 of 5 gives 0001 and 1100,
-        // which is 28. The two file ID bytes follow.
+        // A structured append header comes first: 233, then the symbol position in the high four
+        // bits and 17 minus the total count in the low four. For example, position 2 of 5 gives
+        // 0001 and 1100, which is 28. The two file ID bytes follow.
         if (this.secondaryIndex > 1)
         {
+            this.codewordList.Add(233);
             string positionBits = this.ToBinary(this.primaryIndex - 1, 4, true);
             string totalBits = this.ToBinary(17 - this.secondaryIndex, 4, true);
             this.codewordList.Add(Convert.ToInt32(positionBits + totalBits, 2));
@@ -492,7 +493,7 @@ internal class DataMatrixEncoder : EncoderBase
             this.dataStart++;
         }
         //if FNC1 then add 232 
-        if (this.data[0] == 1001 || (this.data.Length > 1 && this.data[1] == 1001))
+        if (this.dataStart < this.data.Length && this.data[this.dataStart] == 1001)
         {
             this.codewordList.Add(232);
             this.dataStart++;
@@ -1082,7 +1083,7 @@ internal class DataMatrixEncoder : EncoderBase
                 else
                 {
                     // X12 values are: CR is 0, '*' is 1, '>' is 2, space is 3, digits are 4 to 13,
-                    // and A to Z are 14 to 39. Any other byte falls through as 0.
+                    // and A to Z are 14 to 39. Any other byte cannot be encoded.
                     if (this.data[position] == 13)
                     {
                         x12Value = 0;
@@ -1106,6 +1107,10 @@ internal class DataMatrixEncoder : EncoderBase
                     else if (this.data[position] >= 65 && this.data[position] <= 90)
                     {
                         x12Value = this.data[position] - 65 + 14;
+                    }
+                    else
+                    {
+                        throw new PrinterException(11000);
                     }
                     x12Buffer[x12Count] = x12Value;
                     x12Count++;
