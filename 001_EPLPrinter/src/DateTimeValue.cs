@@ -105,7 +105,7 @@ internal sealed class DateTimeValue : WrappedValue
     {
         // Year pads to four digits and the rest to two, so 7 becomes "0007" or "07". The width of
         // 1 in each item has no effect.
-        string format = "{0,0:d4}-{1,1:d2}-{2,2:d2} {3,3:d2}:{4,4:d2}:{5,5:d2}";
+        string format = "{0,1:d4}-{1,1:d2}-{2,1:d2} {3,1:d2}:{4,1:d2}:{5,1:d2}";
         object[] values = new object[6] { 0, 0, 0, 0, 0, 0 };
 
         values[0] = this.year;
