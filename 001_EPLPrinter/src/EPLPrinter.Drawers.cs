@@ -20,9 +20,9 @@ internal sealed class RenderContext2
 
     internal SkiaSharp.SKColor InvertedColor = SkiaSharp.SKColors.Transparent;
 
-    internal System.Text.Encoding InputEncoding = System.Text.Encoding.GetEncoding(850);
+    internal System.Text.Encoding InputEncoding;
 
-    internal System.Text.Encoding TextEncoding = System.Text.Encoding.GetEncoding(850);
+    internal System.Text.Encoding TextEncoding;
 
     internal ElementPool Assets = new ElementPool();
 
@@ -47,6 +47,8 @@ internal sealed class RenderContext2
     internal RenderContext2()
     {
         System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
+        InputEncoding = System.Text.Encoding.GetEncoding(850);
+        TextEncoding = System.Text.Encoding.GetEncoding(850);
     }
 
     /// <summary>
@@ -450,11 +452,11 @@ internal sealed class RenderContext2
                     int start = 0;
                     if (!char.IsDigit(barcodeData[0]))
                         start = 1;
-                    int end = barcodeData.Length - 1;
+                    int end = barcodeData.Length;
                     if (!Char.IsDigit(barcodeData[barcodeData.Length - 1]))
                         end -= 1;
 
-                    drawer.SetTitleText(barcodeData.Substring(start, end));
+                    drawer.SetTitleText(barcodeData.Substring(start, end - start));
                     if (showTextUnderBarcode)
                     {
                         drawer.ComputeLayout();
@@ -1143,11 +1145,11 @@ internal sealed class RenderContext2
 
                         // The leading fields are rebuilt in the order service plus trackNo,
                         // country, zipCode, joined by the separator string and followed by the
-                        // rest of the data. The offset skips the four field lengths plus four
-                        // characters.
+                        // rest of the data. The offset skips the field lengths plus one character
+                        // per separator consumed, and never goes past the end of the data.
                         if (gsOnePos < 0)
                         {
-                            chunk = service + trackNo + StringTable.Get(1869647988) + country + StringTable.Get(1869647988) + zipCode + StringTable.Get(1869647988) + chunk.Substring(service.Length + trackNo.Length + country.Length + zipCode.Length + 4);
+                            chunk = service + trackNo + StringTable.Get(1869647988) + country + StringTable.Get(1869647988) + zipCode + StringTable.Get(1869647988) + chunk.Substring(Math.Min(chunk.Length, service.Length + trackNo.Length + country.Length + zipCode.Length + (items.Length >= 5 ? 4 : 3)));
                         }
                         else
                         {
@@ -1407,7 +1409,7 @@ internal sealed class RenderContext2
 
             SkiaSharp.SKBitmap skbitmap = null;
 
-            fontStyleByte = Assets.FontData[fontNameWithStyle];
+            fontStyleByte = Assets.FontData.ContainsKey(fontNameWithStyle) ? Assets.FontData[fontNameWithStyle] : null;
 
             if (fontStyleByte != null)
             {

@@ -41,6 +41,16 @@ public class ContentJobsTests
     }
 
     [Fact]
+    public void TextIsDrawnAtItsPosition()
+    {
+        // The font name is not among the built-in ones (their names are hidden strings), so the
+        // text is drawn in the default font page rather than dropping the label.
+        var label = Render("N\nq400\nQ100,24\nA20,20,0,4,2,2,N,\"HELLO\"\nP1\n").Single();
+        Assert.True(Black(label, 20, 20, 60, 16) > 0.1);
+        Assert.Equal(0, Black(label, 20, 50, 100, 40));
+    }
+
+    [Fact]
     public void LinesAndBoxesDarkenTheirStrokesInTheRibbonColour()
     {
         var label = Render("N\nq400\nQ200,24\nLO10,10,200,4\nX20,40,4,300,150\nLS20,170,6,300,190\nP1\n").Single();
