@@ -406,8 +406,10 @@ internal sealed class TextLayout : IDisposable
 
 
                                                                                 // Right-to-left words are placed from the right edge
-                                                                                // leftwards, left-to-right from 0 rightwards.
-                                                                                startX = IsRtl() ? width : 0;
+                                                                                // leftwards, left-to-right from 0 rightwards; a chunk
+                                                                                // continuing a line goes on from the previous chunk.
+                                                                                if (lastCharAdded == 0)
+                                                                                        startX = IsRtl() ? width : 0;
 
                                                                                 int w;
                                                                                 for (w = 0; w < words.Length; w++)
@@ -656,7 +658,8 @@ internal sealed class TextLayout : IDisposable
                                                                                         Array.Reverse(words);
 
 
-                                                                                startX = IsRtl() ? width : 0;
+                                                                                if (lastCharAdded == 0)
+                                                                                        startX = IsRtl() ? width : 0;
 
                                                                                 int w;
                                                                                 for (w = 0; w < words.Length; w++)
