@@ -1433,9 +1433,9 @@ internal class Gs1Encoder : EncoderBase
     }
 
     /// <summary>
-    /// Removes every marker, code-set and separator char, formats the result as bracketed text, and
-    /// then checks each element by AI. Because the separators are removed first, variable-length
-    /// AIs are split only where FormatAiString can find their boundaries. An AI with no matching
+    /// Removes every marker and code-set char, formats the result as bracketed text, and then
+    /// checks each element by AI. Separators are kept, so FormatAiString ends each variable-length
+    /// AI at its separator. An AI with no matching
     /// branch is accepted without a check. Validators throw a PrinterException with code 30000. A
     /// failed parse of the AI or a missing ')' throws other exceptions.
     /// </summary>
@@ -1447,8 +1447,7 @@ internal class Gs1Encoder : EncoderBase
             .Replace('Í'.ToString(), string.Empty)
             .Replace('Ò'.ToString(), string.Empty)
             .Replace('Ó'.ToString(), string.Empty)
-            .Replace('Ô'.ToString(), string.Empty)
-            .Replace('È'.ToString(), string.Empty);
+            .Replace('Ô'.ToString(), string.Empty);
         string formatted = FormatAiString(cleaned);
 
         // Empty input makes formatted[0] throw. Splitting on '(' also breaks an element whose data
