@@ -261,9 +261,9 @@ internal sealed class InterlaceReader
 
   internal int GetPass() => this.pass;
 
-  internal int GetPassWidth() => this.passRows;
+  internal int GetPassWidth() => this.passColumns;
 
-  internal int GetPassRows() => this.passColumns;
+  internal int GetPassRows() => this.passRows;
 
   internal int GetRowCount() => this.GetPassRows();
 
