@@ -34,8 +34,8 @@ internal sealed class BitmapPrinterCodec
 	}
 
 	/// <summary>
-	/// When rotate180 is false the result has swapped width and height, yet no quarter-turn is
-	/// applied, so the source is drawn unrotated at the origin. With rotate180 true, the
+	/// When rotate180 is false the result has swapped width and height, and the source is turned
+	/// a quarter-turn clockwise to fit it. With rotate180 true, the
 	/// translate-then-rotate keeps the image inside the same-size canvas.
 	/// </summary>
 	internal static SKBitmap TransformBitmap(ref SKBitmap bitmap, bool rotate180, bool flipHorizontal)
@@ -64,6 +64,11 @@ internal sealed class BitmapPrinterCodec
 				canvas.Translate(result.Width, result.Height);
 				canvas.RotateDegrees(180f);
 			}
+			else
+			{
+				canvas.Translate(result.Width, 0f);
+				canvas.RotateDegrees(90f);
+			}
 			if (flipHorizontal)
 			{
 				// Translate then mirror, so x maps to width minus x. Applied after any rotation,
@@ -81,8 +86,8 @@ internal sealed class BitmapPrinterCodec
 	}
 
 	/// <summary>
-	/// Only 90 and 180 are tested exactly; any other angle, including 0 or 45, falls into the
-	/// 270-degree branch. Width and height are swapped only for exactly 90 and 270.
+	/// Only 90, 180 and 270 are tested exactly; any other angle, including 0 or 45, is drawn
+	/// unrotated. Width and height are swapped only for exactly 90 and 270.
 	/// </summary>
 	internal static SKBitmap RotateBitmap(ref SKBitmap bitmap, double angle)
 	{
@@ -115,7 +120,7 @@ internal sealed class BitmapPrinterCodec
 				canvas.Translate(result.Width, result.Height);
 				canvas.RotateDegrees(180f);
 			}
-			else
+			else if (angle == 270.0)
 			{
 				// For 270 degrees the image swings into negative y, so shift down by the new
 				// height first.
