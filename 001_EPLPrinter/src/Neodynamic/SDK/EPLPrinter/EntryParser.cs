@@ -15,13 +15,14 @@ namespace Neodynamic.SDK.EPLPrinter
         /// Command text is decoded with code page 850. The constructor registers the code-pages
         /// provider, because .NET Standard does not supply this encoding by default.
         /// </summary>
-        internal Encoding TextEncoding = Encoding.GetEncoding(850);
+        internal Encoding TextEncoding;
         private char separator = ',';
         private string[] commandNames = PrinterCommandMnemonics.Names;
         internal EntryParser()
         {
             // Without this provider, GetEncoding(850) throws on .NET Core and later.
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+            this.TextEncoding = Encoding.GetEncoding(850);
         }
 
         /// <summary>
