@@ -111,10 +111,10 @@ namespace Neodynamic.SDK.EPLPrinter
 
         internal SKTypeface GetFromFamily(string familyName, SKFontStyle style)
         {
-            // The key suffix is empty for Normal, the style's first letter otherwise, and BI for
-            // BoldItalic. A leading ~DevFont prefix of 8 characters is stripped from the family
-            // name.
-            var suffix = style == SKFontStyle.Normal ? string.Empty : style.ToString().Substring(0, 1) + (style == SKFontStyle.BoldItalic ? "I" : string.Empty);
+            // The key suffix is empty for Normal, B for Bold, I for Italic, BI for BoldItalic, and
+            // the weight, width and slant values for any other style. A leading ~DevFont prefix of
+            // 8 characters is stripped from the family name.
+            var suffix = GetStyleSuffix(style);
             var key = (familyName.StartsWith("~DevFont") ? familyName.Substring(8) : familyName) + suffix;
 
             if (this.Contains(key))
@@ -122,8 +122,30 @@ namespace Neodynamic.SDK.EPLPrinter
                 return this.Get(key);
             }
 
-            this.Add(key, SKTypeface.FromFamilyName(familyName, style));
+            var typeface = SKTypeface.FromFamilyName(familyName, style);
+            if (!this.typefaces.TryAdd(key, typeface) && typeface != null && typeface != this.Get(key))
+            {
+                typeface.Dispose();
+            }
+
             return this.Get(key);
+        }
+
+        private static string GetStyleSuffix(SKFontStyle style)
+        {
+            var normalWeight = style.Weight == (int)SKFontStyleWeight.Normal;
+            var bold = style.Weight == (int)SKFontStyleWeight.Bold;
+            var upright = style.Slant == SKFontStyleSlant.Upright;
+            var italic = style.Slant == SKFontStyleSlant.Italic;
+            if (style.Width == (int)SKFontStyleWidth.Normal)
+            {
+                if (normalWeight && upright) return string.Empty;
+                if (bold && upright) return "B";
+                if (normalWeight && italic) return "I";
+                if (bold && italic) return "BI";
+            }
+
+            return "_" + style.Weight + "_" + style.Width + "_" + (int)style.Slant;
         }
     }
 }
