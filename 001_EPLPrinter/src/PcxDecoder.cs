@@ -357,8 +357,8 @@
 					greenData.RemoveRange(0, bytesPerLine);
 					for (int i = imageWidth; i < ((imageWidth * imageHeight) - paddingBytes); i += imageWidth)
 						greenData.RemoveRange(i, paddingBytes);
-					blueData.Insert(0, 0);
-					for (int i = 0; i < imageWidth * imageHeight; i += imageWidth)
+					blueData.RemoveRange(0, 2 * bytesPerLine);
+					for (int i = imageWidth; i < imageWidth * imageHeight; i += imageWidth)
 						blueData.RemoveRange(i, paddingBytes);
 				} else if (planes == 1 && bitsPerPixel != 1) {
 					for (int i = imageWidth; i < imageWidth * imageHeight; i += imageWidth)
