@@ -197,6 +197,7 @@ internal class QrCodeWriter : EncoderBase
             }
         }
 
+        escapeValues.Clear();
         List<int> values = new List<int>();
         int length = data.Length;
         for (int i = 0; i < length; i++)
@@ -1120,6 +1121,7 @@ internal class QrCodeWriter : EncoderBase
                             case 4:
                                 output.Append(PdfByteToBin(30, 5, true));
                                 nModeNow = nNextMode;
+                                fInsertFNC1withShift = true;
                                 break;
                             // Mode 3 reaches mode 5 through mode 1, so two switch codes are
                             // written.
