@@ -81,6 +81,7 @@ if(System.String.IsNullOrEmpty(text))
 {
 return;}
 System.Collections.Generic.List<int> tokens=new System.Collections.Generic.List<int>();
+EciAssignments=new System.Collections.Generic.Dictionary<int,int>();
 int length=text.Length;
 for(int pos=0;pos<length;pos++)
 {
@@ -182,8 +183,8 @@ if(!IsMicro)
 {
 int eci=System.Int32.Parse(text.Substring(pos+2,6));
 tokens.Add(-1002);
-// Dictionary.Add throws on a duplicate key. Each call builds a fresh token list, so stale
-// EciAssignments entries from an earlier call can collide and raise 14001.
+// Dictionary.Add throws on a duplicate key. Each call builds a fresh token list and a fresh
+// EciAssignments, so entries from an earlier call cannot collide.
 EciAssignments.Add(tokens.Count-1,eci);
 }
 pos+=7;
