@@ -203,10 +203,13 @@ internal sealed class QrTables
                             general.Append('\u00c8');
                         }
                         if (hasFirstSuffix) {
-                            BitWriter.blt(general, source, (2 + remainder.Length + 1 + 2));
+                            BitWriter.blt(general, source, (consumed + remainder.Length + 1 + 2));
                         }
                         if (hasSecondSuffix) {
-                            BitWriter.blt(general, source, (2 + remainder.Length + 1 + 4));
+                            BitWriter.blt(general, source, (consumed + remainder.Length + 1 + 4));
+                        }
+                        if (fnc1Index > -1 && !hasFirstSuffix && !hasSecondSuffix) {
+                            BitWriter.blt(general, source, (consumed + remainder.Length + 1));
                         }
                     }
                 } else {
@@ -244,7 +247,7 @@ internal sealed class QrTables
                             }
                             free = capacity - bits.Length;
                             if (free >= 4 && free <= 6) {
-                                digitBits = ToBinary(text[pos] + 1, 4);
+                                digitBits = ToBinary(text[pos] - 48 + 1, 4);
                                 bits.Append(digitBits.PadRight(free, '0'));
                                 pos++;
                             } else {
@@ -331,6 +334,9 @@ internal sealed class QrTables
             currentWidth = finalSpec.Rows;
             currentHeight = finalSpec.Columns;
             currentDepth = finalSpec.Depth;
+        }
+        if (finalSpec.BitCount == -1) {
+            throw new System.ArgumentOutOfRangeException();
         }
         remaining = finalSpec.BitCount - bits.Length;
         padCount = 0;
