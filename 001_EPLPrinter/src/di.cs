@@ -994,8 +994,8 @@ internal sealed class FileHelper
 		{
 			throw new FileNotFoundException(Commands.FILE_NOT_FOUND_ERROR_MSG + filePath + Commands.FILE_NOT_FOUND_ERROR_MSG_SUFFIX);
 		}
-		// FileMode.Open with default access, so the stream is opened read-write.
-		return new System.IO.FileStream(filePath, System.IO.FileMode.Open);
+		// FileMode.Open with read access only.
+		return new System.IO.FileStream(filePath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
 	}
 
 	public static System.IO.Stream OpenWrite(string filePath, bool overwrite)
