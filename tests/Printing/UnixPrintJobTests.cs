@@ -21,10 +21,11 @@ public class UnixPrintJobStreamTests
     }
 
     [Fact]
-    public void PrintRawCommands_WithoutPrinterSettings_Throws()
+    public void PrintRawCommands_WithoutPrinterSettings_UsesTheDefaultSettings()
     {
+        // The default settings get past the settings check, up to the check of the buffers.
         using (var job = new UnixPrintJob())
-            Assert.Throws<Exception>(() => job.PrintRawCommands(new List<byte[]> { new byte[] { 1 } }));
+            Assert.Throws<ArgumentNullException>(() => job.PrintRawCommands(null));
     }
 }
 

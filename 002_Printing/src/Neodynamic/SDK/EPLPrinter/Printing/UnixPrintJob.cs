@@ -71,9 +71,9 @@ namespace Neodynamic.SDK.EPLPrinter.Printing
         {
 			byte[] commands = null;
 
-            // This checks the backing field, not the property. It throws unless PrinterSettings
-            // was set or read beforehand, because the getter's lazy default is not applied here.
-            if (_printerSettings == null)
+            // This reads the property, not the backing field, so the getter's lazy default
+            // is applied here when PrinterSettings was never set or read beforehand.
+            if (PrinterSettings == null)
                 throw new Exception("Printer Settings must be defined (PrinterSettings property).");
 
             if (EPLPrinterOutput == null)
@@ -98,7 +98,7 @@ namespace Neodynamic.SDK.EPLPrinter.Printing
         {
 			byte[] commands = null;
 
-            if (_printerSettings == null)
+            if (PrinterSettings == null)
                 throw new Exception("Printer Settings must be defined (PrinterSettings property).");
 
             if (EPLPrinterOutput == null)
