@@ -235,8 +235,11 @@ internal sealed class PrinterSender : IDisposable
             if (output == null)
                 return;
             // Skips the first colon and the single character after it, so a line "x: name" yields
-            // "name". Each non-null line overwrites Output, so the last line received wins.
-            Output = output.Substring(output.IndexOf(':') + 2);
+            // "name". Each non-null line with a colon overwrites Output, so the last such line wins.
+            int colonIndex = output.IndexOf(':');
+            if (colonIndex < 0)
+                return;
+            Output = output.Substring(colonIndex + 2);
         }
     }
 }
