@@ -112,10 +112,12 @@ public sealed class MainForm : Form
     }
 
     ///<summary>
-    /// Do not allow the form to close - just hide it, and keep running.
+    /// Do not allow the user to close the form - just hide it, and keep running.
     /// </summary>
     private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
     {
+        if (e.CloseReason != CloseReason.UserClosing)
+            return;
         e.Cancel = true;
         Hide();
     }
