@@ -24,7 +24,7 @@ internal sealed class EplPageRenderer : IDisposable {
     internal ElementPool DataStore = new ElementPool();
     internal RealTimeClock Clock = new RealTimeClock();
     internal List<CommandGroup> Blocks = new List<CommandGroup>();
-    internal Encoding TextEncoding = Encoding.GetEncoding(850);
+    internal Encoding TextEncoding;
     internal SKBitmap PageBitmap;
     internal SKCanvas PageCanvas;
     internal bool Antialias = false;
@@ -33,7 +33,7 @@ internal sealed class EplPageRenderer : IDisposable {
     internal SKColor TintColor = SKColors.Transparent;
     internal RenderOutputFormat OutputFormat;
     internal RenderOutputRotation OutputRotation = RenderOutputRotation.None;
-    internal Encoding ContentEncoding = Encoding.GetEncoding(850);
+    internal Encoding ContentEncoding;
     internal string PdfAuthor = string.Empty;
     internal string PdfCreator = string.Empty;
     internal string PdfProducer = string.Empty;
@@ -75,6 +75,8 @@ internal sealed class EplPageRenderer : IDisposable {
         // This registers the code-page provider, so Windows code pages such as 850 can be resolved
         // by Encoding.GetEncoding afterwards, including the call in ResetState.
         Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        TextEncoding = Encoding.GetEncoding(850);
+        ContentEncoding = Encoding.GetEncoding(850);
     }
 
 
