@@ -1,5 +1,5 @@
 /*
- * Helper types of EmbeddedStringResolver (evtador1694.helper.class.cs), written minimally from
+ * Helper types of EmbeddedStringResolver (EmbeddedStringResolver.cs), written minimally from
  * their callers so that it compiles. They carry no key material and decode nothing: the
  * resolver's strings stay hidden (README, "Hidden strings").
  */
