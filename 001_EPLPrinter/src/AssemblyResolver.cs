@@ -22,11 +22,11 @@ internal static partial class AssemblyResolver
 
     internal static void RegisterResolver()
     {
-        AppDomain.CurrentDomain.AssemblyResolve += DotfuscatorAttribute_ResolveEventHandler;
+        AppDomain.CurrentDomain.AssemblyResolve += OnAssemblyResolve;
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    private static System.Reflection.Assembly DotfuscatorAttribute_ResolveEventHandler(
+    private static System.Reflection.Assembly OnAssemblyResolve(
         object sender,
         ResolveEventArgs e
     )

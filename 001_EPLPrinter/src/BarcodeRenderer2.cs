@@ -1108,7 +1108,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
         // The frame line width is rounded to an even dot count, so half of it falls on whole dots
         // on each side. Example: 3 dots at 203 dpi become 4/203 in.
         float urok = (float)ByteConverter2.ToInches(GetUnit(), GetLineWidth());
-        int unitsRoundedUp = ByteConverter2.edr(urok, dpi);
+        int unitsRoundedUp = ByteConverter2.ToWholeDots(urok, dpi);
         if (unitsRoundedUp % 2 != 0) urok = (unitsRoundedUp + 1) / dpi;
 
         if (IsScaled())
@@ -1140,8 +1140,8 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
             tplH = (float)ByteConverter2.ToInches(GetUnit(), GetTotalHeight()) + urok * 2f;
         }
 
-        int lblFinalW = ByteConverter2.edr(tplW, dpi);
-        int lblFinalH = ByteConverter2.edr(tplH, dpi);
+        int lblFinalW = ByteConverter2.ToWholeDots(tplW, dpi);
+        int lblFinalH = ByteConverter2.ToWholeDots(tplH, dpi);
 
         float rotAngle = 0f;
         int lblW = lblFinalW, lblH = lblFinalH;
@@ -1201,18 +1201,18 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
             // transparent.
             if (GetLineWidth() > 0d && GetLineColor() != SkiaSharp.SKColors.Transparent)
             {
-                float raWithDPI = ByteConverter2.edr(GetFrameWidth(), dpi);
+                float raWithDPI = ByteConverter2.ToWholeDots(GetFrameWidth(), dpi);
                 using (var paint = new SkiaSharp.SKPaint())
                 {
                     paint.IsAntialias = IsHumanReadable();
                     paint.IsStroke = true;
                     paint.Color = GetLineColor();
-                    paint.StrokeWidth = (float)ByteConverter2.edr(urok, dpi);
+                    paint.StrokeWidth = (float)ByteConverter2.ToWholeDots(urok, dpi);
                     // The stroke is centred on the rectangle edge, so the rectangle is inset by
                     // half the stroke to keep the whole line inside the bitmap.
                     SkiaSharp.SKRect rect = new SkiaSharp.SKRect(
-                        (float)ByteConverter2.edr(urok / 2f, dpi),
-                        (float)ByteConverter2.edr(urok / 2f, dpi),
+                        (float)ByteConverter2.ToWholeDots(urok / 2f, dpi),
+                        (float)ByteConverter2.ToWholeDots(urok / 2f, dpi),
                         lblW - paint.StrokeWidth / 2f,
                         lblH - paint.StrokeWidth / 2f
                     );

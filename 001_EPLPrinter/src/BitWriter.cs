@@ -6,7 +6,7 @@ using System.Text;
 /// </summary>
 internal static class BitWriter
 {
-    internal static void blt(StringBuilder builder, string value, int start)
+    internal static void AppendFrom(StringBuilder builder, string value, int start)
     {
         builder.Append(value, start, value.Length - start);
     }

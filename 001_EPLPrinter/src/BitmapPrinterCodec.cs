@@ -587,7 +587,7 @@ internal sealed class BitmapPrinterCodec
 			StringBuilder stringBuilder = new StringBuilder(StringTable.bad(1869650424));
 			stringBuilder.Append(encoded);
 			stringBuilder.Append(':');
-			stringBuilder.Append(NumberParser.efk(encoded));
+			stringBuilder.Append(NumberParser.Crc16Hex(encoded));
 			return Encoding.ASCII.GetBytes(stringBuilder.ToString());
 		}
 		return output.ToArray();

@@ -254,7 +254,7 @@ internal sealed class BlockTable
             coord = new Cell(GetHeader(), GetCellType(),
               IsPartial(), null, GetByteCells()[row]);
 
-        coord.asv(GetOffset(row));
+        coord.SetRow(GetOffset(row));
 
         return coord;
     }

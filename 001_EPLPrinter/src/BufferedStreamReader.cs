@@ -173,7 +173,7 @@ internal sealed class BufferedStreamReader
     }
 
     /// <summary>
-    /// The stream is disposed only when owned. A failure during disposal goes to ByteConverter.bie
+    /// The stream is disposed only when owned. A failure during disposal goes to ByteConverter.Log
     /// rather than being thrown.
     /// </summary>
     public void Close()

@@ -46,7 +46,7 @@ internal static class ByteConverter2
     /// The number of whole dots that covers a length in inches at dpi, rounded up. The product is
     /// first rounded to a thousandth of a dot, so that 3/203 in at 203 dpi gives 3, not 4.
     /// </summary>
-    internal static int edr(double inches, double dpi)
+    internal static int ToWholeDots(double inches, double dpi)
     {
         return (int)Math.Ceiling(Math.Round(inches * dpi, 3));
     }

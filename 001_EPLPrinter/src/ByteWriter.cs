@@ -39,7 +39,7 @@ internal sealed class ByteWriter
         // written.
         if (this.typeBytes.Length != 4)
         {
-            throw new cb(StringTable.bad(1869648907) + BlobCodec.DecodeUtf8(this.typeBytes) + StringTable.bad(1869649911));
+            throw new WriteException(StringTable.bad(1869648907) + BlobCodec.DecodeUtf8(this.typeBytes) + StringTable.bad(1869649911));
         }
         // Recomputed on every write, so changes to data made after construction are included.
         this.crcval = this.computeCrc();
@@ -65,7 +65,7 @@ internal sealed class ByteWriter
             int computed = this.computeCrc();
             if (computed != this.crcval)
             {
-                throw new lj(StringTable.bad(1869649903) + this.ToString() + StringTable.bad(1869649868) + computed.ToString() + StringTable.bad(1869649857) + this.crcval.ToString());
+                throw new CrcException(StringTable.bad(1869649903) + this.ToString() + StringTable.bad(1869649868) + computed.ToString() + StringTable.bad(1869649857) + this.crcval.ToString());
             }
         }
         return this.length + 4;

@@ -36,7 +36,7 @@ internal sealed class Cell
     /// <summary>
     /// Sets the image row this row stands for.
     /// </summary>
-    public void asv(int value)
+    public void SetRow(int value)
     {
         row = value;
     }

@@ -151,7 +151,7 @@ internal sealed class ChunkDataStream : Stream
                     // Chunks of zero length are never compared.
                     if (storedCrc != computedCrc)
                     {
-                        throw new lj("CRC Error. PNG Image chunk CRC check failed. Chunk End Offset: " + this.offset.ToString());
+                        throw new CrcException("CRC Error. PNG Image chunk CRC check failed. Chunk End Offset: " + this.offset.ToString());
                     }
                 }
 

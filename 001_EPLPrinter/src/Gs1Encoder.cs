@@ -620,7 +620,7 @@ internal class Gs1Encoder : EncoderBase
             string packed = PackDigits(data, pos, 2);
             pos += packed[0];
             // Skips the count char and appends only the packed values.
-            BitWriter.blt(codes, packed, 1);
+            BitWriter.AppendFrom(codes, packed, 1);
         }
         else if (current < 32)
         {
@@ -654,7 +654,7 @@ internal class Gs1Encoder : EncoderBase
                         codes.Append('c');
                         string packed = PackDigits(data, pos, 4);
                         pos += packed[0];
-                        BitWriter.blt(codes, packed, 1);
+                        BitWriter.AppendFrom(codes, packed, 1);
                     }
                     else
                     {
@@ -687,7 +687,7 @@ internal class Gs1Encoder : EncoderBase
                         codes.Append('c');
                         string packed = PackDigits(data, pos, 4);
                         pos += packed[0];
-                        BitWriter.blt(codes, packed, 1);
+                        BitWriter.AppendFrom(codes, packed, 1);
                     }
                     else
                     {
@@ -716,7 +716,7 @@ internal class Gs1Encoder : EncoderBase
                     {
                         string packed = PackDigits(data, pos, 2);
                         pos += packed[0];
-                        BitWriter.blt(codes, packed, 1);
+                        BitWriter.AppendFrom(codes, packed, 1);
                     }
                     else
                     {
@@ -927,7 +927,7 @@ internal class Gs1Encoder : EncoderBase
                     {
                         string packed = PackDigits(marked, pos, 2);
                         pos += packed[0];
-                        BitWriter.blt(codes, packed, 1);
+                        BitWriter.AppendFrom(codes, packed, 1);
                     }
                     else
                     {

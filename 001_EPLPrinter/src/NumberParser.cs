@@ -24,7 +24,7 @@ internal static class NumberParser
     /// The check value that follows Base64 graphic data: the CRC-16 of the encoded text's ASCII
     /// bytes (CCITT polynomial 0x1021, initial value 0), as four uppercase hex digits.
     /// </summary>
-    internal static string efk(string value)
+    internal static string Crc16Hex(string value)
     {
         int crc = 0;
         foreach (byte b in Encoding.ASCII.GetBytes(value))

@@ -32,9 +32,9 @@ internal class ReadException : ChannelException
 /// <summary>
 /// A chunk whose stored CRC does not match its data.
 /// </summary>
-internal sealed class lj : ReadException
+internal sealed class CrcException : ReadException
 {
-    public lj(string message) : base(message)
+    public CrcException(string message) : base(message)
     {
     }
 }
@@ -42,9 +42,9 @@ internal sealed class lj : ReadException
 /// <summary>
 /// Writing a PNG failed, e.g. a chunk type that is not four bytes long.
 /// </summary>
-internal class cb : ChannelException
+internal class WriteException : ChannelException
 {
-    public cb(string message) : base(message)
+    public WriteException(string message) : base(message)
     {
     }
 }
@@ -52,7 +52,7 @@ internal class cb : ChannelException
 /// <summary>
 /// The output file exists and overwriting was not allowed.
 /// </summary>
-internal sealed class FileAlreadyExistsException : cb
+internal sealed class FileAlreadyExistsException : WriteException
 {
     public FileAlreadyExistsException(string message) : base(message)
     {

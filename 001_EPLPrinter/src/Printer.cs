@@ -74,7 +74,7 @@ internal sealed class Printer
         }
         if (rowNumber + 1 >= ImgInfo.ahe || row.Length < ImgInfo.ahj)
         {
-            throw new cb("Row " + (rowNumber + 1).ToString() + " does not fit the image " + fileName);
+            throw new WriteException("Row " + (rowNumber + 1).ToString() + " does not fit the image " + fileName);
         }
         rowNumber++;
         if (filterSelector.ShouldSkipFilter(rowNumber))
@@ -150,7 +150,7 @@ internal sealed class Printer
     {
         if (rowNumber != ImgInfo.ahe - 1)
         {
-            throw new cb("Only " + (rowNumber + 1).ToString() + " rows written to " + fileName);
+            throw new WriteException("Only " + (rowNumber + 1).ToString() + " rows written to " + fileName);
         }
         idat.Dispose();
         NullValue end = new NullValue(ImgInfo);

@@ -77,7 +77,7 @@ internal sealed class QrTables
                 bits.Append(StringTable.bad(1869674765));
                 consumed = 2;
             }
-            BitWriter.blt(general, source, consumed);
+            BitWriter.AppendFrom(general, source, consumed);
         } else if (method == 3) {
             // The search starts at 2 so that it skips the two leading characters.
             fnc1Index = source.IndexOf('\u00c8', 2);
@@ -152,7 +152,7 @@ internal sealed class QrTables
                         bits.Append('0');
                     }
                     // consumed counts the source characters already written, starting with the two
-                    // leading ones, and is the offset handed to BitWriter.blt.
+                    // leading ones, and is the offset handed to BitWriter.AppendFrom.
                     consumed += prefixLength;
                     // The prefix has at most three digits before its letter, so number never
                     // exceeds 999 and fits 10 bits. A letter-only prefix gives 0.
@@ -184,7 +184,7 @@ internal sealed class QrTables
                             bits.Append(StringTable.bad(1869674679));
                             consumed++;
                         }
-                        BitWriter.blt(general, source, consumed);
+                        BitWriter.AppendFrom(general, source, consumed);
                     } else if (compaction == 1) {
                         i = 0;
                         while (i < remainder.Length) {
@@ -196,20 +196,20 @@ internal sealed class QrTables
                             bits.Append(EncodeAlphanumeric('\u00c8'));
                             consumed++;
                         }
-                        BitWriter.blt(general, source, consumed);
+                        BitWriter.AppendFrom(general, source, consumed);
                     } else {
                         general.Append(remainder);
                         if (fnc1Index > -1) {
                             general.Append('\u00c8');
                         }
                         if (hasFirstSuffix) {
-                            BitWriter.blt(general, source, (consumed + remainder.Length + 1 + 2));
+                            BitWriter.AppendFrom(general, source, (consumed + remainder.Length + 1 + 2));
                         }
                         if (hasSecondSuffix) {
-                            BitWriter.blt(general, source, (consumed + remainder.Length + 1 + 4));
+                            BitWriter.AppendFrom(general, source, (consumed + remainder.Length + 1 + 4));
                         }
                         if (fnc1Index > -1 && !hasFirstSuffix && !hasSecondSuffix) {
-                            BitWriter.blt(general, source, (consumed + remainder.Length + 1));
+                            BitWriter.AppendFrom(general, source, (consumed + remainder.Length + 1));
                         }
                     }
                 } else {

@@ -49,7 +49,7 @@ internal sealed class HttpServer
     /// </summary>
     /// <param name="newPort"></param>
     /// <returns>True if the port is available and the listener successfully starts running, else false</returns>
-    public bool Start2(int newPort)
+    public bool Start(int newPort)
     {
         if (m_listener is not null)
             Stop();

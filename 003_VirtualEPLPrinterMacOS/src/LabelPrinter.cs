@@ -44,22 +44,22 @@ internal sealed class LabelPrinter
 
             try
             {
-                eplPrinter.AntiAlias = configSettings.GetIsCompact();
+                eplPrinter.AntiAlias = configSettings.GetAntiAlias();
                 // Dpi must be set before the sizes below, which are multiplied by it. For example,
                 // 4 × 203 gives 812.
-                eplPrinter.Dpi = configSettings.GetWidth();
-                eplPrinter.ForceLabelHeight = configSettings.GetIsEnabled();
-                eplPrinter.ForceLabelWidth = configSettings.GetIsVisible();
-                eplPrinter.LabelBackColor = configSettings.GetLanguage();
-                eplPrinter.LabelHeight = configSettings.GetPadding() * eplPrinter.Dpi;
-                eplPrinter.LabelWidth = configSettings.GetMargin() * eplPrinter.Dpi;
-                eplPrinter.RibbonColor = configSettings.GetTheme();
+                eplPrinter.Dpi = configSettings.GetDpi();
+                eplPrinter.ForceLabelHeight = configSettings.GetForceLabelHeight();
+                eplPrinter.ForceLabelWidth = configSettings.GetForceLabelWidth();
+                eplPrinter.LabelBackColor = configSettings.GetLabelBackColor();
+                eplPrinter.LabelHeight = configSettings.GetLabelHeight() * eplPrinter.Dpi;
+                eplPrinter.LabelWidth = configSettings.GetLabelWidth() * eplPrinter.Dpi;
+                eplPrinter.RibbonColor = configSettings.GetRibbonColor();
 
                 if (configSettings.GetProfileName() == EmbeddedStringResolver.ResolveString(-1157643099))
                 {
                     // Enum.Parse is case-sensitive and throws on an unknown name, which the outer
                     // catch logs.
-                    eplPrinter.RenderOutputFormat = (RenderOutputFormat)Enum.Parse(typeof(RenderOutputFormat), configSettings.GetExportFormat());
+                    eplPrinter.RenderOutputFormat = (RenderOutputFormat)Enum.Parse(typeof(RenderOutputFormat), configSettings.GetOutputFormat());
                     List<byte[]> epl_labels = eplPrinter.ProcessCommands(data, false);
 
                     if (epl_labels != null && epl_labels.Count > 0)

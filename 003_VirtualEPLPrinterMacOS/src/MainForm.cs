@@ -44,9 +44,9 @@ public sealed class MainForm : Form
             try
             {
                 UserSettings l_ApplicationSettings = UserSettings.Load();
-                if (l_ApplicationSettings.GetColumns() > 0)
+                if (l_ApplicationSettings.GetTcpPort() > 0)
                 {
-                    PlatformInfo.OpenTarget($"{EmbeddedStringResolver.ResolveString(-1157641726)}{l_ApplicationSettings.GetColumns()}{EmbeddedStringResolver.ResolveString(-1157642437)}");
+                    PlatformInfo.OpenTarget($"{EmbeddedStringResolver.ResolveString(-1157641726)}{l_ApplicationSettings.GetTcpPort()}{EmbeddedStringResolver.ResolveString(-1157642437)}");
                 }
                 else
                     throw new Exception(EmbeddedStringResolver.ResolveString(-1157642630));
@@ -74,9 +74,9 @@ public sealed class MainForm : Form
         try
         {
             UserSettings l_ApplicationSettings = UserSettings.Load();
-            if (l_ApplicationSettings.GetColumns() > 0)
+            if (l_ApplicationSettings.GetTcpPort() > 0)
             {
-                string l_message = $"{EmbeddedStringResolver.ResolveString(-1157642683)}{l_ApplicationSettings.GetColumns()}";
+                string l_message = $"{EmbeddedStringResolver.ResolveString(-1157642683)}{l_ApplicationSettings.GetTcpPort()}";
                 _ = MessageBox.Show(l_message, Program.AppName, MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
             else
@@ -130,9 +130,9 @@ public sealed class MainForm : Form
         try
         {
             UserSettings l_ApplicationSettings = UserSettings.Load();
-            if (l_ApplicationSettings.GetColumns() > 0)
+            if (l_ApplicationSettings.GetTcpPort() > 0)
             {
-                PlatformInfo.OpenTarget($"{EmbeddedStringResolver.ResolveString(-1157641726)}{l_ApplicationSettings.GetColumns()}{EmbeddedStringResolver.ResolveString(-1157641670)}");
+                PlatformInfo.OpenTarget($"{EmbeddedStringResolver.ResolveString(-1157641726)}{l_ApplicationSettings.GetTcpPort()}{EmbeddedStringResolver.ResolveString(-1157641670)}");
             }
             else
                 throw new Exception(EmbeddedStringResolver.ResolveString(-1157642630));
@@ -169,9 +169,9 @@ public sealed class MainForm : Form
         try
         {
             UserSettings l_ApplicationSettings = UserSettings.Load();
-            if (l_ApplicationSettings.GetColumns() > 0)
+            if (l_ApplicationSettings.GetTcpPort() > 0)
             {
-                PlatformInfo.OpenTarget($"{EmbeddedStringResolver.ResolveString(-1157641726)}{l_ApplicationSettings.GetColumns()}{EmbeddedStringResolver.ResolveString(-1157642365)}");
+                PlatformInfo.OpenTarget($"{EmbeddedStringResolver.ResolveString(-1157641726)}{l_ApplicationSettings.GetTcpPort()}{EmbeddedStringResolver.ResolveString(-1157642365)}");
             }
             else
                 throw new Exception(EmbeddedStringResolver.ResolveString(-1157642630));

@@ -24,7 +24,7 @@ internal sealed class PrinterApi
         Routes.RegisterHandler(PathOf(-1157641670), HomePage);
         Routes.RegisterHandler(PathOf(-1157642365), TestPage);
         Routes.RegisterHandler(PathOf(-1157642437), LogsPage);
-        if (!Routes.Start2(a_port))
+        if (!Routes.Start(a_port))
             Log.Error("The server could not listen on port " + a_port);
     }
 

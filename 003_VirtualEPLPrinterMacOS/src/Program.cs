@@ -34,15 +34,15 @@ internal static class Program
                 string l_setting = a_args[0].Substring(1);
                 if (l_setting == EmbeddedStringResolver.ResolveString(-1157640688) || l_setting == EmbeddedStringResolver.ResolveString(-1157640700))
                 {
-                    PlatformInfo.OpenTarget($"{EmbeddedStringResolver.ResolveString(-1157641726)}{l_appInstance.GetColumns()}{EmbeddedStringResolver.ResolveString(-1157641670)}");
+                    PlatformInfo.OpenTarget($"{EmbeddedStringResolver.ResolveString(-1157641726)}{l_appInstance.GetTcpPort()}{EmbeddedStringResolver.ResolveString(-1157641670)}");
                 }
                 else if (l_setting == EmbeddedStringResolver.ResolveString(-1157640606))
                 {
-                    PlatformInfo.OpenTarget($"{EmbeddedStringResolver.ResolveString(-1157641726)}{l_appInstance.GetColumns()}{EmbeddedStringResolver.ResolveString(-1157642437)}");
+                    PlatformInfo.OpenTarget($"{EmbeddedStringResolver.ResolveString(-1157641726)}{l_appInstance.GetTcpPort()}{EmbeddedStringResolver.ResolveString(-1157642437)}");
                 }
                 else if (l_setting == EmbeddedStringResolver.ResolveString(-1157640572))
                 {
-                    PlatformInfo.OpenTarget($"{EmbeddedStringResolver.ResolveString(-1157641726)}{l_appInstance.GetColumns()}{EmbeddedStringResolver.ResolveString(-1157642365)}");
+                    PlatformInfo.OpenTarget($"{EmbeddedStringResolver.ResolveString(-1157641726)}{l_appInstance.GetTcpPort()}{EmbeddedStringResolver.ResolveString(-1157642365)}");
                 }
                 else if (l_setting == EmbeddedStringResolver.ResolveString(-1157643467))
                 {
@@ -72,18 +72,18 @@ internal static class Program
     {
         PrinterApi l_printerApi;
         UserSettings l_applicationSettings = UserSettings.Load();
-        int l_portNumber = l_applicationSettings.GetColumns();
+        int l_portNumber = l_applicationSettings.GetTcpPort();
         // Set up the port and http server
         try
         {
             l_printerApi = new PrinterApi(l_portNumber);
             if (l_printerApi.Routes.GetPort() != l_portNumber)      // returns 0 if it is not possible to listen.
             {
-                l_applicationSettings.SetColumns(l_printerApi.Routes.GetPort());
+                l_applicationSettings.SetTcpPort(l_printerApi.Routes.GetPort());
                 l_applicationSettings.Save();
             }
 
-            string result = PrinterManager.EnsureQueue(l_applicationSettings.GetColumns());
+            string result = PrinterManager.EnsureQueue(l_applicationSettings.GetTcpPort());
             PrinterManager.RegisterPrinter(result);
         }
         catch (Exception ex)

@@ -15,87 +15,87 @@ sealed class UserSettings
 {
     //Fields
     int _tcpPort;
-    float _pageWidth = 203;
-    float _pageHeight = 4;
-    float _labelMargin = 6;
-    string _viewerPath = EmbeddedStringResolver.ResolveString(-1157643431);
-    string _metricSys = EmbeddedStringResolver.ResolveString(-1157643441);
+    float _dpi = 203;
+    float _labelWidth = 4;
+    float _labelHeight = 6;
+    string _ribbonColor = EmbeddedStringResolver.ResolveString(-1157643431);
+    string _labelBackColor = EmbeddedStringResolver.ResolveString(-1157643441);
     string _profileName = EmbeddedStringResolver.ResolveString(-1157643099);
-    string _deviceName = EmbeddedStringResolver.ResolveString(-1157643395);
+    string _outputFormat = EmbeddedStringResolver.ResolveString(-1157643395);
     string _dirPreferences = string.Empty;
     string _logFolder = EmbeddedStringResolver.ResolveString(-1157643757);
-    bool _receiveAutomatically;
-    bool _lockSettings;
-    bool _autoOpenFileAfterWriting;
+    bool _forceLabelWidth;
+    bool _antiAlias;
+    bool _forceLabelHeight;
 
     //Accessors
     /// <summary>
     /// TCP port of the printer
     /// </summary>
-    public int GetColumns() => _tcpPort;
+    public int GetTcpPort() => _tcpPort;
 
-    public void SetColumns(int value) => _tcpPort = value;
-
-    /// <summary>
-    /// Width of the label
-    /// </summary>
-    public float GetWidth() => _pageWidth;
-
-    public void SetWidth(float value) => _pageWidth = value;
+    public void SetTcpPort(int value) => _tcpPort = value;
 
     /// <summary>
-    /// Height of the label
+    /// Printer resolution in dots per inch
     /// </summary>
-    public float GetMargin() => _pageHeight;
+    public float GetDpi() => _dpi;
 
-    public void SetMargin(float value) => _pageHeight = value;
+    public void SetDpi(float value) => _dpi = value;
 
     /// <summary>
-    /// Toogle if received labels are automatically processed
+    /// Width of the label in inches
     /// </summary>
-    public bool GetIsVisible() => _receiveAutomatically;
+    public float GetLabelWidth() => _labelWidth;
 
-    public void SetIsVisible(bool value) => _receiveAutomatically = value;
+    public void SetLabelWidth(float value) => _labelWidth = value;
 
     /// <summary>
-    /// Margin of the label
+    /// Whether the label width is forced on every label
     /// </summary>
-    public float GetPadding() => _labelMargin;
+    public bool GetForceLabelWidth() => _forceLabelWidth;
 
-    public void SetPadding(float value) => _labelMargin = value;
-
-    public bool GetIsEnabled() => _autoOpenFileAfterWriting;
-
-    public void SetIsEnabled(bool value) => _autoOpenFileAfterWriting = value;
+    public void SetForceLabelWidth(bool value) => _forceLabelWidth = value;
 
     /// <summary>
-    /// Viewer path
+    /// Height of the label in inches
     /// </summary>
-    public string GetTheme() => _viewerPath;
+    public float GetLabelHeight() => _labelHeight;
 
-    public void SetTheme(string value) => _viewerPath = value;
+    public void SetLabelHeight(float value) => _labelHeight = value;
+
+    public bool GetForceLabelHeight() => _forceLabelHeight;
+
+    public void SetForceLabelHeight(bool value) => _forceLabelHeight = value;
 
     /// <summary>
-    /// Measure system
+    /// Ribbon (print) colour
     /// </summary>
-    public string GetLanguage() => _metricSys;
+    public string GetRibbonColor() => _ribbonColor;
 
-    public void SetLanguage(string value) => _metricSys = value;
+    public void SetRibbonColor(string value) => _ribbonColor = value;
 
     /// <summary>
-    /// Indicate if settings are locked
+    /// Label background colour
     /// </summary>
-    public bool GetIsCompact() => _lockSettings;
+    public string GetLabelBackColor() => _labelBackColor;
 
-    public void SetIsCompact(bool value) => _lockSettings = value;
+    public void SetLabelBackColor(string value) => _labelBackColor = value;
+
+    /// <summary>
+    /// Whether labels are rendered with anti-aliasing
+    /// </summary>
+    public bool GetAntiAlias() => _antiAlias;
+
+    public void SetAntiAlias(bool value) => _antiAlias = value;
 
     public string GetProfileName() => _profileName;
 
     public void SetProfileName(string value) => _profileName = value;
 
-    public string GetExportFormat() => _deviceName;
+    public string GetOutputFormat() => _outputFormat;
 
-    public void SetExportFormat(string value) => _deviceName = value;
+    public void SetOutputFormat(string value) => _outputFormat = value;
 
     /// <summary>
     /// Directory for settings, the documents folder when not set
@@ -386,18 +386,18 @@ sealed class UserSettings
     {
         Hashtable toReturn = new()
         {
-            { "TcpPort", settings.GetColumns() },
-            { "PageWidth", settings.GetWidth() },
-            { "PageHeight", settings.GetMargin() },
-            { "LabelMargin", settings.GetPadding() },
-            { "ReceiveAutomatically", settings.GetIsVisible() },
-            { "GSViwerPath", settings.GetTheme() },
-            { "MetricSystem", settings.GetLanguage() },
-            { "LockSettings", settings.GetIsCompact() },
-            { "CheckForUpdates", settings.GetIsEnabled() },
+            { "TcpPort", settings.GetTcpPort() },
+            { "PageWidth", settings.GetDpi() },
+            { "PageHeight", settings.GetLabelWidth() },
+            { "LabelMargin", settings.GetLabelHeight() },
+            { "ReceiveAutomatically", settings.GetForceLabelWidth() },
+            { "GSViwerPath", settings.GetRibbonColor() },
+            { "MetricSystem", settings.GetLabelBackColor() },
+            { "LockSettings", settings.GetAntiAlias() },
+            { "CheckForUpdates", settings.GetForceLabelHeight() },
             { EmbeddedStringResolver.ResolveString(-1157641582), settings.GetProfileName() },
             { "DirSettings", settings.GetDataFolder() },
-            { "DeviceName", settings.GetExportFormat()},
+            { "DeviceName", settings.GetOutputFormat()},
             { EmbeddedStringResolver.ResolveString(-1157641567), settings.GetLogFolder() }
         };
         return toReturn;
@@ -411,18 +411,18 @@ sealed class UserSettings
     {
         UserSettings settings = new();
 
-        try { settings.SetColumns(Convert.ToInt32(h["TcpPort"])); } catch { }
-        try { settings.SetWidth(Convert.ToSingle(h["PageWidth"])); } catch { }
-        try { settings.SetMargin(Convert.ToSingle(h["PageHeight"])); } catch { }
-        try { settings.SetIsVisible(Convert.ToBoolean(h["ReceiveAutomatically"])); } catch { }
-        try { settings.SetPadding(Convert.ToSingle(h["LabelMargin"])); } catch { }
-        try { settings.SetIsEnabled(Convert.ToBoolean(h["CheckForUpdates"])); } catch { }
-        try { settings.SetTheme(Convert.ToString(h["GSViwerPath"])); } catch { }
-        try { settings.SetLanguage(Convert.ToString(h["MetricSystem"])); } catch { }
-        try { settings.SetIsCompact(Convert.ToBoolean(h["LockSettings"])); } catch { }
+        try { settings.SetTcpPort(Convert.ToInt32(h["TcpPort"])); } catch { }
+        try { settings.SetDpi(Convert.ToSingle(h["PageWidth"])); } catch { }
+        try { settings.SetLabelWidth(Convert.ToSingle(h["PageHeight"])); } catch { }
+        try { settings.SetForceLabelWidth(Convert.ToBoolean(h["ReceiveAutomatically"])); } catch { }
+        try { settings.SetLabelHeight(Convert.ToSingle(h["LabelMargin"])); } catch { }
+        try { settings.SetForceLabelHeight(Convert.ToBoolean(h["CheckForUpdates"])); } catch { }
+        try { settings.SetRibbonColor(Convert.ToString(h["GSViwerPath"])); } catch { }
+        try { settings.SetLabelBackColor(Convert.ToString(h["MetricSystem"])); } catch { }
+        try { settings.SetAntiAlias(Convert.ToBoolean(h["LockSettings"])); } catch { }
         try { settings.SetProfileName(Convert.ToString(h[EmbeddedStringResolver.ResolveString(-1157641582)])); } catch { }
         try { settings.SetDataFolder(Convert.ToString(h["DirSettings"])); } catch { }
-        try { settings.SetExportFormat(Convert.ToString(h["DeviceName"])); } catch { }
+        try { settings.SetOutputFormat(Convert.ToString(h["DeviceName"])); } catch { }
         try { settings.SetLogFolder(Convert.ToString(h[EmbeddedStringResolver.ResolveString(-1157641567)])); } catch { }
 
         return settings;

@@ -6,27 +6,27 @@ using System.IO;
 internal delegate int RequestHandler(PrintRequest request);
 
 /// <summary>
-/// Holds one incoming request: the client address, the parsed query values, the headers added
+/// Holds one incoming request: the URL path, the parsed query values, the headers added
 /// afterwards, and a body that grows with each write.
 /// </summary>
 internal sealed class PrintRequest
 {
-    private string _ip;
+    private string _path;
     private NameValueCollection _queryStringValues;
     private NameValueCollection _headers;
     private MemoryStream _content;
 
-    internal PrintRequest(string ip, string rawUrl)
+    internal PrintRequest(string path, string query)
     {
-        _ip = ip;
-        _queryStringValues = HttpUtility.ParseQueryString(rawUrl);
+        _path = path;
+        _queryStringValues = HttpUtility.ParseQueryString(query);
         _headers = new NameValueCollection();
         _content = new MemoryStream();
     }
 
-    public string GetTarget()
+    public string GetPath()
     {
-        return _ip;
+        return _path;
     }
 
     /// <summary>
