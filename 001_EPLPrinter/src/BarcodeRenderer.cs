@@ -31,7 +31,7 @@ internal sealed class BarcodeRenderer
     TextAlignment textAlignment;
 
     /// <summary>
-    /// Sizes here are in the units that ByteConverter2.ConvertUnit converts from. Render converts
+    /// Sizes here are in the units that LengthConverter.ConvertUnit converts from. Render converts
     /// every length through GetUnit() before handing it to an encoder.
     /// </summary>
     public BarcodeRenderer()
@@ -1073,14 +1073,14 @@ internal sealed class BarcodeRenderer
         }
     }
 
-    ErrorCorrectionLevel2 qrErrorCorrection = ErrorCorrectionLevel2.Medium;
+    QrErrorCorrectionLevel qrErrorCorrection = QrErrorCorrectionLevel.Medium;
 
-    public ErrorCorrectionLevel2 GetQrErrorCorrection()
+    public QrErrorCorrectionLevel GetQrErrorCorrection()
     {
         return qrErrorCorrection;
     }
 
-    public void SetQrErrorCorrection(ErrorCorrectionLevel2 value)
+    public void SetQrErrorCorrection(QrErrorCorrectionLevel value)
     {
         if ((qrErrorCorrection != value))
         {
@@ -3179,7 +3179,7 @@ internal sealed class BarcodeRenderer
             encoder = new Code39Encoder();
 
             // Baseline value. Symbologies with left bearer bars widen it further below.
-            this.secondaryBarWidth = ByteConverter2.ToInches(this.GetUnit(), this.GetQuietZoneWidth());
+            this.secondaryBarWidth = LengthConverter.ToInches(this.GetUnit(), this.GetQuietZoneWidth());
 
             // Reset on every call. Only the EAN/UPC branches set it again.
             this.hasAltText = false;
@@ -3209,9 +3209,9 @@ internal sealed class BarcodeRenderer
                     ((CheckedCode)(encoder)).SetSecondaryGroup(this.GetSecondaryQuadrant());
 
                     encoder.SetHasChecksum(this.GetAddChecksum());
-                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
                     encoder.SetWideRatio(this.GetBarRatio());
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
                     encoder.SetContent(this.GetCode());
                     break;
 
@@ -3221,9 +3221,9 @@ internal sealed class BarcodeRenderer
                     encoder.SetHasChecksum(this.GetAddChecksum());
 
                     ((CheckDigitCalculator)(encoder)).AppendSecondCheck = this.GetAppendSecondCheck();
-                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
                     encoder.SetWideRatio(this.GetBarRatio());
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
                     encoder.SetContent(this.GetCode());
                     break;
 
@@ -3268,23 +3268,23 @@ internal sealed class BarcodeRenderer
                                 && (this.GetBearerBarWidth() > 0)))
                     {
                         this.hasBearerBars = true;
-                        encoder.SetBarHeight((ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
+                        encoder.SetBarHeight((LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()) + LengthConverter.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
                     }
 
                     else
                     {
-                        encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                        encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
                     }
 
                     encoder.SetWideRatio(this.GetBarRatio());
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
                     // Left-style bearer bars also push the symbol sideways by one bearer width on
                     // top of the quiet zone. For example, 0.10 + 0.05 gives 0.15 before
                     // conversion.
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
                     {
-                        this.secondaryBarWidth = (ByteConverter2.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
+                        this.secondaryBarWidth = (LengthConverter.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + LengthConverter.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
                     }
 
                     encoder.SetContent(this.GetCode());
@@ -3304,22 +3304,22 @@ internal sealed class BarcodeRenderer
                                 && (this.GetBearerBarWidth() > 0)))
                     {
                         this.hasBearerBars = true;
-                        encoder.SetBarHeight((ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
+                        encoder.SetBarHeight((LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()) + LengthConverter.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
                     }
 
                     else
                     {
-                        encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                        encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
                     }
 
                     encoder.SetWideRatio(this.GetBarRatio());
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
                     encoder.SetContent(this.GetCode());
 
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
                     {
-                        this.secondaryBarWidth = (ByteConverter2.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
+                        this.secondaryBarWidth = (LengthConverter.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + LengthConverter.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
                     }
 
                     break;
@@ -3332,21 +3332,21 @@ internal sealed class BarcodeRenderer
                                 && (this.GetBearerBarWidth() > 0)))
                     {
                         this.hasBearerBars = true;
-                        encoder.SetBarHeight((ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
+                        encoder.SetBarHeight((LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()) + LengthConverter.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
                     }
 
                     else
                     {
-                        encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                        encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
                     }
 
                     encoder.SetWideRatio(this.GetBarRatio());
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
                     encoder.SetContent(this.GetCode());
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
                     {
-                        this.secondaryBarWidth = (ByteConverter2.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
+                        this.secondaryBarWidth = (LengthConverter.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + LengthConverter.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
                     }
 
                     break;
@@ -3362,7 +3362,7 @@ internal sealed class BarcodeRenderer
 
                     ((DataMatrixEncoder)(encoder)).SetShape(this.GetDataMatrixSize());
 
-                    ((DataMatrixEncoder)(encoder)).SetModuleSize(ByteConverter2.ToInches(this.GetUnit(), this.GetDataMatrixModuleSize()));
+                    ((DataMatrixEncoder)(encoder)).SetModuleSize(LengthConverter.ToInches(this.GetUnit(), this.GetDataMatrixModuleSize()));
 
                     ((DataMatrixEncoder)(encoder)).SetEscapeEnabled(this.GetDataMatrixEscapeEnabled());
 
@@ -3399,9 +3399,9 @@ internal sealed class BarcodeRenderer
 
                     ((PostalBarcode)(encoder)).SetKind(this.GetEanEncodingKind());
 
-                    ((PostalBarcode)(encoder)).SetGapWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetEanGapWidth()));
+                    ((PostalBarcode)(encoder)).SetGapWidth(LengthConverter.ToInches(this.GetUnit(), this.GetEanGapWidth()));
 
-                    ((PostalBarcode)(encoder)).SetQuietZone(ByteConverter2.ToInches(this.GetUnit(), this.GetEanQuietZone()));
+                    ((PostalBarcode)(encoder)).SetQuietZone(LengthConverter.ToInches(this.GetUnit(), this.GetEanQuietZone()));
 
                     ((PostalBarcode)(encoder)).SetCaption(this.GetEanCaption());
 
@@ -3409,11 +3409,11 @@ internal sealed class BarcodeRenderer
 
                     ((PostalBarcode)(encoder)).SetShowText(this.GetGs1Enabled());
 
-                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
 
                     encoder.SetWideRatio(this.GetBarRatio());
 
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     // These validity checks run after sizes are set but before SetCode, so an
                     // invalid code throws PrinterException(11000) and never reaches the encoder.
@@ -3486,9 +3486,9 @@ internal sealed class BarcodeRenderer
 
                     ((ProductKey)(encoder)).SetKind(this.GetEanEncodingKind());
 
-                    ((ProductKey)(encoder)).SetGapWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetEanGapWidth()));
+                    ((ProductKey)(encoder)).SetGapWidth(LengthConverter.ToInches(this.GetUnit(), this.GetEanGapWidth()));
 
-                    ((ProductKey)(encoder)).SetQuietZone(ByteConverter2.ToInches(this.GetUnit(), this.GetEanQuietZone()));
+                    ((ProductKey)(encoder)).SetQuietZone(LengthConverter.ToInches(this.GetUnit(), this.GetEanQuietZone()));
 
                     ((ProductKey)(encoder)).SetCaption(this.GetEanCaption());
 
@@ -3496,11 +3496,11 @@ internal sealed class BarcodeRenderer
 
                     ((ProductKey)(encoder)).SetShowText(this.GetGs1Enabled());
 
-                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
 
                     encoder.SetWideRatio(this.GetBarRatio());
 
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     // Jan8 is checked with the same two-prefix test as Jan13.
                     if (((this.GetSymbology() == BarcodeSymbology.Jan8)
@@ -3545,20 +3545,20 @@ internal sealed class BarcodeRenderer
                                 && (this.GetBearerBarWidth() > 0)))
                     {
                         this.hasBearerBars = true;
-                        encoder.SetBarHeight((ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
+                        encoder.SetBarHeight((LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()) + LengthConverter.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
                     }
 
                     else
                     {
-                        encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                        encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
                     }
 
                     encoder.SetWideRatio(this.GetBarRatio());
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
                     {
-                        this.secondaryBarWidth = (ByteConverter2.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
+                        this.secondaryBarWidth = (LengthConverter.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + LengthConverter.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
                     }
 
                     encoder.SetContent(this.GetCode());
@@ -3573,20 +3573,20 @@ internal sealed class BarcodeRenderer
                                 && (this.GetBearerBarWidth() > 0)))
                     {
                         this.hasBearerBars = true;
-                        encoder.SetBarHeight((ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
+                        encoder.SetBarHeight((LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()) + LengthConverter.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
                     }
 
                     else
                     {
-                        encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                        encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
                     }
 
                     encoder.SetWideRatio(this.GetBarRatio());
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
                     {
-                        this.secondaryBarWidth = (ByteConverter2.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
+                        this.secondaryBarWidth = (LengthConverter.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + LengthConverter.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
                     }
 
                     encoder.SetContent(this.GetCode());
@@ -3638,21 +3638,21 @@ internal sealed class BarcodeRenderer
                                 && (this.GetBearerBarWidth() > 0)))
                     {
                         this.hasBearerBars = true;
-                        encoder.SetBarHeight((ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
+                        encoder.SetBarHeight((LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()) + LengthConverter.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
                     }
 
                     else
                     {
-                        encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                        encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
                     }
 
                     encoder.SetWideRatio(this.GetBarRatio());
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
                     {
-                        this.secondaryBarWidth = (ByteConverter2.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
+                        this.secondaryBarWidth = (LengthConverter.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + LengthConverter.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
                     }
 
                     // Sack and tray codes must match their own fixed patterns, checked just before
@@ -3675,9 +3675,9 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.Msi:
                     encoder = new CheckDigitGenerator();
                     encoder.SetHasChecksum(this.GetAddChecksum());
-                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
                     encoder.SetWideRatio(this.GetBarRatio());
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
                     // The check mode is set after SetCode. The encoder is only asked to encode
                     // later, in Encode().
                     encoder.SetContent(this.GetCode());
@@ -3712,9 +3712,9 @@ internal sealed class BarcodeRenderer
 
                     ((LookupTables)(encoder)).SetAspectRatio(this.GetPdf417AspectRatio());
                     ((LookupTables)(encoder)).SetEncodingName(this.GetPdf417EncodingName());
-                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
                     encoder.SetWideRatio(this.GetBarRatio());
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
                     encoder.SetContent(this.GetCode());
                     break;
 
@@ -3726,9 +3726,9 @@ internal sealed class BarcodeRenderer
                     ((Barcode)(encoder)).SetSegmentCount(this.GetMacroPdfSegmentCount());
                     ((Barcode)(encoder)).SetFileId(this.GetMacroPdfFileId());
                     ((Barcode)(encoder)).SetEncodingName(this.GetPdf417EncodingName());
-                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
                     encoder.SetWideRatio(this.GetBarRatio());
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
                     encoder.SetContent(this.GetCode());
                     break;
 
@@ -3745,12 +3745,12 @@ internal sealed class BarcodeRenderer
 
                     encoder.SetHasChecksum(this.GetAddChecksum());
 
-                    ((PostnetEncoder)(encoder)).SetTallHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetPostalTallBarHeight()));
+                    ((PostnetEncoder)(encoder)).SetTallHeight(LengthConverter.ToInches(this.GetUnit(), this.GetPostalTallBarHeight()));
 
-                    ((PostnetEncoder)(encoder)).SetShortHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetPostalShortBarHeight()));
+                    ((PostnetEncoder)(encoder)).SetShortHeight(LengthConverter.ToInches(this.GetUnit(), this.GetPostalShortBarHeight()));
                     // Postal bars take their heights from the tall/short settings. The common bar
                     // height is not passed here.
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
                     encoder.SetWideRatio(this.GetBarRatio());
                     encoder.SetContent(this.GetCode());
                     break;
@@ -3764,9 +3764,9 @@ internal sealed class BarcodeRenderer
 
                     ((ToneSequence)(encoder)).SetKind(this.GetEanEncodingKind());
 
-                    ((ToneSequence)(encoder)).SetGapWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetEanGapWidth()));
+                    ((ToneSequence)(encoder)).SetGapWidth(LengthConverter.ToInches(this.GetUnit(), this.GetEanGapWidth()));
 
-                    ((ToneSequence)(encoder)).SetQuietZone(ByteConverter2.ToInches(this.GetUnit(), this.GetEanQuietZone()));
+                    ((ToneSequence)(encoder)).SetQuietZone(LengthConverter.ToInches(this.GetUnit(), this.GetEanQuietZone()));
 
                     ((ToneSequence)(encoder)).SetCaption(this.GetEanCaption());
 
@@ -3774,11 +3774,11 @@ internal sealed class BarcodeRenderer
 
                     ((ToneSequence)(encoder)).SetShowText(this.GetGs1Enabled());
 
-                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
 
                     encoder.SetWideRatio(this.GetBarRatio());
 
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetContent(this.GetCode());
 
@@ -3808,9 +3808,9 @@ internal sealed class BarcodeRenderer
 
                     ((PhoneFormat)(encoder)).SetKind(this.GetEanEncodingKind());
 
-                    ((PhoneFormat)(encoder)).SetGapWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetEanGapWidth()));
+                    ((PhoneFormat)(encoder)).SetGapWidth(LengthConverter.ToInches(this.GetUnit(), this.GetEanGapWidth()));
 
-                    ((PhoneFormat)(encoder)).SetQuietZone(ByteConverter2.ToInches(this.GetUnit(), this.GetEanQuietZone()));
+                    ((PhoneFormat)(encoder)).SetQuietZone(LengthConverter.ToInches(this.GetUnit(), this.GetEanQuietZone()));
 
                     ((PhoneFormat)(encoder)).SetCaption(this.GetEanCaption());
 
@@ -3820,11 +3820,11 @@ internal sealed class BarcodeRenderer
 
                     ((PhoneFormat)(encoder)).SetShowText(this.GetGs1Enabled());
 
-                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
 
                     encoder.SetWideRatio(this.GetBarRatio());
 
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetContent(this.GetCode());
 
@@ -3914,21 +3914,21 @@ internal sealed class BarcodeRenderer
                                 && (this.GetBearerBarWidth() > 0)))
                     {
                         this.hasBearerBars = true;
-                        encoder.SetBarHeight((ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
+                        encoder.SetBarHeight((LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()) + LengthConverter.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
                     }
 
                     else
                     {
-                        encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                        encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
                     }
 
                     encoder.SetWideRatio(this.GetBarRatio());
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
                     {
-                        this.secondaryBarWidth = (ByteConverter2.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
+                        this.secondaryBarWidth = (LengthConverter.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + LengthConverter.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
                     }
 
                     // SSCC-18 codes must match a fixed pattern, and then the mod-10 digit of the
@@ -3992,11 +3992,11 @@ internal sealed class BarcodeRenderer
                     // The common bar sizes are not passed.
                     encoder = new ProductKeyValidator();
 
-                    ((ProductKeyValidator)(encoder)).SetGap(ByteConverter2.ToInches(this.GetUnit(), this.GetImbBarPitch()));
+                    ((ProductKeyValidator)(encoder)).SetGap(LengthConverter.ToInches(this.GetUnit(), this.GetImbBarPitch()));
 
-                    ((ProductKeyValidator)(encoder)).SetGuardHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetImbFullBarHeight()));
+                    ((ProductKeyValidator)(encoder)).SetGuardHeight(LengthConverter.ToInches(this.GetUnit(), this.GetImbFullBarHeight()));
 
-                    ((ProductKeyValidator)(encoder)).SetGuardWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetImbTrackerWidth()));
+                    ((ProductKeyValidator)(encoder)).SetGuardWidth(LengthConverter.ToInches(this.GetUnit(), this.GetImbTrackerWidth()));
 
                     encoder.SetContent(this.GetCode());
                     break;
@@ -4012,7 +4012,7 @@ internal sealed class BarcodeRenderer
 
                     ((QrCodeEncoder)(encoder)).SetErrorCorrection(this.GetQrErrorCorrection());
 
-                    ((QrCodeEncoder)(encoder)).SetErrorRate(ByteConverter2.ToInches(this.GetUnit(), this.GetQrModuleSize()));
+                    ((QrCodeEncoder)(encoder)).SetErrorRate(LengthConverter.ToInches(this.GetUnit(), this.GetQrModuleSize()));
 
                     ((QrCodeEncoder)(encoder)).SetEncodingName(this.GetQrEncodingName());
 
@@ -4032,7 +4032,7 @@ internal sealed class BarcodeRenderer
 
                     ((QrCodeWriter)(encoder)).SetMaskPattern(this.GetAztecMaskPattern());
 
-                    ((QrCodeWriter)(encoder)).SetModuleSize(ByteConverter2.ToInches(this.GetUnit(), this.GetAztecModuleSize()));
+                    ((QrCodeWriter)(encoder)).SetModuleSize(LengthConverter.ToInches(this.GetUnit(), this.GetAztecModuleSize()));
 
                     ((QrCodeWriter)(encoder)).SetEncodingName(this.GetAztecEncodingName());
 
@@ -4047,9 +4047,9 @@ internal sealed class BarcodeRenderer
                     // otherwise.
                     encoder = new EanUpcAddOnEncoder(this.GetSymbology() == BarcodeSymbology.EanUpcAddOn2 ? 2 : 5);
                     ((EanUpcAddOnEncoder)(encoder)).SetExtended(this.GetEanExtended());
-                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
                     encoder.SetWideRatio(this.GetBarRatio());
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetContent(this.GetCode());
                     break;
@@ -4091,9 +4091,9 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.Rss14TruncatedCCB:
                     encoder = new DataBarEncoder();
 
-                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
 
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetWideRatio(this.GetBarRatio());
 
@@ -4143,7 +4143,7 @@ internal sealed class BarcodeRenderer
                     // are passed.
                     encoder = new DataBarStackedEncoder();
 
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetWideRatio(this.GetBarRatio());
 
@@ -4185,9 +4185,9 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.Rss14StackedOmnidirectionalCCB:
                     encoder = new DataBarStackedOmniEncoder();
 
-                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
 
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetWideRatio(this.GetBarRatio());
 
@@ -4223,9 +4223,9 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.RssLimitedCCB:
                     encoder = new DataBarLimitedEncoder();
 
-                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
 
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetWideRatio(this.GetBarRatio());
 
@@ -4259,9 +4259,9 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.RssExpandedCCB:
                     encoder = new DataBarExpandedEncoder();
 
-                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
 
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetWideRatio(this.GetBarRatio());
 
@@ -4295,9 +4295,9 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.RssExpandedStackedCCB:
                     encoder = new DataBarExpandedStackedEncoder();
 
-                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
 
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetWideRatio(this.GetBarRatio());
 
@@ -4350,7 +4350,7 @@ internal sealed class BarcodeRenderer
 
                     ((MicroQrCodeEncoder)(encoder)).SetErrorCorrectionLevel(this.GetQrErrorCorrection());
 
-                    ((MicroQrCodeEncoder)(encoder)).SetModuleSize(ByteConverter2.ToInches(this.GetUnit(), this.GetQrModuleSize()));
+                    ((MicroQrCodeEncoder)(encoder)).SetModuleSize(LengthConverter.ToInches(this.GetUnit(), this.GetQrModuleSize()));
 
                     ((MicroQrCodeEncoder)(encoder)).SetEncodingName(this.GetQrEncodingName());
 
@@ -4368,20 +4368,20 @@ internal sealed class BarcodeRenderer
                                 && (this.GetBearerBarWidth() > 0)))
                     {
                         this.hasBearerBars = true;
-                        encoder.SetBarHeight((ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
+                        encoder.SetBarHeight((LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()) + LengthConverter.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
                     }
 
                     else
                     {
-                        encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                        encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
                     }
 
                     encoder.SetWideRatio(this.GetBarRatio());
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
                     {
-                        this.secondaryBarWidth = (ByteConverter2.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
+                        this.secondaryBarWidth = (LengthConverter.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + LengthConverter.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
                     }
 
                     encoder.SetContent(this.GetCode());
@@ -4394,7 +4394,7 @@ internal sealed class BarcodeRenderer
 
                     ((ConditionalCodeWriter)(encoder)).SetShape(this.GetDataMatrixSize());
 
-                    ((ConditionalCodeWriter)(encoder)).SetModuleSize(ByteConverter2.ToInches(this.GetUnit(), this.GetDataMatrixModuleSize()));
+                    ((ConditionalCodeWriter)(encoder)).SetModuleSize(LengthConverter.ToInches(this.GetUnit(), this.GetDataMatrixModuleSize()));
 
                     ((ConditionalCodeWriter)(encoder)).SetSecondaryIndex(this.GetDataMatrixSecondaryIndex());
 
@@ -4417,7 +4417,7 @@ internal sealed class BarcodeRenderer
 
                     ((Gs1QrCodeEncoder)(encoder)).SetErrorCorrection(this.GetQrErrorCorrection());
 
-                    ((Gs1QrCodeEncoder)(encoder)).SetErrorRate(ByteConverter2.ToInches(this.GetUnit(), this.GetQrModuleSize()));
+                    ((Gs1QrCodeEncoder)(encoder)).SetErrorRate(LengthConverter.ToInches(this.GetUnit(), this.GetQrModuleSize()));
 
                     ((Gs1QrCodeEncoder)(encoder)).SetEncodingName(this.GetQrEncodingName());
 
@@ -4433,7 +4433,7 @@ internal sealed class BarcodeRenderer
 
                     ((CodeFormatter)(encoder)).SetShape(this.GetDataMatrixSize());
 
-                    ((CodeFormatter)(encoder)).SetModuleSize(ByteConverter2.ToInches(this.GetUnit(), this.GetDataMatrixModuleSize()));
+                    ((CodeFormatter)(encoder)).SetModuleSize(LengthConverter.ToInches(this.GetUnit(), this.GetDataMatrixModuleSize()));
 
                     ((CodeFormatter)(encoder)).SetSecondaryIndex(this.GetDataMatrixSecondaryIndex());
 
@@ -4457,21 +4457,21 @@ internal sealed class BarcodeRenderer
                                 && (this.GetBearerBarWidth() > 0)))
                     {
                         this.hasBearerBars = true;
-                        encoder.SetBarHeight((ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()) + ByteConverter2.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
+                        encoder.SetBarHeight((LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()) + LengthConverter.ToInches(this.GetUnit(), (2 * this.GetBearerBarWidth()))));
                     }
 
                     else
                     {
-                        encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                        encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
                     }
 
                     encoder.SetWideRatio(this.GetBarRatio());
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     if (((this.GetBearerBarStyle() == LineStyle.Left)
                                 && (this.GetBearerBarWidth() > 0)))
                     {
-                        this.secondaryBarWidth = (ByteConverter2.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + ByteConverter2.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
+                        this.secondaryBarWidth = (LengthConverter.ToInches(this.GetUnit(), this.GetQuietZoneWidth()) + LengthConverter.ToInches(this.GetUnit(), this.GetBearerBarWidth()));
                     }
 
                     encoder.SetContent(this.GetCode());
@@ -4484,7 +4484,7 @@ internal sealed class BarcodeRenderer
 
                     ((LabelRenderer)(encoder)).SetEccPercent(this.GetAztecEccPercent());
 
-                    ((LabelRenderer)(encoder)).SetModuleSize(ByteConverter2.ToInches(this.GetUnit(), this.GetAztecModuleSize()));
+                    ((LabelRenderer)(encoder)).SetModuleSize(LengthConverter.ToInches(this.GetUnit(), this.GetAztecModuleSize()));
 
                     ((LabelRenderer)(encoder)).SetEncodingName(this.GetAztecEncodingName());
 
@@ -4498,11 +4498,11 @@ internal sealed class BarcodeRenderer
 
                     encoder.SetHasChecksum(this.GetAddChecksum());
 
-                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
 
                     encoder.SetWideRatio(this.GetBarRatio());
 
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetContent(this.GetCode());
                     break;
@@ -4510,11 +4510,11 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.Code49:
                     encoder = new Pdf417Barcode();
 
-                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
 
                     encoder.SetWideRatio(this.GetBarRatio());
 
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetContent(this.GetCode());
                     break;
@@ -4522,11 +4522,11 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.CodablockF:
                     encoder = new CodablockFEncoder();
 
-                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
 
                     encoder.SetWideRatio(this.GetBarRatio());
 
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetContent(this.GetCode());
                     break;
@@ -4534,15 +4534,15 @@ internal sealed class BarcodeRenderer
                 case BarcodeSymbology.Tlc39:
                     encoder = new Tlc39Encoder();
 
-                    ((Tlc39Encoder)(encoder)).SetMicroPdfModuleWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetTlcNarrowWidth()));
+                    ((Tlc39Encoder)(encoder)).SetMicroPdfModuleWidth(LengthConverter.ToInches(this.GetUnit(), this.GetTlcNarrowWidth()));
 
-                    ((Tlc39Encoder)(encoder)).SetMicroPdfRowHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetTlcRowHeight()));
+                    ((Tlc39Encoder)(encoder)).SetMicroPdfRowHeight(LengthConverter.ToInches(this.GetUnit(), this.GetTlcRowHeight()));
 
-                    encoder.SetBarHeight(ByteConverter2.ToInches(this.GetUnit(), this.GetBarHeight()));
+                    encoder.SetBarHeight(LengthConverter.ToInches(this.GetUnit(), this.GetBarHeight()));
 
                     encoder.SetWideRatio(this.GetBarRatio());
 
-                    encoder.SetUnitWidth(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidth()));
+                    encoder.SetUnitWidth(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidth()));
 
                     encoder.SetContent(this.GetCode());
                     break;
@@ -4561,9 +4561,9 @@ internal sealed class BarcodeRenderer
 
             encoder.SetAutoTextPosition(this.GetAutoTextPosition());
 
-            encoder.SetTextMargin(ByteConverter2.ToInches(this.GetUnit(), this.GetTextMargin()));
+            encoder.SetTextMargin(LengthConverter.ToInches(this.GetUnit(), this.GetTextMargin()));
 
-            encoder.SetQuietZone(ByteConverter2.ToInches(this.GetUnit(), this.GetBarWidthAdjustment()));
+            encoder.SetQuietZone(LengthConverter.ToInches(this.GetUnit(), this.GetBarWidthAdjustment()));
 
             // Encoding happens only after every setting is in place. Setters called on the encoder
             // afterwards would not change this result.

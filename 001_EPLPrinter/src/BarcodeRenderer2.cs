@@ -405,8 +405,8 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
     public void SetNote(string value) { barcode.SetQrEncodingName(value); }
     public EncodingMode GetSubtitle() { return barcode.GetQrEncodingMode(); }
     public void SetSubtitle(EncodingMode value) { barcode.SetQrEncodingMode(value); }
-    public ErrorCorrectionLevel2 GetAlignment() { return barcode.GetQrErrorCorrection(); }
-    public void SetAlignment(ErrorCorrectionLevel2 value) { barcode.SetQrErrorCorrection(value); }
+    public QrErrorCorrectionLevel GetAlignment() { return barcode.GetQrErrorCorrection(); }
+    public void SetAlignment(QrErrorCorrectionLevel value) { barcode.SetQrErrorCorrection(value); }
     public QrVersion GetBorderStyle() { return barcode.GetQrVersion(); }
     public void SetBorderStyle(QrVersion value) { barcode.SetQrVersion(value); }
 
@@ -530,13 +530,13 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
             {
                 barHeightMm = 21.3;
             }
-            double module = ByteConverter2.ConvertUnits(MeasureUnit.Millimeter, 0.33, GetUnit());
-            double barHeight = ByteConverter2.ConvertUnits(MeasureUnit.Millimeter, barHeightMm, GetUnit());
+            double module = LengthConverter.ConvertUnits(MeasureUnit.Millimeter, 0.33, GetUnit());
+            double barHeight = LengthConverter.ConvertUnits(MeasureUnit.Millimeter, barHeightMm, GetUnit());
             double contentHeight = barHeight + 5d * module;
             double gap = module * 11d;
             // The line width is xDimension / 10 inch. It is applied only when a line is already
             // present.
-            double lineWidth = ByteConverter2.ConvertUnits(MeasureUnit.Inch, xDimension / 10f, GetUnit());
+            double lineWidth = LengthConverter.ConvertUnits(MeasureUnit.Inch, xDimension / 10f, GetUnit());
             SetSpacing(module * xDimension);
             SetBarWidth(barHeight * xDimension);
             SetContentHeight(contentHeight * xDimension);
@@ -831,7 +831,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                 }
                 // Spacing is set to exactly one printer dot, 1/currentDpi inch, in the symbol
                 // unit. At 203 dpi that is about 0.00493 in, or 0.125 mm.
-                barcode.SetBarWidth(ByteConverter2.ConvertUnits(MeasureUnit.Inch, 1d / currentDpi, barcode.GetUnit()));
+                barcode.SetBarWidth(LengthConverter.ConvertUnits(MeasureUnit.Inch, 1d / currentDpi, barcode.GetUnit()));
 
                 // These seven lengths start from one dot. They are rescaled later by the smaller
                 // of the two fit factors.
@@ -861,7 +861,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                 // centred bearer bars, the same amount is also reserved horizontally.
                 if (barcode.hasBearerBars)
                 {
-                    matrix.SetImaginary(matrix.GetImaginary() - ByteConverter2.ToInches(barcode.GetUnit(), barcode.GetBearerBarWidth() * 2d));
+                    matrix.SetImaginary(matrix.GetImaginary() - LengthConverter.ToInches(barcode.GetUnit(), barcode.GetBearerBarWidth() * 2d));
                     if (GetTextAlignment() == LineStyle.Center) extra = barcode.GetBearerBarWidth() * 2d;
                 }
 
@@ -869,7 +869,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                 // Width minus gap on both sides, the centred-text reserve, left and right padding,
                 // and line width on both sides. Example: width 2, gap 0.1, no padding or line,
                 // measured 0.9 gives (2 - 0.2) / 0.9 = 2.
-                double resizeFR = ByteConverter2.ToInches(barcode.GetUnit(), barcode.GetHorizontalScale() - barcode.GetQuietZoneWidth() * 2d - extra - barcode.GetPadding().GetLeft() - barcode.GetPadding().GetRight() - barcode.GetAngle() * 2d) / matrix.GetReal();
+                double resizeFR = LengthConverter.ToInches(barcode.GetUnit(), barcode.GetHorizontalScale() - barcode.GetQuietZoneWidth() * 2d - extra - barcode.GetPadding().GetLeft() - barcode.GetPadding().GetRight() - barcode.GetAngle() * 2d) / matrix.GetReal();
                 // A zero or negative factor means the fixed parts alone exceed the width. This
                 // throws PrinterException 17000 before any value has been scaled.
                 if (resizeFR <= 0d) throw new PrinterException(17000, StringTable.bad(1869667195));
@@ -883,7 +883,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                 barcode.SetLargeModuleSize(barcode.GetLargeModuleSize() * resizeFR);
 
                 // The wrap width for text measurement leaves out the gap unless IsInverse is set.
-                float availableWidth = (float)GetWidth() - (IsInverse() ? 0f : (float)ByteConverter2.ToInches(GetUnit(), GetGap()));
+                float availableWidth = (float)GetWidth() - (IsInverse() ? 0f : (float)LengthConverter.ToInches(GetUnit(), GetGap()));
 
                 double headerHeight = 0d;
                 // The header is measured only when it is non-empty; otherwise it takes no height.
@@ -894,7 +894,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                 }
                 // Text is measured in inches and ConvertUnits converts it into the symbol unit, so every
                 // term in the height formulas shares one unit.
-                headerHeight = ByteConverter2.ConvertUnits(MeasureUnit.Inch, headerHeight, barcode.GetUnit());
+                headerHeight = LengthConverter.ConvertUnits(MeasureUnit.Inch, headerHeight, barcode.GetUnit());
 
                 double textHeight = 0d;
                 if (barcode.GetDisplayCode())
@@ -911,12 +911,12 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                         textHeight = textSize.Height;
                     }
                 }
-                textHeight = ByteConverter2.ConvertUnits(MeasureUnit.Inch, textHeight, barcode.GetUnit());
+                textHeight = LengthConverter.ConvertUnits(MeasureUnit.Inch, textHeight, barcode.GetUnit());
 
                 // Vertical fit factor: usable height divided by measured height. Usable height is
                 // TotalHeight minus GetLeftMargin, line spacing, header, text, top and bottom padding, and
                 // line width on both sides.
-                double resizeFRH = ByteConverter2.ToInches(barcode.GetUnit(), barcode.GetVerticalScale() - barcode.GetLeftMargin() - barcode.GetTopMargin() - headerHeight - textHeight - barcode.GetPadding().GetTop() - barcode.GetPadding().GetBottom() - barcode.GetAngle() * 2d) / matrix.GetImaginary();
+                double resizeFRH = LengthConverter.ToInches(barcode.GetUnit(), barcode.GetVerticalScale() - barcode.GetLeftMargin() - barcode.GetTopMargin() - headerHeight - textHeight - barcode.GetPadding().GetTop() - barcode.GetPadding().GetBottom() - barcode.GetAngle() * 2d) / matrix.GetImaginary();
                 // The content-height-to-bar-width difference is captured before any bar width
                 // changes, so content height can later be rebuilt with the same offset.
                 double heightDelta = barcode.GetTextMargin() - barcode.GetBarHeight();
@@ -1038,7 +1038,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                         barcode.SetTextMargin(barcode.GetBarHeight() + heightDelta);
                         // Bars thinner than one printer dot cannot be printed, so they throw even
                         // when positive.
-                        if (ByteConverter2.ToInches(barcode.GetUnit(), barcode.GetBarHeight()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869667153));
+                        if (LengthConverter.ToInches(barcode.GetUnit(), barcode.GetBarHeight()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869667153));
                         if (barcode.GetBarHeight() <= 0d) throw new PrinterException(17000, StringTable.bad(1869667153));
                     }
                     else if (barcode.GetSymbology() == BarcodeSymbology.Code16k)
@@ -1049,7 +1049,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                         // row.
                         double rows16k = (int)barcode.GetParameters()[StringTable.bad(1869667043)];
                         barcode.SetBarHeight((barcode.GetVerticalScale() - barcode.GetLeftMargin() - barcode.GetTopMargin() - barcode.GetBearerBarWidth() * (rows16k + 1d) - headerHeight - textHeight - barcode.GetPadding().GetTop() - barcode.GetPadding().GetBottom() - barcode.GetAngle() * 2d) / rows16k);
-                        if (ByteConverter2.ToInches(barcode.GetUnit(), barcode.GetBarHeight()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869667153));
+                        if (LengthConverter.ToInches(barcode.GetUnit(), barcode.GetBarHeight()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869667153));
                         if (barcode.GetBarHeight() <= 0d) throw new PrinterException(17000, StringTable.bad(1869667153));
                     }
                 }
@@ -1067,22 +1067,22 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                 {
                     // MaxiCode is not rescaled; the box must be at least its measured size in both
                     // directions.
-                    if (ByteConverter2.ToInches(barcode.GetUnit(), barcode.GetHorizontalScale()) < matrix.GetReal() || ByteConverter2.ToInches(barcode.GetUnit(), barcode.GetVerticalScale()) < matrix.GetImaginary())
+                    if (LengthConverter.ToInches(barcode.GetUnit(), barcode.GetHorizontalScale()) < matrix.GetReal() || LengthConverter.ToInches(barcode.GetUnit(), barcode.GetVerticalScale()) < matrix.GetImaginary())
                     {
                         throw new PrinterException(17000, StringTable.bad(1869666986));
                     }
                 }
                 else if (barcode.GetSymbology() == BarcodeSymbology.Postnet || barcode.GetSymbology() == BarcodeSymbology.Planet)
                 {
-                    if (ByteConverter2.ToInches(barcode.GetUnit(), barcode.GetPostalShortBarHeight()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869666986));
+                    if (LengthConverter.ToInches(barcode.GetUnit(), barcode.GetPostalShortBarHeight()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869666986));
                 }
                 else if (barcode.GetSymbology() == BarcodeSymbology.AustraliaPost || barcode.GetSymbology() == BarcodeSymbology.JapanPost || barcode.GetSymbology() == BarcodeSymbology.RoyalMail || barcode.GetSymbology() == BarcodeSymbology.RoyalTpgPostKix || barcode.GetSymbology() == BarcodeSymbology.SingaporePost || barcode.GetSymbology() == BarcodeSymbology.UspsIntelligentMail || barcode.GetSymbology() == BarcodeSymbology.UspsOneCode4CB)
                 {
-                    if (ByteConverter2.ToInches(barcode.GetUnit(), barcode.GetImbTrackerWidth()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869666986));
+                    if (LengthConverter.ToInches(barcode.GetUnit(), barcode.GetImbTrackerWidth()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869666986));
                 }
 
                 // Whatever the symbology, the final spacing must be at least one printer dot.
-                if (ByteConverter2.ToInches(barcode.GetUnit(), barcode.GetBarWidth()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869666986));
+                if (LengthConverter.ToInches(barcode.GetUnit(), barcode.GetBarWidth()) < 1d / currentDpi) throw new PrinterException(17000, StringTable.bad(1869666986));
             }
             // Render runs on every path inside GetIsDirty, and SetIsDirty(false) is reached only when Render
             // does not throw.
@@ -1100,21 +1100,21 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
         ImageHeight = 0;
 
         // The gap is counted on both sides. It is subtracted only when a label size is given.
-        float BorderWidth = (float)ByteConverter2.ToInches(barcode.GetUnit(), barcode.GetQuietZoneWidth()) * 2f;
+        float BorderWidth = (float)LengthConverter.ToInches(barcode.GetUnit(), barcode.GetQuietZoneWidth()) * 2f;
 
         SkiaSharp.SKSize tplSize = SkiaSharp.SKSize.Empty;
         if (lblSize != SkiaSharp.SKSize.Empty) tplSize = new SkiaSharp.SKSize(lblSize.Width - BorderWidth, lblSize.Height);
 
         // The frame line width is rounded to an even dot count, so half of it falls on whole dots
         // on each side. Example: 3 dots at 203 dpi become 4/203 in.
-        float urok = (float)ByteConverter2.ToInches(GetUnit(), GetLineWidth());
-        int unitsRoundedUp = ByteConverter2.ToWholeDots(urok, dpi);
+        float urok = (float)LengthConverter.ToInches(GetUnit(), GetLineWidth());
+        int unitsRoundedUp = LengthConverter.ToWholeDots(urok, dpi);
         if (unitsRoundedUp % 2 != 0) urok = (unitsRoundedUp + 1) / dpi;
 
         if (IsScaled())
         {
-            tplSize = new SkiaSharp.SKSize((float)ByteConverter2.SnapToDots(tplSize.Width, GetUnit(), dpi), (float)ByteConverter2.SnapToDots(tplSize.Height, GetUnit(), dpi));
-            urok = (float)ByteConverter2.SnapToDots(urok, GetUnit(), dpi);
+            tplSize = new SkiaSharp.SKSize((float)LengthConverter.SnapToDots(tplSize.Width, GetUnit(), dpi), (float)LengthConverter.SnapToDots(tplSize.Height, GetUnit(), dpi));
+            urok = (float)LengthConverter.SnapToDots(urok, GetUnit(), dpi);
 
             ScaleToDpi(dpi);
         }
@@ -1131,17 +1131,17 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
         }
         else if (compactLayout)
         {
-            tplW = (float)ByteConverter2.ToInches(GetUnit(), GetWidth());
-            tplH = (float)ByteConverter2.ToInches(GetUnit(), GetTotalHeight());
+            tplW = (float)LengthConverter.ToInches(GetUnit(), GetWidth());
+            tplH = (float)LengthConverter.ToInches(GetUnit(), GetTotalHeight());
         }
         else
         {
-            tplW = (float)ByteConverter2.ToInches(GetUnit(), GetWidth()) + urok * 2f;
-            tplH = (float)ByteConverter2.ToInches(GetUnit(), GetTotalHeight()) + urok * 2f;
+            tplW = (float)LengthConverter.ToInches(GetUnit(), GetWidth()) + urok * 2f;
+            tplH = (float)LengthConverter.ToInches(GetUnit(), GetTotalHeight()) + urok * 2f;
         }
 
-        int lblFinalW = ByteConverter2.ToWholeDots(tplW, dpi);
-        int lblFinalH = ByteConverter2.ToWholeDots(tplH, dpi);
+        int lblFinalW = LengthConverter.ToWholeDots(tplW, dpi);
+        int lblFinalH = LengthConverter.ToWholeDots(tplH, dpi);
 
         float rotAngle = 0f;
         int lblW = lblFinalW, lblH = lblFinalH;
@@ -1171,13 +1171,13 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
             {
                 if (compactLayout)
                 {
-                    p.X = ((float)ByteConverter2.ToInches(GetUnit(), GetWidth()) - (float)layoutSize.GetReal()) / 2f;
-                    p.Y = ((float)ByteConverter2.ToInches(GetUnit(), GetTotalHeight()) - (float)layoutSize.GetImaginary()) / 2f;
+                    p.X = ((float)LengthConverter.ToInches(GetUnit(), GetWidth()) - (float)layoutSize.GetReal()) / 2f;
+                    p.Y = ((float)LengthConverter.ToInches(GetUnit(), GetTotalHeight()) - (float)layoutSize.GetImaginary()) / 2f;
                 }
                 else
                 {
-                    p.X = ((float)ByteConverter2.ToInches(GetUnit(), GetWidth()) + urok * 2f - (float)layoutSize.GetReal()) / 2f;
-                    p.Y = ((float)ByteConverter2.ToInches(GetUnit(), GetTotalHeight()) + urok * 2f - (float)layoutSize.GetImaginary()) / 2f;
+                    p.X = ((float)LengthConverter.ToInches(GetUnit(), GetWidth()) + urok * 2f - (float)layoutSize.GetReal()) / 2f;
+                    p.Y = ((float)LengthConverter.ToInches(GetUnit(), GetTotalHeight()) + urok * 2f - (float)layoutSize.GetImaginary()) / 2f;
                 }
             }
             G.Save();
@@ -1201,18 +1201,18 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
             // transparent.
             if (GetLineWidth() > 0d && GetLineColor() != SkiaSharp.SKColors.Transparent)
             {
-                float raWithDPI = ByteConverter2.ToWholeDots(GetFrameWidth(), dpi);
+                float raWithDPI = LengthConverter.ToWholeDots(GetFrameWidth(), dpi);
                 using (var paint = new SkiaSharp.SKPaint())
                 {
                     paint.IsAntialias = IsHumanReadable();
                     paint.IsStroke = true;
                     paint.Color = GetLineColor();
-                    paint.StrokeWidth = (float)ByteConverter2.ToWholeDots(urok, dpi);
+                    paint.StrokeWidth = (float)LengthConverter.ToWholeDots(urok, dpi);
                     // The stroke is centred on the rectangle edge, so the rectangle is inset by
                     // half the stroke to keep the whole line inside the bitmap.
                     SkiaSharp.SKRect rect = new SkiaSharp.SKRect(
-                        (float)ByteConverter2.ToWholeDots(urok / 2f, dpi),
-                        (float)ByteConverter2.ToWholeDots(urok / 2f, dpi),
+                        (float)LengthConverter.ToWholeDots(urok / 2f, dpi),
+                        (float)LengthConverter.ToWholeDots(urok / 2f, dpi),
                         lblW - paint.StrokeWidth / 2f,
                         lblH - paint.StrokeWidth / 2f
                     );
@@ -1236,10 +1236,10 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
         if (IsScaled())
         {
             ScaleToDpi(dpi);
-            point = new SkiaSharp.SKPoint((float)ByteConverter2.SnapToDots(point.X, GetUnit(), dpi),
-                                     (float)ByteConverter2.SnapToDots(point.Y, GetUnit(), dpi));
-            area = new SkiaSharp.SKSize((float)ByteConverter2.SnapToDots(area.Width, GetUnit(), dpi),
-                                    (float)ByteConverter2.SnapToDots(area.Height, GetUnit(), dpi));
+            point = new SkiaSharp.SKPoint((float)LengthConverter.SnapToDots(point.X, GetUnit(), dpi),
+                                     (float)LengthConverter.SnapToDots(point.Y, GetUnit(), dpi));
+            area = new SkiaSharp.SKSize((float)LengthConverter.SnapToDots(area.Width, GetUnit(), dpi),
+                                    (float)LengthConverter.SnapToDots(area.Height, GetUnit(), dpi));
         }
         ComputeLayout();
 
@@ -1262,51 +1262,51 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
     /// </summary>
     private void ConvertUnits(MeasureUnit a, MeasureUnit b)
     {
-        SetMargin(ByteConverter2.ConvertUnits(a, GetMargin(), b));
+        SetMargin(LengthConverter.ConvertUnits(a, GetMargin(), b));
 
-        GetPadding().SetBottom(ByteConverter2.ConvertUnits(a, GetPadding().GetBottom(), b));
-        GetPadding().SetLeft(ByteConverter2.ConvertUnits(a, GetPadding().GetLeft(), b));
-        GetPadding().SetRight(ByteConverter2.ConvertUnits(a, GetPadding().GetRight(), b));
-        GetPadding().SetTop(ByteConverter2.ConvertUnits(a, GetPadding().GetTop(), b));
+        GetPadding().SetBottom(LengthConverter.ConvertUnits(a, GetPadding().GetBottom(), b));
+        GetPadding().SetLeft(LengthConverter.ConvertUnits(a, GetPadding().GetLeft(), b));
+        GetPadding().SetRight(LengthConverter.ConvertUnits(a, GetPadding().GetRight(), b));
+        GetPadding().SetTop(LengthConverter.ConvertUnits(a, GetPadding().GetTop(), b));
 
-        SetBarWidth(ByteConverter2.ConvertUnits(a, GetBarWidth(), b));
-        SetSpacing(ByteConverter2.ConvertUnits(a, GetSpacing(), b));
-        SetTextSize(ByteConverter2.ConvertUnits(a, GetTextSize(), b));
-        SetLineWidth(ByteConverter2.ConvertUnits(a, GetLineWidth(), b));
-        SetLineSpacing(ByteConverter2.ConvertUnits(a, GetLineSpacing(), b));
-        SetMinimumHeight(ByteConverter2.ConvertUnits(a, GetMinimumHeight(), b));
-        SetXOffset(ByteConverter2.ConvertUnits(a, GetXOffset(), b));
-        SetYOffset(ByteConverter2.ConvertUnits(a, GetYOffset(), b));
-        SetContentHeight(ByteConverter2.ConvertUnits(a, GetContentHeight(), b));
-        SetTotalHeight(ByteConverter2.ConvertUnits(a, GetTotalHeight(), b));
-        SetNarrowBarWidth(ByteConverter2.ConvertUnits(a, GetNarrowBarWidth(), b));
-        SetWideBarWidth(ByteConverter2.ConvertUnits(a, GetWideBarWidth(), b));
-        SetSpaceWidth(ByteConverter2.ConvertUnits(a, GetSpaceWidth(), b));
+        SetBarWidth(LengthConverter.ConvertUnits(a, GetBarWidth(), b));
+        SetSpacing(LengthConverter.ConvertUnits(a, GetSpacing(), b));
+        SetTextSize(LengthConverter.ConvertUnits(a, GetTextSize(), b));
+        SetLineWidth(LengthConverter.ConvertUnits(a, GetLineWidth(), b));
+        SetLineSpacing(LengthConverter.ConvertUnits(a, GetLineSpacing(), b));
+        SetMinimumHeight(LengthConverter.ConvertUnits(a, GetMinimumHeight(), b));
+        SetXOffset(LengthConverter.ConvertUnits(a, GetXOffset(), b));
+        SetYOffset(LengthConverter.ConvertUnits(a, GetYOffset(), b));
+        SetContentHeight(LengthConverter.ConvertUnits(a, GetContentHeight(), b));
+        SetTotalHeight(LengthConverter.ConvertUnits(a, GetTotalHeight(), b));
+        SetNarrowBarWidth(LengthConverter.ConvertUnits(a, GetNarrowBarWidth(), b));
+        SetWideBarWidth(LengthConverter.ConvertUnits(a, GetWideBarWidth(), b));
+        SetSpaceWidth(LengthConverter.ConvertUnits(a, GetSpaceWidth(), b));
 
         if (GetBarcodeType() == BarcodeSymbology.Planet)
         {
-            SetPlanetBarWidth(ByteConverter2.ConvertUnits(a, GetPlanetBarWidth(), b));
-            SetPlanetSpacing(ByteConverter2.ConvertUnits(a, GetPlanetSpacing(), b));
+            SetPlanetBarWidth(LengthConverter.ConvertUnits(a, GetPlanetBarWidth(), b));
+            SetPlanetSpacing(LengthConverter.ConvertUnits(a, GetPlanetSpacing(), b));
         }
         else
         {
-            SetPostnetBarWidth(ByteConverter2.ConvertUnits(a, GetPostnetBarWidth(), b));
-            SetPostnetSpacing(ByteConverter2.ConvertUnits(a, GetPostnetSpacing(), b));
+            SetPostnetBarWidth(LengthConverter.ConvertUnits(a, GetPostnetBarWidth(), b));
+            SetPostnetSpacing(LengthConverter.ConvertUnits(a, GetPostnetSpacing(), b));
         }
 
-        SetBottomMargin(ByteConverter2.ConvertUnits(a, GetBottomMargin(), b));
-        SetCheckMargin(ByteConverter2.ConvertUnits(a, GetCheckMargin(), b));
-        SetTopMargin(ByteConverter2.ConvertUnits(a, GetTopMargin(), b));
-        SetPaddingScale(ByteConverter2.ConvertUnits(a, GetPaddingScale(), b));
-        SetGap(ByteConverter2.ConvertUnits(a, GetGap(), b));
-        SetHeight(ByteConverter2.ConvertUnits(a, GetHeight(), b));
-        SetWidth(ByteConverter2.ConvertUnits(a, GetWidth(), b));
-        SetOffset(ByteConverter2.ConvertUnits(a, GetOffset(), b));
-        SetScale(ByteConverter2.ConvertUnits(a, GetScale(), b));
-        SetFrameWidth(ByteConverter2.ConvertUnits(a, GetFrameWidth(), b));
-        SetQuietWidth(ByteConverter2.ConvertUnits(a, GetQuietWidth(), b));
-        SetLeftMargin(ByteConverter2.ConvertUnits(a, GetLeftMargin(), b));
-        SetRightMargin(ByteConverter2.ConvertUnits(a, GetRightMargin(), b));
+        SetBottomMargin(LengthConverter.ConvertUnits(a, GetBottomMargin(), b));
+        SetCheckMargin(LengthConverter.ConvertUnits(a, GetCheckMargin(), b));
+        SetTopMargin(LengthConverter.ConvertUnits(a, GetTopMargin(), b));
+        SetPaddingScale(LengthConverter.ConvertUnits(a, GetPaddingScale(), b));
+        SetGap(LengthConverter.ConvertUnits(a, GetGap(), b));
+        SetHeight(LengthConverter.ConvertUnits(a, GetHeight(), b));
+        SetWidth(LengthConverter.ConvertUnits(a, GetWidth(), b));
+        SetOffset(LengthConverter.ConvertUnits(a, GetOffset(), b));
+        SetScale(LengthConverter.ConvertUnits(a, GetScale(), b));
+        SetFrameWidth(LengthConverter.ConvertUnits(a, GetFrameWidth(), b));
+        SetQuietWidth(LengthConverter.ConvertUnits(a, GetQuietWidth(), b));
+        SetLeftMargin(LengthConverter.ConvertUnits(a, GetLeftMargin(), b));
+        SetRightMargin(LengthConverter.ConvertUnits(a, GetRightMargin(), b));
     }
 
     /// <summary>
@@ -1315,51 +1315,51 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
     /// </summary>
     private void ScaleToDpi(double dpi)
     {
-        SetMargin(ByteConverter2.SnapToDots(GetMargin(), GetUnit(), dpi));
+        SetMargin(LengthConverter.SnapToDots(GetMargin(), GetUnit(), dpi));
 
-        GetPadding().SetBottom(ByteConverter2.SnapToDots(GetPadding().GetBottom(), GetUnit(), dpi));
-        GetPadding().SetLeft(ByteConverter2.SnapToDots(GetPadding().GetLeft(), GetUnit(), dpi));
-        GetPadding().SetRight(ByteConverter2.SnapToDots(GetPadding().GetRight(), GetUnit(), dpi));
-        GetPadding().SetTop(ByteConverter2.SnapToDots(GetPadding().GetTop(), GetUnit(), dpi));
+        GetPadding().SetBottom(LengthConverter.SnapToDots(GetPadding().GetBottom(), GetUnit(), dpi));
+        GetPadding().SetLeft(LengthConverter.SnapToDots(GetPadding().GetLeft(), GetUnit(), dpi));
+        GetPadding().SetRight(LengthConverter.SnapToDots(GetPadding().GetRight(), GetUnit(), dpi));
+        GetPadding().SetTop(LengthConverter.SnapToDots(GetPadding().GetTop(), GetUnit(), dpi));
 
-        SetBarWidth(ByteConverter2.SnapToDots(GetBarWidth(), GetUnit(), dpi));
-        SetSpacing(ByteConverter2.SnapToDots(GetSpacing(), GetUnit(), dpi));
-        SetTextSize(ByteConverter2.SnapToDots(GetTextSize(), GetUnit(), dpi));
-        SetLineWidth(ByteConverter2.SnapToDots(GetLineWidth(), GetUnit(), dpi));
-        SetLineSpacing(ByteConverter2.SnapToDots(GetLineSpacing(), GetUnit(), dpi));
-        SetMinimumHeight(ByteConverter2.SnapToDots(GetMinimumHeight(), GetUnit(), dpi));
-        SetXOffset(ByteConverter2.SnapToDots(GetXOffset(), GetUnit(), dpi));
-        SetYOffset(ByteConverter2.SnapToDots(GetYOffset(), GetUnit(), dpi));
-        SetContentHeight(ByteConverter2.SnapToDots(GetContentHeight(), GetUnit(), dpi));
-        SetTotalHeight(ByteConverter2.SnapToDots(GetTotalHeight(), GetUnit(), dpi));
-        SetNarrowBarWidth(ByteConverter2.SnapToDots(GetNarrowBarWidth(), GetUnit(), dpi));
-        SetWideBarWidth(ByteConverter2.SnapToDots(GetWideBarWidth(), GetUnit(), dpi));
-        SetSpaceWidth(ByteConverter2.SnapToDots(GetSpaceWidth(), GetUnit(), dpi));
+        SetBarWidth(LengthConverter.SnapToDots(GetBarWidth(), GetUnit(), dpi));
+        SetSpacing(LengthConverter.SnapToDots(GetSpacing(), GetUnit(), dpi));
+        SetTextSize(LengthConverter.SnapToDots(GetTextSize(), GetUnit(), dpi));
+        SetLineWidth(LengthConverter.SnapToDots(GetLineWidth(), GetUnit(), dpi));
+        SetLineSpacing(LengthConverter.SnapToDots(GetLineSpacing(), GetUnit(), dpi));
+        SetMinimumHeight(LengthConverter.SnapToDots(GetMinimumHeight(), GetUnit(), dpi));
+        SetXOffset(LengthConverter.SnapToDots(GetXOffset(), GetUnit(), dpi));
+        SetYOffset(LengthConverter.SnapToDots(GetYOffset(), GetUnit(), dpi));
+        SetContentHeight(LengthConverter.SnapToDots(GetContentHeight(), GetUnit(), dpi));
+        SetTotalHeight(LengthConverter.SnapToDots(GetTotalHeight(), GetUnit(), dpi));
+        SetNarrowBarWidth(LengthConverter.SnapToDots(GetNarrowBarWidth(), GetUnit(), dpi));
+        SetWideBarWidth(LengthConverter.SnapToDots(GetWideBarWidth(), GetUnit(), dpi));
+        SetSpaceWidth(LengthConverter.SnapToDots(GetSpaceWidth(), GetUnit(), dpi));
 
         if (GetBarcodeType() == BarcodeSymbology.Planet)
         {
-            SetPlanetBarWidth(ByteConverter2.SnapToDots(GetPlanetBarWidth(), GetUnit(), dpi));
-            SetPlanetSpacing(ByteConverter2.SnapToDots(GetPlanetSpacing(), GetUnit(), dpi));
+            SetPlanetBarWidth(LengthConverter.SnapToDots(GetPlanetBarWidth(), GetUnit(), dpi));
+            SetPlanetSpacing(LengthConverter.SnapToDots(GetPlanetSpacing(), GetUnit(), dpi));
         }
         else
         {
-            SetPostnetBarWidth(ByteConverter2.SnapToDots(GetPostnetBarWidth(), GetUnit(), dpi));
-            SetPostnetSpacing(ByteConverter2.SnapToDots(GetPostnetSpacing(), GetUnit(), dpi));
+            SetPostnetBarWidth(LengthConverter.SnapToDots(GetPostnetBarWidth(), GetUnit(), dpi));
+            SetPostnetSpacing(LengthConverter.SnapToDots(GetPostnetSpacing(), GetUnit(), dpi));
         }
 
-        SetBottomMargin(ByteConverter2.SnapToDots(GetBottomMargin(), GetUnit(), dpi));
-        SetCheckMargin(ByteConverter2.SnapToDots(GetCheckMargin(), GetUnit(), dpi));
-        SetTopMargin(ByteConverter2.SnapToDots(GetTopMargin(), GetUnit(), dpi));
-        SetPaddingScale(ByteConverter2.SnapToDots(GetPaddingScale(), GetUnit(), dpi));
-        SetGap(ByteConverter2.SnapToDots(GetGap(), GetUnit(), dpi));
-        SetHeight(ByteConverter2.SnapToDots(GetHeight(), GetUnit(), dpi));
-        SetWidth(ByteConverter2.SnapToDots(GetWidth(), GetUnit(), dpi));
-        SetOffset(ByteConverter2.SnapToDots(GetOffset(), GetUnit(), dpi));
-        SetScale(ByteConverter2.SnapToDots(GetScale(), GetUnit(), dpi));
-        SetFrameWidth(ByteConverter2.SnapToDots(GetFrameWidth(), GetUnit(), dpi));
-        SetQuietWidth(ByteConverter2.SnapToDots(GetQuietWidth(), GetUnit(), dpi));
-        SetLeftMargin(ByteConverter2.SnapToDots(GetLeftMargin(), GetUnit(), dpi));
-        SetRightMargin(ByteConverter2.SnapToDots(GetRightMargin(), GetUnit(), dpi));
+        SetBottomMargin(LengthConverter.SnapToDots(GetBottomMargin(), GetUnit(), dpi));
+        SetCheckMargin(LengthConverter.SnapToDots(GetCheckMargin(), GetUnit(), dpi));
+        SetTopMargin(LengthConverter.SnapToDots(GetTopMargin(), GetUnit(), dpi));
+        SetPaddingScale(LengthConverter.SnapToDots(GetPaddingScale(), GetUnit(), dpi));
+        SetGap(LengthConverter.SnapToDots(GetGap(), GetUnit(), dpi));
+        SetHeight(LengthConverter.SnapToDots(GetHeight(), GetUnit(), dpi));
+        SetWidth(LengthConverter.SnapToDots(GetWidth(), GetUnit(), dpi));
+        SetOffset(LengthConverter.SnapToDots(GetOffset(), GetUnit(), dpi));
+        SetScale(LengthConverter.SnapToDots(GetScale(), GetUnit(), dpi));
+        SetFrameWidth(LengthConverter.SnapToDots(GetFrameWidth(), GetUnit(), dpi));
+        SetQuietWidth(LengthConverter.SnapToDots(GetQuietWidth(), GetUnit(), dpi));
+        SetLeftMargin(LengthConverter.SnapToDots(GetLeftMargin(), GetUnit(), dpi));
+        SetRightMargin(LengthConverter.SnapToDots(GetRightMargin(), GetUnit(), dpi));
     }
 
     /// <summary>

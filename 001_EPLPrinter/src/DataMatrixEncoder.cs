@@ -420,17 +420,17 @@ internal class DataMatrixEncoder : EncoderBase
                     {
                         // A '~' followed by an unknown character is kept literally, and only the
                         // '~' is consumed at this step.
-                        list.AddRange(ByteConverter2.ToIntArray(this.encoding.GetBytes(value.Substring(i, 1))));
+                        list.AddRange(LengthConverter.ToIntArray(this.encoding.GetBytes(value.Substring(i, 1))));
                     }
                 }
                 else
                 {
-                    list.AddRange(ByteConverter2.ToIntArray(this.encoding.GetBytes(value.Substring(i, 1))));
+                    list.AddRange(LengthConverter.ToIntArray(this.encoding.GetBytes(value.Substring(i, 1))));
                 }
             }
             else
             {
-                list.AddRange(ByteConverter2.ToIntArray(this.encoding.GetBytes(value.Substring(i, 1))));
+                list.AddRange(LengthConverter.ToIntArray(this.encoding.GetBytes(value.Substring(i, 1))));
             }
         }
         this.data = list.ToArray();

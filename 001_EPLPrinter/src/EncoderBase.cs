@@ -251,7 +251,7 @@ internal abstract class EncoderBase
 
     /// <summary>
     /// 'n' means one unit, 'w' means unitWidth × wideRatio, and a character accepted by
-    /// ByteConverter2.IsValidCharacter means (c - '0') units. 'b' in colors draws a bar and anything else a
+    /// LengthConverter.IsValidCharacter means (c - '0') units. 'b' in colors draws a bar and anything else a
     /// space. Other width characters are skipped without advancing. widths must be at least as long
     /// as colors.
     /// </summary>
@@ -263,7 +263,7 @@ internal abstract class EncoderBase
                 AddElement(colors[i] == 'b', unitWidth);
             else if (widths[i] == 'w')
                 AddElement(colors[i] == 'b', unitWidth * wideRatio);
-            else if (ByteConverter2.IsValidCharacter(widths[i]))
+            else if (LengthConverter.IsValidCharacter(widths[i]))
                 AddElement(colors[i] == 'b', unitWidth * (widths[i] - '0'));
         }
     }
@@ -276,7 +276,7 @@ internal abstract class EncoderBase
                 AddElement(colors[i] == 'b', unitWidth, height, y);
             else if (widths[i] == 'w')
                 AddElement(colors[i] == 'b', unitWidth * wideRatio, height, y);
-            else if (ByteConverter2.IsValidCharacter(widths[i]))
+            else if (LengthConverter.IsValidCharacter(widths[i]))
                 AddElement(colors[i] == 'b', unitWidth * (widths[i] - '0'), height, y);
         }
     }

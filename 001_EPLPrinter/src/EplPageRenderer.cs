@@ -68,7 +68,7 @@ internal sealed class EplPageRenderer : IDisposable {
     internal LabelEntry DateFormat = new LabelEntry();
     internal bool ApplyTint = false;
     internal bool WrapCommands = false;
-    internal RenderContext2 RenderContext = new RenderContext2();
+    internal RenderContext RenderContext = new RenderContext();
 
 
     internal EplPageRenderer() {

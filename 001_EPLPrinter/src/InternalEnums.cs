@@ -104,7 +104,7 @@ internal enum TextPosition
     BelowJustify,
 }
 
-internal enum ErrorCorrectionLevel2
+internal enum QrErrorCorrectionLevel
 {
     Low,
     Medium,

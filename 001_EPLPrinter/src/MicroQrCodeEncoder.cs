@@ -19,7 +19,7 @@ internal sealed class MicroQrCodeEncoder : EncoderBase
 
     private EncodingMode encodingMode;
     private MicroQRVersion microVersion;
-    private ErrorCorrectionLevel2 errorCorrection = ErrorCorrectionLevel2.Medium;
+    private QrErrorCorrectionLevel errorCorrection = QrErrorCorrectionLevel.Medium;
     private double moduleSize = 0.02;
     private bool escapeEnabled;
     // Micro QR has no ECI, so byte data is read as ISO 8859-1, the default interpretation of the
@@ -36,7 +36,7 @@ internal sealed class MicroQrCodeEncoder : EncoderBase
         microVersion = value;
     }
 
-    public void SetErrorCorrectionLevel(ErrorCorrectionLevel2 value)
+    public void SetErrorCorrectionLevel(QrErrorCorrectionLevel value)
     {
         errorCorrection = value;
     }
@@ -262,7 +262,7 @@ internal sealed class MicroQrCodeEncoder : EncoderBase
             int version = symbolVersions[symbol];
             if (microVersion != MicroQRVersion.Auto && (int)microVersion != version) continue;
             int level = symbol == 0 ? 0 : (symbol == 7 ? 2 : (symbol + 1) % 2);
-            if (symbol == 0 ? (errorCorrection == ErrorCorrectionLevel2.Low || microVersion == MicroQRVersion.M1)
+            if (symbol == 0 ? (errorCorrection == QrErrorCorrectionLevel.Low || microVersion == MicroQRVersion.M1)
                             : level == (int)errorCorrection)
                 symbols.Add(symbol);
         }

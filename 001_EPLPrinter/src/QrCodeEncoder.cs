@@ -13,7 +13,7 @@ using System.Text;
 /// </summary>
 internal class QrCodeEncoder : QrEncoderBase
 {
-    // ISO/IEC 18004 Table 9, indexed [level, version - 1] with the levels in ErrorCorrectionLevel2
+    // ISO/IEC 18004 Table 9, indexed [level, version - 1] with the levels in QrErrorCorrectionLevel
     // order (L, M, Q, H): error correction codewords per block, and the number of blocks.
     private static readonly int[,] eccPerBlock =
     {
@@ -29,7 +29,7 @@ internal class QrCodeEncoder : QrEncoderBase
         { 1, 1, 2, 2, 4, 4, 6, 6, 8, 8, 8, 10, 12, 16, 12, 17, 16, 18, 21, 20, 23, 23, 25, 27, 29, 34, 34, 35, 38, 40, 43, 45, 48, 51, 53, 56, 59, 62, 65, 68 },
         { 1, 1, 2, 4, 4, 4, 5, 6, 8, 8, 11, 11, 16, 16, 18, 16, 19, 21, 25, 25, 25, 34, 30, 32, 35, 37, 40, 42, 45, 48, 51, 54, 57, 60, 63, 66, 70, 74, 77, 81 },
     };
-    // The format information's level bits, in ErrorCorrectionLevel2 order: L 01, M 00, Q 11, H 10.
+    // The format information's level bits, in QrErrorCorrectionLevel order: L 01, M 00, Q 11, H 10.
     private static readonly int[] levelBits = { 1, 0, 3, 2 };
     private static readonly CharacterMode[] modes = { CharacterMode.Numeric, CharacterMode.Alphanumeric, CharacterMode.Byte, CharacterMode.Kanji };
 

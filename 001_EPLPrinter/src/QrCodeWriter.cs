@@ -289,19 +289,19 @@ internal class QrCodeWriter : EncoderBase
                     {
                         // A '~' followed by any other character is encoded as a plain character,
                         // and the next character is handled on the next pass.
-                        values.AddRange(ByteConverter2.ToIntArray(_textEncoding.GetBytes(data.Substring(i, 1))));
+                        values.AddRange(LengthConverter.ToIntArray(_textEncoding.GetBytes(data.Substring(i, 1))));
                     }
                 }
                 else
                 {
-                    values.AddRange(ByteConverter2.ToIntArray(_textEncoding.GetBytes(data.Substring(i, 1))));
+                    values.AddRange(LengthConverter.ToIntArray(_textEncoding.GetBytes(data.Substring(i, 1))));
                 }
             }
             else
             {
                 // Each character is encoded separately, so a multi-byte encoding adds several
                 // values for one character.
-                values.AddRange(ByteConverter2.ToIntArray(_textEncoding.GetBytes(data.Substring(i, 1))));
+                values.AddRange(LengthConverter.ToIntArray(_textEncoding.GetBytes(data.Substring(i, 1))));
             }
         }
         _values = values.ToArray();

@@ -21,7 +21,7 @@ protected int PendingEci=-1;
 protected System.Collections.Generic.List<int> TokenBuffer=new System.Collections.Generic.List<int>();
 protected string EncodingName=StringTable.bad(1869669880);
 protected double ErrorRate=0.02;
-protected ErrorCorrectionLevel2 ErrorCorrection=ErrorCorrectionLevel2.Medium;
+protected QrErrorCorrectionLevel ErrorCorrection=QrErrorCorrectionLevel.Medium;
 
 public QrEncoderBase()
 {
@@ -58,10 +58,10 @@ return ErrorLog;
 public void SetErrorLog(EncodingMode value){
 ErrorLog=value;
 }
-public ErrorCorrectionLevel2 GetErrorCorrection(){
+public QrErrorCorrectionLevel GetErrorCorrection(){
 return ErrorCorrection;
 }
-public void SetErrorCorrection(ErrorCorrectionLevel2 value){
+public void SetErrorCorrection(QrErrorCorrectionLevel value){
 ErrorCorrection=value;
 }
 public bool GetEscapesEnabled(){
@@ -198,7 +198,7 @@ throw new PrinterException(14001,PrinterException.GetErrorMessages()[14000]+Stri
 }
 else
 {
-tokens.AddRange(ByteConverter2.ToIntArray(TextEncoding.GetBytes(text.Substring(pos,1))));}
+tokens.AddRange(LengthConverter.ToIntArray(TextEncoding.GetBytes(text.Substring(pos,1))));}
 }
 }
 }
@@ -207,11 +207,11 @@ tokens.AddRange(ByteConverter2.ToIntArray(TextEncoding.GetBytes(text.Substring(p
 }
 else
 {
-tokens.AddRange(ByteConverter2.ToIntArray(TextEncoding.GetBytes(text.Substring(pos,1))));}
+tokens.AddRange(LengthConverter.ToIntArray(TextEncoding.GetBytes(text.Substring(pos,1))));}
 }
 else
 {
-tokens.AddRange(ByteConverter2.ToIntArray(TextEncoding.GetBytes(text.Substring(pos,1))));}
+tokens.AddRange(LengthConverter.ToIntArray(TextEncoding.GetBytes(text.Substring(pos,1))));}
 }
 // DataTokens is replaced only for non-empty text; null or empty input keeps the previous tokens.
 DataTokens=tokens.ToArray();

@@ -1628,7 +1628,7 @@ internal sealed class QrSymbolBuilder : QrEncoderBase
 			}
 		}
 		QrVersion result = QrVersion.Auto;
-		int level = (this.ErrorCorrection == ErrorCorrectionLevel2.High) ? 1 : 0;
+		int level = (this.ErrorCorrection == QrErrorCorrectionLevel.High) ? 1 : 0;
 		int extraBits = 0;
 		int bestCapacity = 0;
 		// The scan runs from version 32 down to 1 and keeps the version with the smallest capacity
@@ -1851,7 +1851,7 @@ internal sealed class QrSymbolBuilder : QrEncoderBase
 		List<int> lengths = new List<int>();
 		List<int> values = new List<int>();
 		int capacity = 0;
-		int level = (this.ErrorCorrection == ErrorCorrectionLevel2.High) ? 1 : 0;
+		int level = (this.ErrorCorrection == QrErrorCorrectionLevel.High) ? 1 : 0;
 		if (this.ErrorLog == EncodingMode.Auto)
 		{
 			QrVersion autoVersion = QrVersion.Auto;

@@ -112,8 +112,8 @@ internal sealed class SymbolRenderer
             // secondaryBarWidth is counted twice, once for the left quiet zone and once for the
             // right. Margins are converted from the document unit to inches before everything is
             // multiplied by the dot density.
-            rsz.SetReal(rsz.GetReal() + (cmdSize.GetReal() + (cmd.secondaryBarWidth * 2d) + ByteConverter2.ToInches(cmd.GetUnit(), cmd.GetPadding().GetLeft() + cmd.GetPadding().GetRight())) * defaultDPIndex);
-            rsz.SetImaginary(rsz.GetImaginary() + (cmdSize.GetImaginary() + ByteConverter2.ToInches(cmd.GetUnit(), cmd.GetPadding().GetTop() + cmd.GetPadding().GetBottom())) * defaultDPIndex);
+            rsz.SetReal(rsz.GetReal() + (cmdSize.GetReal() + (cmd.secondaryBarWidth * 2d) + LengthConverter.ToInches(cmd.GetUnit(), cmd.GetPadding().GetLeft() + cmd.GetPadding().GetRight())) * defaultDPIndex);
+            rsz.SetImaginary(rsz.GetImaginary() + (cmdSize.GetImaginary() + LengthConverter.ToInches(cmd.GetUnit(), cmd.GetPadding().GetTop() + cmd.GetPadding().GetBottom())) * defaultDPIndex);
 
             SkiaSharp.SKSize textMaxWidth = SkiaSharp.SKSize.Empty;
             // Text may wrap within the symbol width. When text is allowed over the quiet zones,
@@ -183,7 +183,7 @@ internal sealed class SymbolRenderer
             //extra space for HumanReadableMargin
             if (barcodeHeight > 0)
             {
-                rsz.SetImaginary(rsz.GetImaginary() + (float)ByteConverter2.ToInches(cmd.GetUnit(), cmd.GetTextMargin()) * defaultDPIndex);
+                rsz.SetImaginary(rsz.GetImaginary() + (float)LengthConverter.ToInches(cmd.GetUnit(), cmd.GetTextMargin()) * defaultDPIndex);
             }
 
 
@@ -191,7 +191,7 @@ internal sealed class SymbolRenderer
             if ((topTextSize != SkiaSharp.SKSize.Empty && cmd.GetCodePosition().ToString().StartsWith(StringTable.Get(1869676286))) || (bottomTextSize != SkiaSharp.SKSize.Empty && cmd.GetTextPosition().ToString().StartsWith(StringTable.Get(1869676286))))
             {
                 //extra space for TopAndBottomMargin
-                rsz.SetImaginary(rsz.GetImaginary() + (float)ByteConverter2.ToInches(cmd.GetUnit(), cmd.GetTopMargin()) * defaultDPIndex);
+                rsz.SetImaginary(rsz.GetImaginary() + (float)LengthConverter.ToInches(cmd.GetUnit(), cmd.GetTopMargin()) * defaultDPIndex);
             }
 
             //let's get the more height between top text and bottom text (if any)
@@ -210,8 +210,8 @@ internal sealed class SymbolRenderer
                     // This is the bar height plus one digit's text height. It is compared with the
                     // guard bar height, because the digits sit under the shorter bars and partly
                     // overlap the guard extension.
-                    double extCodeHeight = (ByteConverter2.ToInches(cmd.GetUnit(), cmd.GetBarHeight()) * scale + MeasureTextInches(StringTable.Get(1869670410), cmd.GetFont(), cmd.GetFontSize(), cmd.GetAntiAliasing(), 0f).Height) * defaultDPIndex;
-                    double mainCodeHeight = ByteConverter2.ToInches(cmd.GetUnit(), cmd.GetTextMargin()) * scale * defaultDPIndex;
+                    double extCodeHeight = (LengthConverter.ToInches(cmd.GetUnit(), cmd.GetBarHeight()) * scale + MeasureTextInches(StringTable.Get(1869670410), cmd.GetFont(), cmd.GetFontSize(), cmd.GetAntiAliasing(), 0f).Height) * defaultDPIndex;
+                    double mainCodeHeight = LengthConverter.ToInches(cmd.GetUnit(), cmd.GetTextMargin()) * scale * defaultDPIndex;
                     // If the guard bars already reach below the text, the bottom text adds
                     // nothing.
                     if (extCodeHeight > mainCodeHeight)//only get height difference if extCodeHeight is greater than mainCodeHeight
@@ -301,12 +301,12 @@ internal sealed class SymbolRenderer
                 SkiaSharp.SKPoint centerOffSet = p;
                 // Margins are turned into inches and added before the single pixel translate, so
                 // everything after this point is drawn relative to the top-left margin corner.
-                centerOffSet.X += (float)ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetPadding().GetLeft());
-                centerOffSet.Y += (float)ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetPadding().GetTop());
+                centerOffSet.X += (float)LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetPadding().GetLeft());
+                centerOffSet.Y += (float)LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetPadding().GetTop());
 
                 g.Translate(
-                    (float)ByteConverter2.ToPixels(centerOffSet.X, defaultDPIndex), 
-                    (float)ByteConverter2.ToPixels(centerOffSet.Y, defaultDPIndex));
+                    (float)LengthConverter.ToPixels(centerOffSet.X, defaultDPIndex), 
+                    (float)LengthConverter.ToPixels(centerOffSet.Y, defaultDPIndex));
 
 
                 //move to -> barcodes doesn't include left/right quiet zones, so we need to move the draw-area to the right
@@ -388,14 +388,14 @@ internal sealed class SymbolRenderer
                 float measuredBarcodeHeight = extraTextMarginY;
                 if (extraTextMarginY > 0)
                 {
-                    measuredBarcodeHeight += (float)ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetTextMargin());
+                    measuredBarcodeHeight += (float)LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetTextMargin());
                 }
 
                 // Moves right past the left quiet zone and down past any top text, so module
                 // coordinates start at the symbol's own origin.
                 g.Translate(
-                    (float)ByteConverter2.ToPixels(xMove, defaultDPIndex), 
-                    (float)ByteConverter2.ToPixels(measuredBarcodeHeight, defaultDPIndex)); 
+                    (float)LengthConverter.ToPixels(xMove, defaultDPIndex), 
+                    (float)LengthConverter.ToPixels(measuredBarcodeHeight, defaultDPIndex)); 
 
                 // The scale applies to the modules and MaxiCode rings only. It is undone before
                 // the border and bearer marks, which are sized in unscaled inches.
@@ -526,32 +526,32 @@ internal sealed class SymbolRenderer
                     float ringX = (float)14.5 * HEX_WIDTH;
 
                     paint.IsStroke = true;
-                    paint.StrokeWidth = (float)ByteConverter2.ToPixels(0.026377953588962555, defaultDPIndex);
+                    paint.StrokeWidth = (float)LengthConverter.ToPixels(0.026377953588962555, defaultDPIndex);
 
                     // Each ring rectangle is shrunk by half the stroke width (0.0132 of 0.0264 in)
                     // so the stroke's outer edge lands on the nominal ring diameter.
-                    SkiaSharp.SKSize compRing2 = new SkiaSharp.SKSize(-(float)ByteConverter2.ToPixels(0.013188976794481277, defaultDPIndex), -(float)ByteConverter2.ToPixels(0.013188976794481277, defaultDPIndex));
+                    SkiaSharp.SKSize compRing2 = new SkiaSharp.SKSize(-(float)LengthConverter.ToPixels(0.013188976794481277, defaultDPIndex), -(float)LengthConverter.ToPixels(0.013188976794481277, defaultDPIndex));
                     // Each ring is placed by its radius from the centre, and its side is twice
                     // that radius. For example, 0.1523622 · 2 ≈ 0.3047 in.
-                    SkiaSharp.SKPoint ringPoint = new SkiaSharp.SKPoint((float)ByteConverter2.ToPixels(ringX - 0.1523622f, defaultDPIndex), (float)ByteConverter2.ToPixels(ringY - 0.1523622f, defaultDPIndex));
-                    SkiaSharp.SKRect ellipse = new SkiaSharp.SKRect(ringPoint.X, ringPoint.Y, ringPoint.X + (float)ByteConverter2.ToPixels(0.30472439527511597, defaultDPIndex), ringPoint.Y + (float)ByteConverter2.ToPixels(0.30472439527511597, defaultDPIndex));
+                    SkiaSharp.SKPoint ringPoint = new SkiaSharp.SKPoint((float)LengthConverter.ToPixels(ringX - 0.1523622f, defaultDPIndex), (float)LengthConverter.ToPixels(ringY - 0.1523622f, defaultDPIndex));
+                    SkiaSharp.SKRect ellipse = new SkiaSharp.SKRect(ringPoint.X, ringPoint.Y, ringPoint.X + (float)LengthConverter.ToPixels(0.30472439527511597, defaultDPIndex), ringPoint.Y + (float)LengthConverter.ToPixels(0.30472439527511597, defaultDPIndex));
 
                     ellipse.Inflate(compRing2);
                     g.DrawOval(ellipse, paint);
 
 
-                    ringPoint.X = (float)ByteConverter2.ToPixels(ringX - 0.0996063f, defaultDPIndex);
-                    ringPoint.Y = (float)ByteConverter2.ToPixels(ringY - 0.0996063f, defaultDPIndex);
+                    ringPoint.X = (float)LengthConverter.ToPixels(ringX - 0.0996063f, defaultDPIndex);
+                    ringPoint.Y = (float)LengthConverter.ToPixels(ringY - 0.0996063f, defaultDPIndex);
 
-                    ellipse = new SkiaSharp.SKRect(ringPoint.X, ringPoint.Y, ringPoint.X + (float)ByteConverter2.ToPixels(0.19921259582042694, defaultDPIndex), ringPoint.Y + (float)ByteConverter2.ToPixels(0.19921259582042694, defaultDPIndex));
+                    ellipse = new SkiaSharp.SKRect(ringPoint.X, ringPoint.Y, ringPoint.X + (float)LengthConverter.ToPixels(0.19921259582042694, defaultDPIndex), ringPoint.Y + (float)LengthConverter.ToPixels(0.19921259582042694, defaultDPIndex));
                     ellipse.Inflate(compRing2);
                     g.DrawOval(ellipse, paint);
 
 
-                    ringPoint.X = (float)ByteConverter2.ToPixels(ringX - 0.046456695f, defaultDPIndex);
-                    ringPoint.Y = (float)ByteConverter2.ToPixels(ringY - 0.046456695f, defaultDPIndex);
+                    ringPoint.X = (float)LengthConverter.ToPixels(ringX - 0.046456695f, defaultDPIndex);
+                    ringPoint.Y = (float)LengthConverter.ToPixels(ringY - 0.046456695f, defaultDPIndex);
 
-                    ellipse = new SkiaSharp.SKRect(ringPoint.X, ringPoint.Y, ringPoint.X + (float)ByteConverter2.ToPixels(0.09291338920593262, defaultDPIndex), ringPoint.Y + (float)ByteConverter2.ToPixels(0.09291338920593262, defaultDPIndex));
+                    ellipse = new SkiaSharp.SKRect(ringPoint.X, ringPoint.Y, ringPoint.X + (float)LengthConverter.ToPixels(0.09291338920593262, defaultDPIndex), ringPoint.Y + (float)LengthConverter.ToPixels(0.09291338920593262, defaultDPIndex));
                     ellipse.Inflate(compRing2);
                     g.DrawOval(ellipse, paint);                
                 }
@@ -566,21 +566,21 @@ internal sealed class SymbolRenderer
                 //draw border
                 if (m_doc.hasBearerBars)
                 {
-                    double BORDER_WIDTH_IN = ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetBearerBarWidth());
+                    double BORDER_WIDTH_IN = LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetBearerBarWidth());
 
                     paint.IsAntialias = false;
                     paint.IsStroke = true;
-                    paint.StrokeWidth = (float)ByteConverter2.ToPixels(BORDER_WIDTH_IN, defaultDPIndex); 
+                    paint.StrokeWidth = (float)LengthConverter.ToPixels(BORDER_WIDTH_IN, defaultDPIndex); 
 
                     float halfBorder = paint.StrokeWidth / 2;
 
                     // The border is inset by half the stroke so the whole line lies inside the
                     // area. It starts left of the origin to enclose the left quiet zone.
                     SkiaSharp.SKRect borderRect = new SkiaSharp.SKRect(
-                        halfBorder - (float)ByteConverter2.ToPixels((float)m_doc.secondaryBarWidth, defaultDPIndex),
+                        halfBorder - (float)LengthConverter.ToPixels((float)m_doc.secondaryBarWidth, defaultDPIndex),
                         halfBorder,
-                        (float)ByteConverter2.ToPixels((float)(cmdSize.GetReal() + m_doc.secondaryBarWidth), defaultDPIndex) - halfBorder,
-                        (float)ByteConverter2.ToPixels((float)(cmdSize.GetImaginary() - BORDER_WIDTH_IN), defaultDPIndex) + halfBorder);
+                        (float)LengthConverter.ToPixels((float)(cmdSize.GetReal() + m_doc.secondaryBarWidth), defaultDPIndex) - halfBorder,
+                        (float)LengthConverter.ToPixels((float)(cmdSize.GetImaginary() - BORDER_WIDTH_IN), defaultDPIndex) + halfBorder);
 
                     if (m_doc.GetBearerBarStyle() == LineStyle.Rectangular)
                     {
@@ -607,25 +607,25 @@ internal sealed class SymbolRenderer
                         {
                             // With fit-to-dots, each mark dimension is snapped to whole printer
                             // dots before use.
-                            leftOffset = (float)ByteConverter2.SnapToDots(leftOffset, m_doc.GetUnit(), defaultDPIndex);
+                            leftOffset = (float)LengthConverter.SnapToDots(leftOffset, m_doc.GetUnit(), defaultDPIndex);
                         }
 
                         float vBarWidth = (float)0.031496063;
                         if (m_doc.GetPreserveAspect())
                         {
-                            vBarWidth = (float)ByteConverter2.SnapToDots(vBarWidth, m_doc.GetUnit(), defaultDPIndex);
+                            vBarWidth = (float)LengthConverter.SnapToDots(vBarWidth, m_doc.GetUnit(), defaultDPIndex);
                         }
 
                         float vBarHeight = (float)0.39370078;
                         if (m_doc.GetPreserveAspect())
                         {
-                            vBarHeight = (float)ByteConverter2.SnapToDots(vBarHeight, m_doc.GetUnit(), defaultDPIndex);
+                            vBarHeight = (float)LengthConverter.SnapToDots(vBarHeight, m_doc.GetUnit(), defaultDPIndex);
                         }
 
                         float hBarHeight = (float)0.03937008;
                         if (m_doc.GetPreserveAspect())
                         {
-                            hBarHeight = (float)ByteConverter2.SnapToDots(hBarHeight, m_doc.GetUnit(), defaultDPIndex);
+                            hBarHeight = (float)LengthConverter.SnapToDots(hBarHeight, m_doc.GetUnit(), defaultDPIndex);
                         }
 
                         if (m_doc.GetItf14LeftIndicator() != 0)
@@ -635,7 +635,7 @@ internal sealed class SymbolRenderer
                             float Lw_in = (float)((int)m_doc.GetItf14LeftIndicator() / (float) 10) / (float)25.4;
                             if (m_doc.GetPreserveAspect())
                             {
-                                Lw_in = (float)ByteConverter2.SnapToDots(Lw_in, m_doc.GetUnit(), defaultDPIndex);
+                                Lw_in = (float)LengthConverter.SnapToDots(Lw_in, m_doc.GetUnit(), defaultDPIndex);
                             }
 
                             paint.IsStroke = false;
@@ -645,28 +645,28 @@ internal sealed class SymbolRenderer
                             // of length Lw_in. Positions are shifted left by the quiet-zone width
                             // because the origin sits at the first module.
                             SkiaSharp.SKRect bearerBarRect = new SkiaSharp.SKRect(
-                                (float)ByteConverter2.ToPixels(leftOffset - (float)m_doc.secondaryBarWidth, defaultDPIndex),
-                                (float)ByteConverter2.ToPixels((cmdSize.GetImaginary() - vBarHeight) / 2, defaultDPIndex),
-                                (float)ByteConverter2.ToPixels((leftOffset - (float)m_doc.secondaryBarWidth) + vBarWidth, defaultDPIndex),
-                                (float)ByteConverter2.ToPixels(((cmdSize.GetImaginary() - vBarHeight) / 2) + vBarHeight, defaultDPIndex));
+                                (float)LengthConverter.ToPixels(leftOffset - (float)m_doc.secondaryBarWidth, defaultDPIndex),
+                                (float)LengthConverter.ToPixels((cmdSize.GetImaginary() - vBarHeight) / 2, defaultDPIndex),
+                                (float)LengthConverter.ToPixels((leftOffset - (float)m_doc.secondaryBarWidth) + vBarWidth, defaultDPIndex),
+                                (float)LengthConverter.ToPixels(((cmdSize.GetImaginary() - vBarHeight) / 2) + vBarHeight, defaultDPIndex));
 
                             g.DrawRect(bearerBarRect, paint);
 
                             //horizontal line
                             bearerBarRect = new SkiaSharp.SKRect(
-                                (float)ByteConverter2.ToPixels(leftOffset + vBarWidth - (float)m_doc.secondaryBarWidth, defaultDPIndex),
-                                (float)ByteConverter2.ToPixels((cmdSize.GetImaginary() - hBarHeight) / 2, defaultDPIndex),
-                                (float)ByteConverter2.ToPixels((leftOffset + vBarWidth - (float)m_doc.secondaryBarWidth) + Lw_in, defaultDPIndex),
-                                (float)ByteConverter2.ToPixels(((cmdSize.GetImaginary() - hBarHeight) / 2) + hBarHeight, defaultDPIndex));
+                                (float)LengthConverter.ToPixels(leftOffset + vBarWidth - (float)m_doc.secondaryBarWidth, defaultDPIndex),
+                                (float)LengthConverter.ToPixels((cmdSize.GetImaginary() - hBarHeight) / 2, defaultDPIndex),
+                                (float)LengthConverter.ToPixels((leftOffset + vBarWidth - (float)m_doc.secondaryBarWidth) + Lw_in, defaultDPIndex),
+                                (float)LengthConverter.ToPixels(((cmdSize.GetImaginary() - hBarHeight) / 2) + hBarHeight, defaultDPIndex));
 
                             g.DrawRect(bearerBarRect, paint);
 
                             //second vertical line
                             bearerBarRect = new SkiaSharp.SKRect(
-                                (float)ByteConverter2.ToPixels(leftOffset + vBarWidth + Lw_in - (float)m_doc.secondaryBarWidth, defaultDPIndex),
-                                (float)ByteConverter2.ToPixels((cmdSize.GetImaginary() - vBarHeight) / 2, defaultDPIndex),
-                                (float)ByteConverter2.ToPixels((leftOffset + vBarWidth + Lw_in - (float)m_doc.secondaryBarWidth) + vBarWidth, defaultDPIndex),
-                                (float)ByteConverter2.ToPixels(((cmdSize.GetImaginary() - vBarHeight) / 2) + vBarHeight, defaultDPIndex));
+                                (float)LengthConverter.ToPixels(leftOffset + vBarWidth + Lw_in - (float)m_doc.secondaryBarWidth, defaultDPIndex),
+                                (float)LengthConverter.ToPixels((cmdSize.GetImaginary() - vBarHeight) / 2, defaultDPIndex),
+                                (float)LengthConverter.ToPixels((leftOffset + vBarWidth + Lw_in - (float)m_doc.secondaryBarWidth) + vBarWidth, defaultDPIndex),
+                                (float)LengthConverter.ToPixels(((cmdSize.GetImaginary() - vBarHeight) / 2) + vBarHeight, defaultDPIndex));
 
                             g.DrawRect(bearerBarRect, paint);
 
@@ -677,7 +677,7 @@ internal sealed class SymbolRenderer
                             float Rw_in = (float)((int)m_doc.GetItf14RightIndicator() / (float)10) / (float)25.4;
                             if (m_doc.GetPreserveAspect())
                             {
-                                Rw_in = (float)ByteConverter2.SnapToDots(Rw_in, m_doc.GetUnit(), defaultDPIndex);
+                                Rw_in = (float)LengthConverter.SnapToDots(Rw_in, m_doc.GetUnit(), defaultDPIndex);
                             }
 
                             paint.IsStroke = false;
@@ -686,28 +686,28 @@ internal sealed class SymbolRenderer
                             // The right mark mirrors the left one, measured inward from the right
                             // quiet-zone edge by leftOffset.
                             SkiaSharp.SKRect bearerBarRect = new SkiaSharp.SKRect(
-                                (float)ByteConverter2.ToPixels(cmdSize.GetReal() + (float)m_doc.secondaryBarWidth - leftOffset - (vBarWidth * 2) - Rw_in, defaultDPIndex),
-                                (float)ByteConverter2.ToPixels((cmdSize.GetImaginary() - vBarHeight) / 2, defaultDPIndex),
-                                (float)ByteConverter2.ToPixels(cmdSize.GetReal() + (float)m_doc.secondaryBarWidth - leftOffset - (vBarWidth * 2) - Rw_in + vBarWidth, defaultDPIndex),
-                                (float)ByteConverter2.ToPixels(((cmdSize.GetImaginary() - vBarHeight) / 2) + vBarHeight, defaultDPIndex));
+                                (float)LengthConverter.ToPixels(cmdSize.GetReal() + (float)m_doc.secondaryBarWidth - leftOffset - (vBarWidth * 2) - Rw_in, defaultDPIndex),
+                                (float)LengthConverter.ToPixels((cmdSize.GetImaginary() - vBarHeight) / 2, defaultDPIndex),
+                                (float)LengthConverter.ToPixels(cmdSize.GetReal() + (float)m_doc.secondaryBarWidth - leftOffset - (vBarWidth * 2) - Rw_in + vBarWidth, defaultDPIndex),
+                                (float)LengthConverter.ToPixels(((cmdSize.GetImaginary() - vBarHeight) / 2) + vBarHeight, defaultDPIndex));
 
                             g.DrawRect(bearerBarRect, paint);
 
                             //horizontal line
                             bearerBarRect = new SkiaSharp.SKRect(
-                                (float)ByteConverter2.ToPixels(cmdSize.GetReal() + (float)m_doc.secondaryBarWidth - leftOffset - vBarWidth - Rw_in, defaultDPIndex),
-                                (float)ByteConverter2.ToPixels((cmdSize.GetImaginary() - hBarHeight) / 2, defaultDPIndex),
-                                (float)ByteConverter2.ToPixels(cmdSize.GetReal() + (float)m_doc.secondaryBarWidth - leftOffset - vBarWidth - Rw_in + Rw_in, defaultDPIndex),
-                                (float)ByteConverter2.ToPixels(((cmdSize.GetImaginary() - hBarHeight) / 2) + hBarHeight, defaultDPIndex));
+                                (float)LengthConverter.ToPixels(cmdSize.GetReal() + (float)m_doc.secondaryBarWidth - leftOffset - vBarWidth - Rw_in, defaultDPIndex),
+                                (float)LengthConverter.ToPixels((cmdSize.GetImaginary() - hBarHeight) / 2, defaultDPIndex),
+                                (float)LengthConverter.ToPixels(cmdSize.GetReal() + (float)m_doc.secondaryBarWidth - leftOffset - vBarWidth - Rw_in + Rw_in, defaultDPIndex),
+                                (float)LengthConverter.ToPixels(((cmdSize.GetImaginary() - hBarHeight) / 2) + hBarHeight, defaultDPIndex));
 
                             g.DrawRect(bearerBarRect, paint);
 
                             //second vertical line
                             bearerBarRect = new SkiaSharp.SKRect(
-                                (float)ByteConverter2.ToPixels(cmdSize.GetReal() + (float)m_doc.secondaryBarWidth - leftOffset - vBarWidth, defaultDPIndex),
-                                (float)ByteConverter2.ToPixels((cmdSize.GetImaginary() - vBarHeight) / 2, defaultDPIndex),
-                                (float)ByteConverter2.ToPixels(cmdSize.GetReal() + (float)m_doc.secondaryBarWidth - leftOffset - vBarWidth + vBarWidth, defaultDPIndex),
-                                (float)ByteConverter2.ToPixels(((cmdSize.GetImaginary() - vBarHeight) / 2) + vBarHeight, defaultDPIndex));
+                                (float)LengthConverter.ToPixels(cmdSize.GetReal() + (float)m_doc.secondaryBarWidth - leftOffset - vBarWidth, defaultDPIndex),
+                                (float)LengthConverter.ToPixels((cmdSize.GetImaginary() - vBarHeight) / 2, defaultDPIndex),
+                                (float)LengthConverter.ToPixels(cmdSize.GetReal() + (float)m_doc.secondaryBarWidth - leftOffset - vBarWidth + vBarWidth, defaultDPIndex),
+                                (float)LengthConverter.ToPixels(((cmdSize.GetImaginary() - vBarHeight) / 2) + vBarHeight, defaultDPIndex));
 
                             g.DrawRect(bearerBarRect, paint);
                         }
@@ -753,7 +753,7 @@ internal sealed class SymbolRenderer
 
                 if ((topTextSize != SkiaSharp.SKSize.Empty && m_doc.GetCodePosition().ToString().StartsWith(StringTable.Get(1869676286))) || (bottomTextSize != SkiaSharp.SKSize.Empty && m_doc.GetTextPosition().ToString().StartsWith(StringTable.Get(1869676286))))
                 {
-                    moveToPoint.Y += (float)ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetTopMargin());
+                    moveToPoint.Y += (float)LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetTopMargin());
                 }
 
 
@@ -873,17 +873,17 @@ internal sealed class SymbolRenderer
 
         SkiaSharp.SKPath hex = new SkiaSharp.SKPath();
 
-        hex.MoveTo((float)(reg.Left + ByteConverter2.ToPixels((compX + (HEX_WIDTH / 2)), defaultDPIndex)), (float)(reg.Top + ByteConverter2.ToPixels(compY, defaultDPIndex)));
+        hex.MoveTo((float)(reg.Left + LengthConverter.ToPixels((compX + (HEX_WIDTH / 2)), defaultDPIndex)), (float)(reg.Top + LengthConverter.ToPixels(compY, defaultDPIndex)));
 
-        hex.LineTo((float)(reg.Left + ByteConverter2.ToPixels((compX + HEX_WIDTH), defaultDPIndex)), (float)(reg.Top + ByteConverter2.ToPixels((compY + HEX_DISS), defaultDPIndex)));
+        hex.LineTo((float)(reg.Left + LengthConverter.ToPixels((compX + HEX_WIDTH), defaultDPIndex)), (float)(reg.Top + LengthConverter.ToPixels((compY + HEX_DISS), defaultDPIndex)));
 
-        hex.LineTo((float)(reg.Left + ByteConverter2.ToPixels((compX + HEX_WIDTH), defaultDPIndex)), (float)(reg.Top + ByteConverter2.ToPixels((compY + rowHeight + HEX_DISS), defaultDPIndex)));
+        hex.LineTo((float)(reg.Left + LengthConverter.ToPixels((compX + HEX_WIDTH), defaultDPIndex)), (float)(reg.Top + LengthConverter.ToPixels((compY + rowHeight + HEX_DISS), defaultDPIndex)));
 
-        hex.LineTo((float)(reg.Left + ByteConverter2.ToPixels((compX + (HEX_WIDTH / 2)), defaultDPIndex)), (float)(reg.Top + ByteConverter2.ToPixels((compY + rowHeight + (2 * HEX_DISS)), defaultDPIndex)));
+        hex.LineTo((float)(reg.Left + LengthConverter.ToPixels((compX + (HEX_WIDTH / 2)), defaultDPIndex)), (float)(reg.Top + LengthConverter.ToPixels((compY + rowHeight + (2 * HEX_DISS)), defaultDPIndex)));
 
-        hex.LineTo((float)(reg.Left + ByteConverter2.ToPixels(compX, defaultDPIndex)), (float)(reg.Top + ByteConverter2.ToPixels((compY + rowHeight + HEX_DISS), defaultDPIndex)));
+        hex.LineTo((float)(reg.Left + LengthConverter.ToPixels(compX, defaultDPIndex)), (float)(reg.Top + LengthConverter.ToPixels((compY + rowHeight + HEX_DISS), defaultDPIndex)));
 
-        hex.LineTo((float)(reg.Left + ByteConverter2.ToPixels(compX, defaultDPIndex)), (float)(reg.Top + ByteConverter2.ToPixels((compY + HEX_DISS), defaultDPIndex)));
+        hex.LineTo((float)(reg.Left + LengthConverter.ToPixels(compX, defaultDPIndex)), (float)(reg.Top + LengthConverter.ToPixels((compY + HEX_DISS), defaultDPIndex)));
 
         hex.Close();
 
@@ -945,12 +945,12 @@ internal sealed class SymbolRenderer
             paint.Color = col;
             paint.Typeface = tf;
             // For example, 9 pt becomes 9/72 = 0.125 in, which is 25 px at 200 dpi.
-            paint.TextSize = (float)ByteConverter2.ToPixels((float)fontSize / (float)72, defaultDPIndex);
+            paint.TextSize = (float)LengthConverter.ToPixels((float)fontSize / (float)72, defaultDPIndex);
 
             justifiedText = theText;
             if (clipText)
             {
-                justifiedText = JustifyText(theText, antialias, tf, (float)ByteConverter2.ToPixels((float)fontSize / (float)72, defaultDPIndex), (float)ByteConverter2.ToPixels(bounds.Width + extraWidth, defaultDPIndex));
+                justifiedText = JustifyText(theText, antialias, tf, (float)LengthConverter.ToPixels((float)fontSize / (float)72, defaultDPIndex), (float)LengthConverter.ToPixels(bounds.Width + extraWidth, defaultDPIndex));
             }
 
             if (justifiedText.Length > 0)
@@ -976,8 +976,8 @@ internal sealed class SymbolRenderer
                 if (align.ToString().Contains(StringTable.Get(1869676274)))
                 {
                     this.DrawTextMono(g, paint, justifiedText,
-                        new SkiaSharp.SKPoint((float)ByteConverter2.ToPixels(point.X, defaultDPIndex), (float)ByteConverter2.ToPixels(point.Y, defaultDPIndex)),
-                        new SkiaSharp.SKSize((float)ByteConverter2.ToPixels(bounds.Width + extraWidth, defaultDPIndex), (float)ByteConverter2.ToPixels(bounds.Height, defaultDPIndex)),
+                        new SkiaSharp.SKPoint((float)LengthConverter.ToPixels(point.X, defaultDPIndex), (float)LengthConverter.ToPixels(point.Y, defaultDPIndex)),
+                        new SkiaSharp.SKSize((float)LengthConverter.ToPixels(bounds.Width + extraWidth, defaultDPIndex), (float)LengthConverter.ToPixels(bounds.Height, defaultDPIndex)),
                         underline, strikethru);
                 }
                 else
@@ -1008,7 +1008,7 @@ internal sealed class SymbolRenderer
 
                         // The baseline is moved down by the ascent because DrawLayout expects the
                         // top margin to be included.
-                        jt.DrawLayout(g, paint, (float)ByteConverter2.ToPixels(point.X, defaultDPIndex), (float)ByteConverter2.ToPixels(point.Y, defaultDPIndex) + jt.GetTopMargin(), (float)ByteConverter2.ToPixels(bounds.Width + extraWidth, defaultDPIndex));
+                        jt.DrawLayout(g, paint, (float)LengthConverter.ToPixels(point.X, defaultDPIndex), (float)LengthConverter.ToPixels(point.Y, defaultDPIndex) + jt.GetTopMargin(), (float)LengthConverter.ToPixels(bounds.Width + extraWidth, defaultDPIndex));
                     }
                 }
 
@@ -1046,7 +1046,7 @@ internal sealed class SymbolRenderer
                 m_doc.GetSymbology() == BarcodeSymbology.UpcECCA || m_doc.GetSymbology() == BarcodeSymbology.UpcECCB)
             {
                 Complex symbolSize = m_doc.GetBounds().GetCombinedBounds();
-                barHeight = ByteConverter2.ConvertUnits(MeasureUnit.Inch, symbolSize.GetImaginary(), m_doc.GetUnit());
+                barHeight = LengthConverter.ConvertUnits(MeasureUnit.Inch, symbolSize.GetImaginary(), m_doc.GetUnit());
                 if (m_doc.GetAutoTextPosition())
                 {
                     if (m_doc.GetTextMargin() - m_doc.GetBarHeight() > 0)
@@ -1057,7 +1057,7 @@ internal sealed class SymbolRenderer
             }
 
             // The text starts below the bars, scaled by the custom Y ratio, plus the text spacing.
-            SkiaSharp.SKPoint aPoint = new SkiaSharp.SKPoint(0, (float)(ByteConverter2.ToInches(m_doc.GetUnit(), barHeight) * scaleY + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetTopMargin())));
+            SkiaSharp.SKPoint aPoint = new SkiaSharp.SKPoint(0, (float)(LengthConverter.ToInches(m_doc.GetUnit(), barHeight) * scaleY + LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetTopMargin())));
 
             SkiaSharp.SKSize digitSize = MeasureTextInches(StringTable.Get(1869670410), m_doc.GetFont(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), 0f);
             SkiaSharp.SKSize textBounds = new SkiaSharp.SKSize(0, digitSize.Height);
@@ -1067,15 +1067,15 @@ internal sealed class SymbolRenderer
                 m_doc.GetSymbology() == BarcodeSymbology.EanVelocity ||
                 m_doc.GetSymbology() == BarcodeSymbology.Ean8CCA || m_doc.GetSymbology() == BarcodeSymbology.Ean8CCB)
             {
-                aPoint.X = (float)(m_doc.GetBounds().GetRight() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
+                aPoint.X = (float)(m_doc.GetBounds().GetRight() + LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
                 // Each group fits between the end of one guard and the start of the next, less a
                 // gap on each side. The right-hand groups subtract 3 or 4 gaps rather than 2,
                 // which leaves extra room near the right guard.
-                textBounds.Width = (float)(m_doc.GetBounds().GetBottom() - m_doc.GetBounds().GetRight() - (ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()) * 2)) * scaleX;
+                textBounds.Width = (float)(m_doc.GetBounds().GetBottom() - m_doc.GetBounds().GetRight() - (LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()) * 2)) * scaleX;
                 DrawText(m_doc.renderedText.Substring(0, 4), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
 
-                aPoint.X = (float)(m_doc.GetBounds().GetOffsetX() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
-                textBounds.Width = (float)(m_doc.GetBounds().GetOffsetY() - m_doc.GetBounds().GetOffsetX() - (ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()) * 3)) * scaleX;
+                aPoint.X = (float)(m_doc.GetBounds().GetOffsetX() + LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
+                textBounds.Width = (float)(m_doc.GetBounds().GetOffsetY() - m_doc.GetBounds().GetOffsetX() - (LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()) * 3)) * scaleX;
                 DrawText(m_doc.renderedText.Substring(4, 4), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
 
                 if (m_doc.GetDesignMode())
@@ -1086,7 +1086,7 @@ internal sealed class SymbolRenderer
 
                     if (m_doc.GetEanEncodingKind() == 0)
                     {
-                        aPoint.X = (float)(m_doc.GetBounds().GetScale() - ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
+                        aPoint.X = (float)(m_doc.GetBounds().GetScale() - LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
                         textBounds.Width = (float)m_doc.secondaryBarWidth;
                         DrawText(StringTable.Get(1869676220), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), TextPosition.BelowRight, defaultDPIndex, textBounds, aPoint, 0, true, false, false);
                     }
@@ -1101,21 +1101,21 @@ internal sealed class SymbolRenderer
                 m_doc.GetSymbology() == BarcodeSymbology.Ean13CCA || m_doc.GetSymbology() == BarcodeSymbology.Ean13CCB)
             {
                 // The leading digit goes in the left quiet zone, outside the guards.
-                aPoint.X = (float)(-m_doc.secondaryBarWidth - ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()));
+                aPoint.X = (float)(-m_doc.secondaryBarWidth - LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()));
                 textBounds.Width = (float)m_doc.secondaryBarWidth;
                 DrawText(m_doc.renderedText.Substring(0, 1), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
 
-                aPoint.X = (float)(m_doc.GetBounds().GetRight() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
-                textBounds.Width = (float)(m_doc.GetBounds().GetBottom() - m_doc.GetBounds().GetRight() - (ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()) * 2)) * scaleX;
+                aPoint.X = (float)(m_doc.GetBounds().GetRight() + LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
+                textBounds.Width = (float)(m_doc.GetBounds().GetBottom() - m_doc.GetBounds().GetRight() - (LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()) * 2)) * scaleX;
                 DrawText(m_doc.renderedText.Substring(1, 6), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
 
-                aPoint.X = (float)(m_doc.GetBounds().GetOffsetX() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
-                textBounds.Width = (float)(m_doc.GetBounds().GetOffsetY() - m_doc.GetBounds().GetOffsetX() - (ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()) * 3)) * scaleX;
+                aPoint.X = (float)(m_doc.GetBounds().GetOffsetX() + LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
+                textBounds.Width = (float)(m_doc.GetBounds().GetOffsetY() - m_doc.GetBounds().GetOffsetX() - (LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()) * 3)) * scaleX;
                 DrawText(m_doc.renderedText.Substring(7, 6), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
 
                 if (m_doc.GetDesignMode() && m_doc.GetEanEncodingKind() == 0 && m_doc.GetEanEncodingKind() == 0)
                 {
-                    aPoint.X = (float)(m_doc.GetBounds().GetScale() - ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
+                    aPoint.X = (float)(m_doc.GetBounds().GetScale() - LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
                     textBounds.Width = (float)m_doc.secondaryBarWidth;
                     DrawText(StringTable.Get(1869676220), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), TextPosition.BelowRight, defaultDPIndex, textBounds, aPoint, 0, true, false, false);
                 }
@@ -1126,15 +1126,15 @@ internal sealed class SymbolRenderer
                 textBounds.Width = (float)m_doc.secondaryBarWidth;
                 DrawText(m_doc.renderedText.Substring(0, 1), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), TextPosition.BelowLeft, defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
 
-                aPoint.X = (float)(m_doc.GetBounds().GetRight() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
-                textBounds.Width = (float)(m_doc.GetBounds().GetBottom() - m_doc.GetBounds().GetRight() - (ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()) * 2)) * scaleX;
+                aPoint.X = (float)(m_doc.GetBounds().GetRight() + LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
+                textBounds.Width = (float)(m_doc.GetBounds().GetBottom() - m_doc.GetBounds().GetRight() - (LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()) * 2)) * scaleX;
                 DrawText(m_doc.renderedText.Substring(1, 5), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
 
-                aPoint.X = (float)(m_doc.GetBounds().GetOffsetX() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
-                textBounds.Width = (float)(m_doc.GetBounds().GetOffsetY() - m_doc.GetBounds().GetOffsetX() - (ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()) * 4)) * scaleX;
+                aPoint.X = (float)(m_doc.GetBounds().GetOffsetX() + LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
+                textBounds.Width = (float)(m_doc.GetBounds().GetOffsetY() - m_doc.GetBounds().GetOffsetX() - (LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()) * 4)) * scaleX;
                 DrawText(m_doc.renderedText.Substring(6, 5), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
 
-                aPoint.X = (float)(m_doc.GetBounds().GetScale() - ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
+                aPoint.X = (float)(m_doc.GetBounds().GetScale() - LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
                 textBounds.Width = (float)m_doc.secondaryBarWidth;
                 DrawText(m_doc.renderedText.Substring(11, 1), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), TextPosition.BelowRight, defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
             }
@@ -1144,11 +1144,11 @@ internal sealed class SymbolRenderer
                 textBounds.Width = (float)m_doc.secondaryBarWidth;
                 DrawText(m_doc.renderedText.Substring(0, 1), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), TextPosition.BelowLeft, defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
 
-                aPoint.X = (float)(m_doc.GetBounds().GetRight() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
-                textBounds.Width = (float)(m_doc.GetBounds().GetOffsetY() - m_doc.GetBounds().GetRight() - (ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()) * 2)) * scaleX;
+                aPoint.X = (float)(m_doc.GetBounds().GetRight() + LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
+                textBounds.Width = (float)(m_doc.GetBounds().GetOffsetY() - m_doc.GetBounds().GetRight() - (LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin()) * 2)) * scaleX;
                 DrawText(m_doc.renderedText.Substring(1, 6), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), m_doc.GetTextPosition(), defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
 
-                aPoint.X = (float)(m_doc.GetBounds().GetScale() - ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
+                aPoint.X = (float)(m_doc.GetBounds().GetScale() - LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetLeftMargin())) * scaleX;
                 textBounds.Width = (float)m_doc.secondaryBarWidth;
                 DrawText(m_doc.renderedText.Substring(7, 1), g, paint, m_doc.GetFont(), m_doc.GetTextColor(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), TextPosition.BelowRight, defaultDPIndex, textBounds, aPoint, 0, true, m_doc.GetCustomFlag1(), m_doc.GetCustomFlag2());
             }
@@ -1163,7 +1163,7 @@ internal sealed class SymbolRenderer
                 Complex cmdSize = m_doc.GetBounds().GetCombinedBounds();
                 // For composites, this is the height of the 2D part above the linear bars. It
                 // places add-on text relative to the bars rather than the whole symbol.
-                heightAdjusted = cmdSize.GetImaginary() - ByteConverter2.ToInches(m_doc.GetUnit(), Math.Max(m_doc.GetAutoTextPosition() ? m_doc.GetTextMargin() : 0, m_doc.GetBarHeight()));
+                heightAdjusted = cmdSize.GetImaginary() - LengthConverter.ToInches(m_doc.GetUnit(), Math.Max(m_doc.GetAutoTextPosition() ? m_doc.GetTextMargin() : 0, m_doc.GetBarHeight()));
             }
 
             //draw extended barcode additional information: last scanned number
@@ -1172,7 +1172,7 @@ internal sealed class SymbolRenderer
                 aPoint.X = actualSizeInPixels.Width;
                 // Subtracts the ascent, converted from pixels to inches, so the add-on text sits
                 // with its top at the offset.
-                aPoint.Y = (float)(ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetEanQuietZone() - m_doc.GetTextMargin()) + heightAdjusted) - Math.Abs(paint.FontMetrics.Ascent) / defaultDPIndex;
+                aPoint.Y = (float)(LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetEanQuietZone() - m_doc.GetTextMargin()) + heightAdjusted) - Math.Abs(paint.FontMetrics.Ascent) / defaultDPIndex;
 
                 textBounds.Width = (float)m_doc.secondaryBarWidth;
                 textBounds.Height = quietZoneMarkSize.Height;
@@ -1187,8 +1187,8 @@ internal sealed class SymbolRenderer
                 SkiaSharp.SKSize supportingTextSize = MeasureTextInches(m_doc.GetEanCaption(), m_doc.GetFont(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), 0f);
 
                 //adjust point
-                aPoint.X = (float)(m_doc.GetBounds().GetScale() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetEanGapWidth())) * scaleX;
-                aPoint.Y = (float)(ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetEanQuietZone() - m_doc.GetTextMargin()) + heightAdjusted) - Math.Abs(paint.FontMetrics.Ascent) / defaultDPIndex;
+                aPoint.X = (float)(m_doc.GetBounds().GetScale() + LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetEanGapWidth())) * scaleX;
+                aPoint.Y = (float)(LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetEanQuietZone() - m_doc.GetTextMargin()) + heightAdjusted) - Math.Abs(paint.FontMetrics.Ascent) / defaultDPIndex;
 
                 // The add-on text may use everything from its start to the symbol's right edge.
                 textBounds.Width = actualSizeInPixels.Width - aPoint.X;
@@ -1274,14 +1274,14 @@ internal sealed class SymbolRenderer
             {
                 //get main barcode height (1D only)
                 Complex cmdSize = m_doc.GetBounds().GetCombinedBounds();
-                heightAdjusted = cmdSize.GetImaginary() - ByteConverter2.ToInches(m_doc.GetUnit(), Math.Max(m_doc.GetAutoTextPosition() ? m_doc.GetTextMargin() : 0, m_doc.GetBarHeight()));
+                heightAdjusted = cmdSize.GetImaginary() - LengthConverter.ToInches(m_doc.GetUnit(), Math.Max(m_doc.GetAutoTextPosition() ? m_doc.GetTextMargin() : 0, m_doc.GetBarHeight()));
             }
 
             //draw extended barcode additional information: last scanned number
             if (m_doc.GetDesignMode() && m_doc.GetEanEncodingKind() != 0)
             {
                 aPoint.X = actualSizeInPixels.Width + (float)m_doc.secondaryBarWidth;
-                aPoint.Y = (float)(ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetEanQuietZone() - m_doc.GetTextMargin()) + heightAdjusted);
+                aPoint.Y = (float)(LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetEanQuietZone() - m_doc.GetTextMargin()) + heightAdjusted);
 
                 textBounds.Width = (float)m_doc.secondaryBarWidth;
                 textBounds.Height = quietZoneMarkSize.Height;
@@ -1296,8 +1296,8 @@ internal sealed class SymbolRenderer
                 SkiaSharp.SKSize supportingTextSize = MeasureTextInches(m_doc.GetEanCaption(), m_doc.GetFont(), m_doc.GetFontSize(), m_doc.GetAntiAliasing(), 0f);
 
                 //adjust point
-                aPoint.X = (float)(m_doc.GetBounds().GetScale() + ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetEanGapWidth()) + m_doc.secondaryBarWidth) * scaleX;
-                aPoint.Y = (float)(ByteConverter2.ToInches(m_doc.GetUnit(), m_doc.GetEanQuietZone() - m_doc.GetTextMargin()) + heightAdjusted);
+                aPoint.X = (float)(m_doc.GetBounds().GetScale() + LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetEanGapWidth()) + m_doc.secondaryBarWidth) * scaleX;
+                aPoint.Y = (float)(LengthConverter.ToInches(m_doc.GetUnit(), m_doc.GetEanQuietZone() - m_doc.GetTextMargin()) + heightAdjusted);
 
                 textBounds.Width = actualSizeInPixels.Width - aPoint.X + (float)m_doc.secondaryBarWidth;
                 textBounds.Height = supportingTextSize.Height;
@@ -1446,7 +1446,7 @@ internal sealed class SymbolRenderer
 
                         //rotated characters
                         g.Save();
-                        g.Translate((float)ByteConverter2.ToPixels(checkTextRect.Left + checkTextSize.Height, defaultDPIndex), (float)ByteConverter2.ToPixels(flagCharacterRect.Top, defaultDPIndex) - Math.Abs(paint.FontMetrics.Descent));
+                        g.Translate((float)LengthConverter.ToPixels(checkTextRect.Left + checkTextSize.Height, defaultDPIndex), (float)LengthConverter.ToPixels(flagCharacterRect.Top, defaultDPIndex) - Math.Abs(paint.FontMetrics.Descent));
                         g.RotateDegrees(90f, 0f, 0f);
                         // This scales the rotated text so its em size equals the measured
                         // character height.
@@ -1472,8 +1472,8 @@ internal sealed class SymbolRenderer
                     flagCharacterRect.Inflate(paint.StrokeWidth / defaultDPIndex * 2, paint.StrokeWidth / defaultDPIndex * 2);
 
                     g.DrawRect(new SkiaSharp.SKRect(
-                            (float)ByteConverter2.ToPixels(flagCharacterRect.Left, defaultDPIndex), (float)ByteConverter2.ToPixels(flagCharacterRect.Top, defaultDPIndex),
-                            (float)ByteConverter2.ToPixels(flagCharacterRect.Right, defaultDPIndex), (float)ByteConverter2.ToPixels(flagCharacterRect.Bottom, defaultDPIndex)),
+                            (float)LengthConverter.ToPixels(flagCharacterRect.Left, defaultDPIndex), (float)LengthConverter.ToPixels(flagCharacterRect.Top, defaultDPIndex),
+                            (float)LengthConverter.ToPixels(flagCharacterRect.Right, defaultDPIndex), (float)LengthConverter.ToPixels(flagCharacterRect.Bottom, defaultDPIndex)),
                             paint);
                 }
             }

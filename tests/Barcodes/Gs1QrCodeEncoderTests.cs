@@ -13,7 +13,7 @@ public class Gs1QrCodeEncoderTests
         T encoder = (T)FormatterServices.GetUninitializedObject(typeof(T));
         typeof(EncoderBase).GetField("properties", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(encoder, new Hashtable());
         encoder.SetEncodingName("iso-8859-1");
-        encoder.SetErrorCorrection(ErrorCorrectionLevel2.Medium);
+        encoder.SetErrorCorrection(QrErrorCorrectionLevel.Medium);
         encoder.SetErrorRate(1);
         encoder.SetEscapesEnabled(escapes);
         encoder.SetContent(code);

@@ -49,7 +49,7 @@ public class MaxiCodeMicroQrTests
         List<ModuleRect> modules = Render(BarcodeSymbology.MicroQRCode, "01234567", r =>
         {
             r.SetMicroQrVersion(MicroQRVersion.M2);
-            r.SetQrErrorCorrection(ErrorCorrectionLevel2.Low);
+            r.SetQrErrorCorrection(QrErrorCorrectionLevel.Low);
         });
 
         // ISO/IEC 18004 Annex I: "01234567" in M2-L gives data codewords 40 18 AC C3 00 and error

@@ -14,7 +14,7 @@ public class QrCodeEncoderTests
         QrCodeEncoder encoder = (QrCodeEncoder)FormatterServices.GetUninitializedObject(typeof(QrCodeEncoder));
         typeof(EncoderBase).GetField("properties", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(encoder, new Hashtable());
         encoder.SetEncodingName("iso-8859-1");
-        encoder.SetErrorCorrection(ErrorCorrectionLevel2.Medium);
+        encoder.SetErrorCorrection(QrErrorCorrectionLevel.Medium);
         encoder.SetErrorRate(1);
         encoder.SetContent("01234567");
         encoder.Encode();

@@ -33,7 +33,7 @@ namespace Neodynamic.SDK.EPLPrinter
             var filtered = new StringBuilder();
             for (index = 0; index < this.GetContent().Length; index++)
             {
-                if (ByteConverter2.IsValidCharacter(this.GetContent()[index]))
+                if (LengthConverter.IsValidCharacter(this.GetContent()[index]))
                 {
                     filtered.Append(this.GetContent()[index]);
                 }

@@ -6,7 +6,7 @@ using System.Text;
 /// Holds the colours, encodings, resolution and assets used to turn one Source element into a
 /// bitmap.
 /// </summary>
-internal sealed class RenderContext2
+internal sealed class RenderContext
 {
     internal Dimensions Source;
 
@@ -44,7 +44,7 @@ internal sealed class RenderContext2
     /// Makes code pages outside the runtime's built-in set available to Encoding.GetEncoding for
     /// the whole process.
     /// </summary>
-    internal RenderContext2()
+    internal RenderContext()
     {
         System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
         InputEncoding = System.Text.Encoding.GetEncoding(850);
@@ -1200,7 +1200,7 @@ internal sealed class RenderContext2
                         {
                             // Only a two-character tag ending in L, M, Q or H sets the level; any
                             // other 'e' tag is ignored.
-                            drawer.SetAlignment(item[1] == 'L' ? ErrorCorrectionLevel2.Low : item[1] == 'M' ? ErrorCorrectionLevel2.Medium : item[1] == 'Q' ? ErrorCorrectionLevel2.Quartile : ErrorCorrectionLevel2.High);
+                            drawer.SetAlignment(item[1] == 'L' ? QrErrorCorrectionLevel.Low : item[1] == 'M' ? QrErrorCorrectionLevel.Medium : item[1] == 'Q' ? QrErrorCorrectionLevel.Quartile : QrErrorCorrectionLevel.High);
                         }
                         else if (item[0] == 'r')
                         {

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// symbol geometry is laid out in inches; a length in another MeasureUnit is converted on its way
 /// in, and inches become pixels or whole printer dots at a given dpi.
 /// </summary>
-internal static class ByteConverter2
+internal static class LengthConverter
 {
     private static double UnitsPerInch(MeasureUnit unit)
     {
