@@ -776,8 +776,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
 
     public byte[] GetImage(SkiaSharp.SKEncodedImageFormat pngOrJpgFormat)
     {
-        byte[] bytes = GetImage(pngOrJpgFormat, 96.0F);
-        return bytes;
+        return GetImage(pngOrJpgFormat, 96.0F);
     }
 
     public void DrawOnCanvas(SkiaSharp.SKCanvas G, SkiaSharp.SKPoint shPt)

@@ -80,7 +80,7 @@ internal sealed class BitmapPrinterCodec
 		}
 		finally
 		{
-			((IDisposable)canvas)?.Dispose();
+			canvas.Dispose();
 		}
 		return result;
 	}
@@ -131,7 +131,7 @@ internal sealed class BitmapPrinterCodec
 		}
 		finally
 		{
-			((IDisposable)canvas)?.Dispose();
+			canvas.Dispose();
 		}
 		return result;
 	}
@@ -1173,12 +1173,12 @@ internal sealed class BitmapPrinterCodec
 			}
 			finally
 			{
-				((IDisposable)canvas)?.Dispose();
+				canvas.Dispose();
 			}
 		}
 		finally
 		{
-			((IDisposable)paint)?.Dispose();
+			paint.Dispose();
 		}
 		return result;
 	}
@@ -1250,7 +1250,7 @@ internal sealed class BitmapPrinterCodec
 		}
 		finally
 		{
-			((IDisposable)httpWebResponse)?.Dispose();
+			httpWebResponse?.Dispose();
 		}
 	}
 

@@ -258,8 +258,7 @@ internal sealed class ChunkDataStream : Stream
 
     public int ReadInto(byte[] buffer)
     {
-        int read = this.Read(buffer, 0, buffer.Length);
-        return read;
+        return this.Read(buffer, 0, buffer.Length);
     }
 
     public override int ReadByte()

@@ -115,7 +115,6 @@ internal sealed class DateTimeValue : WrappedValue
         values[4] = this.minute;
         values[5] = this.second;
 
-        string formatted = string.Format(format, values);
-        return formatted;
+        return string.Format(format, values);
     }
 }

@@ -33,8 +33,7 @@ internal static class PatternFactory
         byte next = (byte)PatternFactory.random.Next(0, 255);
         green = next;
         blue = (byte)PatternFactory.random.Next(0, 255);
-        SKColor result = new SKColor(red, green, blue, 255);
-        return result;
+        return new SKColor(red, green, blue, 255);
     }
 
     /// <summary>

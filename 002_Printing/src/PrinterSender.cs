@@ -73,7 +73,7 @@ internal sealed class PrinterSender : IDisposable
 
     internal void SendOverTcp(IPAddress ipAddress, string hostName, int port, byte[] rawData, int networkTimeout)
     {
-        if ((object)_socket == null)
+        if (_socket == null)
             _socket = new TcpClient();
 
         // Timeouts are in milliseconds and are reapplied on every call, so the latest
@@ -97,7 +97,7 @@ internal sealed class PrinterSender : IDisposable
         {
             // The network stream is fetched once and reused for every later write on the same
             // connection.
-            if ((object)_ntwStream == null)
+            if (_ntwStream == null)
                 _ntwStream = _socket.GetStream();
 
             _ntwStream.Write(rawData, 0, rawData.Length);
