@@ -3,7 +3,7 @@
 /// </summary>
 internal sealed class BinaryItem : TextItem
 {
-    public BinaryItem(PaletteOptions options) : base(StringTable.Get(1869650734), options)
+    public BinaryItem(PngImageInfo options) : base(StringTable.Get(1869650734), options)
     {
     }
 

@@ -6,7 +6,7 @@ using System.IO;
 /// </summary>
 internal sealed class BlobPair : TextItem
 {
-    public BlobPair(PaletteOptions options) : base(StringTable.Get(1869650708), options)
+    public BlobPair(PngImageInfo options) : base(StringTable.Get(1869650708), options)
     {
     }
 

@@ -6,7 +6,7 @@ using System;
 internal sealed class BlockTable
 {
 
-    private PaletteOptions header;
+    private PngImageInfo header;
     private Cell.CellType cellType;
     private bool partial;
     private int stride;
@@ -26,7 +26,7 @@ internal sealed class BlockTable
     /// </summary>
     public BlockTable
       (
-      PaletteOptions document,
+      PngImageInfo document,
       Cell.CellType colorModel,
       bool index,
       int width,
@@ -86,12 +86,12 @@ internal sealed class BlockTable
 
 
 
-    public PaletteOptions GetHeader()
+    public PngImageInfo GetHeader()
     {
         return header;
     }
 
-    private void SetHeader(PaletteOptions
+    private void SetHeader(PngImageInfo
       value)
     {
         header = value;

@@ -386,7 +386,7 @@ abstract class BracketMirror
 
 sealed class EncodedBlock : TextItem
 {
-	public EncodedBlock(PaletteOptions options)
+	public EncodedBlock(PngImageInfo options)
 	: base(StringTable.Get(1869650721), options)
 	{
 	}

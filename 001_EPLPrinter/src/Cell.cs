@@ -12,7 +12,7 @@ internal sealed class Cell
         Devicen,
     }
 
-    internal readonly PaletteOptions header;
+    internal readonly PngImageInfo header;
 
     internal readonly CellType cellType;
 
@@ -24,7 +24,7 @@ internal sealed class Cell
 
     private int row = -1;
 
-    public Cell(PaletteOptions header, CellType cellType, bool unpacked, int[] intSamples, byte[] byteSamples)
+    public Cell(PngImageInfo header, CellType cellType, bool unpacked, int[] intSamples, byte[] byteSamples)
     {
         this.header = header;
         this.cellType = cellType;

@@ -3,16 +3,16 @@ using System.Collections.Generic;
 /// <summary>
 /// The chunks of one image, looked up by type and, for text and palette-name chunks, by key.
 /// </summary>
-internal class ILPrinter
+internal class PngChunkList
 {
     /// <summary>
     /// The header of the image the chunks belong to.
     /// </summary>
-    public readonly PaletteOptions Name;
+    public readonly PngImageInfo Name;
 
     protected readonly List<Record> records = new List<Record>();
 
-    public ILPrinter(PaletteOptions options)
+    public PngChunkList(PngImageInfo options)
     {
         Name = options;
     }
@@ -58,11 +58,11 @@ internal class ILPrinter
 /// The chunk list of an image being written: chunks are queued here and leave the queue when the
 /// writer writes them.
 /// </summary>
-internal sealed class EPLPrinterCmd : ILPrinter
+internal sealed class PngChunkQueue : PngChunkList
 {
     private readonly List<Record> queued = new List<Record>();
 
-    public EPLPrinterCmd(PaletteOptions options) : base(options)
+    public PngChunkQueue(PngImageInfo options) : base(options)
     {
     }
 

@@ -7,7 +7,7 @@ using SkiaSharp;
 /// </summary>
 internal sealed class CoefficientBlock : WrappedValue
 {
-    public CoefficientBlock(string id, PaletteOptions options) : base(id, options)
+    public CoefficientBlock(string id, PngImageInfo options) : base(id, options)
     {
     }
 

@@ -29,7 +29,7 @@ internal sealed class ColorPalette
         return this.lastIndex;
     }
 
-    public Palette BuildPalette(PaletteOptions options)
+    public Palette BuildPalette(PngImageInfo options)
     {
         KeyValuePair<int, int> keyValuePair = default(KeyValuePair<int, int>);
         Palette palette = new Palette(options);

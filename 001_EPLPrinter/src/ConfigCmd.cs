@@ -12,7 +12,7 @@ internal sealed class ConfigCmd : WrappedValue
 
     private int unit;
 
-    public ConfigCmd(PaletteOptions options) : base(Commands.COMMAND_MANAGER_GET_PRINTER_COORD_SYS_R, options)
+    public ConfigCmd(PngImageInfo options) : base(Commands.COMMAND_MANAGER_GET_PRINTER_COORD_SYS_R, options)
     {
     }
 

@@ -6,7 +6,7 @@ using System.Text;
 
 internal abstract class TextItem : SerializableNode
 {
-	protected TextItem(string id, PaletteOptions options) : base(id, options)
+	protected TextItem(string id, PngImageInfo options) : base(id, options)
 	{
 	}
 
@@ -59,14 +59,14 @@ internal abstract class TextItem : SerializableNode
 
 internal sealed class ObjectFactory
 {
-	private readonly ILPrinter printer;
+	private readonly PngChunkList printer;
 
 	private readonly bool incompatible;
 
-	internal ObjectFactory(ILPrinter printer)
+	internal ObjectFactory(PngChunkList printer)
 	{
 		this.printer = printer;
-		if (printer is EPLPrinterCmd)
+		if (printer is PngChunkQueue)
 		{
 			incompatible = false;
 			return;
@@ -76,10 +76,10 @@ internal sealed class ObjectFactory
 
 	public void Append(Record record, bool replace)
 	{
-		EPLPrinterCmd target = GetTarget();
+		PngChunkQueue target = GetTarget();
 		if (incompatible)
 		{
-			// Any printer other than EPLPrinterCmd is rejected before anything changes.
+			// Any printer other than PngChunkQueue is rejected before anything changes.
 			throw new FormatException(Commands.COMMAND_MANAGER_NA_ERROR_MSG);
 		}
 		if (replace)
@@ -96,9 +96,9 @@ internal sealed class ObjectFactory
 		Append(record, true);
 	}
 
-	private EPLPrinterCmd GetTarget()
+	private PngChunkQueue GetTarget()
 	{
-		return (EPLPrinterCmd)printer;
+		return (PngChunkQueue)printer;
 	}
 
 	public double[] GetSize()
@@ -874,7 +874,7 @@ internal sealed class Palette : WrappedValue
 
 	private int[] colors;
 
-	public Palette(PaletteOptions options) : base(Commands.COMMAND_DM_R, options)
+	public Palette(PngImageInfo options) : base(Commands.COMMAND_DM_R, options)
 	{
 		count = 0;
 	}
@@ -1008,16 +1008,16 @@ internal sealed class FileHelper
 		return new System.IO.FileStream(filePath, System.IO.FileMode.Create);
 	}
 
-	public static Printer CreateWriter(string filePath, PaletteOptions options, bool overwrite)
+	public static PngWriter CreateWriter(string filePath, PngImageInfo options, bool overwrite)
 	{
 		System.IO.Stream output = OpenWrite(filePath, overwrite);
-		return new Printer(output, options, filePath);
+		return new PngWriter(output, options, filePath);
 	}
 
-	public static InputReader OpenDocument(string filePath)
+	public static PngReader OpenDocument(string filePath)
 	{
 		System.IO.Stream inputStream = OpenRead(filePath);
-		return new InputReader(inputStream, filePath);
+		return new PngReader(inputStream, filePath);
 	}
 }
 

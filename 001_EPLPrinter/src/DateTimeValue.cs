@@ -2,7 +2,7 @@ using System;
 
 internal sealed class DateTimeValue : WrappedValue
 {
-    public DateTimeValue(PaletteOptions options) : base(Commands.COMMAND_MANAGER_GET_FORMAT_END_R, options)
+    public DateTimeValue(PngImageInfo options) : base(Commands.COMMAND_MANAGER_GET_FORMAT_END_R, options)
     {
     }
 

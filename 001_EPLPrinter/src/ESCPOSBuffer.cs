@@ -11,7 +11,7 @@ internal sealed class CodeTable : SerializableNode
 	private int _bitWidth;
 	private int[] _entries;
 
-	public CodeTable(PaletteOptions options) : base(StringTable.Get(1869650589), options)
+	public CodeTable(PngImageInfo options) : base(StringTable.Get(1869650589), options)
 	{
 		SetCaption(string.Empty);
 	}
@@ -174,7 +174,7 @@ internal sealed class RawBlock : SerializableNode
 {
 	private byte[] _dataBytes;
 
-    private RawBlock(RawBlock source, PaletteOptions options) : base(source.Name, options)
+    private RawBlock(RawBlock source, PngImageInfo options) : base(source.Name, options)
 	{
 		_dataBytes = new byte[source._dataBytes.Length];
 		System.Array.Copy(source._dataBytes,0,_dataBytes,0,source._dataBytes.Length);
@@ -220,7 +220,7 @@ internal sealed class RawBlock : SerializableNode
 /// </summary>
 internal sealed class RangeRecord : WrappedValue
 {
-	public RangeRecord(PaletteOptions options) : base(BlobCodec.HeaderTag, options)
+	public RangeRecord(PngImageInfo options) : base(BlobCodec.HeaderTag, options)
 	{
 	}
 
@@ -359,7 +359,7 @@ internal sealed class RangeRecord : WrappedValue
 /// </summary>
 internal sealed class NamedPayload : WrappedValue
 {
-	public NamedPayload(string id, PaletteOptions options) : base(id, options)
+	public NamedPayload(string id, PngImageInfo options) : base(id, options)
 	{
 	}
 

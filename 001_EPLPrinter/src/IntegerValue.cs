@@ -4,7 +4,7 @@ using System;
 /// </summary>
 internal sealed class IntegerValue : WrappedValue
 {
-    public IntegerValue(string id, PaletteOptions options) : base(id, options)
+    public IntegerValue(string id, PngImageInfo options) : base(id, options)
     {
     }
 

@@ -5,7 +5,7 @@
 /// </summary>
 internal sealed class InterlaceReader
 {
-  private readonly PaletteOptions options;
+  private readonly PngImageInfo options;
   private int pass;
   private int passRows;
   private int passColumns;
@@ -28,7 +28,7 @@ internal sealed class InterlaceReader
   /// 0xF0. firstMask covers the leftmost pixel of a byte, e.g. 0xC0 for two bits, four pixels per
   /// byte.
   /// </summary>
-  internal InterlaceReader(PaletteOptions options)
+  internal InterlaceReader(PngImageInfo options)
   {
     this.options = options;
     this.pass = 0;

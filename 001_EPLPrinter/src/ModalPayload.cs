@@ -6,7 +6,7 @@ using System;
 /// </summary>
 internal sealed class ModalPayload : WrappedValue
 {
-	public ModalPayload(string id, PaletteOptions options) : base(id, options)
+	public ModalPayload(string id, PngImageInfo options) : base(id, options)
 	{
 	}
 

@@ -3,7 +3,7 @@
 /// </summary>
 internal sealed class NullValue : WrappedValue
 {
-    public NullValue(PaletteOptions options) : base(BlobCodec.EmptyBytes, options)
+    public NullValue(PngImageInfo options) : base(BlobCodec.EmptyBytes, options)
     {
     }
 

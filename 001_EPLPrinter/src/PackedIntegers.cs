@@ -7,7 +7,7 @@ using SkiaSharp;
 /// </summary>
 internal sealed class PackedIntegers : WrappedValue
 {
-    public PackedIntegers(PaletteOptions options) : base(Commands.COMMAND_MANAGER_GET_FIRMWARE_VERSION_R, options)
+    public PackedIntegers(PngImageInfo options) : base(Commands.COMMAND_MANAGER_GET_FIRMWARE_VERSION_R, options)
     {
     }
 

@@ -6,7 +6,7 @@ internal sealed class PngFilterSelector
     /// A negative filterType picks the starting filter by heuristic. It is NONE when ahe and ahd
     /// are both below 8, when aho is set, or when ahf is below 8; otherwise it is PAETH.
     /// </summary>
-    internal PngFilterSelector(PaletteOptions imgInfo, FilterType filterType)
+    internal PngFilterSelector(PngImageInfo imgInfo, FilterType filterType)
     {
         this.imgInfo = imgInfo;
         this.filterType = filterType;
@@ -134,7 +134,7 @@ internal sealed class PngFilterSelector
         return this.st0;
     }
 
-    private readonly PaletteOptions imgInfo;
+    private readonly PngImageInfo imgInfo;
 
     private readonly FilterType filterType;
 

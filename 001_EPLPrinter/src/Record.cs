@@ -33,9 +33,9 @@ internal abstract class Record
     /// The image header the chunk's layout depends on (greyscale and indexed images store some
     /// chunks differently).
     /// </summary>
-    protected internal readonly PaletteOptions ModeFlags;
+    protected internal readonly PngImageInfo ModeFlags;
 
-    protected Record(string id, PaletteOptions options)
+    protected Record(string id, PngImageInfo options)
     {
         Name = id;
         ModeFlags = options;

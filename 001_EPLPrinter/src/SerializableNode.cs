@@ -3,7 +3,7 @@
 /// </summary>
 internal abstract class SerializableNode : Record
 {
-    protected SerializableNode(string id, PaletteOptions options) : base(id, options)
+    protected SerializableNode(string id, PngImageInfo options) : base(id, options)
     {
     }
 

@@ -13,8 +13,8 @@ internal static class StreamTransformer
     internal static void Transform(MemoryStream input, MemoryStream output)
     {
         input.Position = 0;
-        InputReader reader = new InputReader(input, string.Empty);
-        PaletteOptions source = reader.ImgInfo;
+        PngReader reader = new PngReader(input, string.Empty);
+        PngImageInfo source = reader.ImgInfo;
         if (source.ahf != 8 || source.ahn || source.aho)
         {
             throw new ChannelException("Only 8-bit RGB and RGBA pages are re-encoded");
@@ -43,8 +43,8 @@ internal static class StreamTransformer
         }
         reader.Close();
         int bitDepth = colors.BuildPalette(source).GetBitDepth();
-        PaletteOptions target = new PaletteOptions(source.ahd, source.ahe, bitDepth, false, false, true);
-        Printer writer = new Printer(output, target, string.Empty);
+        PngImageInfo target = new PngImageInfo(source.ahd, source.ahe, bitDepth, false, false, true);
+        PngWriter writer = new PngWriter(output, target, string.Empty);
         writer.GetMetadata().Append(colors.BuildPalette(target));
         byte[] packed = new byte[target.ahj];
         for (int y = 0; y < target.ahe; y++)

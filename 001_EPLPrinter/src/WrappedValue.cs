@@ -3,7 +3,7 @@
 /// </summary>
 internal abstract class WrappedValue : Record
 {
-    protected WrappedValue(string id, PaletteOptions options) : base(id, options)
+    protected WrappedValue(string id, PngImageInfo options) : base(id, options)
     {
     }
 

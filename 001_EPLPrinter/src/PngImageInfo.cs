@@ -2,7 +2,7 @@
 /// The image header of a PNG: size, bit depth and colour model, with the row and pixel sizes
 /// derived from them.
 /// </summary>
-internal sealed class PaletteOptions
+internal sealed class PngImageInfo
 {
     /// <summary>Columns (pixels per row).</summary>
     internal readonly int ahd;
@@ -31,7 +31,7 @@ internal sealed class PaletteOptions
     /// <summary>Several pixels share a byte (depth below 8).</summary>
     internal readonly bool ahp;
 
-    internal PaletteOptions(int cols, int rows, int bitDepth, bool alpha, bool greyscale, bool indexed)
+    internal PngImageInfo(int cols, int rows, int bitDepth, bool alpha, bool greyscale, bool indexed)
     {
         ahd = cols;
         ahe = rows;

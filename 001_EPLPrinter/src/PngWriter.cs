@@ -4,15 +4,15 @@ using System.IO;
 /// Writes a non-interlaced PNG: signature and header, the queued chunks (palette first), the rows
 /// as filtered, zlib-compressed image data, then the end chunk.
 /// </summary>
-internal sealed class Printer
+internal sealed class PngWriter
 {
-    internal readonly PaletteOptions ImgInfo;
+    internal readonly PngImageInfo ImgInfo;
 
     private readonly Stream os;
 
     private readonly string fileName;
 
-    private readonly EPLPrinterCmd chunks;
+    private readonly PngChunkQueue chunks;
 
     private readonly ObjectFactory metadata;
 
@@ -26,12 +26,12 @@ internal sealed class Printer
 
     private int rowNumber = -1;
 
-    public Printer(Stream output, PaletteOptions options, string fileName)
+    public PngWriter(Stream output, PngImageInfo options, string fileName)
     {
         os = output;
         ImgInfo = options;
         this.fileName = fileName;
-        chunks = new EPLPrinterCmd(options);
+        chunks = new PngChunkQueue(options);
         metadata = new ObjectFactory(chunks);
         filterSelector = new PngFilterSelector(options, FilterType.FILTER_DEFAULT);
     }

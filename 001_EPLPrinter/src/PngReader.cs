@@ -4,9 +4,9 @@ using System.IO;
 /// Reads a non-interlaced PNG: the header into ImgInfo, then the image rows one by one, unfiltered.
 /// Chunks between the header and the image data are checked and passed over.
 /// </summary>
-internal sealed class InputReader
+internal sealed class PngReader
 {
-    internal readonly PaletteOptions ImgInfo;
+    internal readonly PngImageInfo ImgInfo;
 
     private readonly string fileName;
 
@@ -18,7 +18,7 @@ internal sealed class InputReader
 
     private int rowNumber = -1;
 
-    public InputReader(Stream inputStream, string fileName)
+    public PngReader(Stream inputStream, string fileName)
     {
         this.fileName = fileName;
         byte[] signature = new byte[8];
@@ -42,7 +42,7 @@ internal sealed class InputReader
         {
             throw new ReadException("Unsupported PNG compression, filter or interlace method: " + fileName);
         }
-        ImgInfo = new PaletteOptions(header.GetStart(), header.GetStop(), header.GetStep(), (colorType & 4) != 0, (colorType & 2) == 0 && colorType != 3, colorType == 3);
+        ImgInfo = new PngImageInfo(header.GetStart(), header.GetStop(), header.GetStep(), (colorType & 4) != 0, (colorType & 2) == 0 && colorType != 3, colorType == 3);
         long offset = 8 + 25;
         while (true)
         {
@@ -117,7 +117,7 @@ internal sealed class InputReader
                     current[i] = (byte)(current[i] + ((left + up) >> 1));
                     break;
                 case FilterType.FILTER_PAETH:
-                    current[i] = (byte)(current[i] + Printer.Paeth(left, up, upLeft));
+                    current[i] = (byte)(current[i] + PngWriter.Paeth(left, up, upLeft));
                     break;
                 default:
                     throw new ReadException("Bad filter type " + current[0].ToString() + " in row " + rowNumber.ToString());
