@@ -314,8 +314,8 @@ internal sealed class EplPageRenderer : IDisposable {
                                 // counter 0 within data_slices.
                                 int varsTemplateCmdOffset = templateLay.NodeCount;
                                 if (variable_style.Success) {
-                                    string str_full_vnum = variable_style.Groups[2].Value;
-                                    int vnum = int.Parse(str_full_vnum.Substring(1));
+                                    string str_full_vnum = variable_style.Groups[1].Value;
+                                    int vnum = int.Parse(variable_style.Groups[2].Value);
                                     if (vnum < data_slices.Length && vnum < DataStore.Nodes.Length) {
                                         string how = data_slices[vnum];
                                         ScaledEntry vtdef = DataStore.Nodes[vnum];
@@ -355,8 +355,8 @@ internal sealed class EplPageRenderer : IDisposable {
 
                                 variable_style = Regex.Match(full_data, @"(\{T([\d])\})");
                                 if (variable_style.Success) {
-                                    string str_full_tnum = variable_style.Groups[2].Value;
-                                    int tnum = int.Parse(str_full_tnum.Substring(1));
+                                    string str_full_tnum = variable_style.Groups[1].Value;
+                                    int tnum = int.Parse(variable_style.Groups[2].Value);
                                     // Counter data is read after the V values, hence the NodeCount
                                     // offset. Both bounds checks leave the placeholder text
                                     // untouched when no data or no definition exists for it.
@@ -508,11 +508,20 @@ internal sealed class EplPageRenderer : IDisposable {
                     }
                 } else if (com is CaretAtSource) {
                     //Reset label parameters to defaults
-                    // ResetState also empties Blocks; the job being rendered goes on with the
-                    // blocks that follow the reset.
+                    // ResetState also empties Blocks and the output; the job being rendered goes
+                    // on with the blocks that follow the reset and keeps the pages and traced
+                    // elements rendered before it.
                     var jobBlocks = Blocks;
+                    var jobPages = RenderedPages;
+                    var jobPageElements = PageElements;
+                    var jobElements = CurrentElements;
+                    bool collectElements = CollectElements;
                     ResetState();
                     Blocks = jobBlocks;
+                    RenderedPages = jobPages;
+                    PageElements = jobPageElements;
+                    CurrentElements = jobElements;
+                    CollectElements = collectElements;
                 } else if (com is OriginSetting) {
                     this.Origin = com as OriginSetting;
                 } else if (com is FloatEntry && !LayoutLocked) {

@@ -82,6 +82,7 @@ public class ContentJobsTests
     [Fact]
     public void ResetGoesOnWithTheFollowingLabelAtDefaultSettings()
     {
+        Assert.Equal(2, Render("N\nLO0,0,10,10\nP1\n^@\nN\nLO0,0,10,10\nP1\n").Count);
         var label = Render("N\nq200\nR20,30\n^@\nN\nLO0,0,10,10\nP1\n").Single();
         Assert.Equal(812, Size(label).Width);
         Assert.True(Black(label, 1, 1, 8, 8) > 0.5);
@@ -151,6 +152,18 @@ public class ContentJobsTests
         Assert.True(Black(label, 12, 50, 46, 4) > 0.5);
         Assert.Equal(0, Black(label, 12, 10, 46, 4));
         Assert.Empty(Render(forms + "FK\"F2\"\nN\nq200\nQ100,24\nFR\"F2\"\nP1\n"));
+    }
+
+    [Fact]
+    public void RecalledFormTakesItsVariableAndCounterFromTheData()
+    {
+        // Field lengths 3 and 4, left-justified: "AB" is padded to "AB " and "0007" stays.
+        string form = "FS\"F1\"\nV00,3,L,\"Name\"\nC0,4,L,+1,\"Count\"\nA20,20,0,4,2,2,N,\"{V0}\"\nA20,60,0,4,2,2,N,\"{T0}\"\nFE\n";
+        var recalled = Render(form + "FR\"F1\"\n?\nAB\n0007\n\"\"\nP1\n").Single();
+        var typed = Render("N\nA20,20,0,4,2,2,N,\"AB \"\nA20,60,0,4,2,2,N,\"0007\"\nP1\n").Single();
+        Assert.True(Black(typed, 20, 20, 100, 80) > 0.02);
+        Assert.Equal(Black(typed, 20, 20, 100, 40), Black(recalled, 20, 20, 100, 40));
+        Assert.Equal(Black(typed, 20, 60, 100, 40), Black(recalled, 20, 60, 100, 40));
     }
 
     [Fact]
