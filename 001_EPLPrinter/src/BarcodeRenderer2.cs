@@ -882,7 +882,7 @@ internal sealed class BarcodeRenderer2 : ISerializable, IXmlSerializable, IDispo
                 barcode.SetLargeModuleSize(barcode.GetLargeModuleSize() * resizeFR);
 
                 // The wrap width for text measurement leaves out the gap unless IsInverse is set.
-                float availableWidth = (float)GetWidth() - (IsInverse() ? 0f : (float)LengthConverter.ToInches(GetUnit(), GetGap()));
+                float availableWidth = (float)LengthConverter.ToInches(GetUnit(), GetWidth()) - (IsInverse() ? 0f : (float)LengthConverter.ToInches(GetUnit(), GetGap()));
 
                 double headerHeight = 0d;
                 // The header is measured only when it is non-empty; otherwise it takes no height.

@@ -464,6 +464,7 @@ sealed class EncodedBlock : TextItem
 		{
 			throw new FormatException(StringTable.Get(1869636793));
 		}
+		num3++;
 		this.header = BlobCodec.DecodeUtf8Range(block.data, num3, array[1] - num3);
 		this.trailer = BlobCodec.DecodeAsciiRange(block.data, array[1] + 1, array[2] - array[1] - 1);
 		num3 = array[2] + 1;

@@ -83,7 +83,8 @@ internal sealed class ChecksumEncoder : EncoderBase
 			// rightmost value. Both weight sequences start at that end.
 			for (int i = this.GetContent().Length - 1; i >= 0; i--)
 			{
-				string text = this.charTable[this.EncodeCharacter(this.GetContent()[i])];
+				// As in EncodeBars, only short form maps the character through charTable.
+				string text = this.useShortForm ? this.charTable[this.EncodeCharacter(this.GetContent()[i])] : this.GetContent()[i].ToString(CultureInfo.InvariantCulture);
 				// A three-character entry stands for two symbols. The trailing single symbol is
 				// added first because the walk runs backwards, which keeps the values mirrored
 				// against Encode's left-to-right output.

@@ -15,11 +15,11 @@ internal sealed class PrefixedText : Gs1Encoder
 	[SpecialName]
 	public override void SetContent(string value)
 	{
-		text = value;
-		if (!EncoderBase.MatchesPattern(text, Signature))
+		if (!EncoderBase.MatchesPattern(value, Signature))
 		{
 			throw new PrinterException(11000);
 		}
+		text = value;
 		base.SetContent(value);
 	}
 

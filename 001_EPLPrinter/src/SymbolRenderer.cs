@@ -116,12 +116,13 @@ internal sealed class SymbolRenderer
             rsz.SetImaginary(rsz.GetImaginary() + (cmdSize.GetImaginary() + LengthConverter.ToInches(cmd.GetUnit(), cmd.GetPadding().GetTop() + cmd.GetPadding().GetBottom())) * defaultDPIndex);
 
             SkiaSharp.SKSize textMaxWidth = SkiaSharp.SKSize.Empty;
-            // Text may wrap within the symbol width. When text is allowed over the quiet zones,
-            // one extra quiet-zone width is added, which matches the limit DrawSymbol uses.
-            textMaxWidth.Width = (float)cmdSize.GetReal() * defaultDPIndex;
+            // Text may wrap within the symbol width, in inches as MeasureTextInches takes it. When
+            // text is allowed over the quiet zones, one extra quiet-zone width is added, which
+            // matches the limit DrawSymbol uses.
+            textMaxWidth.Width = (float)cmdSize.GetReal();
             if (cmd.GetFlipHorizontal())
             {
-                textMaxWidth.Width += ((float)cmd.secondaryBarWidth * defaultDPIndex);
+                textMaxWidth.Width += (float)cmd.secondaryBarWidth;
             }
 
             SkiaSharp.SKSize topTextSize = SkiaSharp.SKSize.Empty;
@@ -205,7 +206,7 @@ internal sealed class SymbolRenderer
                 // For guard-bar symbols that show the extended digit layout, the text below adds
                 // only as much as the text line extends past the guard bars. It does not add its
                 // full height.
-                if (cmd.GetAutoTextPosition() && cmd.hasAltText && cmd.GetCaption().Trim() == string.Empty)//extended barcode
+                if (cmd.GetAutoTextPosition() && cmd.hasAltText && (cmd.GetCaption() == null || cmd.GetCaption().Trim() == string.Empty))//extended barcode
                 {
                     // This is the bar height plus one digit's text height. It is compared with the
                     // guard bar height, because the digits sit under the shorter bars and partly

@@ -45,6 +45,16 @@ public class Code128Tests
         encoder.SetContent("12345");
         Assert.Throws<PrinterException>(() => encoder.Encode());
     }
+
+    [Fact]
+    public void PrefixedText_RejectedContentLeavesTheLastValidOne()
+    {
+        var encoder = new PrefixedText();
+        encoder.SetContent(PrefixedText.Signature);
+        Assert.Throws<PrinterException>(() => encoder.SetContent("x"));
+        encoder.Encode();
+        Assert.Equal(PrefixedText.Signature, encoder.GetLabel());
+    }
 }
 
 public class IntelligentMailTests

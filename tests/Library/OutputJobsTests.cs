@@ -65,6 +65,18 @@ public class OutputJobsTests
     }
 
     [Fact]
+    public void PngTextBlockReadsBackTheFieldsItWrote()
+    {
+        var block = new EncodedBlock(null);
+        block.SetText("Title", "Body");
+        block.WriteHeader("en");
+        block.WriteTrailer("Name");
+        var copy = new EncodedBlock(null);
+        copy.Deserialize(block.Serialize());
+        Assert.Equal(new[] { "Title", "en", "Name", "Body" }, new[] { copy.GetTitle(), copy.ReadHeader(), copy.ReadTrailer(), copy.GetContent() });
+    }
+
+    [Fact]
     public void JpgCarriesTheDpiInItsJfifHeader()
     {
         byte[] jpg = Render(RenderOutputFormat.JPG)[0];
